@@ -1,0 +1,32 @@
+using UnityEngine;
+
+[AddComponentMenu("Shooter Engine/Misc/Barrier Teleporter")]
+[System.Serializable]
+public class BarrierTeleporter : MonoBehaviour {
+	
+	public string barrierTag = "Barrier";
+	public float teleportDistance = 1.5f;
+	public float teleportHeight = 1.5f;
+	
+	CharacterController c;
+	
+	public virtual void OnControllerColliderHit(ControllerColliderHit hit) {
+		// Only static barriers count; objects with a rigidbody are ignored.
+		if (hit.gameObject.CompareTag(barrierTag) && hit.rigidbody == null) {
+			c = GetComponent<CharacterController>();
+			c.detectCollisions = false;
+			// The controller is turned off so the position can be set directly; for example, the
+			// defaults move the player 1.5 up and 1.5 through the barrier.
+			c.enabled = false;
+			transform.position = transform.position + Vector3.up*teleportHeight - hit.normal*teleportDistance;
+			// Collisions come back after 0.2 s, once the player is past the barrier.
+			Invoke("EnableController", 0.2f);
+		}
+	}
+	
+	public virtual void EnableController() {
+		c.enabled = true;
+		c.detectCollisions = true;
+	}
+	
+}

@@ -1,0 +1,36 @@
+using UnityEngine;
+
+[AddComponentMenu ("Shooter Engine/Audio/Forced AudioSource Restart")]
+
+[System.Serializable]
+public class ForcedAudioSourceRestart : MonoBehaviour
+{
+	private AudioSource au;
+	private float vol;
+	private float minDistance;
+	private float maxDistance;
+	private int counter=0;
+	
+	public void Awake ()
+	{
+		au=GetComponent(typeof(AudioSource)) as AudioSource;
+		vol=au.volume;
+		minDistance=au.minDistance;
+		maxDistance=au.maxDistance;
+	}
+	
+	public void Update ()
+	{
+		if(au.maxDistance < maxDistance)
+		{
+			Destroy(GetComponent(typeof(AudioSource)));
+			au=gameObject.AddComponent<AudioSource>();
+			au.volume=vol;
+			au.minDistance=minDistance;
+			au.maxDistance=maxDistance;
+			counter++;
+			// counter only feeds this log, to show how often the replacement happened.
+			Debug.LogWarning("Audio replaced on " + gameObject.name + " " + counter + " times");
+		}
+	}
+}
