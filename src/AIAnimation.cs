@@ -8,9 +8,9 @@ public class AIAnimation : MonoBehaviour
 {
     public bool hasWeapon = true;
 
-    public AIMovement aiMovement = new AIMovement();
+    public AnimalMovement aiMovement = new AnimalMovement();
 
-    public AINoLocomotion aiNoLocomotion = new AINoLocomotion();
+    public AnimalNoLocomotion aiNoLocomotion = new AnimalNoLocomotion();
 
     public Transform spine;
 
@@ -22,13 +22,13 @@ public class AIAnimation : MonoBehaviour
 
     public float crouchedLookFromY = 0.8f;
 
-    public AIDamage aiDamage = new AIDamage();
+    public AnimalDamage aiDamage = new AnimalDamage();
 
-    public AIJumping aiJumping = new AIJumping();
+    public TPSJumping aiJumping = new TPSJumping();
 
     public AIIdle aiIdle = new AIIdle();
 
-    public AILeftHand aiLeftHand = new AILeftHand();
+    public FPSLeftHand aiLeftHand = new FPSLeftHand();
 
     [HideInInspector]
     public Animation a;

@@ -16,7 +16,7 @@ public class LevelStatus : MonoBehaviour
 	public static QuestStatus questStatus;
 
 	[NonSerialized]
-	public static m pauseMenu;
+	public static PauseMenuController pauseMenu;
 
 	[NonSerialized]
 	public static MobileSkySystem skySystem;
@@ -205,7 +205,7 @@ public class LevelStatus : MonoBehaviour
 	public virtual void Awake()
 	{
 		gameStatus = (GameStatus)FindObjectOfType(typeof(GameStatus));
-		pauseMenu = (m)FindObjectOfType(typeof(m));
+		pauseMenu = (PauseMenuController)FindObjectOfType(typeof(PauseMenuController));
 		skySystem = (MobileSkySystem)FindObjectOfType(typeof(MobileSkySystem));
 		underwaterScript = (UnderwaterEffects)FindObjectOfType(typeof(UnderwaterEffects));
 		player = (Player)FindObjectOfType(typeof(Player));

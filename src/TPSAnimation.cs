@@ -28,7 +28,7 @@ public AnimationClip ladderClimbAnimation;
 
 public AnimationClip slidingAnimation;
 
-public TPSDamage tpsDamage = new TPSDamage() ;
+public AnimalDamage tpsDamage = new AnimalDamage() ;
 
 public TPSJumping tpsJumping = new TPSJumping() ;
 

@@ -31,7 +31,7 @@ public class UnarmedTPSPlayerCorrections : MonoBehaviour {
     float currWalkMultiplier;
     float currLandCrouchAmount;
     bool unarmed = true;
-    Array idleAnimations;
+    UnityScript.Lang.Array idleAnimations;
 
     public virtual void Awake()
     {
@@ -48,7 +48,7 @@ public class UnarmedTPSPlayerCorrections : MonoBehaviour {
         // rather than every frame.
         unarmed = player.weapons[player.currentWeapon].weapon == null || !player.weapons[player.currentWeapon].hasWeapon || tpsAnim.tpsAnims[player.currentWeapon].noLocomotionStand == noLocomotionStand;
         // Full idle list kept to rebuild both the trimmed and the restored list.
-        idleAnimations = new Array(tpsAnim.tpsIdle.idleAnimations);
+        idleAnimations = new UnityScript.Lang.Array(tpsAnim.tpsIdle.idleAnimations);
     }
 
     public virtual void Update()
