@@ -98,11 +98,11 @@ namespace UnityEngine
 			moved = Time.deltaTime > 0f ? off / Time.deltaTime : Vector3.zero;
 			flags = w.flags;
 			grounded = (flags & CollisionFlags.Below) != 0;
-			List<Collider> told = new List<Collider>();
+			List<ControllerColliderHit> told = new List<ControllerColliderHit>();
 			foreach (ControllerColliderHit hit in w.hits)
 			{
-				if (told.Contains(hit.collider)) continue;
-				told.Add(hit.collider);
+				if (told.Exists(h => h.collider == hit.collider && Vector3.Dot(h.normal, hit.normal) > 0.999f)) continue;
+				told.Add(hit);
 				Engine.Send(gameObject, "OnControllerColliderHit", hit, true);
 			}
 			return flags;

@@ -136,13 +136,15 @@ namespace UnityEngine
 		{
 			List<Collider> found = new List<Collider>();
 			foreach (Collider c in Colliders())
-			{
-				if (c.isTrigger || !reach.Intersects(c.GetShape().bounds) || !accept(c)) continue;
-				if (c is CharacterController cc && !cc.detectCollisions) continue;
-				Rigidbody r = c.attachedRigidbody;
-				if (r == null || r.detectCollisions) found.Add(c);
-			}
+				if (!c.isTrigger && reach.Intersects(c.GetShape().bounds) && accept(c) && Detected(c)) found.Add(c);
 			return found;
+		}
+		// A controller or rigidbody with detectCollisions off neither blocks nor touches triggers (raycasts still hit it).
+		static bool Detected(Collider c)
+		{
+			if (c is CharacterController cc && !cc.detectCollisions) return false;
+			Rigidbody r = c.attachedRigidbody;
+			return r == null || r.detectCollisions;
 		}
 
 		static List<RaycastHit> CastAll(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
@@ -221,7 +223,7 @@ namespace UnityEngine
 
 		static void Trigger()
 		{
-			List<Collider> all = Colliders();
+			List<Collider> all = Colliders().FindAll(Detected);
 			int n = all.Count;
 			Shape[] shapes = new Shape[n];
 			Bounds[] bounds = new Bounds[n];

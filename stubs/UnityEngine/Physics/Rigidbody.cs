@@ -127,7 +127,14 @@ namespace UnityEngine
 			Bounds reach = OwnBounds();
 			reach.Expand(Shape.Abs(move) * 2f + Vector3.one * 0.1f);
 			List<Collider> obstacles = Physics.Obstacles(reach, c => c.attachedRigidbody != this && !Physics.Ignores(own, c));
-			// What the body is already inside of does not hold it: it falls out of it.
+			// Out of what it was pushed into a little; what it is deep inside does not hold it: it falls out of it.
+			foreach (Collider o in obstacles)
+				foreach (Collider c in own)
+				{
+					Vector3 n, p;
+					float sep = Geometry.Separation(c.GetShape(), o.GetShape(), out n, out p);
+					if (sep < -Physics.Skin && sep > -0.1f) transform.position += n * -sep;
+				}
 			obstacles.RemoveAll(o => Blocker(own, o, Vector3.zero) < -Physics.Skin);
 
 			bool grounded = false;

@@ -1,0 +1,50 @@
+// The start: does Unity's part for the game. Registers the scenes, loads the main menu, then runs frames and
+// feeds input from standard input, one command a line:
+//   frames N | click TEXT | press NAME | hold NAME | release NAME | axis NAME VALUE | screen | quit
+// The game's log lines go to standard output as they come; PlayerPrefs are kept in the file named by the first
+// argument (player.prefs.txt by default) and saved at the end.
+using System;
+using System.Globalization;
+using UnityEngine;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		Engine.Reset();
+		PlayerPrefs.Load(args.Length > 0 ? args[0] : "player.prefs.txt");
+		Scenes.Register();
+		Engine.LoadScene(Scenes.first, false);
+		string line;
+		while (!Engine.quitRequested && (line = Console.ReadLine()) != null) Run(line.Trim());
+		PlayerPrefs.Save();
+		return 0;
+	}
+
+	public static void Run(string line)
+	{
+		int space = line.IndexOf(' ');
+		string command = space < 0 ? line : line.Substring(0, space);
+		string rest = space < 0 ? "" : line.Substring(space + 1).Trim();
+		switch (command)
+		{
+			case "frames": Engine.RunFrames(rest == "" ? 1 : int.Parse(rest)); break;
+			case "click": GUI.Click(rest); Engine.RunFrames(1); break;
+			case "press": Input.Press(rest); Engine.RunFrames(1); break;
+			case "hold": Input.Hold(rest); break;
+			case "release": Input.Release(rest); break;
+			case "axis":
+				int last = rest.LastIndexOf(' ');
+				Input.SetAxis(rest.Substring(0, last), float.Parse(rest.Substring(last + 1), CultureInfo.InvariantCulture));
+				break;
+			case "screen":
+				Console.WriteLine("--- screen (" + Application.loadedLevelName + ") ---");
+				foreach (string s in GUI.screen) Console.WriteLine(s);
+				Console.WriteLine("---");
+				break;
+			case "quit": Application.Quit(); break;
+			case "": break;
+			default: Console.WriteLine("unknown command: " + line); break;
+		}
+	}
+}
