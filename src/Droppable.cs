@@ -22,7 +22,7 @@ public class Droppable : MonoBehaviour {
 		}
 	}
 	
-	public void Detonate (DamageInfo damageInfo) {
+	public void Detonate () {
 		StartCoroutine(Drop());
 	}
 	

@@ -90,4 +90,30 @@ public class CharacterMotorTests
 		Engine.RunFrames(25);
 		Assert.Equal(held, t.position.y, 3);
 	}
+
+	[Fact]
+	public void LegAnimatorPlaysTheWalkStatesAndCountsEachLegsSteps()
+	{
+		CharacterMotor motor = MakeCharacter();
+		GameObject body = motor.gameObject;
+		Animation a = body.AddComponent<Animation>();
+		LegController legs = body.AddComponent<LegController>();
+		legs.legs = new LegInfo[] { new LegInfo(), new LegInfo() };
+		LegAnimator la = body.AddComponent<LegAnimator>();
+		Engine.RunFrames(1);
+		Assert.NotNull(a["LocomotionSystem"]);
+		Assert.NotNull(a["locomotion"]);
+		la.startAutomatically = true;
+		Engine.RunFrames(5);
+		Assert.True(a.IsPlaying("locomotion"));
+		Assert.Equal(0, la.legStates[0].stepNr);
+
+		// 6 units a second, a step every 0.75 units (three quarters of the height), left leg first.
+		motor.inputMoveDirection = Vector3.forward;
+		Engine.RunFrames(50);
+		float walked = body.transform.position.z;
+		Assert.Equal((int)(walked / 1.5f + 0.5f), la.legStates[0].stepNr);
+		Assert.Equal((int)(walked / 1.5f), la.legStates[1].stepNr);
+		Assert.True(la.legStates[1].stepNr >= 3);
+	}
 }

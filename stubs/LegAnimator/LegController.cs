@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class LegController : MonoBehaviour
 {
-    public LegInfo[] legs = new LegInfo[0];
+	public LegInfo[] legs = new LegInfo[0];
 
-    public string[] motionGroups = new string[] { "locomotion" };
+	public string[] motionGroups = new string[] { "locomotion" };
 }

@@ -9,5 +9,5 @@ using UnityEngine;
 [Serializable]
 public class LegInfo
 {
-    public Transform ankle;
+	public Transform ankle;
 }

@@ -8,6 +8,6 @@ using System;
 [Serializable]
 public class LegState
 {
-    [NonSerialized]
-    public int stepNr;
+	[NonSerialized]
+	public int stepNr;
 }

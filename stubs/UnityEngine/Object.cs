@@ -56,7 +56,14 @@ namespace UnityEngine
 			return null;
 		}
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static Object[] FindObjectsOfType(Type type) { return Engine.FindAll(type).ToArray(); }
+		// As in Unity, the array is of the asked type, so `as Joystick[]` works.
+		public static Object[] FindObjectsOfType(Type type)
+		{
+			List<Object> found = Engine.FindAll(type);
+			Object[] array = (Object[])Array.CreateInstance(type, found.Count);
+			found.CopyTo(array);
+			return array;
+		}
 		public static T[] FindObjectsOfType<T>() where T : Object { return Engine.FindAll(typeof(T)).ConvertAll(o => (T)o).ToArray(); }
 	}
 }

@@ -19,5 +19,7 @@ namespace UnityEngine
 
 		public static void SetGlobalColor(string propertyName, Color color) { globalColors[propertyName] = color; }
 		public static void SetGlobalFloat(string propertyName, float value) { globalFloats[propertyName] = value; }
+		public static Color GetGlobalColor(string propertyName) { Color c; return globalColors.TryGetValue(propertyName, out c) ? c : Color.clear; }
+		public static float GetGlobalFloat(string propertyName) { float f; return globalFloats.TryGetValue(propertyName, out f) ? f : 0f; }
 	}
 }
