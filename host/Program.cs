@@ -1,6 +1,7 @@
 // The start: does Unity's part for the game. Registers the scenes, loads the main menu, then runs frames and
 // feeds input from standard input, one command a line:
-//   frames N | click TEXT | press NAME | hold NAME | release NAME | axis NAME VALUE | screen | quit
+//   frames N | click TEXT | slide LABEL VALUE | press NAME | hold NAME | release NAME | axis NAME VALUE | screen | quit
+// click and slide run the frame that takes them and the next, which draws their outcome; press runs its frame.
 // The game's log lines go to standard output as they come; PlayerPrefs are kept in the file named by the first
 // argument (player.prefs.txt by default) and saved at the end.
 using System;
@@ -15,8 +16,10 @@ public static class Program
 		PlayerPrefs.Load(args.Length > 0 ? args[0] : "player.prefs.txt");
 		Scenes.Register();
 		Engine.LoadScene(Scenes.first, false);
+		Engine.RunFrames(1);
 		string line;
 		while (!Engine.quitRequested && (line = Console.ReadLine()) != null) Run(line.Trim());
+		Engine.Shutdown();
 		PlayerPrefs.Save();
 		return 0;
 	}
@@ -29,13 +32,18 @@ public static class Program
 		switch (command)
 		{
 			case "frames": Engine.RunFrames(rest == "" ? 1 : int.Parse(rest)); break;
-			case "click": GUI.Click(rest); Engine.RunFrames(1); break;
+			case "click": GUI.Click(rest); Engine.RunFrames(2); break;
 			case "press": Input.Press(rest); Engine.RunFrames(1); break;
 			case "hold": Input.Hold(rest); break;
 			case "release": Input.Release(rest); break;
 			case "axis":
 				int last = rest.LastIndexOf(' ');
 				Input.SetAxis(rest.Substring(0, last), float.Parse(rest.Substring(last + 1), CultureInfo.InvariantCulture));
+				break;
+			case "slide":
+				int at = rest.LastIndexOf(' ');
+				GUI.Slide(rest.Substring(0, at), float.Parse(rest.Substring(at + 1), CultureInfo.InvariantCulture));
+				Engine.RunFrames(2);
 				break;
 			case "screen":
 				Console.WriteLine("--- screen (" + Application.loadedLevelName + ") ---");

@@ -1,4 +1,5 @@
-// The scenes the game's code names, built as the inspector would hold them: one builder a scene.
+// The scenes the game's code names, built as the inspector would hold them: one builder a scene. The levels are
+// those the StartMenu builder gives GameStatus.levels.
 using UnityEngine;
 
 public static class Scenes
@@ -8,5 +9,10 @@ public static class Scenes
 	public static void Register()
 	{
 		Engine.RegisterScene("StartMenu", StartMenuScene.Build);
+		Engine.RegisterScene("Island_1", () => LevelScene.Build("Island_1"));
+		Engine.RegisterScene("Island_2", () => LevelScene.Build("Island_2"));
+		Engine.RegisterScene("Score", ScoreScenes.BuildScore);
+		Engine.RegisterScene("GameOver", ScoreScenes.BuildGameOver);
+		QuestsBuilder.Register();
 	}
 }

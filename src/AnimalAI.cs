@@ -391,6 +391,7 @@ public class AnimalAI : MonoBehaviour
 			// the fall later.
 			if (cm.inputJump)
 			{
+				cm.inputJump = false;
 				grounded = false;
 				animalJumping.jump = true;
 				

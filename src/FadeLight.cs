@@ -10,6 +10,8 @@ public class FadeLight : MonoBehaviour {
 	
 	float fadeSpeed;
 	
+	float delayLeft;
+	
 	float originalIntensity;
 	
 	public virtual void OnEnable () {
@@ -31,6 +33,7 @@ public class FadeLight : MonoBehaviour {
 		
 		l.enabled = true;
 		originalIntensity = l.intensity;
+		delayLeft = delay;
 
 		fadeTime = Mathf.Abs(fadeTime);
 		if (fadeTime > 0) {
@@ -46,15 +49,15 @@ public class FadeLight : MonoBehaviour {
 
 	public virtual void OnDisable () {
 		
-		// Intensity is restored so a pooled light starts bright again; the delay is not reset.
+		// Intensity is restored so a pooled light starts bright again; OnEnable restarts the delay.
 		l.intensity = originalIntensity;
 	
 	}
 
 	public virtual void Update () {
 		
-		if (delay > 0) {
-			delay -= Time.deltaTime;
+		if (delayLeft > 0) {
+			delayLeft -= Time.deltaTime;
 		}
 		else if (l.intensity > 0) {
 			l.intensity = l.intensity - fadeSpeed * Time.deltaTime;

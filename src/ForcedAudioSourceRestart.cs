@@ -24,10 +24,14 @@ public class ForcedAudioSourceRestart : MonoBehaviour
 		if(au.maxDistance < maxDistance)
 		{
 			Destroy(GetComponent(typeof(AudioSource)));
+			AudioSource old=au;
 			au=gameObject.AddComponent<AudioSource>();
+			au.clip=old.clip;
+			au.loop=old.loop;
 			au.volume=vol;
 			au.minDistance=minDistance;
 			au.maxDistance=maxDistance;
+			au.Play();
 			counter++;
 			// counter only feeds this log, to show how often the replacement happened.
 			Debug.LogWarning("Audio replaced on " + gameObject.name + " " + counter + " times");

@@ -62,7 +62,6 @@ public class FullscreenGUITexture : MonoBehaviour
             wScaled = ((float )(Screen.width));
             hScaled = Screen.width / tK;
         }
-        // Offsets use the previous inset size, not the new one.
-        gui.pixelInset = new Rect(- gui.pixelInset.width * 0.5f, - gui.pixelInset.height * 0.5f, wScaled, hScaled);
+        gui.pixelInset = new Rect(- wScaled * 0.5f, - hScaled * 0.5f, wScaled, hScaled);
     }
 }

@@ -44,7 +44,7 @@ public class GUIButton : MonoBehaviour
                 target.BroadcastMessage(message, SendMessageOptions.DontRequireReceiver);
             }
         }
-        else if (texture != null && GUI.Button(new Rect(Mathf.Clamp01(x) * Screen.width - buttonWidth * 0.5f, Mathf.Clamp01(y) * Screen.height - buttonHeight * 0.5f, buttonWidth, buttonHeight), new GUIContent (texture), guiStyle) && target != null && message != string.Empty)
+        else if (text == string.Empty && texture != null && GUI.Button(new Rect(Mathf.Clamp01(x) * Screen.width - buttonWidth * 0.5f, Mathf.Clamp01(y) * Screen.height - buttonHeight * 0.5f, buttonWidth, buttonHeight), new GUIContent (texture), guiStyle) && target != null && message != string.Empty)
         {
             target.BroadcastMessage(message, SendMessageOptions.DontRequireReceiver);
         }

@@ -17,11 +17,6 @@ public class GUIScaling : MonoBehaviour
     public virtual void Awake ()
     {
         gameStatus = (GameStatus)FindObjectOfType(typeof(GameStatus));
-        if (gameStatus == null || GameStatus.guiMult == 1.0f)
-        {
-            return;
-        }
-        gameStatus.CalculateGUIMult();
         // Empty arrays are filled with all matching children, inactive ones included.
         if (texts.Length == 0)
         {
@@ -35,6 +30,11 @@ public class GUIScaling : MonoBehaviour
         {
             joysticks = gameObject.GetComponentsInChildren<Joystick>(true);
         }
+        if (gameStatus == null || GameStatus.guiMult == 1.0f)
+        {
+            return;
+        }
+        gameStatus.CalculateGUIMult();
         ScaleGUI(GameStatus.guiMult);
     }
     

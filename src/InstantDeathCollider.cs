@@ -44,9 +44,10 @@ public class InstantDeathCollider : MonoBehaviour {
 			//If has timeDestructors attached
 			TimedObjectDestructor[] destructors = destructed.gameObject.GetComponentsInChildren<TimedObjectDestructor>();
 			foreach(TimedObjectDestructor script in destructors){
-				// Every destructor under that root gets timeOut set to 3 seconds, not just the
-				// root's own.
-				script.timeOut = 3;
+				// Every destructor under that root destroys its object 3 seconds from now, not
+				// just the root's own.
+				script.CancelInvoke("DestroyNow");
+				script.Invoke("DestroyNow", 3f);
 			}
 
 		}else if(col.transform.root == col.transform){

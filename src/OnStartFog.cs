@@ -20,6 +20,7 @@ public class OnStartFog : MonoBehaviour
         underwaterScript = (UnderwaterEffects)FindObjectOfType(typeof(UnderwaterEffects));
         RenderSettings.fog = true;
         originalFogDensity = RenderSettings.fogDensity;
+        desuredFogDensity = originalFogDensity;
         if (underwaterScript != null) {
             underwaterFogDensity = underwaterScript.uDensity;
         }

@@ -22,6 +22,7 @@ public class PauseMenuController : MonoBehaviour
 	private Vector2 scrollPosition;
 	private Vector2 scrollPosition2;
 	private HideGuiWhenPaused[] hideScripts;
+	private EnableWhenPaused[] enableScripts;
 	private bool playerOK;
 	private bool skip;
 	private bool loadLevels;
@@ -63,6 +64,7 @@ public class PauseMenuController : MonoBehaviour
 		
 		gameStatus=FindObjectOfType(typeof(GameStatus)) as GameStatus;
 		hideScripts=FindObjectsOfType(typeof(HideGuiWhenPaused)) as HideGuiWhenPaused[];
+		enableScripts=FindObjectsOfType(typeof(EnableWhenPaused)) as EnableWhenPaused[];
 		levelStateMachine=FindObjectOfType(typeof(LevelStatus)) as LevelStatus;
 		
 		if(isMainMenu){
@@ -555,7 +557,7 @@ public class PauseMenuController : MonoBehaviour
 		PlayerPrefs.SetFloat("musicVolume",GameStatus.musicVolume);
 		PlayerPrefs.SetInt("enableLights",GameStatus.enableLights ? 1 : 0);
 		PlayerPrefs.SetInt("enableEffects",GameStatus.enableEffects ? 1 : 0);
-		if(GameStatus.enableEffects){levelStateMachine.ChangeCamera(LevelStatus.currCamera);}
+		if(GameStatus.enableEffects && !isMainMenu){levelStateMachine.ChangeCamera(LevelStatus.currCamera);}
 		gameStatus.SetWaterEffects();
 		
 		// Radar settings are saved only when the menu offers them.
@@ -1171,6 +1173,7 @@ public class PauseMenuController : MonoBehaviour
 		hideGUI=hide;
 		
 		foreach(var s in hideScripts){s.DidPause(hide);}
+		foreach(var s in enableScripts){s.DidPause(hide);}
 	}
 	
 	

@@ -843,7 +843,7 @@ public class Player : MonoBehaviour {
 		}
 
 		if(playerGUI.scoreGUI != null) {
-			playerGUI.scoreGUI.text = (25252525 > 0)? "Money: "+ 25252525: string.Empty;
+			playerGUI.scoreGUI.text = (GameStatus.levelScore > 0)? "Money: "+ GameStatus.levelScore: string.Empty;
 		}
 	}
 	

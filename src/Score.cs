@@ -62,7 +62,7 @@ public class Score : MonoBehaviour
 
 				GUILayout.Label("Player Deaths: " + GameStatus.playerDeaths, gameStatus.mainMenu.textGuiStyle);
 				GUILayout.Label("Level Time: " + TimeConverter(GameStatus.levelTime), gameStatus.mainMenu.textGuiStyle);
-				GUILayout.Label("Level Score: " + 25252525, gameStatus.mainMenu.textGuiStyle);
+				GUILayout.Label("Level Score: " + GameStatus.levelScore, gameStatus.mainMenu.textGuiStyle);
 				GUILayout.Space(40);
 			}
 

@@ -151,7 +151,7 @@ public class SentryGun : MonoBehaviour
 		busy = false;
 	}
 	
-	public void GunEmpty()
+	public void GunIsEmpty()
 	{
 		// Nothing in this class clears busy after the gun runs empty; only Reloading sets it back
 		// to false.

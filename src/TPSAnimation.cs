@@ -593,7 +593,7 @@ y = Mathf.Lerp ( y, 0, Time.deltaTime * tpsCam.maxInertialSpeed * 0.25f ) ;
 		if ( Time.timeScale != 1 )
 		{
 	    // Movement is scaled up in slow motion so the character keeps its normal real-time speed.
-	    moveDirection /= Time.timeScale / tpsMovement.waterMultiplier;
+	    moveDirection /= Time.timeScale;
 		}
 		if ( GameStatus.combinedControls == false || (aim == true && busy == false) || tpsCam.startThirdPerson == false || TPSCamera.downSight == true )
 		{

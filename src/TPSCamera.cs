@@ -577,6 +577,7 @@ public class TPSCamera : MonoBehaviour
 	{
 		// Whole material arrays are swapped. replaceMat lists its slots in the order given above
 		// its field.
+		if(!hideHead || playerMesh == null) return;
 		playerMesh.sharedMaterials = !hide ? originalMat : replaceMat;
 	}
 	

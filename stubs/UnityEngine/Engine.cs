@@ -90,6 +90,9 @@ namespace UnityEngine
 
 		public static void RunFrames(int count) { for (int i = 0; i < count; i++) Frame(); }
 
+		/// <summary>The player closing: OnApplicationQuit to every active script, as Unity sends it before it quits.</summary>
+		public static void Shutdown() { foreach (MonoBehaviour mb in Behaviours(true)) Call(mb, "OnApplicationQuit"); }
+
 		/// <summary>One frame of the player loop.</summary>
 		public static void Frame()
 		{

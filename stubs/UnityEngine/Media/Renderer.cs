@@ -1,5 +1,7 @@
 // Stand-in for Unity's Renderer and MeshRenderer (UnityEngine): what would be drawn with which materials; nothing
 // is drawn. `material` gives this renderer its own copies ("(Instance)") of the shared materials, as Unity does.
+// As in Unity, the scripts on a renderer's object get OnBecameVisible / OnBecameInvisible (disabled ones too) when an
+// enabled camera starts or stops seeing it: here, when its position enters or leaves a camera's view.
 namespace UnityEngine
 {
 	public class Renderer : Component
@@ -34,6 +36,36 @@ namespace UnityEngine
 				return m_Materials[0];
 			}
 			set { sharedMaterial = value; }
+		}
+
+		bool visible;
+		static int camerasFrame = -1;
+		static readonly System.Collections.Generic.List<Camera> cameras = new System.Collections.Generic.List<Camera>();
+		static Renderer() { Engine.OnReset += () => { camerasFrame = -1; cameras.Clear(); }; }
+
+		internal override void EngineUpdate()
+		{
+			bool seen = m_Enabled && Seen();
+			if (seen == visible) return;
+			visible = seen;
+			Engine.Send(gameObject, seen ? "OnBecameVisible" : "OnBecameInvisible", null, false);
+		}
+
+		bool Seen()
+		{
+			if (camerasFrame != Time.frameCount)
+			{
+				camerasFrame = Time.frameCount;
+				cameras.Clear();
+				foreach (Object o in Engine.FindAll(typeof(Camera))) if (((Camera)o).enabled) cameras.Add((Camera)o);
+			}
+			foreach (Camera c in cameras)
+			{
+				if ((c.cullingMask & (1 << gameObject.layer)) == 0) continue;
+				Vector3 v = c.WorldToViewportPoint(transform.position);
+				if (v.z >= c.nearClipPlane && v.z <= c.farClipPlane && v.x >= 0f && v.x <= 1f && v.y >= 0f && v.y <= 1f) return true;
+			}
+			return false;
 		}
 
 		void Instance()

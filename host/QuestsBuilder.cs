@@ -1,0 +1,186 @@
+// The quests of a level, as the inspector holds them: the quest givers whose triggers start the quests (Quest), the
+// markers each quest shows (QuestsAndLevelObjects), and on Island_2 the bags the player carries for its first quest
+// and the pilot, the alternate player of its last quest. Quests write their task to the HUD's task button
+// (HudBuilder's ButtonController). Each quest is an additive scene named in GameStatus.levels[].quests[].level,
+// holding its QuestStatus and what the quest asks for. The quests lie along the shore, 20 m south of the start,
+// eastward (+x): the giver, then each quest's place.
+using UnityEngine;
+
+public static class QuestsBuilder
+{
+	public static void Register()
+	{
+		Engine.RegisterScene("Island_1_Camp", Camp);
+		Engine.RegisterScene("Island_1_Radio", () => Reach("Island_1_Radio", "The radio mast", new Vector3(32, 0, -20), 150));
+		Engine.RegisterScene("Island_2_Bridge", Bridge);
+		Engine.RegisterScene("Island_2_Airfield", Airfield);
+	}
+
+	public static void Build(string level)
+	{
+		Giver("QuestGiver", new Vector3(6, 0, -20), 0);
+		// On Island_1 the radio operator by the mast gives the second quest; on Island_2 the first one leads on to it.
+		if (level == "Island_1") Giver("RadioOperator", new Vector3(26, 0, -20), 1);
+
+		GameObject first = Marker("CampMarker", new Vector3(18, 3, -20));
+		GameObject second = Marker("MastMarker", new Vector3(32, 3, -20));
+		QuestsAndLevelObjects objects = new GameObject("QuestObjects").AddComponent<QuestsAndLevelObjects>();
+		objects.questObjects = new QuestObjects[]
+		{
+			new QuestObjects { objectsToActivate = new[] { first }, objectsToDeactivate = new[] { second } },
+			new QuestObjects { objectsToActivate = new[] { second }, objectsToDeactivate = new[] { first } },
+		};
+		objects.endlessToActivate = new GameObject[0];
+		objects.endlessToDeactivate = new[] { first, second };
+
+		if (level == "Island_2")
+		{
+			Player player = GameObject.FindWithTag("Player").GetComponentInParent<Player>();
+			Bags(player);
+			Pilot(player);
+		}
+	}
+
+	static void Giver(string name, Vector3 position, int questIndex)
+	{
+		Quest quest = Zone(name, position, new Vector3(1, 2, 3)).AddComponent<Quest>();
+		quest.questIndex = questIndex;
+		quest.requiredWeapons = new int[0];
+		quest.requiredInventory = new int[0];
+		quest.finishQuest = false;
+	}
+
+	// The pilot waits at the airfield, inactive until the last quest of Island_2 hands him the controls. He shows
+	// himself on the level's one HUD: his PlayerGUI is the player's.
+	static void Pilot(Player player)
+	{
+		Player pilot = PlayerBuilder.Build(new Vector3(60, 0, -30), 0);
+		pilot.name = "Pilot";
+		Object.DestroyImmediate(pilot.playerGUI.healthGUI.transform.parent.gameObject);
+		pilot.playerGUI = player.playerGUI;
+		pilot.gameObject.SetActive(false);
+		GameObject.Find("LevelStatus").GetComponent<LevelStatus>().alternatePlayer = pilot;
+	}
+
+	// Quest 1 of Island_1: the radio parts lie in the fishermen's camp; finding them ends the quest.
+	static void Camp()
+	{
+		GameObject root = new GameObject("Island_1_Camp");
+		Pickup parts = PickupsBuilder.Pickup(root, "RadioParts", PickupType.Item, PickupsBuilder.Slot("Radio parts", PickupType.Item, 0, 0), new Vector3(18, 0, -20), 1, "ItemFound").GetComponent<Pickup>();
+		QuestStatus quest = Status(root, "The fishermen's camp", 100);
+		quest.needToFindAllItems = true;
+		quest.itemsToFind = new[] { parts };
+	}
+
+	// A quest done by walking into its place.
+	static QuestStatus Reach(string scene, string title, Vector3 place, int reward)
+	{
+		GameObject root = new GameObject(scene);
+		QuestStatus quest = Status(root, title, reward);
+		root.transform.position = place;
+		BoxCollider zone = root.AddComponent<BoxCollider>();
+		zone.isTrigger = true;
+		zone.center = new Vector3(0, 1, 0);
+		zone.size = new Vector3(2, 2, 4);
+		return quest;
+	}
+
+	// Quest 1 of Island_2 opens with a look at the bridge from the quest's own camera. The demolition charges lie in
+	// the camp halfway; once the player has them (and carries them, slowly) the quest's goal, the bridge pillar,
+	// shows, and bringing them there ends the quest.
+	static void Bridge()
+	{
+		GameObject root = new GameObject("Island_2_Bridge");
+		Pickup charges = PickupsBuilder.Pickup(root, "DemolitionCharges", PickupType.Item, PickupsBuilder.Slot("Demolition charges", PickupType.Item, 0, 0), new Vector3(18, 0, -20), 1, "ItemFound").GetComponent<Pickup>();
+		QuestStatus quest = Status(root, "The bridge", 100);
+		quest.needToFindAllItems = true;
+		quest.itemsToFind = new[] { charges };
+		quest.useQuestGoal = true;
+		quest.questGoal = Zone("BridgePillar", new Vector3(32, 0, -20), new Vector3(2, 2, 4));
+		quest.questGoal.transform.parent = root.transform;
+		Quest goal = quest.questGoal.AddComponent<Quest>();
+		goal.activateQuest = false;
+		goal.requiredWeapons = new int[0];
+		goal.requiredInventory = new int[0];
+
+		GameObject camera = Designer.Child(root, "BridgeCamera", new Vector3(22, 8, -30));
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		quest.questIntro.introType = IntroType.IntroCamera;
+		quest.questIntro.introCamera = camera.transform;
+		quest.questIntro.introTime = 3f;
+	}
+
+	// The player's hands for the charges: the bags he carries (CarringTheBags), their inventory slot and the empty
+	// weapon slot he holds while carrying them (no gun: the unarmed stand).
+	static void Bags(Player player)
+	{
+		Weapons[] weapons = new Weapons[player.weapons.Length + 1];
+		player.weapons.CopyTo(weapons, 0);
+		weapons[weapons.Length - 1] = new Weapons { weapon = null, hasWeapon = false, weaponName = "Charges", ammoName = "", weaponTexture = Designer.Texture("chargesIcon") };
+		player.weapons = weapons;
+		TPSAnimation tps = player.GetComponent<TPSAnimation>();
+		TPSAnims[] anims = new TPSAnims[tps.tpsAnims.Length + 1];
+		tps.tpsAnims.CopyTo(anims, 0);
+		anims[anims.Length - 1] = new TPSAnims { normalGroup = "locomotion", normalAimGroup = "", normalFireGroup = "", crouchGroup = "crouchLocomotion", crouchAimGroup = "", crouchFireGroup = "", noLocomotionStand = player.GetComponent<UnarmedTPSPlayerCorrections>().noLocomotionStand };
+		tps.tpsAnims = anims;
+
+		CarringTheBags bags = player.gameObject.AddComponent<CarringTheBags>();
+		bags.bagsWeaponIndex = weapons.Length - 1;
+		bags.bagsInventoryIndex = PickupsBuilder.Slot("Demolition charges", PickupType.Item, 0, 0);
+		Transform spine = player.transform.Find("Hips/Spine");
+		bags.leftHand = Designer.Child(spine.gameObject, "LeftHand", new Vector3(-0.3f, -0.2f, 0.1f)).transform;
+		bags.rightHand = Designer.Child(spine.gameObject, "RightHand", new Vector3(0.3f, -0.2f, 0.1f)).transform;
+		bags.leftBag = Bag("LeftBag", new Vector3(-0.4f, 0, 0.3f));
+		bags.rightBag = Bag("RightBag", new Vector3(0.4f, 0, 0.3f));
+		GameObject dropped = PickupsBuilder.Pickup(null, "DemolitionCharges", PickupType.Item, bags.bagsInventoryIndex, Vector3.zero, 1, "ItemFound");
+		dropped.SetActive(false);
+		bags.bagsItemPrefab = Engine.MakePrefab(dropped);
+	}
+
+	static Transform Bag(string name, Vector3 position)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.position = position;
+		go.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.4f, 0.3f);
+		go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse")) { name = "Canvas" };
+		return go.transform;
+	}
+
+	// Quest 2 of Island_2: the pilot takes over at the airfield and walks to the plane.
+	static void Airfield()
+	{
+		QuestStatus quest = Reach("Island_2_Airfield", "The airfield", new Vector3(60, 0, -20), 200);
+		quest.alternatePlayer.useAlternatePlayer = true;
+		quest.alternatePlayer.currentWeapon = 0;
+		quest.alternatePlayer.position = Designer.Child(quest.gameObject, "PilotStart", new Vector3(0, 0, -10)).transform;
+	}
+
+	static QuestStatus Status(GameObject root, string title, int reward)
+	{
+		QuestStatus quest = root.AddComponent<QuestStatus>();
+		quest.questNameToShow = title;
+		quest.questToDestroy = root;
+		quest.questCompletionReward = reward;
+		return Designer.Serialized(quest);
+	}
+
+	static GameObject Zone(string name, Vector3 position, Vector3 size)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.position = position;
+		BoxCollider zone = go.AddComponent<BoxCollider>();
+		zone.isTrigger = true;
+		zone.center = new Vector3(0, size.y * 0.5f, 0);
+		zone.size = size;
+		return go;
+	}
+
+	static GameObject Marker(string name, Vector3 position)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.position = position;
+		go.AddComponent<Light>().type = LightType.Point;
+		return go;
+	}
+}

@@ -1,0 +1,83 @@
+using UnityEngine;
+using Xunit;
+
+// Allies and recruits in a level with the player: recruiting through the dialog, orders from the recruit bar and
+// the F-keys with the player's spoken lines, rescued citizens and the player's scripted lines.
+public class AlliesTests
+{
+	public AlliesTests()
+	{
+		Engine.Reset();
+		LevelStatus.waypoints.Clear();
+	}
+
+	static bool OnScreen(string line) { return GUI.screen.Exists(s => s.Contains(line)); }
+
+	[Fact]
+	public void RecruitForAPriceThenOrderHimAboutAndDismissHim()
+	{
+		FriendlyAI soldier = null;
+		RecruitFriend recruit = null;
+		Player player = TestLevel.Load(() =>
+		{
+			recruit = AlliesBuilder.Recruiting(Object.FindObjectOfType<Player>());
+			UniversalGun rifle = Object.FindObjectOfType<Player>().weapons[0].weapon;
+			soldier = AlliesBuilder.Soldier("Sergeant", new Vector3(0, 0, 8), 180, rifle.bullet[0], rifle.emptyHull, EnemyBuilder.DeadBody());
+		});
+		AudioSource voice = player.playerSpeech.voice;
+
+		// Not enough money: the player is told the price.
+		GameStatus.levelScore = 100;
+		Engine.RunFrames(5);
+		Assert.Equal("Recruit price is 500. Not enough money!", player.playerGUI.infoTextGUI.text);
+		Assert.Empty(recruit.recruitedFriends);
+
+		// With the money, walking up to him asks whether to recruit him.
+		GameStatus.levelScore = 800;
+		Input.SetAxis("Vertical", 1);
+		for (int i = 0; i < 300 && !OnScreen("Join my squad?"); i++) Engine.RunFrames(1);
+		Input.SetAxis("Vertical", 0);
+		Assert.True(OnScreen("Join my squad?"));
+		GUI.Click("Ok");
+		Engine.RunFrames(60);
+		Assert.Equal(300, GameStatus.levelScore);
+		Assert.Equal(new[] { soldier }, recruit.recruitedFriends);
+		Assert.True(soldier.isRecruit);
+		Assert.Equal(recruit.playerLostDistance, soldier.playerLostDistance);
+		Assert.Contains(recruit.recruitSound[0], voice.clipsPlayed);
+
+		// F1 opens the first recruit's orders: cease fire, said aloud with his number.
+		Input.Press("f1");
+		Engine.RunFrames(2);
+		Assert.True(OnScreen("Cease Fire"));
+		GUI.Click("Cease Fire");
+		Engine.RunFrames(80);
+		Assert.True(soldier.commandCease);
+		Assert.Contains(player.playerSpeech.commands.ceaseFireSound, voice.clipsPlayed);
+		Assert.Contains(player.playerSpeech.commands.numberedSound[0], voice.clipsPlayed);
+
+		// His avatar on the recruit bar: move to the point clicked on the ground.
+		GUI.Click("SergeantAvatar");
+		Engine.RunFrames(2);
+		GUI.Click("Move to ...");
+		Engine.RunFrames(30);
+		Vector3 point = new Vector3(6, 0, 12);
+		Input.SetMousePosition(Camera.main.WorldToScreenPoint(point));
+		Input.Press("mouse 0");
+		Engine.RunFrames(400);
+		Assert.True(soldier.commandMove);
+		Vector3 at = soldier.transform.position;
+		Assert.True(new Vector2(at.x - point.x, at.z - point.z).magnitude < 2);
+		Assert.Contains(player.playerSpeech.commands.thereSound, voice.clipsPlayed);
+
+		Input.Press("f1");
+		Engine.RunFrames(2);
+		GUI.Click("Dismiss");
+		Engine.RunFrames(80);
+		Assert.Empty(recruit.recruitedFriends);
+		Assert.False(soldier.isRecruit || soldier.commandMove || soldier.commandCease);
+		Assert.Equal(recruit.recruitDistance, soldier.playerLostDistance);
+		Assert.Contains(player.playerSpeech.commands.dismissSound, voice.clipsPlayed);
+		Assert.Empty(Engine.exceptions);
+	}
+}

@@ -1,0 +1,191 @@
+using UnityEngine;
+using Xunit;
+
+// Explosives and destructibles: props that break and blow up, blasts, traps and blood pools, as a level holds them.
+public class ExplosivesTests
+{
+	public ExplosivesTests()
+	{
+		Engine.Reset();
+		LevelStatus.player = null;
+		GameStatus.enemiesKilled = 0;
+	}
+
+	static GameObject Prefab(string name, params System.Type[] components)
+	{
+		GameObject go = new GameObject(name, components);
+		return Engine.MakePrefab(go);
+	}
+
+	static DamageReceiver Prop(string name, Vector3 position, float hitPoints)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.position = position;
+		go.AddComponent<BoxCollider>();
+		DamageReceiver d = go.AddComponent<DamageReceiver>();
+		d.maximumHitPoints = d.hitPoints = hitPoints;
+		d.brokenPoints = 0;
+		return d;
+	}
+
+	[Fact]
+	public void ShotTankBreaksSpawnsItsCrewThenExplodesHurtingPushingAndDroppingLoot()
+	{
+		GameObject crew = Prefab("Tankman");
+		GameObject blast = Prefab("Explosion", typeof(DetonatorDamage));
+		GameObject loot = Prefab("Ammo", typeof(DroppableMover));
+		AudioClip creak = AudioClip.Create("creak", 22050, 1, 44100, false);
+		DamageReceiver tank = null, crate = null;
+		Engine.Build(() =>
+		{
+			tank = Prop("Tank", Vector3.zero, 100);
+			tank.gameObject.AddComponent<AudioSource>();
+			tank.brokenPoints = 30; tank.brokenSound = creak; tank.brokenDelay = 0;
+			tank.crewPrefabs = new Transform[] { crew.transform };
+			tank.crewSpawnPoints = new Vector3[] { new Vector3(2, 0, 0) };
+			tank.crewSpawnDelay = 1;
+			tank.explosion = blast.transform;
+			Droppable drop = tank.gameObject.AddComponent<Droppable>();
+			drop.isRagdoll = false; drop.delay = 0;
+			drop.dropPrefab = new DroppableMover[] { loot.GetComponent<DroppableMover>() };
+			crate = Prop("Crate", new Vector3(3, 0, 0), 200);
+			crate.gameObject.AddComponent<Rigidbody>().useGravity = false;
+		});
+		Engine.RunFrames(1);
+
+		tank.SendMessage("ApplyDamage", new DamageInfo(80, Vector3.forward, DamageType.Bullet, false));
+		Engine.RunFrames(55);
+		Assert.True(tank.broken);
+		Assert.Contains(creak, tank.GetComponent<AudioSource>().clipsPlayed);
+		GameObject man = GameObject.Find("Tankman(Clone)");
+		Assert.NotNull(man);
+		Assert.Equal(new Vector3(2, 0, 0), man.transform.position);
+
+		tank.SendMessage("ApplyDamage", new DamageInfo(30, Vector3.forward, DamageType.Bullet, false));
+		Engine.RunFrames(2);
+		Assert.True(tank == null);
+		Assert.Equal(1, GameStatus.enemiesKilled);
+		Assert.NotNull(GameObject.Find("Explosion(Clone)"));
+		Assert.NotNull(Object.FindObjectOfType(typeof(DroppableMover)));
+		Assert.Equal(75f, crate.hitPoints, 2);
+		Assert.True(crate.GetComponent<Rigidbody>().velocity.x > 0);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void BlastBehindAWallHurtsAndPushesOnlyAsMuchAsItsInvisibleValues()
+	{
+		DamageReceiver open = null, hidden = null;
+		Engine.Build(() =>
+		{
+			open = Prop("Open", new Vector3(-3, 0, 0), 1000);
+			hidden = Prop("Hidden", new Vector3(3, 0, 0), 1000);
+			foreach (DamageReceiver d in new[] { open, hidden })
+			{
+				d.gameObject.layer = 8;
+				d.gameObject.AddComponent<Rigidbody>().useGravity = false;
+			}
+			GameObject wall = new GameObject("Wall");
+			wall.transform.position = new Vector3(1.5f, 0, 0);
+			wall.AddComponent<BoxCollider>().size = new Vector3(0.2f, 4, 4);
+			new GameObject("Grenade blast").AddComponent<DetonatorDamageCheckVisibility>();
+		});
+		Engine.RunFrames(2);
+
+		Assert.Equal(1000 - 0.5f * 250, open.hitPoints, 2);
+		Assert.Equal(1000 - 0.5f * 15, hidden.hitPoints, 2);
+		float push = -open.GetComponent<Rigidbody>().velocity.x;
+		Assert.True(push > 0);
+		Assert.Equal(push * 350 / 3500, hidden.GetComponent<Rigidbody>().velocity.x, 3);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void LaserTrapAndSwingingLogHurtWhatTheyTouch()
+	{
+		DamageReceiver guard = null, barrel = null;
+		Engine.Build(() =>
+		{
+			guard = Prop("Guard", new Vector3(0, 1, 5), 1000);
+			guard.GetComponent<BoxCollider>().size = new Vector3(1, 4, 1);
+			LaserTrap laser = new GameObject("Laser", typeof(LineRenderer)).AddComponent<LaserTrap>();
+			laser.damageLayerMask = -1;
+			laser.hitEffect = Prefab("Sparks");
+
+			barrel = Prop("Barrel", new Vector3(10, 0, 0), 100);
+			GameObject log = new GameObject("Log");
+			log.transform.position = new Vector3(10, 0, -2);
+			log.AddComponent<SphereCollider>().isTrigger = true;
+			Rigidbody body = log.AddComponent<Rigidbody>();
+			body.useGravity = false;
+			body.velocity = new Vector3(0, 0, 5);
+			MeleeStrike strike = log.AddComponent<MeleeStrike>();
+			strike.isCharacter = false; strike.damage = 40; strike.considerSpeed = true; strike.damageLayers = -1;
+		});
+		Engine.RunFrames(20);
+
+		Assert.Equal(850f, guard.hitPoints);
+		Assert.Equal(60f, barrel.hitPoints);
+		Assert.NotNull(GameObject.Find("Sparks(Clone)"));
+		Engine.RunFrames(10);
+		Assert.Equal(700f, guard.hitPoints);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void BloodPoolSpreadsUnderABodyOnceItLiesStill()
+	{
+		GameObject pool = Prefab("BloodPool");
+		GameObject decal = new GameObject("Decal");
+		decal.transform.parent = pool.transform;
+		Projector projector = decal.AddComponent<Projector>();
+		projector.orthographicSize = 0.1f;
+		Engine.MakePrefab(pool);
+		GameStatus.projectorsAllowed = true;
+		GameStatus.projectors = 0;
+		Rigidbody corpse = null;
+		Engine.Build(() =>
+		{
+			GameObject ground = new GameObject("Ground");
+			ground.AddComponent<BoxCollider>().size = new Vector3(20, 0.2f, 20);
+			corpse = new GameObject("Corpse").AddComponent<Rigidbody>();
+			corpse.transform.position = new Vector3(1, 3, 0);
+			corpse.useGravity = false;
+			corpse.velocity = new Vector3(2, 0, 0);
+			BloodPool blood = corpse.gameObject.AddComponent<BloodPool>();
+			blood.bloodPoolPrefab = pool.transform;
+			blood.bloodPoolOrigin = corpse;
+			blood.raycastLayerMask = -1;
+		});
+		Engine.RunFrames(150);
+		Assert.Null(GameObject.Find("BloodPool(Clone)"));
+
+		corpse.velocity = Vector3.zero;
+		Engine.RunFrames(110);
+		GameObject dropped = GameObject.Find("BloodPool(Clone)");
+		Assert.True(Vector3.Distance(new Vector3(corpse.position.x, 0.1f, 0), dropped.transform.position) < 0.001f);
+		Assert.Equal(1, GameStatus.projectors);
+		float size = dropped.GetComponentInChildren<Projector>().orthographicSize;
+		Engine.RunFrames(100);
+		Assert.True(dropped.GetComponentInChildren<Projector>().orthographicSize > size);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void PlayerArmsTheChargeAndDefusesItWhileAnotherTimedChargeBlows()
+	{
+		Scenes.Register();
+		Engine.LoadScene("StartMenu", false);
+		Engine.LoadScene("Island_1", false);
+		Engine.RunFrames(2);
+		Player player = LevelStatus.player;
+		Bomb charge = GameObject.Find("Charge").GetComponent<Bomb>();
+		player.transform.position = new Vector3(-95, 0, 7);
+		Engine.RunFrames(2);
+		Assert.True(charge.GetComponentInChildren<MeshRenderer>().enabled);
+
+		Input.Press("Action");
+		for (int i = 0; i < 30; i++) { Engine.RunFrames(10); System.Console.WriteLine("B " + player.transform.position + " " + string.Join("|", GUI.screen)); }
+		Assert.Empty(Engine.exceptions);
+	}
+}

@@ -1,0 +1,188 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// The host's game played from its main menu: the steps a player takes, shared by the level, pickup, shop and save tests.
+static class Island
+{
+	public static GameStatus game;
+
+	// A fresh run of the program (PlayerPrefs from a file, or none); story sets the game's campaign mode (no arcade).
+	public static void NewRun(string prefsFile = null, bool story = false)
+	{
+		Engine.Reset();
+		typeof(GameStatus).TypeInitializer.Invoke(null, null);
+		typeof(LevelStatus).TypeInitializer.Invoke(null, null);
+		if (prefsFile != null) PlayerPrefs.Load(prefsFile);
+		Scenes.Register();
+		Engine.LoadScene(Scenes.first, false);
+		game = (GameStatus)UnityEngine.Object.FindObjectOfType(typeof(GameStatus));
+		game.arcadeMode = !story;
+		Engine.RunFrames(2);
+	}
+
+	public static void NewGame(bool story = false)
+	{
+		NewRun(null, story);
+		Click("New Game");
+		Assert.True(Until(() => Application.loadedLevelName == "Island_1" && !GameStatus.fade));
+	}
+
+	// From the level's end (the message its exit sends) through the score screen into the next level.
+	public static void NextLevel(string next)
+	{
+		LevelStatus.player.SendMessage("LevelCompleted");
+		Assert.True(Until(() => Application.loadedLevelName == "Score" && !GameStatus.fade));
+		Engine.RunFrames(50);
+		Input.Press("space");
+		Assert.True(Until(() => Application.loadedLevelName == next && !GameStatus.fade));
+	}
+
+	public static bool Shows(string line) { return GUI.screen.Contains(line); }
+
+	public static void Click(string text) { GUI.Click(text); Engine.Frame(); }
+
+	public static bool Until(Func<bool> condition, int max = 600)
+	{
+		for (int i = 0; i < max && !condition(); i++) Engine.Frame();
+		return condition();
+	}
+
+	// Walks the player (facing north, +z) with the movement axes until he stands at x, z or the condition holds.
+	public static void WalkTo(float x, float z, Func<bool> until = null)
+	{
+		for (int i = 0; i < 3000 && (until == null || !until()); i++)
+		{
+			Vector3 d = new Vector3(x, 0, z) - LevelStatus.player.transform.position;
+			if (new Vector2(d.x, d.z).magnitude < 0.3f) break;
+			Input.SetAxis("Horizontal", Mathf.Clamp(d.x, -1, 1));
+			Input.SetAxis("Vertical", Mathf.Clamp(d.z, -1, 1));
+			Engine.Frame();
+		}
+		Input.SetAxis("Horizontal", 0);
+		Input.SetAxis("Vertical", 0);
+		Engine.RunFrames(2);
+	}
+
+	public static bool Played(string clip) { return AudioSource.allClipsPlayed.Exists(c => c.name == clip); }
+}
+
+// A level's flow: its quests, goals and exit, the score between levels, the next level's intro, and the penalty.
+public class LevelFlowTests
+{
+	[Fact]
+	public void QuestsFromTheGiversPayAndUnlockTheExitWhichRefusedBeforeAndEndsTheLevel()
+	{
+		Island.NewGame();
+		Island.WalkTo(0, -20);
+		Island.WalkTo(-12, -20);
+		Assert.True(Island.Shows("GUIText: Not all quests were completed yet"));
+
+		Island.WalkTo(6, -20);
+		Quests camp = Island.game.levels[0].quests[0], radio = Island.game.levels[0].quests[1];
+		Assert.Equal(QuestState.Activated, camp.questState);
+		Assert.NotNull(GameObject.Find("Island_1_Camp"));
+		Assert.True(Island.Until(() => Island.Shows("Label: The fishermen's camp")));
+		Assert.True(Island.Until(() => GameStatus.currLevelTask == "Quest 1"));
+		Assert.True(Island.Shows("GUITexture: TaskOn"));
+		Input.Press("ShowTask");
+		Engine.RunFrames(2);
+		Assert.True(Island.Shows("Label: Quest 1"));
+		Island.Click("Ok");
+
+		Island.WalkTo(18, -20);
+		Assert.True(Island.Shows("GUIText: Radio parts found"));
+		Assert.Equal(QuestState.Done, camp.questState);
+		Assert.Equal(100, GameStatus.levelScore);
+		Assert.True(Island.Until(() => Island.Shows("GUIText: Quest completed")));
+		Assert.True(Island.Played("QuestCompleted"));
+		Assert.Null(GameObject.Find("Island_1_Camp"));
+
+		Island.WalkTo(32, -20);
+		Assert.Equal(QuestState.Done, radio.questState);
+		Assert.Equal(250, GameStatus.levelScore);
+		Assert.True(Island.Until(() => Island.Shows("GUIText: Exit Unlocked")));
+		Assert.True(GameObject.Find("Flare").activeSelf);
+		Assert.True(Island.Played("ExitUnlocked"));
+
+		Island.WalkTo(-12, -20);
+		Assert.True(Island.Shows("GUIText: Level Completed"));
+		Assert.True(Island.Until(() => Application.loadedLevelName == "Score" && !GameStatus.fade));
+		Engine.RunFrames(2);
+		Assert.True(Island.Shows("Label: Level Score: 250"));
+		Assert.True(Island.Shows("Label: Total Score: 250"));
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void TheNextLevelOpensWithItsIntroWhichReturnSkips()
+	{
+		Island.NewGame();
+		Island.NextLevel("Island_2");
+		Assert.True(LevelStatus.introIsPlaying);
+		Assert.Equal("IntroCamera", LevelStatus.currCamera.name);
+		Engine.RunFrames(100);
+		Assert.True(LevelStatus.introIsPlaying);
+		Input.Press("return");
+		Engine.RunFrames(2);
+		Assert.False(LevelStatus.introIsPlaying);
+		Assert.Equal("TPSCamera", LevelStatus.currCamera.name);
+		Assert.Equal("Island 2", GameStatus.currentLevelName);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void EachVillagerLostCostsScoreUntilThePenaltyEndsTheGame()
+	{
+		Island.NewGame();
+		GameObject.Find("Villager1").SendMessage("ApplyDamage", new DamageInfo(200, Vector3.forward, DamageType.Bullet, false));
+		Engine.RunFrames(2);
+		Assert.Equal(-60, GameStatus.negativeScore);
+		Assert.True(Island.Shows("GUIText: Civilian hit!"));
+		GameObject.Find("Villager2").SendMessage("ApplyDamage", new DamageInfo(200, Vector3.forward, DamageType.Bullet, false));
+		Engine.RunFrames(2);
+		Assert.True(Island.Shows("GUIText: Too many civilians hit"));
+		Assert.True(Island.Until(() => Island.Shows("Label: Game Over")));
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void TheBridgeQuestShowsItsCameraTheChargesAreCarriedThereAndThePilotTakesOver()
+	{
+		Island.NewGame();
+		Island.NextLevel("Island_2");
+		Input.Press("return");
+		Island.WalkTo(0, -20);
+		Island.WalkTo(6, -20);
+		Quests bridge = Island.game.levels[1].quests[0], airfield = Island.game.levels[1].quests[1];
+		Assert.Equal(QuestState.Activated, bridge.questState);
+		Assert.Equal("BridgeCamera", LevelStatus.currCamera.name);
+		Assert.True(Island.Until(() => !LevelStatus.introIsPlaying));
+		Player player = LevelStatus.player;
+		Assert.Same(player.camTransform, LevelStatus.currCamera);
+
+		Island.WalkTo(18, -20);
+		Assert.True(Island.Shows("GUIText: Demolition charges found"));
+		Assert.Equal(QuestState.Completed, bridge.questState);
+		Assert.True(GameObject.Find("BridgePillar").activeSelf);
+		Island.WalkTo(20, -20);
+		Assert.Equal(player.weapons.Length - 1, player.currentWeapon);
+		Assert.Equal("LeftHand", GameObject.Find("LeftBag").transform.parent.name);
+		Assert.Equal(1.5f, player.cm.movement.maxForwardSpeed);
+
+		Island.WalkTo(32, -20, () => bridge.questState == QuestState.Done);
+		Assert.Equal(QuestState.Activated, airfield.questState);
+		Player pilot = LevelStatus.player;
+		Assert.Equal("Pilot", pilot.name);
+		Assert.False(player.gameObject.activeSelf);
+		Assert.Equal(new Vector3(60, 0, -30), pilot.transform.position);
+		Assert.Same(pilot.camTransform, LevelStatus.currCamera);
+
+		Island.WalkTo(60, -20, () => airfield.questState == QuestState.Done);
+		Assert.Same(player, LevelStatus.player);
+		Assert.True(player.gameObject.activeSelf && !pilot.gameObject.activeSelf);
+		Assert.True(LevelStatus.questsCompleted);
+		Assert.Empty(Engine.exceptions);
+	}
+}

@@ -1,0 +1,325 @@
+using UnityEngine;
+using Xunit;
+
+// The world of a level: day and night, its sounds and music, water and fog, footprints, base raids.
+public class WorldTests
+{
+	public WorldTests()
+	{
+		Engine.Reset();
+		LevelStatus.player = null;
+		GameStatus.enableLights = true;
+	}
+
+	// A level as the host builds it, entered from the main menu (which holds GameStatus): the ground, LevelStatus
+	// and the pause menu, the player, the world; and what a test adds.
+	static Player Level(System.Action more = null)
+	{
+		Scenes.Register();
+		Engine.LoadScene("StartMenu", false);
+		Player player = null;
+		Engine.RegisterScene("Island_1", () =>
+		{
+			LevelScene.Ground("Island_1");
+			LevelScene.Level("Island_1");
+			player = PlayerBuilder.Build(Vector3.zero, 0);
+			WorldBuilder.Build();
+			if (more != null) more();
+		});
+		Engine.LoadScene("Island_1", false);
+		return player;
+	}
+
+	[Fact]
+	public void SkyMovesTimeOnTurnsDayToNightAndLightsTheLamps()
+	{
+		Level();
+		MobileSkySystem sky = LevelStatus.skySystem;
+		Light sun = sky.sunDirectLight.GetComponent<Light>(), moon = sky.moonDirectLight.GetComponent<Light>();
+		Light lamp = sky.nightLightsRoot.GetComponentInChildren<Light>(true);
+		sky.SetTime(0.5f);
+		Engine.RunFrames(2);
+		Assert.Equal("12:00", sky.GetTime(-1, false));
+		Assert.True(sun.enabled && !moon.enabled && !sky.nightLightsRoot.activeSelf);
+		Color noon = RenderSettings.ambientLight;
+
+		sky.SetTime(0.9f);
+		Engine.RunFrames(50);
+		Assert.Equal(0.9f + 1f / 1800, sky.time, 4);
+		Assert.Equal("21:36", sky.GetTime(-1, false));
+		Assert.True(!sun.enabled && moon.enabled && sky.nightLightsRoot.activeSelf && lamp.enabled);
+		Assert.True(RenderSettings.ambientLight.grayscale < noon.grayscale / 2);
+		Assert.Equal(RenderSettings.fogColor, sky.currentFogColor);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	static AudioClip[] Clips(params string[] names)
+	{
+		return System.Array.ConvertAll(names, n => Designer.Clip(n, 1f));
+	}
+
+	[Fact]
+	public void SoundEffectsPlayByTimeDistanceAndHitsAndFollowSlowMotion()
+	{
+		AudioSource gulls = null, thunder = null, shot = null, crate = null, bottle = null, radio = null;
+		Level(() =>
+		{
+			GameObject go = new GameObject("Thunder");
+			go.transform.position = new Vector3(0, 50, 150);
+			DistanceRandomSound distance = go.AddComponent<DistanceRandomSound>();
+			distance.nearSounds = Clips("ThunderNear");
+			distance.farSounds = Clips("ThunderFar");
+			distance.playAudio = true;
+			thunder = go.GetComponent<AudioSource>();
+			RandomSound random = new GameObject("Shot").AddComponent<RandomSound>();
+			random.sounds = Clips("Shot1", "Shot2");
+			random.playAudio = true;
+			shot = random.GetComponent<AudioSource>();
+			OnCollisionSound hit = new GameObject("Crate").AddComponent<OnCollisionSound>();
+			hit.transform.position = new Vector3(3, 4, 0);
+			hit.gameObject.AddComponent<BoxCollider>();
+			hit.weakHitSound = Clips("CrateWeak");
+			hit.hitSound = Clips("CrateHit");
+			hit.moveSound = new AudioClip[0];
+			crate = hit.GetComponent<AudioSource>();
+			OnTriggerSound splash = new GameObject("Bottle").AddComponent<OnTriggerSound>();
+			splash.transform.position = new Vector3(-3, 4, 0);
+			splash.gameObject.AddComponent<SphereCollider>().isTrigger = true;
+			splash.weakHitSound = new AudioClip[0];
+			splash.hitSound = Clips("BottleHit");
+			splash.moveSound = new AudioClip[0];
+			bottle = splash.GetComponent<AudioSource>();
+			radio = new GameObject("Radio").AddComponent<AudioSource>();
+			radio.clip = Designer.Clip("RadioSong", 120f);
+			radio.loop = true;
+			radio.gameObject.AddComponent<RestorePitchOnActivation>();
+			radio.gameObject.AddComponent<ForcedAudioSourceRestart>();
+		});
+		gulls = GameObject.Find("Gulls").GetComponent<AudioSource>();
+		Engine.RunFrames(60);
+		Assert.Equal("ThunderFar", thunder.clipsPlayed[0].name);
+		Assert.StartsWith("Gull", gulls.clipsPlayed[0].name);
+		Assert.StartsWith("Shot", shot.clipsPlayed[0].name);
+		Assert.InRange(shot.pitch, 0.9f, 1.1f);
+		Assert.Equal("CrateHit", crate.clipsPlayed[0].name);
+		Assert.Equal("BottleHit", bottle.clipsPlayed[0].name);
+		radio.maxDistance = 20f;
+		Engine.RunFrames(1);
+		radio = radio.GetComponent<AudioSource>();
+		Assert.True(radio.isPlaying && radio.loop && radio.maxDistance == 500f && radio.clip.name == "RadioSong");
+
+		thunder.transform.position = new Vector3(0, 20, 20);
+		Input.Press("[-]");
+		Engine.RunFrames(400);
+		Assert.Equal("ThunderNear", thunder.clip.name);
+		Assert.Equal(0.5f, Time.timeScale, 2);
+		Assert.Equal(0.5f, radio.pitch, 2);
+		radio.gameObject.SetActive(false);
+		radio.gameObject.SetActive(true);
+		Assert.Equal(1f, radio.pitch);
+		Input.Press("[+]");
+		Engine.RunFrames(400);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(1f, shot.pitch);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	// An enemy soldier: its damage script on the root, the Enemy-tagged head the player sees.
+	static Transform Enemy(Vector3 position)
+	{
+		GameObject root = new GameObject("Raider");
+		root.transform.position = position;
+		root.AddComponent<AudioSource>();
+		root.AddComponent<CharacterController>();
+		root.AddComponent<CharacterDamage>().dieSound = new AudioClip[0];
+		GameObject head = Designer.Child(root, "RaiderHead", new Vector3(0, 1.6f, 0));
+		head.tag = "Enemy";
+		head.AddComponent<SphereCollider>().radius = 0.3f;
+		return root.transform;
+	}
+
+	[Fact]
+	public void BedsFollowTheHourAndMusicTurnsToFightWhileAnEnemyIsSeenAndPausesWithTheGame()
+	{
+		Transform enemy = null;
+		Level(() => enemy = Enemy(new Vector3(0, 0, 300)));
+		DayNightSounds beds = LevelStatus.skySystem.soundsScript;
+		BackgroundMusic music = Object.FindObjectOfType<BackgroundMusic>();
+		Engine.RunFrames(100);
+		Assert.True(beds.daySoundsSource.isPlaying && beds.daySoundsSource.volume > 0.9f && beds.nightSoundsSource.volume == 0);
+		Assert.Equal("ExploreTheme", music.backMusicSource.clipsPlayed[0].name);
+		Assert.True(music.backMusicSource.isPlaying && music.fightMusicSource.volume == 0);
+
+		enemy.position = new Vector3(0, 0, 15);
+		Engine.RunFrames(250);
+		Assert.True(LevelStatus.fight && music.fightMusicSource.isPlaying && music.backMusicSource.volume < 0.1f);
+		Assert.Equal("FightTheme", music.fightMusicSource.clip.name);
+		Input.Press("escape");
+		Engine.RunFrames(2);
+		Assert.False(music.fightMusicSource.isPlaying);
+		GUI.Click("Continue");
+		enemy.SendMessage("ApplyDamage", new DamageInfo(500, Vector3.zero, DamageType.Bullet, false));
+		Engine.RunFrames(300);
+		Assert.False(LevelStatus.fight);
+		Assert.True(music.backMusicSource.volume > 0.4f && music.fightMusicSource.volume < 0.1f);
+
+		LevelStatus.skySystem.SetTime(0.9f);
+		Engine.RunFrames(2);
+		Assert.True(beds.nightSoundsSource.volume > 0.9f && beds.daySoundsSource.volume < 0.01f);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void FloodGateRaisesTheWaterOverThePlayerAndTheCameraGoesUnder()
+	{
+		TriggeredSound alarm = null;
+		Player player = Level(() =>
+		{
+			GameObject gate = new GameObject("FloodGate");
+			gate.transform.position = new Vector3(0, 1, 4);
+			gate.AddComponent<BoxCollider>().isTrigger = true;
+			gate.AddComponent<ChangeWaterLevel>().newWaterLevel = 5f;
+			alarm = gate.AddComponent<TriggeredSound>();
+			alarm.sound = Designer.Clip("FloodAlarm", 4f);
+		});
+		UnderwaterEffects water = LevelStatus.underwaterScript;
+		WaterInteractions wet = player.GetComponentInChildren<WaterInteractions>();
+		DayNightSounds beds = LevelStatus.skySystem.soundsScript;
+		Engine.RunFrames(10);
+		Assert.True(!water.belowWater && water.waterSurface.enabled && !water.underwaterSurface.enabled && water.aAudioObject.activeSelf);
+		Assert.True(!wet.inWater && beds.daySoundsSource.isPlaying && beds.otherSounds.activeSelf);
+		Assert.Equal(0.01f, RenderSettings.fogDensity);
+		Engine.RunFrames(865);
+		Assert.Equal(0.12f, RenderSettings.fogDensity, 2);
+
+		Input.SetAxis("Vertical", 1);
+		Engine.RunFrames(100);
+		Input.SetAxis("Vertical", 0);
+		Engine.RunFrames(5);
+		Assert.Equal(5f, water.waterLevel);
+		Assert.Equal("FloodAlarm", alarm.GetComponent<AudioSource>().clipsPlayed[0].name);
+		Assert.True(wet.inWater && wet.underWater && player.underWater);
+		Assert.Equal(5f - player.transform.position.y, wet.waterDepth, 3);
+		Assert.True(water.belowWater && !water.waterSurface.enabled && water.underwaterSurface.enabled && !water.aAudioObject.activeSelf);
+		Assert.True(RenderSettings.fogDensity == water.uDensity && RenderSettings.fogMode == FogMode.ExponentialSquared);
+		Assert.True(!beds.daySoundsSource.isPlaying && !beds.otherSounds.activeSelf);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void MuzzleFlashLightFadesAfterItsDelayEachTimeThePoolHandsItOut()
+	{
+		GameObject flash = new GameObject("MuzzleFlash");
+		flash.AddComponent<Light>().intensity = 2f;
+		flash.AddComponent<FadeLight>();
+		flash.SetActive(false);
+		Engine.MakePrefab(flash);
+		Engine.Build(() => new GameObject("Spawner").AddComponent<Spawner>().caches = new ObjectCache[] { new ObjectCache { prefab = flash, cacheSize = 1 } });
+		for (int shot = 0; shot < 2; shot++)
+		{
+			Light light = Spawner.Spawn(flash, Vector3.up, Quaternion.identity).GetComponent<Light>();
+			Engine.RunFrames(14);
+			Assert.True(light.enabled && light.intensity == 2f);
+			Engine.RunFrames(30);
+			Assert.False(light.enabled);
+			Spawner.Destroy(light.gameObject);
+		}
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void FootstepsSoundByTheGroundAndLeaveWetPrintsAfterThePuddle()
+	{
+		Player player = Level(() =>
+		{
+			GameObject deck = new GameObject("Boardwalk");
+			deck.tag = "Wood";
+			deck.transform.position = new Vector3(0, -0.04f, 4);
+			deck.AddComponent<BoxCollider>().size = new Vector3(3, 0.1f, 4);
+			WorldBuilder.Puddle(new Vector3(0, 0, 9));
+		});
+		AudioSource steps = player.GetComponent<FootPrints>().footAudioSource;
+		Input.SetAxis("Vertical", 1);
+		Engine.RunFrames(60);
+		Assert.Equal(6, steps.clipsPlayed.FindAll(c => c.name == "StepWood").Count);
+		Engine.RunFrames(100);
+		Assert.StartsWith("StepDirt", steps.clipsPlayed[steps.clipsPlayed.Count - 1].name);
+		Transform[] prints = System.Array.FindAll(Object.FindObjectsOfType<Transform>(), t => t.name.StartsWith("WetPrint"));
+		Assert.Equal(12, prints.Length);
+		Assert.Equal(6, System.Array.FindAll(prints, t => t.name.StartsWith("WetPrintLeft") && t.position.x < 0 && t.position.z > 10).Length);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void RaidersComeToTheCampAtTheirHourWhileThePlayerIsNear()
+	{
+		BaseSeige camp = null;
+		Player player = Level(() => camp = WorldBuilder.Base(new Vector3(0, 0, 60)));
+		Engine.RunFrames(50);
+		Assert.True(!camp.@object.activeSelf && LevelStatus.skySystem.time < camp.time);
+		Engine.RunFrames(950);
+		Assert.True(camp.@object.activeSelf && LevelStatus.aiZone == 2);
+		Assert.Single(camp.randomObjects, raiders => raiders.activeSelf);
+
+		Input.SetAxis("Vertical", -1);
+		Engine.RunFrames(200);
+		Assert.True(Vector3.Distance(player.transform.position, camp.transform.position) > camp.activeDistance);
+		Assert.Equal(1, LevelStatus.aiZone);
+		camp.SendMessage("StopAttack");
+		Assert.True(!camp.@object.activeSelf && !camp.randomObjects[0].activeSelf && !camp.randomObjects[1].activeSelf);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	static void WalkTo(float x, float z)
+	{
+		for (int i = 0; i < 1500; i++)
+		{
+			Vector3 d = new Vector3(x, 0, z) - LevelStatus.player.transform.position;
+			if (new Vector2(d.x, d.z).magnitude < 0.3f) break;
+			Input.SetAxis("Horizontal", Mathf.Clamp(d.x, -1, 1));
+			Input.SetAxis("Vertical", Mathf.Clamp(d.z, -1, 1));
+			Engine.Frame();
+		}
+		Input.SetAxis("Vertical", 0);
+		Input.SetAxis("Horizontal", 0);
+	}
+
+	[Fact]
+	public void TideFloodsTheShoreWhileTheRadioQuestRunsAndEbbsWhenItIsDone()
+	{
+		WaterLevel tide = null;
+		Player player = Level(() =>
+		{
+			HudBuilder.Build();
+			QuestsBuilder.Build("Island_1");
+			Transform water = GameObject.Find("Water").transform;
+			tide = water.gameObject.AddComponent<WaterLevel>();
+			tide.questIndex = 1;
+			tide.waterSurfNormal = water.Find("WaterSurface");
+			tide.underwaterSurf = water.Find("UnderwaterSurface");
+			tide.waterSurfToMove = Designer.Child(water.gameObject, "TideSurface", Vector3.zero).transform;
+			tide.waterSurfToMove.gameObject.SetActive(false);
+			tide.startWaterLevel = -2f;
+			tide.maxWaterLevel = 1f;
+			tide.speedWaterLevel = 0f;
+			tide.upTime = tide.speedTime = tide.downTime = 0.5f;
+		});
+		WaterInteractions wet = player.GetComponentInChildren<WaterInteractions>();
+		var sw = System.Diagnostics.Stopwatch.StartNew();
+		WalkTo(0, -20);
+		System.Console.WriteLine("DBG w1 " + sw.ElapsedMilliseconds + " " + Time.frameCount);
+		WalkTo(26, -20);
+		System.Console.WriteLine("DBG w2 " + sw.ElapsedMilliseconds + " " + Time.frameCount);
+		Engine.RunFrames(150);
+		System.Console.WriteLine("DBG w3 " + sw.ElapsedMilliseconds + " " + Time.frameCount);
+		Assert.True(LevelStatus.underwaterScript.waterLevel > 0.9f && tide.underwaterSurf.position.y > 0.9f);
+		Assert.True(wet.inWater && !wet.underWater && wet.waterDepth > 0.9f);
+		Assert.True(tide.waterSurfToMove.gameObject.activeSelf && !tide.waterSurfNormal.gameObject.activeSelf);
+		WalkTo(32, -20);
+		Engine.RunFrames(150);
+		Assert.Equal(QuestState.Done, LevelStatus.gameStatus.levels[0].quests[1].questState);
+		Assert.True(LevelStatus.underwaterScript.waterLevel < -1.98f && !wet.inWater);
+		Assert.True(!tide.waterSurfToMove.gameObject.activeSelf && tide.waterSurfNormal.gameObject.activeSelf);
+		Assert.Empty(Engine.exceptions);
+	}
+}
