@@ -126,6 +126,8 @@ public static class AlliesBuilder
 		controller.radius = 0.35f;
 		controller.center = new Vector3(0, 0.9f, 0);
 		body.AddComponent<CharacterMotor>();
+		// The agent the portals turn off while they teleport a recruit (RecruitFriend.TeleportFriend).
+		body.AddComponent<NavMeshAgent>();
 		body.AddComponent<AudioSource>().playOnAwake = false;
 		Transform hips = Designer.Child(body, "Hips", new Vector3(0, 0.95f, 0)).transform;
 		Transform spine = Designer.Child(hips.gameObject, "Spine", new Vector3(0, 0.15f, 0)).transform;

@@ -1,7 +1,7 @@
 // Animals as the level's prefabs hold them: a four-legged body (CharacterController, CharacterMotor, its voice,
 // Animation with the leg animator's "locomotion" group, idle and leap clips, CharacterDamage) driven by AnimalAI,
 // its eyes tagged for its side (Friend: the player's dog follows him; Enemy: a wolf hunts him) and a jaw that bites
-// (MeleeStrike) while the animal attacks. The level holds a dog west of the start and wolves further out.
+// (MeleeStrike) while the animal attacks. The level holds a dog south-west of the start and wolves further out.
 using UnityEngine;
 
 public static class AnimalsBuilder
@@ -11,7 +11,7 @@ public static class AnimalsBuilder
 
 	public static void Build()
 	{
-		Dog(new Vector3(-25, 0, 22));
+		Dog(new Vector3(-50, 0, -50));
 		Wolf(new Vector3(-60, 0, 70));
 		Wolf(new Vector3(-64, 0, 74));
 	}

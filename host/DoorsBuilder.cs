@@ -1,14 +1,36 @@
 // The doors and keys of a level, west of the start, as the inspector would hold them: the bunker door that swings
-// open for whoever walks up to it, the armory door whose lock wants the blue access card and the store door whose
-// lock wants the crowbar (an inventory item), the card and the crowbar, a trigger that tells of the card, a jump
-// pad, and a ladder up a wall to a roof. Doors face +z: one walks through them northward.
+// open for whoever walks up to it, with a radio before it that crackles as one first walks past; the armory door
+// whose lock wants the blue access card and the store door whose lock wants the crowbar (an inventory item), the
+// card and the crowbar; a trigger that tells of the card; a jump pad; a ladder up a wall to a roof; and a cave
+// whose mouth and way out are portals. Past the bunker door the bunker's inside streams in (an additive scene).
+// Doors face +z: one walks through them northward.
 using UnityEngine;
 
 public static class DoorsBuilder
 {
+	// The bunker's inside is a part of the level streamed in as one walks through its door.
+	public static void Register()
+	{
+		Engine.RegisterScene("Island_1_Bunker", () => Interior("BunkerInside", new Vector3(-40, 0, 16), "The bunker"));
+	}
+
+	// A streamed level part: its root names the part and is what the next part to stream in removes.
+	public static GameObject Interior(string name, Vector3 position, string title)
+	{
+		GameObject root = new GameObject(name);
+		root.transform.position = position;
+		EnemyBuilder.Block(name + "Floor", position + new Vector3(0, -0.05f, 3), new Vector3(8, 0.1f, 6), "Concrete").transform.parent = root.transform;
+		AdditionalLevelStatus status = root.AddComponent<AdditionalLevelStatus>();
+		status.levelNameToShow = title;
+		status.levelToDestroy = root;
+		return root;
+	}
+
 	public static void Build()
 	{
 		Door("BunkerDoor", new Vector3(-40, 0, 8), true);
+		Radio("BunkerRadio", new Vector3(-40, 0, 3));
+		Zone("BunkerEntrance", new Vector3(-40, 0, 13), new Vector3(3.5f, 2.4f, 1)).AddComponent<AdditionalLevel>().levelToLoad = "Island_1_Bunker";
 		Doors armory = Door("ArmoryDoor", new Vector3(-50, 0, 8), false);
 		Lock(armory, KeyType.FirstKey);
 		PickupsBuilder.Pickup(null, "BlueCard", PickupType.FirstKey, PickupsBuilder.Slot("Blue access card", PickupType.FirstKey, 0, 0), new Vector3(-45, 0, -6), 1, "CardPickup");
@@ -19,6 +41,43 @@ public static class DoorsBuilder
 		Note("ArmoryNote", new Vector3(-50, 0, 4), "The armory needs the blue access card");
 		JumpPad("JumpPad", new Vector3(-60, 0, 0), 6);
 		Ladder("Ladder", new Vector3(-70, 0, 8), 4);
+		Cave(new Vector3(-85, 0, -8), new Vector3(-85, 0, -60));
+	}
+
+	// The cave: its mouth takes one inside (dark, indoors, the AI's second zone, its patrol paths woken up), its way
+	// out (4 m ahead of where one arrives) brings one back north of the mouth, putting the paths to sleep again.
+	public static void Cave(Vector3 mouth, Vector3 inside)
+	{
+		GameObject cave = new GameObject("Cave");
+		cave.transform.position = inside;
+		GameObject paths = Designer.Child(cave, "CavePaths", Vector3.zero);
+		for (int i = 0; i < 2; i++)
+			Designer.Child(paths, "CaveWaypoint" + i, new Vector3(i * 6 - 3, 0, 8)).AddComponent<AutoWayPoint>().groupName = "Cave";
+		paths.SetActive(false);
+		Transform arrival = Designer.Child(cave, "CaveArrival", Vector3.zero).transform;
+		Transform back = new GameObject("CaveOutside").transform;
+		back.position = mouth + new Vector3(0, 0, 4);
+
+		Portal into = Portal("CaveMouth", mouth, arrival);
+		into.caves = into.inHouse = true;
+		into.aiZone = 2;
+		into.pathsToActivate = new string[] { "Cave/CavePaths" };
+		Portal outOf = Portal("CaveExit", inside + new Vector3(0, 0, 4), back);
+		outOf.pathsToDeactivate = new string[] { "Cave/CavePaths" };
+	}
+
+	public static Portal Portal(string name, Vector3 position, Transform destination)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.position = position;
+		BoxCollider zone = go.AddComponent<BoxCollider>();
+		zone.isTrigger = true;
+		zone.center = new Vector3(0, 1.2f, 0);
+		zone.size = new Vector3(3, 2.4f, 1);
+		Portal portal = go.AddComponent<Portal>();
+		portal.teleportPos = new Transform[] { destination };
+		portal.teleportSound = Designer.Clip("Whoosh", 1f);
+		return Designer.Serialized(portal);
 	}
 
 	// Two leaves hinged at mid-height on the sides of a 3.5 m doorway; Doors swings them up and apart about the
@@ -71,6 +130,17 @@ public static class DoorsBuilder
 		return lockScript;
 	}
 
+	public static GameObject Zone(string name, Vector3 position, Vector3 size)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.position = position;
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.center = new Vector3(0, size.y * 0.5f, 0);
+		box.size = size;
+		return go;
+	}
+
 	// A Trigger that shows a line when the player walks into it, once.
 	public static Trigger Note(string name, Vector3 position, string text)
 	{
@@ -86,6 +156,21 @@ public static class DoorsBuilder
 		trigger.infoText = text;
 		trigger.oneTimeUse = true;
 		return trigger;
+	}
+
+	// A radio that crackles once as the player first walks past it.
+	public static TriggeredSound Radio(string name, Vector3 position)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.position = position;
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.center = new Vector3(0, 1, 0);
+		box.size = new Vector3(3, 2, 1);
+		go.AddComponent<AudioSource>().playOnAwake = false;
+		TriggeredSound sound = go.AddComponent<TriggeredSound>();
+		sound.sound = Designer.Clip("RadioChatter", 3f);
+		return sound;
 	}
 
 	public static Jumppad JumpPad(string name, Vector3 position, float height)

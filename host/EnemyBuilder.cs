@@ -8,28 +8,29 @@ using UnityEngine;
 public static class EnemyBuilder
 {
 	// The compound north of the start: a wall hiding it from the start, two soldiers patrolling behind it, the level's
-	// pools of bullets and hulls (the player's rifle's, which the soldiers fire too), a lookout rock east of the start
-	// to fall from and a checkpoint east of the wall.
+	// pools of bullets and hulls (the player's rifle's, which the soldiers fire too), a 5 m lookout rock and a 10 m
+	// watchtower east of the start to fall from, and a checkpoint east of the wall.
 	public static void Build()
 	{
 		UniversalGun rifle = Object.FindObjectOfType<Player>().weapons[0].weapon;
 		GameObject bullet = rifle.bullet[0];
 		WeaponsBuilder.Pools(bullet, rifle.emptyHull.gameObject);
-		Block("CompoundWall", new Vector3(0, 2, 25), new Vector3(20, 4, 1), "Concrete");
+		Block("CompoundWall", new Vector3(0, 2, 25), new Vector3(40, 4, 1), "Concrete");
 		Block("LookoutRock", new Vector3(25, 2.5f, -10), new Vector3(6, 5, 6), "Dirt");
+		Block("WatchTower", new Vector3(35, 5, -10), new Vector3(4, 10, 4), "Wood");
 		GameObject checkpoint = new GameObject("Checkpoint");
-		checkpoint.transform.position = new Vector3(15, 0, 5);
+		checkpoint.transform.position = new Vector3(25, 0, 5);
 		BoxCollider zone = checkpoint.AddComponent<BoxCollider>();
 		zone.isTrigger = true;
 		zone.center = new Vector3(0, 1.5f, 0);
 		zone.size = new Vector3(4, 3, 4);
 		checkpoint.AddComponent<Respawn>().respawnSound = Designer.Clip("Respawn", 1f);
 
-		Waypoints("Compound", 3, new Vector3(-8, 0, 35), new Vector3(8, 0, 35), new Vector3(0, 0, 42));
+		Waypoints("Compound", 3, new Vector3(2, 0, 35), new Vector3(18, 0, 35), new Vector3(10, 0, 42));
 		Transform dead = DeadBody();
-		Soldier("Soldier1", new Vector3(-6, 0, 36), 180, "Compound", bullet, rifle.emptyHull, dead);
+		Soldier("Soldier1", new Vector3(4, 0, 36), 180, "Compound", bullet, rifle.emptyHull, dead);
 		// The second one has no heart for it: he runs whenever he sees the player.
-		Soldier("Soldier2", new Vector3(6, 0, 36), 180, "Compound", bullet, rifle.emptyHull, dead).fleeProbability = 1;
+		Soldier("Soldier2", new Vector3(16, 0, 36), 180, "Compound", bullet, rifle.emptyHull, dead).fleeProbability = 1;
 	}
 
 	public static GameObject Block(string name, Vector3 center, Vector3 size, string surface)
@@ -110,8 +111,8 @@ public static class EnemyBuilder
 		EnemyAI ai = body.AddComponent<EnemyAI>();
 		ai.lookFrom = head;
 		ai.waypointsGroupName = group;
-		ai.attackRange = 40;
-		ai.shootRange = 30;
+		ai.attackRange = 30;
+		ai.shootRange = 25;
 		ai.fleeProbability = 0;
 		ai.searchTimeMin = 5;
 		ai.searchTimeMax = 8;

@@ -1,8 +1,8 @@
 // A level's on-screen controls and radar, as the inspector would hold them: the touch controls (the movement stick,
-// also double-tapped to jump, the camera touch pad, the buttons the ButtonController shows and forwards, a swipe strip), the pause
-// and resume buttons, the frame-rate counter (key 0), a full-screen vignette picked by the screen's shape, all under
-// one GUIScaling root; and the radar (top right: its orthographic camera with the player's marker, the target arrow,
-// the map for each floor). Call it after the player is built.
+// also double-tapped to jump, the camera touch pad, the buttons the ButtonController shows and forwards, a swipe
+// strip), the pause and resume buttons, the frame-rate counter (key 0), a full-screen vignette picked by the screen's
+// shape, all under one GUIScaling root; and the radar (top right: its orthographic camera with the player's marker,
+// the target arrow, the map for each floor; the player's NavMeshAgent plans its route). Call it after the player.
 using UnityEngine;
 
 public static class HudBuilder
@@ -56,7 +56,8 @@ public static class HudBuilder
 
 		// For the mouse: a pause button while playing, and a resume button that runs only while paused.
 		GUIButton pause = root.AddComponent<GUIButton>();
-		pause.text = "Pause"; pause.x = 0.95f; pause.y = 0.05f; pause.target = menu; pause.message = "PauseGame";
+		pause.text = "Pause"; pause.texture = Designer.Texture("PauseIcon"); pause.x = 0.95f; pause.y = 0.05f;
+		pause.target = menu; pause.message = "PauseGame";
 		GUIButton resume = Designer.Child(root, "Resume", Vector3.zero).AddComponent<GUIButton>();
 		resume.text = "Resume"; resume.y = 0.85f; resume.buttonWidth = 200; resume.showWhenPaused = true;
 		resume.target = menu; resume.message = "UnPauseGame"; resume.enabled = false;

@@ -1,8 +1,8 @@
 // A level's goals and its ends, as the inspector holds them: LevelStatus wants the level's quests done, then
-// unlocks the exit (its sound, "Exit Unlocked", the flare over the boat lights up); the boat on the shore, 20 m
-// south and 12 m west of the start, is the exit (LevelCompleted: until then it refuses with the unmet goal's text).
-// The villagers down the shore count against the player: each one lost costs 60, past 100 the game is over.
-// Island_2 opens with a flight over the island (the intro camera), which Return or Action skips.
+// unlocks the exit (its sound, "Exit Unlocked", the boat's mooring chain falls, the flare over it lights up); the
+// boat on the shore, 20 m south and 12 m west of the start, is the exit (LevelCompleted: until then it refuses with
+// the unmet goal's text). The villagers on the beach count against the player: each one lost costs 60, past 100
+// the game is over. Island_2 opens with a flight over the island (the intro camera), which Return or Action skips.
 using UnityEngine;
 
 public static class LevelGoalsBuilder
@@ -22,11 +22,16 @@ public static class LevelGoalsBuilder
 		zone.center = new Vector3(0, 1, 0);
 		zone.size = new Vector3(2, 2, 4);
 		boat.AddComponent<LevelCompleted>().sound = Designer.Clip("BoatEngine", 2f);
+		status.exitGateway = Designer.Child(boat, "MooringChain", new Vector3(1, 0.5f, 0));
+		status.exitGateway.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse")) { name = "RustyChain" };
+		AudioSource creak = status.exitGateway.AddComponent<AudioSource>();
+		creak.clip = Designer.Clip("ChainCreak", 3f);
+		creak.loop = true;
 		status.levelGoal = Designer.Child(boat, "Flare", new Vector3(0, 4, 0));
 		status.levelGoal.AddComponent<Light>().type = LightType.Point;
 
-		Villager("Villager1", new Vector3(-20, 0, -30));
-		Villager("Villager2", new Vector3(-22, 0, -30));
+		Villager("Villager1", new Vector3(0, 0, -40));
+		Villager("Villager2", new Vector3(2, 0, -40));
 
 		if (level == "Island_2")
 		{

@@ -16,6 +16,7 @@ public static class LevelScene
 		HudBuilder.Build();
 		DoorsBuilder.Build();
 		ExplosivesBuilder.Build();
+		SleepBuilder.Build();
 		PickupsBuilder.Build(level);
 		QuestsBuilder.Build(level);
 		LevelGoalsBuilder.Build(level);
@@ -24,6 +25,8 @@ public static class LevelScene
 		AnimalsBuilder.Build();
 		VehiclesBuilder.Build();
 		SentryBuilder.Build();
+		SpawnersBuilder.Build();
+		ReplacePlayerBuilder.Build(level);
 	}
 
 	// The floor: a wide flat box whose top is at y = 0.

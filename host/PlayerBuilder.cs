@@ -124,7 +124,7 @@ public static class PlayerBuilder
 		health.hasArmor = true;
 		health.armorObject = Designer.Child(body, "Vest", new Vector3(0, 1.3f, 0));
 		health.armorObject.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse")) { name = "Kevlar" };
-		health.lives = 3;
+		health.lives = 2;
 		health.damageFX = Designer.Clip("HeartBeat", 2f);
 		health.explosionFX = Designer.Clip("EarRinging", 3f);
 

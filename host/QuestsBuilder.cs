@@ -22,8 +22,8 @@ public static class QuestsBuilder
 		// On Island_1 the radio operator by the mast gives the second quest; on Island_2 the first one leads on to it.
 		if (level == "Island_1") Giver("RadioOperator", new Vector3(26, 0, -20), 1);
 
-		GameObject first = Marker("CampMarker", new Vector3(18, 3, -20));
-		GameObject second = Marker("MastMarker", new Vector3(32, 3, -20));
+		GameObject first = Marker("FirstQuestMarker", new Vector3(18, 3, -20));
+		GameObject second = Marker("SecondQuestMarker", level == "Island_1" ? new Vector3(32, 3, -20) : new Vector3(15, 3, -35));
 		QuestsAndLevelObjects objects = new GameObject("QuestObjects").AddComponent<QuestsAndLevelObjects>();
 		objects.questObjects = new QuestObjects[]
 		{
@@ -54,7 +54,7 @@ public static class QuestsBuilder
 	// himself on the level's one HUD: his PlayerGUI is the player's.
 	static void Pilot(Player player)
 	{
-		Player pilot = PlayerBuilder.Build(new Vector3(60, 0, -30), 0);
+		Player pilot = PlayerBuilder.Build(new Vector3(15, 0, -45), 0);
 		pilot.name = "Pilot";
 		Object.DestroyImmediate(pilot.playerGUI.healthGUI.transform.parent.gameObject);
 		pilot.playerGUI = player.playerGUI;
@@ -81,7 +81,7 @@ public static class QuestsBuilder
 		BoxCollider zone = root.AddComponent<BoxCollider>();
 		zone.isTrigger = true;
 		zone.center = new Vector3(0, 1, 0);
-		zone.size = new Vector3(2, 2, 4);
+		zone.size = new Vector3(4, 2, 2);
 		return quest;
 	}
 
@@ -147,10 +147,10 @@ public static class QuestsBuilder
 		return go.transform;
 	}
 
-	// Quest 2 of Island_2: the pilot takes over at the airfield and walks to the plane.
+	// Quest 2 of Island_2: the pilot takes over at the airfield, south of the shore, and walks north to the plane.
 	static void Airfield()
 	{
-		QuestStatus quest = Reach("Island_2_Airfield", "The airfield", new Vector3(60, 0, -20), 200);
+		QuestStatus quest = Reach("Island_2_Airfield", "The airfield", new Vector3(15, 0, -35), 200);
 		quest.alternatePlayer.useAlternatePlayer = true;
 		quest.alternatePlayer.currentWeapon = 0;
 		quest.alternatePlayer.position = Designer.Child(quest.gameObject, "PilotStart", new Vector3(0, 0, -10)).transform;

@@ -14,5 +14,6 @@ public static class Scenes
 		Engine.RegisterScene("Score", ScoreScenes.BuildScore);
 		Engine.RegisterScene("GameOver", ScoreScenes.BuildGameOver);
 		QuestsBuilder.Register();
+		DoorsBuilder.Register();
 	}
 }

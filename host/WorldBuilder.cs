@@ -1,7 +1,8 @@
 // A level's world, as the inspector would hold it: the sky system (time of day, sun and moon, clouds, ambient light
 // and fog, the lamps that light at night), its day and night sound beds with the gulls, the background music and the
-// slow-motion keys, the water with its underwater effects and the morning fog that rises and clears, a puddle that leaves wet footprints, the raided base, and
-// on each character its footsteps and water interactions. Missing art is blank placeholders.
+// slow-motion keys (the player's death slows time through them), the water with its underwater effects and the
+// morning fog that rises and clears, a puddle that leaves wet footprints, the raided camp, and on the player its
+// footsteps and water interactions. Call it after the player is built. Missing art is blank placeholders.
 using UnityEngine;
 
 public static class WorldBuilder
@@ -14,7 +15,9 @@ public static class WorldBuilder
 		MobileSkySystem sky = Sky();
 		Puddle(new Vector3(6, 0, 6));
 		Base(new Vector3(0, 0, 160));
-		foreach (GameObject body in GameObject.FindGameObjectsWithTag("Player")) Character(body.transform.root.gameObject);
+		// The "Player" tag is on the player's body model; its root holds the CharacterController.
+		foreach (GameObject body in GameObject.FindGameObjectsWithTag("Player"))
+			if (body.transform.root.GetComponent<FootPrints>() == null) Character(body.transform.root.gameObject);
 		return sky;
 	}
 

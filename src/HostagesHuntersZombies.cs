@@ -189,6 +189,7 @@ public class HostagesHuntersZombies : MonoBehaviour {
 						respawnsToReuse[randomIndex].transform.position, 
 						respawnsToReuse[randomIndex].transform.rotation
 					);
+					newObj.name = respawnsToReuse[randomIndex].gameObject.name;
 					newObj.transform.parent = respawnsRoot.transform;
 					hostages.Add(newObj.GetComponent<EnemyMassRespawn>());
 				} else {
@@ -209,6 +210,7 @@ public class HostagesHuntersZombies : MonoBehaviour {
 							respawnsToReuse[randomIndex].transform.position, 
 							respawnsToReuse[randomIndex].transform.rotation
 						);
+						newObj.name = respawnsToReuse[randomIndex].gameObject.name;
 						newObj.transform.parent = respawnsRoot.transform;
 						hostages.Add(newObj.GetComponent<EnemyMassRespawn>());	
 					}
@@ -231,6 +233,7 @@ public class HostagesHuntersZombies : MonoBehaviour {
 							respawnsToReuse[randomIndex].transform.position, 
 							respawnsToReuse[randomIndex].transform.rotation
 						);
+						newObj.name = respawnsToReuse[randomIndex].gameObject.name;
 						newObj.transform.parent = respawnsRoot.transform;
 						hunters.Add(newObj.GetComponent<EnemyMassRespawn>());
 					}
@@ -254,6 +257,7 @@ public class HostagesHuntersZombies : MonoBehaviour {
 								respawnsToReuse[randomIndex].transform.position, 
 								respawnsToReuse[randomIndex].transform.rotation
 							);
+							newObj.name = respawnsToReuse[randomIndex].gameObject.name;
 							newObj.transform.parent = respawnsRoot.transform;
 							hunters.Add(newObj.GetComponent<EnemyMassRespawn>());
 						}

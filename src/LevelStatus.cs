@@ -647,7 +647,7 @@ public class LevelStatus : MonoBehaviour
 			{
 				player.InfoText(RuntimeServices.op_Addition("Money + ", score.ToString()));
 			}
-			if (scoreNeeded > 0 && GameStatus.levelScore >= scoreNeeded)
+			if (!unlocked && scoreNeeded > 0 && GameStatus.levelScore >= scoreNeeded)
 			{
 				StartCoroutine(UnlockLevelExit());
 				unlocked = true;

@@ -102,13 +102,15 @@ public class Portal : MonoBehaviour
 	
 		if(pathsToActivate.Length > 0)
 		{
-			// Paths that match no active object are skipped; GameObject.Find does not return
-			// inactive objects, so a path can only switch off what is currently active.
+			// GameObject.Find does not return inactive objects, so a path ("Parent/Path") is looked
+			// up under its active parent, where Transform.Find also sees inactive children.
 			foreach(string t in pathsToActivate)
 			{
-				GameObject temp = GameObject.Find(t);
+				int slash = t.LastIndexOf('/');
+				GameObject parent = slash < 0 ? null : GameObject.Find(t.Substring(0, slash));
+				Transform temp = parent != null ? parent.transform.Find(t.Substring(slash + 1)) : null;
 				if(temp != null)
-					temp.SetActive(true);
+					temp.gameObject.SetActive(true);
 			}
 		}
 	

@@ -45,6 +45,7 @@ public class ReplacePlayer : MonoBehaviour
             replacePlayer.tpsCam.startThirdPerson = currPlayer.tpsCam.startThirdPerson;
             // Called to reset the replacement's animation state before the camera switch.
             replacePlayer.tpsAnim.IsDead(); //reset the animation
+            LevelStatus.player = replacePlayer;
             replacePlayer.levelStateMachine.ChangeCamera(replacePlayer.camTransform);//check the right camera
         }
     }

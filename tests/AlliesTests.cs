@@ -2,7 +2,8 @@ using UnityEngine;
 using Xunit;
 
 // Allies and recruits in a level with the player: recruiting through the dialog, orders from the recruit bar and
-// the F-keys with the player's spoken lines, rescued citizens and the player's scripted lines.
+// the F-keys with the player's spoken lines, rescued citizens and the player's scripted lines, and the player traded
+// for another (ReplacePlayer).
 public class AlliesTests
 {
 	public AlliesTests()
@@ -78,6 +79,60 @@ public class AlliesTests
 		Assert.False(soldier.isRecruit || soldier.commandMove || soldier.commandCease);
 		Assert.Equal(recruit.recruitDistance, soldier.playerLostDistance);
 		Assert.Contains(player.playerSpeech.commands.dismissSound, voice.clipsPlayed);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void PlayerRemarksOnTheWayAndLeadsAHostageToTheSafeZoneForTheReward()
+	{
+		FriendlyAI hostage = null;
+		Player player = TestLevel.Load(() =>
+		{
+			AlliesBuilder.Recruiting(Object.FindObjectOfType<Player>());
+			AlliesBuilder.SpeechSpot(new Vector3(0, 0, 4), 0);
+			hostage = AlliesBuilder.Citizen("Hostage", new Vector3(4, 0, 10), 180);
+			AlliesBuilder.SafeZone(new Vector3(0, 0, 14));
+		});
+		AudioSource voice = player.playerSpeech.voice;
+		Hostages hostages = player.levelStateMachine.hostages;
+		int score = GameStatus.levelScore;
+		// His look: one of each kind of part.
+		Transform mesh = hostage.transform.Find("Mesh");
+		foreach (string part in new[] { "Face", "Hair", "Shirt", "Jeans", "Shoes" })
+			Assert.Single(mesh.GetComponentsInChildren<Transform>(), p => p.name.StartsWith(part) && p.gameObject.activeSelf);
+
+		// On the way the player says his line; the hostage follows him through the safe house door and is paid for.
+		Input.SetAxis("Vertical", 1);
+		for (int i = 0; i < 600 && player.transform.position.z < 20; i++) Engine.RunFrames(1);
+		Input.SetAxis("Vertical", 0);
+		Engine.RunFrames(300);
+		Assert.Single(voice.clipsPlayed, c => c.name == "NiceView");
+		Assert.Equal(hostages.savedPlayerLostDist, hostage.playerLostDistance);
+		Assert.Equal("Safe", hostage.waypointsGroupName);
+		Assert.Equal(score + hostages.savedHostageReward, GameStatus.levelScore);
+		Assert.Equal("Citizen saved, money + 250", player.playerGUI.infoTextGUI.text);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void WalkingOntoThePierHandsTheControlsToTheDiver()
+	{
+		Player diver = null;
+		Player soldier = TestLevel.Load(() => diver = ReplacePlayerBuilder.Diver(Object.FindObjectOfType<Player>(), new Vector3(0, 0, 6), new Vector3(10, 0, 20)).playerToReplace.GetComponent<Player>());
+		Engine.RunFrames(5);
+		Assert.False(diver.gameObject.activeSelf);
+
+		Input.SetAxis("Vertical", 1);
+		Vector3 at = soldier.transform.position;
+		for (int i = 0; i < 300 && soldier != null; i++) { at = soldier.transform.position; Engine.RunFrames(1); }
+		Assert.True(soldier == null);
+		Assert.True(diver.gameObject.activeInHierarchy);
+		Assert.True(Vector3.Distance(diver.transform.position, at) < 0.5f);
+		Assert.Same(diver.camTransform, LevelStatus.currCamera);
+		Assert.Same(diver, LevelStatus.player);
+		Engine.RunFrames(50);
+		Input.SetAxis("Vertical", 0);
+		Assert.True(diver.transform.position.z > at.z + 1);
 		Assert.Empty(Engine.exceptions);
 	}
 }

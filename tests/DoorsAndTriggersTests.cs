@@ -2,13 +2,21 @@ using UnityEngine;
 using Xunit;
 
 // Doors, keys, gates, portals, ladders, jump pads, barriers, level triggers, streamed level parts, sleep and the finale.
-public class DoorsAndTriggersTests
+public class DoorsAndTriggersTests : System.IDisposable
 {
 	public DoorsAndTriggersTests()
 	{
 		Engine.Reset();
 		LevelStatus.player = null;
 		LevelStatus.underwaterScript = null;
+	}
+
+	// The first-person builder and an interrupted fade leave statics that other tests' levels would meet.
+	public void Dispose()
+	{
+		GameStatus.gameType = GameType.ThirdPerson;
+		GameStatus.fade = GameStatus.isLoading = false;
+		GameStatus.addLevel = "";
 	}
 
 	static Rigidbody Ball(string name, Vector3 position, Vector3 velocity)
@@ -23,7 +31,7 @@ public class DoorsAndTriggersTests
 	}
 
 	// A kinematic body with a solid box and a wider trigger in front of it, as the collision filters sit in a level.
-	static GameObject Zone(string name, Vector3 position)
+	static GameObject Filter(string name, Vector3 position)
 	{
 		GameObject go = new GameObject(name);
 		go.transform.position = position;
@@ -41,7 +49,7 @@ public class DoorsAndTriggersTests
 		Rigidbody thing = null, ghost = null, stone = null, leaf = null, junk = null, rock = null;
 		Engine.Build(() =>
 		{
-			GameObject fence = Zone("Fence", new Vector3(5, 0, 0));
+			GameObject fence = Filter("Fence", new Vector3(5, 0, 0));
 			fence.AddComponent<IgnoreCollisionByTag>();
 			fence.AddComponent<IgnoreCollisionByLayer>().layersToIgnore = 1 << 9;
 			thing = Ball("Box", new Vector3(0, 0, 0), new Vector3(4, 0, 0));
@@ -50,7 +58,7 @@ public class DoorsAndTriggersTests
 			ghost.gameObject.layer = 9;
 			stone = Ball("Stone", new Vector3(0, 0, -1), new Vector3(4, 0, 0));
 
-			GameObject pit = Zone("Pit", new Vector3(5, 0, 20));
+			GameObject pit = Filter("Pit", new Vector3(5, 0, 20));
 			pit.AddComponent<DestroyObjectByName>().nameToDestroy = "Leaf";
 			pit.AddComponent<DestroyOnTriggerEnterByTag>();
 			leaf = Ball("Leaf", new Vector3(0, 0, 20), new Vector3(4, 0, 0));
@@ -183,6 +191,19 @@ public class DoorsAndTriggersTests
 	}
 
 	[Fact]
+	public void FirstPersonPlayerClimbsTheLadderOntoTheRoof()
+	{
+		Player player = Level(null, true);
+		Walk(player, new Vector3(-70, 0, 6), 40);
+		Assert.True(player.cm.ladderClimbing);
+		Walk(player, player.transform.position, 55);
+		Engine.RunFrames(30);
+		Assert.Equal(4f, player.transform.position.y, 2);
+		Assert.True(player.transform.position.z > 10);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
 	public void PlayerVaultsTheBarrierWakesTheNavmeshColliderAndDiesInTheLava()
 	{
 		Player player = Level();
@@ -194,8 +215,8 @@ public class DoorsAndTriggersTests
 			navmesh = new GameObject("NavmeshCollider");
 			navmesh.SetActive(false);
 			player.levelStateMachine.navmeshCollider = navmesh;
-			Zone("Yard", new Vector3(-80, 0, 14), new Vector3(4, 2, 4)).AddComponent<NavmeshColliderTrigger>();
-			Zone("Lava", new Vector3(-80, 0, 24), new Vector3(4, 2, 2)).AddComponent<InstantDeathCollider>();
+			DoorsBuilder.Zone("Yard", new Vector3(-80, 0, 14), new Vector3(4, 2, 4)).AddComponent<NavmeshColliderTrigger>();
+			DoorsBuilder.Zone("Lava", new Vector3(-80, 0, 24), new Vector3(4, 2, 2)).AddComponent<InstantDeathCollider>();
 		});
 		Walk(player, new Vector3(-80, 0, 6), 55);
 		Assert.True(player.transform.position.z > 12);
@@ -206,15 +227,448 @@ public class DoorsAndTriggersTests
 		Assert.Empty(Engine.exceptions);
 	}
 
-	static GameObject Zone(string name, Vector3 position, Vector3 size)
+	[Fact]
+	public void LevelGateOpensWithItsCutSceneOnceTheFuelBarrelsAreDestroyed()
 	{
-		GameObject go = new GameObject(name);
+		GameObject gate = null, gateCamera = null;
+		DamageReceiver[] barrels = new DamageReceiver[2];
+		Player player = Level(() =>
+		{
+			Transform blast = ExplosivesBuilder.Blast();
+			barrels[0] = ExplosivesBuilder.Barrel("FuelBarrel", new Vector3(-100, 0, 0), blast);
+			barrels[1] = ExplosivesBuilder.Barrel("FuelBarrel", new Vector3(-110, 0, 0), blast);
+			gate = EnemyBuilder.Block("DepotGate", new Vector3(-105, 1.5f, 10), new Vector3(6, 3, 0.5f), "Metal");
+			gate.AddComponent<AudioSource>().clip = Designer.Clip("GateHum", 2f);
+			gateCamera = new GameObject("GateCamera", typeof(Camera));
+			LevelStatus status = GameObject.Find("LevelStatus").GetComponent<LevelStatus>();
+			status.needToCompleteQuests = true;
+			status.objectsToDestroy = new GameObject[] { barrels[0].gameObject, barrels[1].gameObject };
+			status.gate = new Gate { gateType = GateType.AllObjectsDestroyed, gateObject = gate, gateCamera = gateCamera.transform, gateSound = Designer.Clip("GateOpens", 2f) };
+		});
+		barrels[0].SendMessage("ApplyDamage", new DamageInfo(200, Vector3.forward, DamageType.Bullet, false));
+		Engine.RunFrames(10);
+		Assert.True(gate.activeSelf && !gateCamera.activeSelf);
+
+		barrels[1].SendMessage("ApplyDamage", new DamageInfo(200, Vector3.forward, DamageType.Bullet, false));
+		Engine.RunFrames(10);
+		Assert.False(gate.activeSelf);
+		Assert.Equal("Gate Opened", player.playerGUI.infoTextGUI.text);
+		Assert.Contains(player.levelStateMachine.gate.gateSound, AudioSource.allClipsPlayed);
+		Assert.True(LevelStatus.currCamera == gateCamera.transform && LevelStatus.pauseMenu.hideGUI);
+		Engine.RunFrames(100);
+		Assert.True(LevelStatus.currCamera == player.camTransform && !LevelStatus.pauseMenu.hideGUI);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void CaveMouthTakesThePlayerAndHisRecruitInsideAndWakesItsPaths()
+	{
+		FriendlyAI sergeant = null;
+		Player player = Level(() =>
+		{
+			AlliesBuilder.Recruiting(Object.FindObjectOfType<Player>());
+			UniversalGun rifle = Object.FindObjectOfType<Player>().weapons[0].weapon;
+			sergeant = AlliesBuilder.Soldier("Sergeant", new Vector3(-84, 0, -14), 180, rifle.bullet[0], rifle.emptyHull, EnemyBuilder.DeadBody());
+		});
+		GameStatus.levelScore = 800;
+		player.transform.position = new Vector3(-85, 0, -19);
+		Engine.RunFrames(2);
+		GUI.Click("Ok");
+		Engine.RunFrames(2);
+		Assert.True(sergeant.isRecruit);
+		GameObject paths = GameObject.Find("Cave").transform.Find("CavePaths").gameObject;
+		Portal mouth = GameObject.Find("CaveMouth").GetComponent<Portal>();
+
+		Walk(player, player.transform.position, 100);
+		Assert.True(Vector3.Distance(player.transform.position, new Vector3(-85, 0, -60)) < 1);
+		Assert.True(paths.activeSelf && LevelStatus.skySystem.caves && LevelStatus.skySystem.soundsScript.inHouse);
+		Assert.Equal(2, LevelStatus.aiZone);
+		Assert.Contains(mouth.teleportSound, AudioSource.allClipsPlayed);
+		Engine.RunFrames(200);
+		Assert.True(Vector3.Distance(sergeant.transform.position, new Vector3(-85, 0, -60)) < 8);
+
+		Walk(player, player.transform.position, 50);
+		Assert.True(player.transform.position.z > -6);
+		Assert.False(paths.activeSelf);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void RadioCracklesOnceAndTheDropZoneWantsThePistolAndAFoundItem()
+	{
+		GameObject stash = null;
+		Player player = Level(() =>
+		{
+			stash = new GameObject("Stash");
+			stash.SetActive(false);
+			ActivateObjectOnTriggerEnter drop = DoorsBuilder.Zone("DropZone", new Vector3(-20, 0, 30), new Vector3(3, 2, 3)).AddComponent<ActivateObjectOnTriggerEnter>();
+			drop.bagsWeaponIndex = 1;
+			drop.objectToActivate = stash;
+		});
+		TriggeredSound radio = GameObject.Find("BunkerRadio").GetComponent<TriggeredSound>();
+		Walk(player, new Vector3(-40, 0, 1), 20);
+		Walk(player, new Vector3(-40, 0, 1), 20);
+		Assert.Single(radio.GetComponent<AudioSource>().clipsPlayed, radio.sound);
+
+		Walk(player, new Vector3(-20, 0, 27), 20);
+		Walk(player, new Vector3(-35, 0, -8), 20);
+		Walk(player, new Vector3(-20, 0, 27), 20);
+		Assert.False(stash.activeSelf);
+		Input.Press("1");
+		Engine.RunFrames(60);
+		Assert.Equal(1, player.currentWeapon);
+		Walk(player, new Vector3(-20, 0, 27), 20);
+		Assert.True(stash.activeSelf);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void BunkerInsideStreamsInBehindItsDoorAndMakesWayForTheNextPart()
+	{
+		Player player = Level(() => DoorsBuilder.Zone("CellarStairs", new Vector3(-40, 0, 20), new Vector3(3, 2.4f, 1)).AddComponent<AdditionalLevel>().levelToLoad = "Island_1_Cellar");
+		Engine.RegisterScene("Island_1_Cellar", () => DoorsBuilder.Interior("CellarInside", new Vector3(-40, -4, 22), "The cellar"));
+		Walk(player, new Vector3(-40, 0, 11), 30);
+		GameObject inside = GameObject.Find("BunkerInside");
+		Assert.NotNull(inside);
+		Assert.Equal("Island_1_Bunker", GameStatus.addLevel);
+		Assert.True(LevelStatus.addLevelToDestroy == inside);
+		Engine.RunFrames(60);
+		Assert.Contains("Label: The bunker", GUI.screen);
+
+		Walk(player, player.transform.position, 60);
+		Assert.True(inside == null);
+		Assert.NotNull(GameObject.Find("CellarInside"));
+		Assert.Equal("The cellar", GameStatus.currentLevelName);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void BedSkipsToMorningHealsAndSaves()
+	{
+		GoSleep bed = null;
+		Trigger start = null, done = null;
+		Player player = Level(() =>
+		{
+			bed = SleepBuilder.Bed("Bed", new Vector3(-44, 0, 12));
+			Object.FindObjectOfType<MobileSkySystem>().time = 0.8f;
+			start = Order(ActionType.ActivateQuest, null, 0);
+			done = Order(ActionType.CompleteQuest, null, 0);
+		});
+		// An evening in a story game whose first quest is done: the bed may save.
+		LevelStatus.gameStatus.arcadeMode = false;
+		start.SendMessage("Detonate");
+		Engine.RunFrames(2);
+		done.SendMessage("Detonate");
+		player.SendMessage("ApplyDamage", new DamageInfo(40, Vector3.zero, DamageType.Bullet, false));
+		Engine.RunFrames(60);
+		int day = LevelStatus.skySystem.day;
+
+		Walk(player, new Vector3(-44, 0, 8), 30);
+		Engine.RunFrames(400);
+		Assert.InRange(LevelStatus.skySystem.time, 0.333f, 0.34f);
+		Assert.Equal(day + 1, LevelStatus.skySystem.day);
+		Assert.Equal("08:00", player.playerGUI.infoTextGUI.text);
+		Assert.Equal(player.playerHealth.maximumHitPoints, player.playerHealth.hitPoints);
+		Assert.Equal(player.playerHealth.maximumHitPoints, PlayerPrefs.GetFloat("resumehitPoints"));
+		Assert.InRange(PlayerPrefs.GetFloat("resumetime"), 0.333f, 0.34f);
+		Assert.Contains(bed.playerUnhideSound, bed.GetComponent<AudioSource>().clipsPlayed);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void FinaleFadesToTheAfterSceneThenCompletesTheLastQuestIntoEndlessMode()
+	{
+		FinalSceneScript finale = null;
+		Trigger lastQuest = null;
+		Player player = Level(() =>
+		{
+			finale = SleepBuilder.Finale(new Vector3(100, 0, -100), "Island_2_Airfield");
+			lastQuest = Order(ActionType.ActivateQuest, null, 1);
+		});
+		lastQuest.SendMessage("Detonate");
+		Walk(player, new Vector3(100, 0, -103), 20);
+		Engine.RunFrames(100);
+		Assert.True(Time.timeScale < 0.7f && LevelStatus.introIsPlaying && finale.playerCameraFrame.activeSelf);
+		Assert.Contains(finale.finalMusic, finale.GetComponent<AudioSource>().clipsPlayed);
+
+		Engine.RunFrames(280);
+		Assert.Equal(finale.endlessPos.position, player.transform.position);
+		Assert.True(LevelStatus.currCamera == finale.afterfadeCamera && !finale.introObjs.activeSelf);
+		Engine.RunFrames(180);
+		Assert.Equal(finale.finalText, player.playerGUI.infoTextGUI.text);
+		Engine.RunFrames(100);
+		Assert.Equal("Island_2_Airfield", GameStatus.addLevel);
+		Assert.Equal(3, LevelStatus.aiZone);
+		Assert.Equal(QuestState.Done, LevelStatus.gameStatus.levels[0].quests[1].questState);
+		Assert.True(finale.afterfadeCamera.parent.parent == null && !LevelStatus.introIsPlaying);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	// A Trigger of the given type that switches on its own flag (an inactive object named after the type).
+	static Trigger Wired(TriggerType type, Vector3 position, GameObject relay = null)
+	{
+		GameObject go = new GameObject(type + "Trigger");
 		go.transform.position = position;
-		BoxCollider box = go.AddComponent<BoxCollider>();
-		box.isTrigger = true;
-		box.center = new Vector3(0, size.y * 0.5f, 0);
-		box.size = size;
-		return go;
+		Trigger trigger = go.AddComponent<Trigger>();
+		trigger.triggerType = type;
+		trigger.actionType = ActionType.SetActive;
+		trigger.actionObject = relay ?? new GameObject(type + "Flag");
+		if (relay == null) trigger.actionObject.SetActive(false);
+		return trigger;
+	}
+
+	// A Trigger fired by a Detonate message (or an Action message) that carries out the given action.
+	static Trigger Order(ActionType action, GameObject target, float number = 0, string text = "MISSION FAILED")
+	{
+		Trigger trigger = new GameObject(action + "Order").AddComponent<Trigger>();
+		trigger.triggerType = TriggerType.OnDetonate;
+		trigger.actionType = action;
+		trigger.actionObject = target;
+		trigger.audioNewVolume = number;
+		trigger.infoText = text;
+		return trigger;
+	}
+
+	[Fact]
+	public void TriggerFiresOnEachConditionItsCodeChecks()
+	{
+		Trigger[] triggers = null;
+		Trigger activateQuest = null, completeQuest = null, nextDay = null;
+		EnemyRespawn wave = null;
+		GameObject[] fires = new GameObject[2];
+		Player player = Level(() =>
+		{
+			// The yellow and red cards and their doors, west of the blue ones.
+			for (int i = 1; i <= 2; i++)
+			{
+				PickupType card = i == 1 ? PickupType.SecondKey : PickupType.ThirdKey;
+				PickupsBuilder.Pickup(null, "Card" + i, card, PickupsBuilder.Slot("Card " + i, card, 0, 0), new Vector3(-45 - 10 * i, 0, -6), 1, "CardPickup");
+				DoorsBuilder.Lock(DoorsBuilder.Door("Door" + i, new Vector3(-50 - 10 * i, 0, 30), false), (KeyType)i);
+			}
+			for (int i = 0; i < 2; i++) (fires[i] = new GameObject("Fire" + i)).tag = "Damage";
+			GameObject relay = Order(ActionType.SetActive, new GameObject("OnDisableFlag")).gameObject;
+			relay.GetComponent<Trigger>().actionObject.SetActive(false);
+			triggers = new Trigger[22];
+			for (int t = 0; t < 22; t++)
+				triggers[t] = Wired((TriggerType)t, new Vector3(10, 1, 10 + t * 4), (TriggerType)t == TriggerType.OnDisable ? relay : null);
+			BoxCollider tripwire = triggers[(int)TriggerType.OnCollide].gameObject.AddComponent<BoxCollider>();
+			tripwire.isTrigger = true;
+			tripwire.size = new Vector3(2, 2, 2);
+			triggers[(int)TriggerType.FromStart].fromStartDelay = 1;
+			triggers[(int)TriggerType.OnQuestActivate].foundItemNumber = 0;
+			triggers[(int)TriggerType.OnQuestComplete].foundItemNumber = 0;
+			triggers[(int)TriggerType.OnStartQuestNumber].foundItemNumber = 0;
+			triggers[(int)TriggerType.OnStartQuestNumber].gameObject.SetActive(false);
+			triggers[(int)TriggerType.OnSetActive].gameObject.SetActive(false);
+			activateQuest = Order(ActionType.ActivateQuest, null, 0);
+			completeQuest = Order(ActionType.CompleteQuest, null, 0);
+			nextDay = Order(ActionType.SetTime, null, 0.2f);
+			// A wave of one soldier behind the start; once it is all dead, its trigger switches the spawner off.
+			Object.FindObjectOfType<LevelStatus>().maxFriendsOnLevel = 3;
+			UniversalGun rifle = Object.FindObjectOfType<Player>().weapons[0].weapon;
+			GameObject soldier = SpawnersBuilder.Prefab(AlliesBuilder.Soldier("Reinforcement", Vector3.zero, 0, rifle.bullet[0], rifle.emptyHull, EnemyBuilder.DeadBody()).gameObject);
+			wave = SpawnersBuilder.Waves("Wave", new Vector3(0, 0, 5), new GameObject[] { soldier }, new Vector3(0, 0, -9));
+			triggers[(int)TriggerType.AllSpawnEnemiesKilled].actionObject = wave.gameObject;
+			triggers[(int)TriggerType.AllSpawnEnemiesKilled].actionType = ActionType.SetInactive;
+		});
+		System.Func<TriggerType, bool> fired = t => (t == TriggerType.OnDisable ? triggers[(int)t].actionObject.GetComponent<Trigger>() : triggers[(int)t]).actionObject.activeSelf != (t == TriggerType.AllSpawnEnemiesKilled);
+		Engine.RunFrames(250);
+		Assert.Equal(new[] { TriggerType.FromStart }, System.Array.FindAll((TriggerType[])System.Enum.GetValues(typeof(TriggerType)), t => fired(t)));
+		wave.arr[0].SendMessage("ApplyDamage", new DamageInfo(1000, Vector3.forward, DamageType.Bullet, false));
+
+		// Action next to the switch, a step into the tripwire, a fire put out, a blast, a breaker off, a
+		// trigger switched on, the crowbar and the cards taken and used, a quest started and done, a new
+		// day, a pause, an enemy in sight and the player's death.
+		player.transform.position = new Vector3(10, 0, 9);
+		Input.Press("Action");
+		Engine.RunFrames(2);
+		Assert.True(fired(TriggerType.ActionKey));
+		player.transform.position = triggers[(int)TriggerType.OnCollide].transform.position + Vector3.down;
+		Engine.RunFrames(2);
+		Assert.True(fired(TriggerType.OnCollide));
+		Object.Destroy(fires[0]);
+		triggers[(int)TriggerType.OnDetonate].SendMessage("Detonate");
+		triggers[(int)TriggerType.OnDisable].gameObject.SetActive(false);
+		triggers[(int)TriggerType.OnSetActive].gameObject.SetActive(true);
+		foreach (Vector3 spot in new[] { new Vector3(-35, 0, -6), new Vector3(-45, 0, -6), new Vector3(-55, 0, -6), new Vector3(-65, 0, -6),
+			new Vector3(-50, 0, 6.5f), new Vector3(-60, 0, 28.5f), new Vector3(-70, 0, 28.5f) })
+		{
+			player.transform.position = spot;
+			Engine.RunFrames(3);
+		}
+		activateQuest.SendMessage("Detonate");
+		Engine.RunFrames(5);
+		triggers[(int)TriggerType.OnStartQuestNumber].gameObject.SetActive(true);
+		completeQuest.SendMessage("Detonate");
+		nextDay.SendMessage("Detonate");
+		Engine.RunFrames(60);
+		Input.Press("escape");
+		Engine.RunFrames(3);
+		Input.Press("escape");
+		Engine.RunFrames(3);
+
+		Engine.Build(() => EnemyBuilder.Soldier("Sentinel", player.transform.position + new Vector3(0, 0, 15), 0, "", player.weapons[0].weapon.bullet[0], player.weapons[0].weapon.emptyHull, EnemyBuilder.DeadBody()));
+		Engine.RunFrames(30);
+		player.SendMessage("ApplyDamage", new DamageInfo(1000, Vector3.zero, DamageType.Bullet, false));
+		Engine.RunFrames(5);
+		Assert.Empty(System.Array.FindAll((TriggerType[])System.Enum.GetValues(typeof(TriggerType)), t => !fired(t)));
+		Assert.Empty(Engine.exceptions);
+	}
+
+	// Fires each order with a Detonate message: what it does must not be so before, and must be so after the frames.
+	static void Carry(params (Trigger order, System.Func<bool> done, int frames)[] steps)
+	{
+		foreach ((Trigger order, System.Func<bool> done, int frames) in steps)
+		{
+			Assert.False(done(), order.name + " before");
+			order.SendMessage("Detonate");
+			Engine.RunFrames(frames);
+			Assert.True(done(), order.name);
+		}
+	}
+
+	static AudioSource Speaker(string name, bool playing)
+	{
+		AudioSource au = new GameObject(name).AddComponent<AudioSource>();
+		au.clip = Designer.Clip(name, 3f);
+		au.loop = au.playOnAwake = playing;
+		return au;
+	}
+
+	static Animation Animated(string name, bool playing)
+	{
+		Animation a = new GameObject(name).AddComponent<Animation>();
+		a.AddClip(new AnimationClip(name + "Spin", 1f), name + "Spin");
+		a.clip = a.GetClip(name + "Spin");
+		a.clip.wrapMode = WrapMode.Loop;
+		a.playAutomatically = playing;
+		return a;
+	}
+
+	[Fact]
+	public void TriggerActionsWorkSoundsAnimationsObjectsDoorsAndCameras()
+	{
+		AudioSource[] au = new AudioSource[5];
+		Animation[] fans = new Animation[3];
+		GameObject[] lamps = new GameObject[3];
+		GameObject crate = null, flyby = null;
+		Doors hangar = null, gate = null;
+		System.Collections.Generic.Dictionary<ActionType, Trigger> o = new System.Collections.Generic.Dictionary<ActionType, Trigger>();
+		Player player = Level(() =>
+		{
+			ActionType[] sounds = { ActionType.PlayAudio, ActionType.StopAudio, ActionType.AudioPlayStopTrigger, ActionType.AudioPlayPauseTrigger, ActionType.AudioChangeVolTrigger };
+			for (int i = 0; i < 5; i++) o[sounds[i]] = Order(sounds[i], (au[i] = Speaker("Radio" + i, i % 2 == 1 || i == 4)).gameObject, 0.3f);
+			ActionType[] spins = { ActionType.PlayAnimation, ActionType.StopAnimation, ActionType.AnimationPlayStopTrigger };
+			for (int i = 0; i < 3; i++) o[spins[i]] = Order(spins[i], (fans[i] = Animated("Fan" + i, i == 1)).gameObject);
+			ActionType[] switches = { ActionType.SetActive, ActionType.SetInactive, ActionType.ActiveInactiveTrigger };
+			for (int i = 0; i < 3; i++) (lamps[i] = (o[switches[i]] = Order(switches[i], new GameObject("Lamp" + i))).actionObject).SetActive(i > 0);
+			o[ActionType.BroadcastMsgDetonate] = Order(ActionType.BroadcastMsgDetonate, (hangar = DoorsBuilder.Door("HangarDoor", new Vector3(30, 0, 30), false)).gameObject);
+			o[ActionType.DestroyObject] = Order(ActionType.DestroyObject, crate = new GameObject("Crate"));
+			o[ActionType.InfoText] = Order(ActionType.InfoText, null, 0, "Radio check");
+			o[ActionType.BroadcastMessage] = Order(ActionType.BroadcastMessage, GameObject.Find("LadderTop"), 0, "ToggleTop");
+			gate = DoorsBuilder.Door("YardGate", new Vector3(40, 0, 30), false);
+			foreach (ActionType a in new[] { ActionType.OpenDoors, ActionType.CloseDoors, ActionType.DoorsUseTrigger })
+				(o[a] = Order(a, gate.gameObject)).animCameraHidesPlayer = true;
+			flyby = Animated("FlybyCamera", false).gameObject;
+			flyby.AddComponent<Camera>();
+			o[ActionType.AnimatedCamera] = Order(ActionType.AnimatedCamera, flyby);
+			o[ActionType.GameOver] = Order(ActionType.GameOver, null, 0, "Mission failed");
+		});
+		Ladder ladder = GameObject.Find("LadderTop").GetComponent<Ladder>();
+		Carry(
+			(o[ActionType.PlayAudio], () => au[0].isPlaying, 1),
+			(o[ActionType.StopAudio], () => !au[1].isPlaying, 1),
+			(o[ActionType.AudioPlayStopTrigger], () => au[2].isPlaying, 1),
+			(o[ActionType.AudioPlayPauseTrigger], () => !au[3].isPlaying, 1),
+			(o[ActionType.AudioChangeVolTrigger], () => au[4].volume == 0.3f, 1),
+			(o[ActionType.PlayAnimation], () => fans[0].isPlaying, 1),
+			(o[ActionType.StopAnimation], () => !fans[1].isPlaying, 1),
+			(o[ActionType.AnimationPlayStopTrigger], () => fans[2].isPlaying, 1),
+			(o[ActionType.SetActive], () => lamps[0].activeSelf, 1),
+			(o[ActionType.SetInactive], () => !lamps[1].activeSelf, 1),
+			(o[ActionType.ActiveInactiveTrigger], () => !lamps[2].activeSelf, 1),
+			(o[ActionType.BroadcastMsgDetonate], () => hangar.doorL.localEulerAngles.z == 120, 60),
+			(o[ActionType.DestroyObject], () => crate == null, 1),
+			(o[ActionType.InfoText], () => player.playerGUI.infoTextGUI.text == "Radio check", 1),
+			(o[ActionType.BroadcastMessage], () => ladder.ladderTop.activeSelf, 1),
+			(o[ActionType.OpenDoors], () => gate.doorL.localEulerAngles.z == 120, 60),
+			(o[ActionType.CloseDoors], () => gate.doorL.localEulerAngles.z == 0, 60),
+			(o[ActionType.DoorsUseTrigger], () => gate.useTrigger, 1),
+			(o[ActionType.AnimatedCamera], () => LevelStatus.currCamera == flyby.transform && LevelStatus.pauseMenu.hideGUI, 2),
+			(o[ActionType.GameOver], () => LevelStatus.pauseMenu.gameOver && Time.timeScale == 0, 160));
+		Assert.True(LevelStatus.currCamera == player.camTransform);
+		Assert.Equal("Mission failed", player.playerGUI.infoTextGUI.text);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void TriggerActionsWorkTheLevelQuestsWorldAndSpawners()
+	{
+		GameObject barrier = null, beacon = null, rocks = null, introCamera = null;
+		EnemyRespawn wave = null;
+		System.Collections.Generic.Dictionary<ActionType, Trigger> o = new System.Collections.Generic.Dictionary<ActionType, Trigger>();
+		Player player = Level(() =>
+		{
+			LevelStatus status = Object.FindObjectOfType<LevelStatus>();
+			status.gate.gateObject = barrier = new GameObject("Barrier");
+			status.intro.introCamera = (introCamera = new GameObject("IntroCamera", typeof(Camera))).transform;
+			status.intro.introTime = 1;
+			status.maxFriendsOnLevel = 3;
+			Player p = Object.FindObjectOfType<Player>();
+			AlliesBuilder.Recruiting(p);
+			GameObject soldier = SpawnersBuilder.Prefab(AlliesBuilder.Soldier("Reinforcement", Vector3.zero, 0, p.weapons[0].weapon.bullet[0], p.weapons[0].weapon.emptyHull, EnemyBuilder.DeadBody()).gameObject);
+			wave = SpawnersBuilder.Waves("Wave", new Vector3(0, 0, 5), new GameObject[] { soldier }, new Vector3(0, 0, -9));
+			o[ActionType.OpenLevelStatusGate] = Order(ActionType.OpenLevelStatusGate, null);
+			o[ActionType.PlayIntroCamera] = Order(ActionType.PlayIntroCamera, null);
+			o[ActionType.PlayIntroMovie] = Order(ActionType.PlayIntroMovie, null);
+			o[ActionType.SetNewRadarTarget] = Order(ActionType.SetNewRadarTarget, beacon = new GameObject("Beacon"));
+			foreach (ActionType a in new[] { ActionType.QuestCompletedMusic, ActionType.ActivateQuest, ActionType.CompleteQuest, ActionType.PlayerHungerOn, ActionType.PlayerHungerOff,
+				ActionType.SetRecruitNumber, ActionType.SetMaxLevelFriends, ActionType.SetMaxLevelEnemies, ActionType.SetDefaultTask, ActionType.InHouseOn, ActionType.InHouseOff, ActionType.SetAIZone, ActionType.SetTime })
+				o[a] = Order(a, null, a == ActionType.SetTime ? 0.6f : a < ActionType.SetRecruitNumber ? 0 : 5);
+			o[ActionType.AddLevelScore] = Order(ActionType.AddLevelScore, null, 50, "");
+			o[ActionType.NewLevelTask] = Order(ActionType.NewLevelTask, null, 0, "Find the radio");
+			rocks = new GameObject("CaveRocks");
+			o[ActionType.CavesOn] = Order(ActionType.CavesOn, rocks);
+			o[ActionType.CavesOff] = Order(ActionType.CavesOff, rocks);
+			o[ActionType.SetPlayerAsEnemyForRespawn] = Order(ActionType.SetPlayerAsEnemyForRespawn, wave.gameObject);
+			o[ActionType.RestartRespawn] = Order(ActionType.RestartRespawn, wave.gameObject);
+			o[ActionType.LevelCompleted] = Order(ActionType.LevelCompleted, null);
+		});
+		Engine.RegisterScene("Score", () => new GameObject("ScoreScreen"));
+		Engine.RunFrames(250);
+		GameObject first = wave.arr[0];
+		GameStatus gameStatus = LevelStatus.gameStatus;
+		Quests quest = gameStatus.levels[0].quests[0];
+		int score = GameStatus.levelScore;
+		// A desktop player shows no full-screen movie: the intro movie ends at once.
+		o[ActionType.PlayIntroMovie].SendMessage("Detonate");
+		Carry(
+			(o[ActionType.AddLevelScore], () => GameStatus.levelScore == score + 50, 1),
+			(o[ActionType.OpenLevelStatusGate], () => !barrier.activeSelf, 1),
+			(o[ActionType.PlayIntroCamera], () => LevelStatus.currCamera == introCamera.transform && LevelStatus.pauseMenu.hideGUI, 2),
+			(o[ActionType.SetNewRadarTarget], () => LevelStatus.currCamera == player.camTransform && Object.FindObjectOfType<Radar>().target == beacon.transform, 60),
+			(o[ActionType.QuestCompletedMusic], () => AudioSource.allClipsPlayed.Contains(gameStatus.questCompletedSound), 60),
+			(o[ActionType.ActivateQuest], () => quest.questState == QuestState.Activated, 2),
+			(o[ActionType.CompleteQuest], () => quest.questState == QuestState.Done, 2),
+			(o[ActionType.PlayerHungerOn], () => player.playerHealth.hungerDamage, 1),
+			(o[ActionType.PlayerHungerOff], () => !player.playerHealth.hungerDamage, 1),
+			(o[ActionType.SetRecruitNumber], () => player.recruitFriend.recruits == 5, 1),
+			(o[ActionType.SetMaxLevelFriends], () => LevelStatus.maxFriends == 5, 1),
+			(o[ActionType.SetMaxLevelEnemies], () => LevelStatus.maxEnemies == 5, 1),
+			(o[ActionType.NewLevelTask], () => GameStatus.currLevelTask == "Find the radio", 2),
+			(o[ActionType.SetDefaultTask], () => GameStatus.currLevelTask == gameStatus.levels[0].levelTask, 2),
+			(o[ActionType.CavesOn], () => LevelStatus.skySystem.caves && !rocks.activeSelf, 1),
+			(o[ActionType.CavesOff], () => !LevelStatus.skySystem.caves && rocks.activeSelf, 1),
+			(o[ActionType.InHouseOn], () => LevelStatus.skySystem.soundsScript.inHouse, 1),
+			(o[ActionType.InHouseOff], () => !LevelStatus.skySystem.soundsScript.inHouse, 1),
+			(o[ActionType.SetAIZone], () => LevelStatus.aiZone == 5, 1),
+			(o[ActionType.SetTime], () => Mathf.Abs(LevelStatus.skySystem.time - 0.6f) < 0.01f, 1),
+			(o[ActionType.SetPlayerAsEnemyForRespawn], () => wave.currEnemy == player.playerTransform, 1),
+			(o[ActionType.RestartRespawn], () => first == null && wave.arr.Count == 1, 200),
+			(o[ActionType.LevelCompleted], () => Application.loadedLevelName == "Score", 200));
+		Engine.RunFrames(100);
+		Assert.False(GameStatus.fade);
+		Assert.Empty(Engine.exceptions);
 	}
 
 	// Puts the player at a spot and walks it north (forward) for some frames.
@@ -226,11 +680,36 @@ public class DoorsAndTriggersTests
 		Input.SetAxis("Vertical", 0);
 	}
 
-	static Player Level()
+	// A level as a fresh game loads it (the main menu's GameStatus kept over the load, the statics a level
+	// leaves behind cleared): the ground, LevelStatus, the pause menu, the host's player and HUD, the sky with its
+	// sounds and slow motion, the doors part and what a test adds.
+	internal static Player Level(System.Action parts = null, bool firstPerson = false)
 	{
-		Scenes.Register();
+		LevelStatus.addLevelToDestroy = null;
+		GameStatus.addLevel = "";
+		GameStatus.gameType = GameType.ThirdPerson;
+		GameStatus.fade = GameStatus.isLoading = false;
+		Engine.RegisterScene("StartMenu", StartMenuScene.Build);
+		DoorsBuilder.Register();
+		Engine.RegisterScene("Island_1", () =>
+		{
+			LevelScene.Ground("Island_1");
+			LevelScene.Level("Island_1");
+			LevelScene.Start(Vector3.zero, 0);
+			if (firstPerson) FirstPersonPlayerBuilder.Build(Vector3.zero, 0);
+			else
+			{
+				PlayerBuilder.Build(Vector3.zero, 0);
+				HudBuilder.Build();
+			}
+			WorldBuilder.Water(-2f);
+			WorldBuilder.Sky();
+			WorldBuilder.Sounds();
+			WorldBuilder.Music();
+			DoorsBuilder.Build();
+			if (parts != null) parts();
+		});
 		Engine.LoadScene("StartMenu", false);
-		Engine.RunFrames(1);
 		Engine.LoadScene("Island_1", false);
 		Engine.RunFrames(2);
 		return LevelStatus.player;

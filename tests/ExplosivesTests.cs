@@ -174,18 +174,34 @@ public class ExplosivesTests
 	[Fact]
 	public void PlayerArmsTheChargeAndDefusesItWhileAnotherTimedChargeBlows()
 	{
-		Scenes.Register();
-		Engine.LoadScene("StartMenu", false);
-		Engine.LoadScene("Island_1", false);
-		Engine.RunFrames(2);
-		Player player = LevelStatus.player;
+		Player player = DoorsAndTriggersTests.Level(() => ExplosivesBuilder.Build());
 		Bomb charge = GameObject.Find("Charge").GetComponent<Bomb>();
+		MeshRenderer mesh = charge.GetComponentInChildren<MeshRenderer>();
+		Assert.False(mesh.enabled);
 		player.transform.position = new Vector3(-95, 0, 7);
 		Engine.RunFrames(2);
-		Assert.True(charge.GetComponentInChildren<MeshRenderer>().enabled);
+		Assert.True(mesh.enabled);
+		Assert.Equal("Ghost", mesh.sharedMaterial.name);
 
 		Input.Press("Action");
-		for (int i = 0; i < 30; i++) { Engine.RunFrames(10); System.Console.WriteLine("B " + player.transform.position + " " + string.Join("|", GUI.screen)); }
+		Engine.RunFrames(60);
+		Assert.Contains("GUIText: Activating bomb...", GUI.screen);
+		Engine.RunFrames(70);
+		Assert.Contains(charge.activatedSound, charge.GetComponent<AudioSource>().clipsPlayed);
+		Assert.Equal("C4", mesh.sharedMaterial.name);
+		Assert.Contains(GUI.screen, line => line.StartsWith("GUIText: Time to detonate: 9."));
+
+		Input.Press("Action");
+		Engine.RunFrames(310);
+		Assert.Contains("GUIText: Bomb deactivated", GUI.screen);
+		Assert.True(charge == null);
+		Assert.Null(GameObject.Find("Explosion(Clone)"));
+
+		Bomb timeBomb = null;
+		Engine.Build(() => timeBomb = ExplosivesBuilder.Charge("TimeBomb", new Vector3(-120, 0, 10), BombType.DeactivateBomb, 3, ExplosivesBuilder.Blast()));
+		Engine.RunFrames(160);
+		Assert.True(timeBomb == null);
+		Assert.Equal(new Vector3(-120, 0, 10), GameObject.Find("Explosion(Clone)").transform.position);
 		Assert.Empty(Engine.exceptions);
 	}
 }

@@ -120,6 +120,7 @@ public class HudAndTouchTests : IDisposable
 		Level();
 		Assert.Contains("GUITexture: MoveStick", GUI.screen);
 		Assert.DoesNotContain("Button: Resume", GUI.screen);
+		Assert.DoesNotContain("Button: PauseIcon", GUI.screen);
 
 		GUI.Click("Pause");
 		Engine.RunFrames(2);

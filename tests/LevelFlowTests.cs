@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -7,12 +10,29 @@ static class Island
 {
 	public static GameStatus game;
 
+	// The game's statics (GameStatus, LevelStatus) as the process began with them, taken before any test runs.
+	static readonly List<KeyValuePair<FieldInfo, object>> pristine = new List<KeyValuePair<FieldInfo, object>>();
+
+	[ModuleInitializer]
+	internal static void Remember()
+	{
+		foreach (Type type in new[] { typeof(GameStatus), typeof(LevelStatus) })
+			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				if (!f.IsLiteral && !f.IsInitOnly) pristine.Add(new KeyValuePair<FieldInfo, object>(f, f.GetValue(null)));
+	}
+
+	// Puts them back, as a new process has them (a list anew).
+	public static void Forget()
+	{
+		foreach (KeyValuePair<FieldInfo, object> p in pristine)
+			p.Key.SetValue(null, p.Value is System.Collections.IList ? Activator.CreateInstance(p.Value.GetType()) : p.Value);
+	}
+
 	// A fresh run of the program (PlayerPrefs from a file, or none); story sets the game's campaign mode (no arcade).
 	public static void NewRun(string prefsFile = null, bool story = false)
 	{
 		Engine.Reset();
-		typeof(GameStatus).TypeInitializer.Invoke(null, null);
-		typeof(LevelStatus).TypeInitializer.Invoke(null, null);
+		Forget();
 		if (prefsFile != null) PlayerPrefs.Load(prefsFile);
 		Scenes.Register();
 		Engine.LoadScene(Scenes.first, false);
@@ -68,8 +88,10 @@ static class Island
 }
 
 // A level's flow: its quests, goals and exit, the score between levels, the next level's intro, and the penalty.
-public class LevelFlowTests
+public class LevelFlowTests : IDisposable
 {
+	public void Dispose() { Island.Forget(); }
+
 	[Fact]
 	public void QuestsFromTheGiversPayAndUnlockTheExitWhichRefusedBeforeAndEndsTheLevel()
 	{
@@ -94,8 +116,11 @@ public class LevelFlowTests
 		Assert.True(Island.Shows("GUIText: Radio parts found"));
 		Assert.Equal(QuestState.Done, camp.questState);
 		Assert.Equal(100, GameStatus.levelScore);
+		BackgroundMusic music = (BackgroundMusic)UnityEngine.Object.FindObjectOfType(typeof(BackgroundMusic));
+		Assert.True(music.pause);
 		Assert.True(Island.Until(() => Island.Shows("GUIText: Quest completed")));
 		Assert.True(Island.Played("QuestCompleted"));
+		Assert.True(Island.Until(() => !music.pause));
 		Assert.Null(GameObject.Find("Island_1_Camp"));
 
 		Island.WalkTo(32, -20);
@@ -103,6 +128,7 @@ public class LevelFlowTests
 		Assert.Equal(250, GameStatus.levelScore);
 		Assert.True(Island.Until(() => Island.Shows("GUIText: Exit Unlocked")));
 		Assert.True(GameObject.Find("Flare").activeSelf);
+		Assert.Null(GameObject.Find("MooringChain"));
 		Assert.True(Island.Played("ExitUnlocked"));
 
 		Island.WalkTo(-12, -20);
@@ -148,9 +174,24 @@ public class LevelFlowTests
 	}
 
 	[Fact]
-	public void TheBridgeQuestShowsItsCameraTheChargesAreCarriedThereAndThePilotTakesOver()
+	public void AScoreGoalUnlocksTheExitOnce()
 	{
 		Island.NewGame();
+		LevelStatus.player.levelStateMachine.scoreNeeded = 40;
+		Island.WalkTo(0, -4);
+		Island.WalkTo(13, -4);
+		Assert.True(Island.Until(() => Island.Shows("GUIText: Exit Unlocked")));
+		Island.WalkTo(-4, -4);
+		Assert.Equal(80, GameStatus.levelScore);
+		Engine.RunFrames(5);
+		Assert.Single(AudioSource.allClipsPlayed.FindAll(c => c.name == "ExitUnlocked"));
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void TheBridgeQuestShowsItsCameraTheChargesAreCarriedThereAndThePilotTakesOver()
+	{
+		Island.NewGame(true);
 		Island.NextLevel("Island_2");
 		Input.Press("return");
 		Island.WalkTo(0, -20);
@@ -164,9 +205,10 @@ public class LevelFlowTests
 
 		Island.WalkTo(18, -20);
 		Assert.True(Island.Shows("GUIText: Demolition charges found"));
-		Assert.Equal(QuestState.Completed, bridge.questState);
+		Assert.True(Island.Until(() => bridge.questState == QuestState.Completed));
 		Assert.True(GameObject.Find("BridgePillar").activeSelf);
-		Island.WalkTo(20, -20);
+		Input.SetAxis("Horizontal", 1);
+		Engine.RunFrames(30);
 		Assert.Equal(player.weapons.Length - 1, player.currentWeapon);
 		Assert.Equal("LeftHand", GameObject.Find("LeftBag").transform.parent.name);
 		Assert.Equal(1.5f, player.cm.movement.maxForwardSpeed);
@@ -176,13 +218,17 @@ public class LevelFlowTests
 		Player pilot = LevelStatus.player;
 		Assert.Equal("Pilot", pilot.name);
 		Assert.False(player.gameObject.activeSelf);
-		Assert.Equal(new Vector3(60, 0, -30), pilot.transform.position);
+		Assert.True(Vector3.Distance(new Vector3(15, 0, -45), pilot.transform.position) < 0.1f);
 		Assert.Same(pilot.camTransform, LevelStatus.currCamera);
 
-		Island.WalkTo(60, -20, () => airfield.questState == QuestState.Done);
+		Island.WalkTo(15, -35, () => airfield.questState == QuestState.Done);
 		Assert.Same(player, LevelStatus.player);
 		Assert.True(player.gameObject.activeSelf && !pilot.gameObject.activeSelf);
 		Assert.True(LevelStatus.questsCompleted);
+		// In a campaign the bags go once the current quest is done: the bridge chained on to the airfield, so now.
+		Assert.True(Island.Until(() => GameObject.Find("LeftBag") == null));
+		Assert.Equal(0, player.currentWeapon);
+		Assert.Equal(0, player.inventory[PickupsBuilder.Slot("Demolition charges", 0, 0, 0)].amount);
 		Assert.Empty(Engine.exceptions);
 	}
 }

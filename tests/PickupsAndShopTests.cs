@@ -1,74 +1,131 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class PickupsAndShopTests
+// The pickups of the first level's row south of the start, the player's inventory, and the trader west of it.
+public class PickupsAndShopTests : IDisposable
 {
-	static void Dump(string tag)
+	public void Dispose() { Island.Forget(); }
+
+	// A bad fall: 60 hit points, which armor does not soften.
+	static Player Fall()
 	{
-		Player p = LevelStatus.player;
-		Console.WriteLine(tag + " t=" + Time.time + " pos=" + p.transform.position + " hp=" + p.playerHealth.hitPoints + " armor=" + p.playerHealth.hasArmor + "/" + p.playerHealth.armor + " lives=" + p.playerHealth.lives + " money=" + GameStatus.levelScore + " curInv=" + p.currentInventory + " clips=" + p.weapons[0].weapon.clips + "," + p.weapons[1].weapon.clips + " has=" + p.weapons[0].hasWeapon + "," + p.weapons[1].hasWeapon + " cw=" + p.currentWeapon);
-		foreach (var i in p.inventory) Console.Write(" [" + i.inventoryName + " " + i.amount + "/" + i.points + "]");
-		Console.WriteLine();
-		foreach (var l in GUI.screen) if (!l.StartsWith("GUITexture") && !l.StartsWith("Texture: Radar")) Console.WriteLine("   | " + l);
-		foreach (var e in Engine.exceptions) Console.WriteLine("EXC " + e);
-		Engine.exceptions.Clear();
+		LevelStatus.player.SendMessage("ApplyDamage", new DamageInfo(60, Vector3.zero, DamageType.Fall, false));
+		Engine.RunFrames(2);
+		return LevelStatus.player;
 	}
-	static void WalkTo(float x, float z)
-	{
-		for (int i = 0; i < 1500; i++)
-		{
-			Vector3 d = new Vector3(x, 0, z) - LevelStatus.player.transform.position;
-			d.y = 0;
-			if (d.magnitude < 0.3f) break;
-			Input.SetAxis("Horizontal", Mathf.Clamp(d.x, -1, 1)); Input.SetAxis("Vertical", Mathf.Clamp(d.z, -1, 1));
-			Engine.Frame();
-		}
-		Input.SetAxis("Vertical", 0); Input.SetAxis("Horizontal", 0);
-	}
-	static void Until(Func<bool> c) { for (int i = 0; i < 600 && !c(); i++) Engine.Frame(); }
 
 	[Fact]
-	public void Scratch()
+	public void PickupsGiveWhatTheirKindSaysWhenThePlayerCanTakeItAndHealthComesBackAfterItsTime()
 	{
-		Engine.Reset();
-		typeof(GameStatus).TypeInitializer.Invoke(null, null);
-		typeof(LevelStatus).TypeInitializer.Invoke(null, null);
-		Scenes.Register();
-		Engine.LoadScene(Scenes.first, false);
+		Island.NewGame();
+		Player player = LevelStatus.player;
+		Island.WalkTo(0, -4);
+		Island.WalkTo(4, -4);
+		GameObject health = GameObject.Find("HealthPack(Clone)");
+		Assert.NotNull(health);
+		Island.WalkTo(7, -4);
+		Assert.NotNull(GameObject.Find("Armor"));
+		int lives = player.playerHealth.lives;
+
+		Island.WalkTo(10, -4);
+		Assert.Equal(lives + 1, player.playerHealth.lives);
+		Assert.True(Island.Shows("GUIText: Lives + 1") && Island.Played("LifePickup"));
+		Island.WalkTo(13, -4);
+		Assert.Equal(50, GameStatus.levelScore);
+		Assert.True(Island.Shows("GUIText: Money + 50"));
+		Island.WalkTo(22, -4);
+		Assert.True(Island.Shows("GUIText: Medkit found"));
+		Assert.Equal(new[] { 2, 1, 1 }, new[] { player.inventory[0].amount, player.inventory[PickupsBuilder.Slot("Canned food", 0, 0, 0)].amount, player.inventory[PickupsBuilder.Slot("Painkillers", 0, 0, 0)].amount });
+		Island.WalkTo(25, -4);
+		Assert.Equal(5, player.weapons[0].weapon.clips);
+		Assert.True(Island.Shows("GUIText: 1 M4 clips"));
+		Island.WalkTo(28, -4);
+		Assert.Equal(4, player.weapons[1].weapon.clips);
+		Assert.NotNull(GameObject.Find("Pistol"));
+
+		Island.WalkTo(6, -4);
+		float hit = Fall().playerHealth.hitPoints;
+		Island.WalkTo(4, -4);
+		Assert.True(Island.Shows("GUIText: Health + 25"));
+		Assert.InRange(player.playerHealth.hitPoints, hit + 25, hit + 28);
+		Assert.True(health == null);
+		Assert.True(Island.Until(() => GameObject.Find("HealthPack(Clone)") != null, 1200));
+		Assert.True(Island.Played("PickupRespawn"));
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void InventoryItemsAreSelectedWithNextAndPreviousAndUsed()
+	{
+		Island.NewGame();
+		Player player = LevelStatus.player;
+		Island.WalkTo(0, -4);
+		Island.WalkTo(19, -4);
+		Input.Press("ShowInventory");
 		Engine.RunFrames(2);
-		GUI.Click("New Game"); Engine.Frame();
-		Until(() => Application.loadedLevelName == "Island_1" && !GameStatus.fade);
-		Engine.RunFrames(20);
-		Dump("start");
-		WalkTo(0, -4); WalkTo(4, -4); Engine.RunFrames(3); Dump("health");
-		WalkTo(7, -4); Engine.RunFrames(3); Dump("armor");
-		WalkTo(10, -4); Engine.RunFrames(3); Dump("life");
-		WalkTo(13, -4); Engine.RunFrames(3); Dump("money");
-		WalkTo(16, -4); Engine.RunFrames(3); Dump("food");
-		WalkTo(19, -4); Engine.RunFrames(3); Dump("drugs");
-		WalkTo(22, -4); Engine.RunFrames(3); Dump("medkit");
-		WalkTo(25, -4); Engine.RunFrames(3); Dump("ammo");
-		WalkTo(28, -4); Engine.RunFrames(3); Dump("weapon");
-		LevelStatus.player.SendMessage("ApplyDamage", new DamageInfo(60, Vector3.forward, DamageType.Bullet, false));
-		Engine.RunFrames(3); Dump("hurt");
-		WalkTo(4, -4); Engine.RunFrames(3); Dump("health2");
-		Engine.RunFrames(1100); Dump("respawned " + (GameObject.Find("HealthPack(Clone)") != null));
-		Input.Press("ShowInventory"); Engine.RunFrames(2); Dump("inv");
-		Input.Press("NextItem"); Engine.RunFrames(2); Dump("next");
-		Input.Press("NextItem"); Engine.RunFrames(2); Dump("next2");
-		Input.Press("PreviousItem"); Engine.RunFrames(2); Dump("prev");
-		Input.Press("UseInventory"); Engine.RunFrames(2); Dump("use");
-		WalkTo(0, -4); WalkTo(-10, 0); Engine.RunFrames(3); Dump("shop");
-		GUI.Click("Buy Goods"); Engine.RunFrames(2); Dump("buy");
-		GUI.Click("Other"); Engine.RunFrames(2); Dump("other");
-		GUI.Click("armorIcon"); Engine.RunFrames(2); Dump("armorclick");
-		GUI.Click("Canned_foodIcon"); Engine.RunFrames(2); Dump("foodclick");
-		GUI.Click("Buy"); Engine.RunFrames(2); Dump("bought");
-		GUI.Click("Sell Goods"); Engine.RunFrames(2); Dump("sell");
-		GUI.Click("Other"); Engine.RunFrames(2); Dump("sellother");
-		GUI.Click("lifeIcon"); Engine.RunFrames(2); GUI.Click("Sell"); Engine.RunFrames(2); Dump("sold");
-		GUI.Click("Exit"); Engine.RunFrames(2); Dump("exit");
+		Assert.True(Island.Shows("GUIText: Medkit"));
+		Input.Press("NextItem");
+		Engine.RunFrames(2);
+		Assert.True(Island.Shows("GUIText: Canned food"));
+		Input.Press("NextItem");
+		Engine.RunFrames(2);
+		Assert.True(Island.Shows("GUIText: Painkillers"));
+		Input.Press("PreviousItem");
+		Engine.RunFrames(2);
+		Input.Press("PreviousItem");
+		Engine.RunFrames(2);
+		Assert.True(Island.Shows("GUIText: Medkit"));
+
+		float hit = Fall().playerHealth.hitPoints;
+		Input.Press("UseInventory");
+		Engine.RunFrames(2);
+		Assert.InRange(player.playerHealth.hitPoints, hit + 50, hit + 51);
+		Assert.True(Island.Shows("GUIText: Health + 50"));
+		Assert.Equal(0, player.inventory[0].amount);
+
+		Input.Press("NextItem");
+		Engine.RunFrames(2);
+		Input.Press("NextItem");
+		Engine.RunFrames(2);
+		Input.Press("UseInventory");
+		Engine.RunFrames(5);
+		Assert.True(Island.Shows("GUIText: Painkillers used"));
+		Assert.True(Island.Until(() => Time.timeScale < 0.3f));
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void TheTraderSellsForTheMoneyRefusesWhatItCannotPayAndBuysBack()
+	{
+		Island.NewGame();
+		Player player = LevelStatus.player;
+		Island.WalkTo(0, -4);
+		Island.WalkTo(13, -4);
+		Island.WalkTo(13, 0);
+		Island.WalkTo(-10, 0);
+		Assert.True(Island.Shows("Label: Money: 50"));
+		Island.Click("Buy Goods");
+		Island.Click("Other");
+		Island.Click("armorIcon");
+		Engine.RunFrames(2);
+		Assert.True(Island.Shows("Label: Not enough money!"));
+		Island.Click("Canned_foodIcon");
+		Island.Click("Buy");
+		Engine.RunFrames(2);
+		Assert.Equal(30, GameStatus.levelScore);
+		Assert.Equal(1, player.inventory[PickupsBuilder.Slot("Canned food", 0, 0, 0)].amount);
+		Assert.True(Island.Shows("Label: Money: 30") && Island.Played("Purchase"));
+
+		Island.Click("Sell Goods");
+		Island.Click("Weapon");
+		Island.Click("PistolIcon");
+		Island.Click("Sell");
+		Engine.RunFrames(2);
+		Assert.False(player.weapons[1].hasWeapon);
+		Assert.Equal(240, GameStatus.levelScore);
+		Island.Click("Exit");
+		Assert.False(LevelStatus.pauseMenu.showShop);
+		Assert.Empty(Engine.exceptions);
 	}
 }

@@ -3,64 +3,90 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class SaveLoadTests
+// Saving and loading a campaign (the game in story mode): Save Game in the pause menu, Load Game after a restart of
+// the program, the saved objects' states, and Endless War with its own save.
+public class SaveLoadTests : IDisposable
 {
-	static void Dump(string tag)
-	{
-		GameStatus g = LevelStatus.gameStatus;
-		Console.WriteLine(tag + " t=" + Time.time + " lvl=" + Application.loadedLevelName + " pos=" + (LevelStatus.player != null ? LevelStatus.player.transform.position.ToString() : "-") + " q=" + GameStatus.currQuestIndex + " task=" + GameStatus.currLevelTask + " score=" + GameStatus.levelScore + " items=" + GameStatus.itemsFound);
-		if (g != null) foreach (var l in g.levels) foreach (var q in l.quests) Console.WriteLine("   " + q.level + " " + q.questState + " #" + q.number);
-		foreach (var l in GUI.screen) if (!l.StartsWith("GUITexture") && !l.StartsWith("Texture: Radar")) Console.WriteLine("   | " + l);
-		foreach (var e in Engine.exceptions) Console.WriteLine("EXC " + e);
-		Engine.exceptions.Clear();
-	}
-	static void WalkTo(float x, float z)
-	{
-		for (int i = 0; i < 1500; i++)
-		{
-			Vector3 d = new Vector3(x, 0, z) - LevelStatus.player.transform.position;
-			d.y = 0;
-			if (d.magnitude < 0.3f) break;
-			Input.SetAxis("Horizontal", Mathf.Clamp(d.x, -1, 1)); Input.SetAxis("Vertical", Mathf.Clamp(d.z, -1, 1));
-			Engine.Frame();
-		}
-		Input.SetAxis("Vertical", 0); Input.SetAxis("Horizontal", 0);
-	}
-	static void NewRun(string file)
-	{
-		Engine.Reset();
-		typeof(GameStatus).TypeInitializer.Invoke(null, null);
-		typeof(LevelStatus).TypeInitializer.Invoke(null, null);
-		PlayerPrefs.Load(file);
-		Scenes.Register();
-		Engine.LoadScene(Scenes.first, false);
-		((GameStatus)UnityEngine.Object.FindObjectOfType(typeof(GameStatus))).arcadeMode = false;
-		Engine.RunFrames(2);
-	}
-	static void Until(Func<bool> c) { for (int i = 0; i < 600 && !c(); i++) Engine.Frame(); }
+	public void Dispose() { Island.Forget(); }
 
 	[Fact]
-	public void Scratch()
+	public void SaveGameKeepsTheStateThatLoadGameBringsBackAfterARestart()
 	{
 		string file = Path.GetTempFileName();
-		NewRun(file);
-		Dump("menu");
-		GUI.Click("New Game"); Engine.Frame();
-		Until(() => Application.loadedLevelName == "Island_1" && !GameStatus.fade);
-		Engine.RunFrames(20);
-		WalkTo(0, -20); WalkTo(6, -20); Engine.RunFrames(5); Dump("giver");
-		WalkTo(18, -20); Engine.RunFrames(100); Dump("camp");
-		Input.Press("escape"); Engine.RunFrames(2); Dump("paused");
-		GUI.Click("Save Game"); Engine.RunFrames(2); Dump("saved");
-		WalkTo(10, -20); Engine.RunFrames(2);
-		PlayerPrefs.Save();
-		Console.WriteLine(File.ReadAllText(file));
-		NewRun(file);
-		Dump("menu2");
-		GUI.Click("Load Game"); Engine.RunFrames(2); Dump("loadpage");
-		GUI.Click("Load current"); Engine.Frame();
-		Until(() => Application.loadedLevelName == "Island_1" && !GameStatus.fade);
-		Engine.RunFrames(20); Dump("loaded");
-		File.Delete(file);
+		try
+		{
+			Island.NewRun(file, true);
+			Assert.False(Island.Shows("Button: Load Game"));
+			Island.Click("New Game");
+			Assert.True(Island.Until(() => Application.loadedLevelName == "Island_1" && !GameStatus.fade));
+			Island.WalkTo(0, -20);
+			Island.WalkTo(6, -20);
+			Island.WalkTo(18, -20);
+			Island.WalkTo(13, -20);
+			Island.WalkTo(13, -4);
+			Island.WalkTo(13, -7);
+			Assert.Equal(150, GameStatus.levelScore);
+			Player player = LevelStatus.player;
+			int lives = player.playerHealth.lives;
+			Input.Press("escape");
+			Engine.RunFrames(2);
+			Island.Click("Save Game");
+			Assert.True(Island.Shows("GUIText: Game Saved"));
+			Assert.Equal(13f, PlayerPrefs.GetFloat("resumeposX"), 0);
+			Assert.Equal(0, PlayerPrefs.GetInt("resumeQuestIndex"));
+			Island.WalkTo(10, -4);
+			Assert.Equal(lives + 1, player.playerHealth.lives);
+			PlayerPrefs.Save();
+
+			Island.NewRun(file, true);
+			Island.Click("Load Game");
+			Engine.RunFrames(2);
+			Assert.True(Island.Shows("Label: Island 1 Camp") && Island.Shows("Button: Load current"));
+			Island.Click("Load current");
+			Assert.True(Island.Until(() => Application.loadedLevelName == "Island_1" && !GameStatus.fade));
+			player = LevelStatus.player;
+			Assert.True(Vector3.Distance(player.transform.position, new Vector3(13, 0, -7)) < 0.3f);
+			Assert.Equal(lives, player.playerHealth.lives);
+			Assert.Equal(150, GameStatus.levelScore);
+			Assert.Equal(1, player.inventory[PickupsBuilder.Slot("Radio parts", 0, 0, 0)].amount);
+			Assert.Equal(QuestState.Done, Island.game.levels[0].quests[0].questState);
+			Assert.True(Island.Until(() => GameObject.Find("Money") == null));
+			Assert.NotNull(GameObject.Find("ExtraLife"));
+			Assert.Empty(Engine.exceptions);
+		}
+		finally { File.Delete(file); }
+	}
+
+	[Fact]
+	public void EndlessWarPlaysTheLastLevelAndSaveEndlessKeepsItsOwnState()
+	{
+		string file = Path.GetTempFileName();
+		try
+		{
+			Island.NewRun(file, true);
+			PlayerPrefs.SetInt("rec", 500);
+			PlayerPrefs.Save();
+			Island.NewRun(file, true);
+			Island.Click("Endless War");
+			Assert.True(Island.Until(() => Application.loadedLevelName == "Island_2" && !GameStatus.fade));
+			Assert.True(Island.game.endless);
+			Assert.False(GameObject.Find("FirstQuestMarker") != null || GameObject.Find("SecondQuestMarker") != null);
+			Input.Press("return");
+			Island.WalkTo(-5, -10);
+			Input.Press("escape");
+			Engine.RunFrames(2);
+			Assert.False(Island.Shows("Button: Save Game"));
+			Island.Click("Save Endless");
+			Assert.True(Island.Shows("GUIText: Game Saved"));
+			Assert.False(PlayerPrefs.HasKey("resumeposX"));
+			PlayerPrefs.Save();
+
+			Island.NewRun(file, true);
+			Island.Click("Endless War");
+			Assert.True(Island.Until(() => Application.loadedLevelName == "Island_2" && !GameStatus.fade));
+			Assert.True(Vector3.Distance(LevelStatus.player.transform.position, new Vector3(-5, 0, -10)) < 0.3f);
+			Assert.Empty(Engine.exceptions);
+		}
+		finally { File.Delete(file); }
 	}
 }

@@ -2,9 +2,12 @@ using System;
 using UnityEngine;
 using Xunit;
 
+// Playing the first level in third person, from New Game, with scripted input: moving, shooting and weapons, the
+// enemy soldiers of the compound north of the start, the player's damage and death, the pause menu and the HUD.
 public class ThirdPersonTests
 {
-	static Player player;
+	readonly Player player;
+	readonly Transform t;
 
 	public ThirdPersonTests()
 	{
@@ -14,150 +17,276 @@ public class ThirdPersonTests
 		Scenes.Register();
 		Engine.LoadScene(Scenes.first, false);
 		Engine.RunFrames(2);
-		GUI.Click("New Game");
-		Engine.Frame();
-		for (int i = 0; i < 600 && (Application.loadedLevelName != "Island_1" || GameStatus.fade); i++) Engine.Frame();
+		Click("New Game");
+		Assert.True(Until(() => Application.loadedLevelName == "Island_1" && !GameStatus.fade));
+		// The player's dog (the animals' job) would join the fights: it stays home.
+		GameObject.Find("Dog").SetActive(false);
+		Engine.RunFrames(10);
 		player = LevelStatus.player;
+		t = player.transform;
 	}
 
-	static void P(string s) { Console.WriteLine(s); }
-	[Fact]
-	public void Move()
+	static void Click(string text) { GUI.Click(text); Engine.Frame(); }
+	static bool Shows(string line) { return GUI.screen.Contains(line); }
+	static bool Heard(Component source, string clip) { return source.GetComponent<AudioSource>().clipsPlayed.Exists(c => c.name == clip); }
+
+	static bool Until(Func<bool> condition, int max = 600)
 	{
-		Engine.RunFrames(10);
-		Transform t = player.transform;
-		Input.SetAxis("Vertical", 1);
-		Engine.RunFrames(50);
-		P("after 1s forward: " + t.position + " vel " + player.controller.velocity);
+		for (int i = 0; i < max && !condition(); i++) Engine.Frame();
+		return condition();
+	}
+
+	static void Walk(string axis, float value, int frames)
+	{
+		Input.SetAxis(axis, value);
+		Engine.RunFrames(frames);
+		Input.SetAxis(axis, 0);
+	}
+
+	// From the start east and north past the end of the compound wall, where the soldiers behind it see him.
+	static void WalkIntoView()
+	{
+		Walk("Horizontal", 1, 210);
+		Walk("Vertical", 1, 160);
+	}
+
+	// Fire1 raises the gun; each further press fires while held (a hit reaction makes him press again).
+	static void Fire(int frames)
+	{
+		Input.Press("Fire1");
+		Engine.RunFrames(5);
+		for (int i = 0; i < frames; i += 10)
+		{
+			Input.Release("Fire1");
+			Engine.Frame();
+			Input.Hold("Fire1");
+			Engine.RunFrames(9);
+		}
+		Input.Release("Fire1");
+	}
+
+	[Fact]
+	public void TheAxesRunAndWalkJumpLandsCrouchShrinksSlowMotionKeepsTheSpeedAndALongFallHurts()
+	{
+		Walk("Vertical", 1, 50);
+		Assert.InRange(t.position.z, 4.5f, 6f);
+		Assert.Equal(6f, player.controller.velocity.z, 1);
 		Input.Hold("left shift");
-		Vector3 p0 = t.position;
-		Engine.RunFrames(50);
-		P("walk 1s: " + (t.position - p0) + " vel " + player.controller.velocity);
+		Walk("Vertical", 1, 50);
 		Input.Release("left shift");
-		Input.SetAxis("Vertical", 0);
+		Assert.Equal(3f, player.controller.velocity.z, 1);
+
 		Engine.RunFrames(20);
 		Input.Press("Jump");
-		float top = 0; 
+		float top = 0;
 		for (int i = 0; i < 80; i++) { Engine.Frame(); top = Mathf.Max(top, t.position.y); }
-		P("jump top " + top + " now " + t.position + " grounded " + player.cm.grounded + " sounds " + string.Join(",", player.au.clipsPlayed));
+		Assert.InRange(top, 0.9f, 1.2f);
+		Assert.True(player.cm.grounded);
+		Assert.True(Heard(player, "JumpGrunt") && Heard(player, "Land"));
+
+		Input.Press("Crouch");
+		Engine.RunFrames(5);
+		Assert.Equal(0.9f, player.controller.height);
+		Input.Press("Crouch");
+		Engine.RunFrames(5);
+		Assert.Equal(1.8f, player.controller.height);
+
+		// At half time the player still covers 6 m a real second: 0.12 m a frame.
 		Input.Press("[-]");
 		Engine.RunFrames(150);
 		Input.SetAxis("Vertical", 1);
-		Engine.RunFrames(30);
-		Vector3 q0 = t.position; Engine.RunFrames(10);
-		P("slowmo ts " + Time.timeScale + " per frame " + (t.position - q0).magnitude / 10);
-		Input.SetAxis("Vertical", 0);
+		Engine.RunFrames(60);
+		Vector3 before = t.position;
+		Walk("Vertical", 1, 10);
+		Assert.InRange(Time.timeScale, 0.45f, 0.55f);
+		Assert.InRange((t.position - before).magnitude, 1.1f, 1.3f);
 		Input.Press("[+]");
 		Engine.RunFrames(150);
-		P("ts " + Time.timeScale);
-		Input.Press("Crouch");
-		Engine.RunFrames(5);
-		P("crouch " + player.tpsAnim.crouch + " h " + player.controller.height);
-		Input.Press("Crouch");
-		Engine.RunFrames(5);
+
+		// Off the 5 m lookout rock: half the hit points, the armor untouched.
 		t.position = new Vector3(25, 5, -10);
 		Engine.RunFrames(10);
-		P("on rock " + t.position + " hp " + player.playerHealth.hitPoints);
-		Input.SetAxis("Vertical", 1);
-		Engine.RunFrames(100);
-		P("fell " + t.position + " hp " + player.playerHealth.hitPoints + " armor " + player.playerHealth.armor);
-		foreach (var e in Engine.exceptions) Console.WriteLine("EXC " + e);
+		Walk("Vertical", 1, 100);
+		Assert.Equal(0f, t.position.y, 2);
+		Assert.InRange(player.playerHealth.hitPoints, 50f, 55f);
+		Assert.Equal(100f, player.playerHealth.armor);
+		Assert.Empty(Engine.exceptions);
 	}
+
 	[Fact]
-	public void Enemies()
+	public void Fire1ShootsTheRifleAnEmptyGunReloadsTheKeysSwitchWeaponsAndTheLaserSightToggles()
 	{
-		EnemyAI s1 = GameObject.Find("Soldier1").GetComponent<EnemyAI>();
-		EnemyAI s2 = GameObject.Find("Soldier2").GetComponent<EnemyAI>();
-		Transform t = player.transform;
-		for (int k = 0; k < 5; k++) { Engine.RunFrames(50); P("s1 " + s1.transform.position + " s2 " + s2.transform.position); }
-		Input.SetAxis("Horizontal", 1);
-		Engine.RunFrames(125);
-		Input.SetAxis("Horizontal", 0);
-		Input.SetAxis("Vertical", 1);
-		Engine.RunFrames(160);
-		Input.SetAxis("Vertical", 0);
-		P("player " + t.position);
-		for (int k = 0; k < 0; k++) { Engine.Frame(); if (s1.GetComponent<AIAnimation>().aim) { RaycastHit h; bool b = Physics.Linecast(s1.lookFrom.position, player.playerObject.transform.position, out h); var g = s1.GetComponentInChildren<UniversalGun>().transform; RaycastHit h2; bool b2 = Physics.Raycast(g.position, player.playerObject.transform.position - g.position, out h2, 40); P("k" + k + " csa " + s1.CanSeeAimed() + " lc " + b + " " + (b ? h.transform.name : "") + " rc " + b2 + " " + (b2 ? h2.transform.name + h2.distance : "") + " fwd " + s1.transform.forward + " gun " + g.forward + " nft " + g.GetComponent<UniversalGun>().nextFireTime + " t " + Time.time + " gunl " + g.localRotation.eulerAngles + " spine " + g.parent.parent.localRotation.eulerAngles + " hips " + g.parent.parent.parent.localRotation.eulerAngles + " root " + g.root.name + " hand " + g.parent.localRotation.eulerAngles + " on " + g.parent.GetComponent<AimWeapons>().on + " aimed " + typeof(AimWeapons).GetField("aimed", System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance).GetValue(g.parent.GetComponent<AimWeapons>()) + " ct " + g.parent.GetComponent<AimWeapons>().customTargetSettings.customTarget + " af " + g.parent.GetComponent<AimWeapons>().customTargetSettings.angleFrom); } }
-		for (int k = 0; k < 2; k++) { Engine.RunFrames(25); P("s1 " + s1.transform.position + " det " + s1.wasDetected + " aim " + s1.GetComponent<AIAnimation>().aim + " bl " + s1.GetComponentInChildren<UniversalGun>().bulletsLeft + " | s2 " + s2.transform.position + " det " + s2.wasDetected+ " bl " + s2.GetComponentInChildren<UniversalGun>().bulletsLeft + " || hp " + player.playerHealth.hitPoints + " ar " + player.playerHealth.armor); }
-		P("s1 sounds " + string.Join(",", s1.GetComponent<AudioSource>().clipsPlayed) + " s2 sounds " + string.Join(",", s2.GetComponent<AudioSource>().clipsPlayed));
-		Input.SetAxis("Vertical", -1); Engine.RunFrames(160); Input.SetAxis("Vertical", 0);
-		Input.SetAxis("Horizontal", -1); Engine.RunFrames(125); Input.SetAxis("Horizontal", 0);
-		P("player " + t.position);
-		for (int k = 0; k < 20; k++) { Engine.RunFrames(25); P("s1 " + s1.transform.position + " det " + s1.wasDetected + " aim " + s1.GetComponent<AIAnimation>().aim + " | s2 " + s2.transform.position + " det " + s2.wasDetected+ " || hp " + player.playerHealth.hitPoints + " ar " + player.playerHealth.armor); }
-		P("s1 sounds " + string.Join(",", s1.GetComponent<AudioSource>().clipsPlayed) + " s2 sounds " + string.Join(",", s2.GetComponent<AudioSource>().clipsPlayed));
-		foreach (var e in Engine.exceptions) Console.WriteLine("EXC " + e);
-	}
-	[Fact]
-	public void Shoot()
-	{
-		Engine.RunFrames(10);
-		UniversalGun m4 = player.weapons[0].weapon;
-		Input.Press("Fire1");
-		Engine.RunFrames(20);
-		P("aim " + player.tpsAnim.aim + " bl " + m4.bulletsLeft + " aimed " + CameraAimTargets.aimed + " fixed " + CameraAimTargets.fixedTargetPos + " aimpos " + CameraAimTargets.aimTargetPos + " tooClose " + CameraAimTargets.tooClose);
-		Input.Press("Fire1");
-		Engine.Frame();
-		Input.Hold("Fire1");
-		Engine.RunFrames(10);
-		Input.Release("Fire1");
+		UniversalGun rifle = player.weapons[0].weapon;
+		Fire(10);
 		Engine.RunFrames(5);
-		P("bl " + m4.bulletsLeft + " clips " + m4.clips + " hulls " + GameObject.Find("EmptyHull(Clone)") + " gunsounds " + string.Join(",", m4.GetComponent<AudioSource>().clipsPlayed));
-		foreach (var l in GUI.screen) if (l.StartsWith("GUIT")) P("SCR " + l);
-		int n = 0; foreach (var a in UnityEngine.Object.FindObjectsOfType<AudioSource>()) if (a.name == "One shot audio") n++;
-		P("oneshots " + n + " all " + string.Join(",", AudioSource.allClipsPlayed));
-		Input.Press("Fire1"); Engine.Frame();
-		Input.Hold("Fire1");
-		Engine.RunFrames(60);
-		P("bl " + m4.bulletsLeft + " clips " + m4.clips + " reloading " + player.tpsAnim.reloading);
-		foreach (var l in GUI.screen) if (l.StartsWith("GUIText")) P("SCR " + l);
+		Assert.Equal(28, rifle.bulletsLeft);
+		Assert.Contains("GUIText: 28", GUI.screen);
+		Assert.True(Heard(rifle, "M4ShotNear"));
+		Assert.NotNull(GameObject.Find("EmptyHull(Clone)"));
+		// The bullets met the compound wall ahead.
+		Assert.Contains(AudioSource.allClipsPlayed, c => c.name == "BulletConcrete");
+
+		Fire(200);
+		Assert.Equal(0, rifle.bulletsLeft);
+		Assert.True(player.tpsAnim.reloading);
+		Assert.Contains("GUIText: *", GUI.screen);
 		Engine.RunFrames(80);
-		P("bl " + m4.bulletsLeft + " clips " + m4.clips + " reloading " + player.tpsAnim.reloading);
-		Input.Release("Fire1");
-		Input.Press("1"); Engine.RunFrames(40);
-		P("cur " + player.currentWeapon + " m4 active " + m4.gameObject.activeInHierarchy + " pistol " + player.weapons[1].weapon.gameObject.activeInHierarchy);
-		foreach (var l in GUI.screen) if (l.StartsWith("GUIT")) P("SCR " + l);
-		Input.Press("`"); Engine.RunFrames(40);
-		LineRenderer lr = m4.GetComponentInChildren<LineRenderer>();
-		P("cur " + player.currentWeapon + " laser " + lr.enabled);
-		Input.Press("LaserSight"); Engine.RunFrames(3);
-		P("laser " + lr.enabled + " " + lr.GetPosition(0) + " -> " + lr.GetPosition(1));
-		foreach (var e in Engine.exceptions) Console.WriteLine("EXC " + e);
+		Assert.Equal(30, rifle.bulletsLeft);
+		Assert.Contains("GUIText: 3", GUI.screen);
+
+		Input.Press("1");
+		Engine.RunFrames(40);
+		Assert.Equal(1, player.currentWeapon);
+		Assert.False(rifle.gameObject.activeInHierarchy);
+		Assert.Contains("GUIText: Single", GUI.screen);
+		Assert.Contains("GUIText: 12", GUI.screen);
+		Assert.Contains("GUITexture: PistolIcon", GUI.screen);
+		Input.Press("`");
+		Engine.RunFrames(40);
+		Assert.Equal(0, player.currentWeapon);
+
+		LineRenderer laser = rifle.GetComponentInChildren<LineRenderer>();
+		Assert.False(laser.enabled);
+		Input.Press("LaserSight");
+		Engine.RunFrames(2);
+		Assert.True(laser.enabled);
+		Assert.Equal(24.5f, laser.GetPosition(1).z, 1);
+		Input.Press("LaserSight");
+		Engine.RunFrames(2);
+		Assert.False(laser.enabled);
+		Assert.Empty(Engine.exceptions);
 	}
+
 	[Fact]
-	public void Kill()
+	public void SoldiersPatrolSpotAndShootSearchFleeAndShotEnoughDieForScoreLeavingABodyThatGoes()
 	{
-		EnemyAI s1 = GameObject.Find("Soldier1").GetComponent<EnemyAI>();
-		CharacterDamage d1 = s1.GetComponent<CharacterDamage>();
-		Transform t = player.transform;
-		((GameStatus)UnityEngine.Object.FindObjectOfType(typeof(GameStatus))).autoAim.autoAiming = true;
+		EnemyAI brave = GameObject.Find("Soldier1").GetComponent<EnemyAI>();
+		EnemyAI scared = GameObject.Find("Soldier2").GetComponent<EnemyAI>();
+		Vector3 post = brave.transform.position;
 		Engine.RunFrames(250);
-		Input.SetAxis("Horizontal", 1);
-		Engine.RunFrames(125);
-		Input.SetAxis("Horizontal", 0);
-		Input.SetAxis("Vertical", 1);
-		Engine.RunFrames(160);
-		Input.SetAxis("Vertical", 0);
-		P("player " + t.position + " enemy " + PlayerSpeech.enemy + " autoaim " + PlayerSpeech.autoAim);
-		var rf = typeof(TPSAnimation).GetField("readyToFire", System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance);
-		Input.Press("Fire1"); for (int k = 0; k < 15; k++) { Engine.Frame(); P("aim " + player.tpsAnim.aim + " rf " + rf.GetValue(player.tpsAnim) + " busy " + TPSAnimation.busy + " nr " + player.tpsAnim.tpsDamage.noRepeat + " bl " + player.weapons[0].weapon.bulletsLeft); }
-		Input.Press("Fire1"); Engine.Frame();
-		Input.Hold("Fire1");
-		for (int k = 0; k < 15; k++) { Engine.Frame(); P("aim " + player.tpsAnim.aim + " rf " + rf.GetValue(player.tpsAnim) + " busy " + TPSAnimation.busy + " nr " + player.tpsAnim.tpsDamage.noRepeat + " bl " + player.weapons[0].weapon.bulletsLeft); }
-		for (int k = 0; k < 12; k++) { Input.Release("Fire1"); Engine.Frame(); Input.Hold("Fire1"); Engine.RunFrames(9); P("hp1 " + d1.hitPoints + " dead " + d1.isDead + " enemy " + PlayerSpeech.enemy + " killed " + GameStatus.enemiesKilled + " score " + GameStatus.levelScore + " php " + player.playerHealth.hitPoints + " bl " + player.weapons[0].weapon.bulletsLeft); }
-		Input.Release("Fire1");
-		P("body " + GameObject.Find("SoldierDead(Clone)") + " s1 " + (s1 == null));
-		foreach (var l in GUI.screen) if (l.StartsWith("GUIText")) P("SCR " + l);
-		EnemyAI s2 = GameObject.Find("Soldier2").GetComponent<EnemyAI>();
-		for (int k = 0; k < 30; k++) { Engine.RunFrames(50); P("body " + GameObject.Find("SoldierDead(Clone)") + " s1 " + (s1 == null) + " php " + player.playerHealth.hitPoints + " s2 " + s2.transform.position + " det " + s2.wasDetected + " snd " + string.Join(",", s2.GetComponent<AudioSource>().clipsPlayed)); }
-		foreach (var e in Engine.exceptions) Console.WriteLine("EXC " + e);
+		Assert.True(Vector3.Distance(post, brave.transform.position) > 2);
+
+		// Auto-aim is on in the options: the gun turns to the enemy in sight.
+		Assert.False(PlayerSpeech.autoAim);
+		((GameStatus)UnityEngine.Object.FindObjectOfType(typeof(GameStatus))).autoAim.autoAiming = true;
+		WalkIntoView();
+		Assert.True(brave.wasDetected);
+		Assert.True(Heard(brave, "OpenFire"));
+		Assert.True(Until(() => player.playerHealth.armor < 100));
+		Assert.Equal(brave.transform, PlayerSpeech.enemy);
+
+		// Back behind the wall: he searches for the player.
+		Walk("Vertical", -1, 160);
+		Walk("Horizontal", -1, 125);
+		Assert.True(Until(() => Heard(brave, "WhereIsHe")));
+
+		WalkIntoView();
+		Fire(120);
+		Assert.Equal(1, GameStatus.enemiesKilled);
+		Assert.Equal(100, GameStatus.levelScore);
+		Assert.Contains("GUIText: Enemies: 1", GUI.screen);
+		Assert.Contains("GUIText: Money: 100", GUI.screen);
+		Assert.True(Until(() => brave == null));
+		Assert.NotNull(GameObject.Find("SoldierDead(Clone)"));
+
+		// The other one runs whenever he sees the player.
+		Assert.True(Until(() => Heard(scared, "TakeCover")));
+		Assert.True(Until(() => GameObject.Find("SoldierDead(Clone)") == null));
+		Assert.Empty(Engine.exceptions);
 	}
+
 	[Fact]
-	public void Scratch()
+	public void HitsTakeArmorThenHealthDeathSlowsTimeRespawnsAtTheCheckpointAndTheLastLifeEndsTheGame()
 	{
-		Engine.RunFrames(50);
-		foreach (var e in Engine.exceptions) Console.WriteLine("EXC " + e);
-		foreach (var l in GUI.screen) Console.WriteLine("SCR " + l);
-		Console.WriteLine("pos " + player.transform.position + " cam " + player.camTransform.position);
+		Respawn checkpoint = GameObject.Find("Checkpoint").GetComponent<Respawn>();
+		GUITexture armorBar = player.playerGUI.armorGUI, healthBar = player.playerGUI.healthGUI;
+		Assert.Contains("GUIText: 2", GUI.screen);
+		WalkIntoView();
+		Assert.Equal(checkpoint, Respawn.currentRespawn);
+		Assert.True(Until(() => player.playerHealth.armor < 100));
+		Assert.True(armorBar.pixelInset.width < 200);
+		Assert.True(Until(() => player.playerHealth.armor == 0 && player.playerHealth.hitPoints < 50));
+		Assert.False(armorBar.enabled);
+		Assert.True(healthBar.pixelInset.width < 100);
+
+		Assert.True(Until(() => player.isDead));
+		Assert.Contains("GUIText: You are dead", GUI.screen);
+		Assert.True(Until(() => Time.timeScale < 0.5f));
+		Assert.True(Until(() => !player.isDead, 1000));
+		Assert.Equal(checkpoint.transform.position, t.position);
+		Assert.Equal(100f, player.playerHealth.hitPoints);
+		Engine.Frame();
+		Assert.Contains("GUIText: One life used", GUI.screen);
+		Assert.Contains("GUIText: 1", GUI.screen);
+
+		// Off the 10 m watchtower: the last life.
+		Assert.True(Until(() => Time.timeScale == 1));
+		t.position = new Vector3(35, 10, -10);
+		Engine.RunFrames(10);
+		Walk("Vertical", 1, 50);
+		Assert.True(Until(() => player.isDead, 200));
+		Assert.True(Until(() => Shows("Label: Game Over"), 500));
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Contains("Button: Main Menu", GUI.screen);
+		Assert.Contains("Button: Restart Level", GUI.screen);
+		Assert.DoesNotContain("Button: Continue", GUI.screen);
+		Click("Main Menu");
+		Assert.True(Until(() => Application.loadedLevelName == "StartMenu" && !GameStatus.fade));
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void EscapePausesContinueResumesRestartLevelReloadsAndMainMenuLeaves()
+	{
+		Walk("Vertical", 1, 25);
+		Input.Press("escape");
+		Engine.RunFrames(2);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Contains("Label: Paused", GUI.screen);
+		Vector3 paused = t.position;
+		Walk("Vertical", 1, 25);
+		Assert.Equal(paused, t.position);
+
+		Click("Continue");
+		Assert.Equal(1f, Time.timeScale);
+		Walk("Vertical", 1, 25);
+		Assert.True(t.position.z > paused.z + 1);
+
+		Input.Press("escape");
+		Engine.RunFrames(2);
+		Click("Restart Level");
+		Assert.True(Until(() => LevelStatus.player != player && LevelStatus.player != null && !GameStatus.fade));
+		Assert.Equal("Island_1", Application.loadedLevelName);
+		Assert.True(LevelStatus.player.transform.position.magnitude < 0.01f);
+		Assert.Equal(1f, Time.timeScale);
+
+		Input.Press("escape");
+		Engine.RunFrames(2);
+		Click("Main Menu");
+		Assert.True(Until(() => Application.loadedLevelName == "StartMenu" && !GameStatus.fade));
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void TheHudShowsLivesAmmoBarsTheCrosshairWhileAimingAndTheMoneyWithItsFadingInfoText()
+	{
+		foreach (string line in new[] { "GUIText: 2", "GUIText: Auto", "GUIText: 30", "GUIText: 4", "GUITexture: M4Icon", "GUITexture: HealthBar", "GUITexture: ArmorBar" })
+			Assert.Contains(line, GUI.screen);
+		Assert.Equal(200f, player.playerGUI.healthGUI.pixelInset.width);
+		Assert.DoesNotContain("GUITexture: crosshair", GUI.screen);
+		Assert.DoesNotContain(GUI.screen, l => l.StartsWith("GUIText: Money"));
+
+		Input.Press("Fire1");
+		Engine.RunFrames(30);
+		Assert.Contains("GUITexture: crosshair", GUI.screen);
+
+		player.levelStateMachine.LevelScore(250, true);
+		Engine.Frame();
+		Assert.Contains("GUIText: Money: 250", GUI.screen);
+		Assert.Contains("GUIText: Money + 250", GUI.screen);
+		Engine.RunFrames(400);
+		Assert.Contains("GUIText: Money: 250", GUI.screen);
+		Assert.DoesNotContain("GUIText: Money + 250", GUI.screen);
 		Assert.Empty(Engine.exceptions);
 	}
 }

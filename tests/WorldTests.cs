@@ -7,8 +7,9 @@ public class WorldTests
 	public WorldTests()
 	{
 		Engine.Reset();
-		LevelStatus.player = null;
-		GameStatus.enableLights = true;
+		typeof(GameStatus).TypeInitializer.Invoke(null, null);
+		typeof(LevelStatus).TypeInitializer.Invoke(null, null);
+		PlayerPrefs.SetInt("enableLights", 1);
 	}
 
 	// A level as the host builds it, entered from the main menu (which holds GameStatus): the ground, LevelStatus
@@ -209,6 +210,7 @@ public class WorldTests
 	[Fact]
 	public void MuzzleFlashLightFadesAfterItsDelayEachTimeThePoolHandsItOut()
 	{
+		GameStatus.enableLights = true;
 		GameObject flash = new GameObject("MuzzleFlash");
 		flash.AddComponent<Light>().intensity = 2f;
 		flash.AddComponent<FadeLight>();
@@ -305,18 +307,13 @@ public class WorldTests
 			tide.upTime = tide.speedTime = tide.downTime = 0.5f;
 		});
 		WaterInteractions wet = player.GetComponentInChildren<WaterInteractions>();
-		var sw = System.Diagnostics.Stopwatch.StartNew();
-		WalkTo(0, -20);
-		System.Console.WriteLine("DBG w1 " + sw.ElapsedMilliseconds + " " + Time.frameCount);
 		WalkTo(26, -20);
-		System.Console.WriteLine("DBG w2 " + sw.ElapsedMilliseconds + " " + Time.frameCount);
-		Engine.RunFrames(150);
-		System.Console.WriteLine("DBG w3 " + sw.ElapsedMilliseconds + " " + Time.frameCount);
+		Engine.RunFrames(100);
 		Assert.True(LevelStatus.underwaterScript.waterLevel > 0.9f && tide.underwaterSurf.position.y > 0.9f);
 		Assert.True(wet.inWater && !wet.underWater && wet.waterDepth > 0.9f);
 		Assert.True(tide.waterSurfToMove.gameObject.activeSelf && !tide.waterSurfNormal.gameObject.activeSelf);
 		WalkTo(32, -20);
-		Engine.RunFrames(150);
+		Engine.RunFrames(100);
 		Assert.Equal(QuestState.Done, LevelStatus.gameStatus.levels[0].quests[1].questState);
 		Assert.True(LevelStatus.underwaterScript.waterLevel < -1.98f && !wet.inWater);
 		Assert.True(!tide.waterSurfToMove.gameObject.activeSelf && tide.waterSurfNormal.gameObject.activeSelf);

@@ -1,6 +1,8 @@
 // Stand-in for Unity's CharacterController, ControllerColliderHit and CollisionFlags (UnityEngine): an upright
 // capsule that Move slides along solid colliders, up steps no higher than stepOffset and slopes no steeper than
 // slopeLimit, standing on the ground it meets; it tells its scripts what it touched through OnControllerColliderHit.
+// As Unity's (PhysX) controller, a Move goes up, then sideways, then down, and each hit carries the direction of
+// the part that met it: walking into a box while pushed down onto the ground meets the box moving sideways.
 using System;
 using System.Collections.Generic;
 
@@ -47,14 +49,13 @@ namespace UnityEngine
 			internal readonly List<Shape> shapes = new List<Shape>();
 			internal readonly List<ControllerColliderHit> hits = new List<ControllerColliderHit>();
 			internal CollisionFlags flags;
-			internal Vector3 direction;
 			internal float travelled;
 		}
 
 		public CollisionFlags Move(Vector3 motion)
 		{
 			if (!live) return CollisionFlags.None;
-			Way w = new Way { start = GetShape(), direction = motion.normalized };
+			Way w = new Way { start = GetShape() };
 			Bounds reach = w.start.bounds;
 			reach.Expand(Shape.Abs(motion) * 2f + Vector3.one * (stepOffset * 2f + 0.2f));
 			foreach (Collider c in Physics.Obstacles(reach, c => c != this && !c.transform.IsChildOf(transform) && !Physics.Ignores(this, c)))
@@ -142,7 +143,7 @@ namespace UnityEngine
 				}
 				off += piece * lo;
 				w.travelled += piece.magnitude * lo;
-				normal = Hit(w, off, worst);
+				normal = Hit(w, off, worst, delta / length);
 				return true;
 			}
 			return false;
@@ -175,7 +176,7 @@ namespace UnityEngine
 					if (sep < least) { least = sep; ground = k; n = nk; }
 				}
 				if (to.y - off.y > 1e-4f && Vector3.Angle(n, Vector3.up) > slopeLimit + 0.5f) return false;
-				Hit(w, to, ground);
+				Hit(w, to, ground, Vector3.down);
 				break;
 			}
 			off = to;
@@ -193,8 +194,9 @@ namespace UnityEngine
 			return true;
 		}
 
-		// Notes a touch of obstacle k at offset off: Below when it touches the lower end, Above the upper, else Sides.
-		Vector3 Hit(Way w, Vector3 off, int k)
+		// Notes a touch of obstacle k at offset off, met moving in direction: Below when it touches the lower end,
+		// Above the upper, else Sides.
+		Vector3 Hit(Way w, Vector3 off, int k, Vector3 direction)
 		{
 			if (k < 0) return Vector3.zero;
 			Shape s = w.start.Moved(off);
@@ -207,7 +209,7 @@ namespace UnityEngine
 			w.hits.Add(new ControllerColliderHit
 			{
 				m_Controller = this, m_Collider = w.obstacles[k], m_Point = p, m_Normal = n,
-				m_MoveDirection = w.direction, m_MoveLength = w.travelled
+				m_MoveDirection = direction, m_MoveLength = w.travelled
 			});
 			return n;
 		}
