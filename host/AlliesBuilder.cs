@@ -119,13 +119,7 @@ public static class AlliesBuilder
 
 	static FriendlyAI Body(string name, Vector3 position, bool armed)
 	{
-		GameObject body = new GameObject(name);
-		body.transform.position = position;
-		CharacterController controller = body.AddComponent<CharacterController>();
-		controller.height = 1.8f;
-		controller.radius = 0.35f;
-		controller.center = new Vector3(0, 0.9f, 0);
-		body.AddComponent<CharacterMotor>();
+		GameObject body = Designer.Character(name, position);
 		// The agent the portals turn off while they teleport a recruit (RecruitFriend.TeleportFriend).
 		body.AddComponent<NavMeshAgent>();
 		body.AddComponent<AudioSource>().playOnAwake = false;

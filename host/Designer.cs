@@ -27,6 +27,19 @@ public static class Designer
 		return skin;
 	}
 
+	// A man-sized character body: its CharacterController and the CharacterMotor that moves it.
+	public static GameObject Character(string name, Vector3 position)
+	{
+		GameObject body = new GameObject(name);
+		body.transform.position = position;
+		CharacterController controller = body.AddComponent<CharacterController>();
+		controller.height = 1.8f;
+		controller.radius = 0.35f;
+		controller.center = new Vector3(0, 0.9f, 0);
+		body.AddComponent<CharacterMotor>();
+		return body;
+	}
+
 	public static GameObject Child(GameObject parent, string name, Vector3 localPosition)
 	{
 		GameObject go = new GameObject(name);

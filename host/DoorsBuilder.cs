@@ -68,12 +68,7 @@ public static class DoorsBuilder
 
 	public static Portal Portal(string name, Vector3 position, Transform destination)
 	{
-		GameObject go = new GameObject(name);
-		go.transform.position = position;
-		BoxCollider zone = go.AddComponent<BoxCollider>();
-		zone.isTrigger = true;
-		zone.center = new Vector3(0, 1.2f, 0);
-		zone.size = new Vector3(3, 2.4f, 1);
+		GameObject go = Zone(name, position, new Vector3(3, 2.4f, 1));
 		Portal portal = go.AddComponent<Portal>();
 		portal.teleportPos = new Transform[] { destination };
 		portal.teleportSound = Designer.Clip("Whoosh", 1f);
@@ -144,12 +139,7 @@ public static class DoorsBuilder
 	// A Trigger that shows a line when the player walks into it, once.
 	public static Trigger Note(string name, Vector3 position, string text)
 	{
-		GameObject go = new GameObject(name);
-		go.transform.position = position;
-		BoxCollider box = go.AddComponent<BoxCollider>();
-		box.isTrigger = true;
-		box.center = new Vector3(0, 1, 0);
-		box.size = new Vector3(3, 2, 1);
+		GameObject go = Zone(name, position, new Vector3(3, 2, 1));
 		Trigger trigger = go.AddComponent<Trigger>();
 		trigger.triggerType = TriggerType.OnCollide;
 		trigger.actionType = ActionType.InfoText;
@@ -161,12 +151,7 @@ public static class DoorsBuilder
 	// A radio that crackles once as the player first walks past it.
 	public static TriggeredSound Radio(string name, Vector3 position)
 	{
-		GameObject go = new GameObject(name);
-		go.transform.position = position;
-		BoxCollider box = go.AddComponent<BoxCollider>();
-		box.isTrigger = true;
-		box.center = new Vector3(0, 1, 0);
-		box.size = new Vector3(3, 2, 1);
+		GameObject go = Zone(name, position, new Vector3(3, 2, 1));
 		go.AddComponent<AudioSource>().playOnAwake = false;
 		TriggeredSound sound = go.AddComponent<TriggeredSound>();
 		sound.sound = Designer.Clip("RadioChatter", 3f);
@@ -175,12 +160,7 @@ public static class DoorsBuilder
 
 	public static Jumppad JumpPad(string name, Vector3 position, float height)
 	{
-		GameObject go = new GameObject(name);
-		go.transform.position = position;
-		BoxCollider box = go.AddComponent<BoxCollider>();
-		box.isTrigger = true;
-		box.center = new Vector3(0, 0.25f, 0);
-		box.size = new Vector3(2, 0.5f, 2);
+		GameObject go = Zone(name, position, new Vector3(2, 0.5f, 2));
 		AudioSource au = go.AddComponent<AudioSource>();
 		au.playOnAwake = false;
 		au.clip = Designer.Clip("JumpPad", 0.6f);

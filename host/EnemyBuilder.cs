@@ -68,14 +68,8 @@ public static class EnemyBuilder
 
 	public static EnemyAI Soldier(string name, Vector3 position, float yaw, string group, GameObject bullet, Rigidbody hull, Transform deadBody)
 	{
-		GameObject body = new GameObject(name);
+		GameObject body = Designer.Character(name, position);
 		body.tag = "Enemy";
-		body.transform.position = position;
-		CharacterController controller = body.AddComponent<CharacterController>();
-		controller.height = 1.8f;
-		controller.radius = 0.35f;
-		controller.center = new Vector3(0, 0.9f, 0);
-		body.AddComponent<CharacterMotor>();
 		body.AddComponent<AudioSource>().playOnAwake = false;
 		Transform spine = Bones(body);
 		Transform head = spine.Find("Neck/Head");

@@ -8,14 +8,7 @@ public static class PlayerBuilder
 {
 	public static Player Build(Vector3 position, float yaw)
 	{
-		GameObject body = new GameObject("Player");
-		body.transform.position = position;
-
-		CharacterController controller = body.AddComponent<CharacterController>();
-		controller.height = 1.8f;
-		controller.radius = 0.35f;
-		controller.center = new Vector3(0, 0.9f, 0);
-		body.AddComponent<CharacterMotor>();
+		GameObject body = Designer.Character("Player", position);
 		AudioSource voice = body.AddComponent<AudioSource>();
 		voice.playOnAwake = false;
 
