@@ -31,7 +31,6 @@ public class AnimalsAndVehiclesTests
 	public AnimalsAndVehiclesTests()
 	{
 		Engine.Reset();
-		LevelStatus.waypoints.Clear();
 	}
 
 	[Fact]

@@ -2,21 +2,11 @@ using UnityEngine;
 using Xunit;
 
 // Doors, keys, gates, portals, ladders, jump pads, barriers, level triggers, streamed level parts, sleep and the finale.
-public class DoorsAndTriggersTests : System.IDisposable
+public class DoorsAndTriggersTests
 {
 	public DoorsAndTriggersTests()
 	{
 		Engine.Reset();
-		LevelStatus.player = null;
-		LevelStatus.underwaterScript = null;
-	}
-
-	// The first-person builder and an interrupted fade leave statics that other tests' levels would meet.
-	public void Dispose()
-	{
-		GameStatus.gameType = GameType.ThirdPerson;
-		GameStatus.fade = GameStatus.isLoading = false;
-		GameStatus.addLevel = "";
 	}
 
 	static Rigidbody Ball(string name, Vector3 position, Vector3 velocity)
@@ -680,15 +670,10 @@ public class DoorsAndTriggersTests : System.IDisposable
 		Input.SetAxis("Vertical", 0);
 	}
 
-	// A level as a fresh game loads it (the main menu's GameStatus kept over the load, the statics a level
-	// leaves behind cleared): the ground, LevelStatus, the pause menu, the host's player and HUD, the sky with its
+	// A level as a fresh game loads it (the main menu's GameStatus kept over the load): the ground, LevelStatus, the pause menu, the host's player and HUD, the sky with its
 	// sounds and slow motion, the doors part and what a test adds.
 	internal static Player Level(System.Action parts = null, bool firstPerson = false)
 	{
-		LevelStatus.addLevelToDestroy = null;
-		GameStatus.addLevel = "";
-		GameStatus.gameType = GameType.ThirdPerson;
-		GameStatus.fade = GameStatus.isLoading = false;
 		Engine.RegisterScene("StartMenu", StartMenuScene.Build);
 		DoorsBuilder.Register();
 		Engine.RegisterScene("Island_1", () =>

@@ -4,16 +4,12 @@ using Xunit;
 
 // First-person play: the first-person player in a level, driven by the keyboard and mouse axes, and the gyroscope
 // camera.
-public class FirstPersonTests : IDisposable
+public class FirstPersonTests
 {
 	public FirstPersonTests()
 	{
 		Engine.Reset();
-		LevelStatus.waypoints.Clear();
 	}
-
-	// The game type is the game's static: the next level is third-person again.
-	public void Dispose() { GameStatus.gameType = GameType.ThirdPerson; }
 
 	[Fact]
 	public void WalksLooksJumpsCrouchesFiresAndAimsDownSights()

@@ -17,7 +17,6 @@ public class FriendlyAITests
 	public FriendlyAITests()
 	{
 		Engine.Reset();
-		LevelStatus.waypoints.Clear();
 		LevelStatus.underwaterScript = null;
 		LevelStatus.fight = false;
 	}

@@ -4,19 +4,12 @@ using Xunit;
 
 // The HUD and the on-screen controls, and the radar, in a level entered from the main menu: the host's level parts
 // (ground, LevelStatus and pause menu, the player with his HUD, the world) and the HudBuilder's controls and radar.
-public class HudAndTouchTests : IDisposable
+public class HudAndTouchTests
 {
 	public HudAndTouchTests()
 	{
 		Engine.Reset();
-		typeof(GameStatus).TypeInitializer.Invoke(null, null);
-		typeof(LevelStatus).TypeInitializer.Invoke(null, null);
-		GameStatus.guiMult = 0;
-		Radar.radarScale = 1;
 	}
-
-	// The GUI scale is worked out once a run, by the first main menu: the next test's menu works it out again.
-	public void Dispose() { GameStatus.guiMult = 0; }
 
 	static void Level(Action more = null)
 	{

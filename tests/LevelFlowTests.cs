@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -10,29 +8,10 @@ static class Island
 {
 	public static GameStatus game;
 
-	// The game's statics (GameStatus, LevelStatus) as the process began with them, taken before any test runs.
-	static readonly List<KeyValuePair<FieldInfo, object>> pristine = new List<KeyValuePair<FieldInfo, object>>();
-
-	[ModuleInitializer]
-	internal static void Remember()
-	{
-		foreach (Type type in new[] { typeof(GameStatus), typeof(LevelStatus) })
-			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-				if (!f.IsLiteral && !f.IsInitOnly) pristine.Add(new KeyValuePair<FieldInfo, object>(f, f.GetValue(null)));
-	}
-
-	// Puts them back, as a new process has them (a list anew).
-	public static void Forget()
-	{
-		foreach (KeyValuePair<FieldInfo, object> p in pristine)
-			p.Key.SetValue(null, p.Value is System.Collections.IList ? Activator.CreateInstance(p.Value.GetType()) : p.Value);
-	}
-
 	// A fresh run of the program (PlayerPrefs from a file, or none); story sets the game's campaign mode (no arcade).
 	public static void NewRun(string prefsFile = null, bool story = false)
 	{
 		Engine.Reset();
-		Forget();
 		if (prefsFile != null) PlayerPrefs.Load(prefsFile);
 		Scenes.Register();
 		Engine.LoadScene(Scenes.first, false);
@@ -88,10 +67,8 @@ static class Island
 }
 
 // A level's flow: its quests, goals and exit, the score between levels, the next level's intro, and the penalty.
-public class LevelFlowTests : IDisposable
+public class LevelFlowTests
 {
-	public void Dispose() { Island.Forget(); }
-
 	[Fact]
 	public void QuestsFromTheGiversPayAndUnlockTheExitWhichRefusedBeforeAndEndsTheLevel()
 	{

@@ -3,10 +3,8 @@ using UnityEngine;
 using Xunit;
 
 // The pickups of the first level's row south of the start, the player's inventory, and the trader west of it.
-public class PickupsAndShopTests : IDisposable
+public class PickupsAndShopTests
 {
-	public void Dispose() { Island.Forget(); }
-
 	// A bad fall: 60 hit points, which armor does not soften.
 	static Player Fall()
 	{

@@ -5,10 +5,8 @@ using Xunit;
 
 // Saving and loading a campaign (the game in story mode): Save Game in the pause menu, Load Game after a restart of
 // the program, the saved objects' states, and Endless War with its own save.
-public class SaveLoadTests : IDisposable
+public class SaveLoadTests
 {
-	public void Dispose() { Island.Forget(); }
-
 	[Fact]
 	public void SaveGameKeepsTheStateThatLoadGameBringsBackAfterARestart()
 	{

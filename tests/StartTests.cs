@@ -1,8 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
-using System.Runtime.CompilerServices;
-using System.Runtime.Loader;
 using UnityEngine;
 using Xunit;
 
@@ -16,43 +13,12 @@ public class StartTests
 	// from a file (or none), the main menu loaded.
 	static void NewRun(string prefsFile)
 	{
-		Engine.Reset();
-		foreach (Type type in new[] { typeof(GameStatus), typeof(LevelStatus), typeof(LevelLoadFade), typeof(TPSCamera), typeof(TPSAnimation), typeof(PlayerSpeech) })
-			FreshStatics(type);
 		Application.openedURL = null;
-		if (prefsFile != null) PlayerPrefs.Load(prefsFile);
-		Scenes.Register();
-		Engine.LoadScene(Scenes.first, false);
-		Engine.RunFrames(2);
+		Island.NewRun(prefsFile);
 	}
 
-	// A class's statics as its initializers leave them, read from a fresh load of the game's assembly.
-	static void FreshStatics(Type type)
-	{
-		AssemblyLoadContext context = new AssemblyLoadContext(null, true);
-		Type fresh = context.LoadFromAssemblyPath(type.Assembly.Location).GetType(type.FullName);
-		RuntimeHelpers.RunClassConstructor(fresh.TypeHandle);
-		foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-		{
-			if (f.IsLiteral || f.IsInitOnly) continue;
-			object v = fresh.GetField(f.Name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
-			f.SetValue(null, v == null || f.FieldType.IsInstanceOfType(v) ? v : f.FieldType.IsEnum ? Enum.ToObject(f.FieldType, Convert.ToInt64(v)) : Activator.CreateInstance(f.FieldType));
-		}
-		context.Unload();
-	}
-
-	static bool Shows(string line) { return GUI.screen.Contains(line); }
-
-	// Runs frames until the condition holds (at most max); true if it did.
-	static bool Until(Func<bool> condition, int max = 600)
-	{
-		for (int i = 0; i < max; i++)
-		{
-			if (condition()) return true;
-			Engine.Frame();
-		}
-		return condition();
-	}
+	static bool Shows(string line) { return Island.Shows(line); }
+	static bool Until(Func<bool> condition, int max = 600) { return Island.Until(condition, max); }
 
 	// A click, and the frame after it that draws its outcome.
 	static void Click(string text) { GUI.Click(text); Engine.RunFrames(2); }

@@ -12,8 +12,6 @@ public class ThirdPersonTests
 	public ThirdPersonTests()
 	{
 		Engine.Reset();
-		typeof(GameStatus).TypeInitializer.Invoke(null, null);
-		typeof(LevelStatus).TypeInitializer.Invoke(null, null);
 		Scenes.Register();
 		Engine.LoadScene(Scenes.first, false);
 		Engine.RunFrames(2);
@@ -175,13 +173,16 @@ public class ThirdPersonTests
 		Assert.True(Until(() => player.playerHealth.armor < 100));
 		Assert.Equal(brave.transform, PlayerSpeech.enemy);
 
-		// Back behind the wall: he searches for the player.
-		Walk("Vertical", -1, 160);
+		// Back west behind the wall, out of his sight at once: he searches for the player but runs into the wall
+		// (rather than round its end, behind the player), gives up and goes back to his rounds.
 		Walk("Horizontal", -1, 125);
 		Assert.True(Until(() => Heard(brave, "WhereIsHe")));
+		Assert.True(Until(() => !brave.wasDetected));
 
-		WalkIntoView();
-		Fire(120);
+		// Back past the end of the wall, where the gun turns to him.
+		Walk("Horizontal", 1, 160);
+		Walk("Vertical", 1, 60);
+		Fire(150);
 		Assert.Equal(1, GameStatus.enemiesKilled);
 		Assert.Equal(100, GameStatus.levelScore);
 		Assert.Contains("GUIText: Enemies: 1", GUI.screen);

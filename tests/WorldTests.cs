@@ -7,8 +7,6 @@ public class WorldTests
 	public WorldTests()
 	{
 		Engine.Reset();
-		typeof(GameStatus).TypeInitializer.Invoke(null, null);
-		typeof(LevelStatus).TypeInitializer.Invoke(null, null);
 		PlayerPrefs.SetInt("enableLights", 1);
 	}
 

@@ -25,11 +25,13 @@ namespace UnityEngine
 		public static string loadedLevelName = "";
 		public static int loadedLevel;
 		public static bool quitRequested;
-		internal static event Action OnReset;
+		/// <summary>Raised by Reset, after the objects are gone: each part of the stand-in (and a test run) starts anew.</summary>
+		public static event Action OnReset;
 
 		/// <summary>Forgets every object, scene, timer and input: a fresh start.</summary>
 		public static void Reset()
 		{
+			foreach (GameObject go in objects) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
 			objects.Clear(); scenes.Clear(); sceneOrder.Clear(); pendingDestroys.Clear(); exceptions.Clear();
 			Coroutines.Clear(); Invokes.Clear();
 			toWake = null; pendingLevel = null; loadedLevelName = ""; loadedLevel = 0; quitRequested = false;
