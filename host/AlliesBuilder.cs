@@ -105,12 +105,7 @@ public static class AlliesBuilder
 	// A spot where the player says his line once.
 	public static PlayerSpeechTrigger SpeechSpot(Vector3 position, int line)
 	{
-		GameObject spot = new GameObject("SpeechSpot");
-		spot.transform.position = position;
-		BoxCollider box = spot.AddComponent<BoxCollider>();
-		box.isTrigger = true;
-		box.center = new Vector3(0, 1, 0);
-		box.size = new Vector3(4, 2, 4);
+		GameObject spot = DoorsBuilder.Zone("SpeechSpot", position, new Vector3(4, 2, 4));
 		PlayerSpeechTrigger trigger = spot.AddComponent<PlayerSpeechTrigger>();
 		trigger.soundIndex = line;
 		trigger.delay = 0.5f;

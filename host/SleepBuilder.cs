@@ -40,12 +40,7 @@ public static class SleepBuilder
 	// south. The after-scene (its camera on a crane, the final words) waits inactive until the fade.
 	public static FinalSceneScript Finale(Vector3 position, string endlessAddLevel)
 	{
-		GameObject go = new GameObject("Finale");
-		go.transform.position = position;
-		BoxCollider zone = go.AddComponent<BoxCollider>();
-		zone.isTrigger = true;
-		zone.center = new Vector3(0, 1.2f, 0);
-		zone.size = new Vector3(3, 2.4f, 3);
+		GameObject go = DoorsBuilder.Zone("Finale", position, new Vector3(3, 2.4f, 3));
 		go.AddComponent<AudioSource>().playOnAwake = false;
 		FinalSceneScript finale = go.AddComponent<FinalSceneScript>();
 		finale.finalMusic = Designer.Clip("FinalTheme", 12f);
