@@ -40,6 +40,15 @@ public static class Program
 				int last = rest.LastIndexOf(' ');
 				Input.SetAxis(rest.Substring(0, last), float.Parse(rest.Substring(last + 1), CultureInfo.InvariantCulture));
 				break;
+			case "touch":
+				string[] touch = rest.Split(' ');
+				Input.SetTouches(new Touch
+				{
+					position = new Vector2(float.Parse(touch[0], CultureInfo.InvariantCulture), float.Parse(touch[1], CultureInfo.InvariantCulture)),
+					phase = (TouchPhase)Enum.Parse(typeof(TouchPhase), touch[2], true)
+				});
+				Engine.RunFrames(1);
+				break;
 			case "slide":
 				int at = rest.LastIndexOf(' ');
 				GUI.Slide(rest.Substring(0, at), float.Parse(rest.Substring(at + 1), CultureInfo.InvariantCulture));
