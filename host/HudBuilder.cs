@@ -134,4 +134,14 @@ public static class HudBuilder
 		radar.enemiesTexture = Designer.Texture("RadarEnemy", 8, 8);
 		radar.targetTexture = Designer.Texture("RadarTarget", 16, 16);
 	}
+
+	// A debug line at the top left: the frame time and rate, each second, and their average so far (ShowFps).
+	public static void FrameTime()
+	{
+		GameObject go = new GameObject("FrameTime");
+		go.transform.position = new Vector3(0.02f, 0.99f, 0);
+		go.AddComponent<HideGuiWhenPaused>();
+		go.AddComponent<GUIText>();
+		go.AddComponent<ShowFps>();
+	}
 }

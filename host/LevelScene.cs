@@ -13,7 +13,9 @@ public static class LevelScene
 		PlayerBuilder.Build(new Vector3(0, 0, 0), 0);
 		EnemyBuilder.Build();
 		WorldBuilder.Build();
+		PropsBuilder.Build();
 		HudBuilder.Build();
+		HudBuilder.FrameTime();
 		DoorsBuilder.Build();
 		ExplosivesBuilder.Build();
 		SleepBuilder.Build();

@@ -88,6 +88,7 @@ public static class PlayerBuilder
 
 		ThirdPerson(player, tps, holder, camera);
 		Hud(player.playerGUI);
+		LookFrom(body, head);
 		foreach (MonoBehaviour mb in body.GetComponentsInChildren<MonoBehaviour>(true)) Designer.Serialized(mb);
 		// Turned once its parts are in place: a child keeps its world rotation when parented.
 		body.transform.rotation = Quaternion.Euler(0, yaw, 0);
@@ -129,6 +130,16 @@ public static class PlayerBuilder
 		body.GetComponent<HeadLookController>().targetTransform = aimTarget;
 
 		body.AddComponent<UnarmedTPSPlayerCorrections>().noLocomotionStand = new AnimationClip("unarmedStand", 1f);
+	}
+
+	// The point he is looked from: kept on his head while his torso is seen, eased back to its rest point unseen.
+	static void LookFrom(GameObject body, Transform head)
+	{
+		GameObject torso = Designer.Child(body, "Torso", new Vector3(0, 1.3f, 0.2f));
+		torso.AddComponent<MeshRenderer>();
+		LookFromSnap snap = torso.AddComponent<LookFromSnap>();
+		snap.lookFromTransform = Designer.Child(body, "LookFrom", new Vector3(0, 1.5f, 0)).transform;
+		snap.snapToTransform = head;
 	}
 
 	static AnimationClip Clip(Animation animation, string name, float length)

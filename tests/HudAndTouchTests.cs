@@ -178,7 +178,7 @@ public class HudAndTouchTests
 	[Fact]
 	public void FrameRateCountersShowTheFrameRate()
 	{
-		Level(() => new GameObject("DebugFps").AddComponent<GUIText>().gameObject.AddComponent<ShowFps>());
+		Level(HudBuilder.FrameTime);
 		Assert.DoesNotContain("GUIText: 50.00", GUI.screen);
 		Input.Press("0");
 		Engine.RunFrames(50);

@@ -2,174 +2,79 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Level of detail (objects switched by their distance to the level's camera, random tree and material variants) and
-// the small effect scripts, each on objects as a scene holds them, run through the engine stand-in's frames.
+// The level's props (PropsBuilder: level of detail by the camera's distance, random tree and material variants, the
+// signal flare's effect scripts) and the small effect scripts, run through the engine stand-in's frames.
 public class SmallScriptTests
 {
 	public SmallScriptTests() { Engine.Reset(); }
 
-	// A level without a player: LevelStatus takes the main camera as the current camera.
-	static Transform Level(Vector3 cameraAt, Action more)
-	{
-		GameObject cam = null;
-		Engine.Build(() =>
-		{
-			cam = new GameObject("Main Camera");
-			cam.tag = "MainCamera";
-			cam.AddComponent<Camera>();
-			cam.transform.position = cameraAt;
-			new GameObject("LevelStatus").AddComponent<LevelStatus>();
-			more();
-		});
-		return cam.transform;
-	}
-
-	static GameObject Prop(string name, Vector3 at)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.position = at;
-		go.AddComponent<MeshRenderer>();
-		go.AddComponent<BoxCollider>();
-		return go;
-	}
-
-	// ---- level of detail ----
+	// ---- the level's props (PropsBuilder) ----
 
 	[Fact]
-	public void LevelOfDetailShowsWithinItsDistanceWhichChangeLODDistanceWidens()
+	public void FarmPropsShowByTheCameraDistanceAndTurnAndFaceTheCameraWhileSeen()
 	{
-		GameObject near = null, far = null;
-		Transform cam = Level(Vector3.zero, () =>
-		{
-			GameObject group = new GameObject("FarGroup");
-			group.AddComponent<ChangeLODDistance>().newDistance = 500;
-			far = Prop("rock", new Vector3(0, 0, 300));
-			far.transform.parent = group.transform;
-			far.AddComponent<LevelOfDetail>();
-			near = Prop("crate", new Vector3(0, 0, 300));
-			near.AddComponent<LevelOfDetail>();
-		});
-		Engine.RunFrames(1);
-		Assert.False(near.GetComponent<Renderer>().enabled || far.GetComponent<Renderer>().enabled);
+		Player player = TestLevel.Load(PropsBuilder.Build);
+		Transform farm = GameObject.Find("Farm").transform;
+		Renderer rock = farm.Find("Rock").GetComponent<Renderer>(), palm = farm.Find("Palm").GetComponent<Renderer>();
+		Renderer oak = farm.Find("Oak").GetComponent<Renderer>(), oakFar = farm.Find("Oak/OakLOD").GetComponent<Renderer>();
+		GameObject barn = farm.Find("Barn").gameObject, shed = farm.Find("Shed").gameObject;
+		Transform vane = farm.Find("WindVane"), glow = farm.Find("LanternGlow");
 		Engine.RunFrames(50);
-		Assert.True(far.GetComponent<Renderer>().enabled && far.GetComponent<Collider>().enabled);
-		Assert.False(near.GetComponent<Renderer>().enabled || near.GetComponent<Collider>().enabled);
-		cam.position = new Vector3(0, 0, 250);
-		Engine.RunFrames(50);
-		Assert.True(near.GetComponent<Renderer>().enabled && near.GetComponent<Collider>().enabled);
-		Assert.Empty(Engine.exceptions);
-	}
+		// 180 m away only the hills show: their distance is widened to 500 m.
+		Assert.True(farm.Find("Hills/Hill").GetComponent<Renderer>().enabled);
+		Assert.False(rock.enabled || rock.GetComponent<Collider>().enabled || palm.enabled || oak.enabled || oakFar.enabled || barn.activeSelf || shed.activeSelf);
+		Assert.Contains(palm.sharedMaterial.name, new[] { "PalmA", "PalmB" });
 
-	[Fact]
-	public void DeactivateOnDistanceSwitchesItsObjectByTheCameraDistance()
-	{
-		GameObject house = null;
-		Transform cam = Level(Vector3.zero, () =>
-		{
-			house = Prop("house", new Vector3(150, 0, 0));
-			new GameObject("HouseLOD").AddComponent<DeactivateOnDistance>().objectToDeactivate = house;
-		});
-		Engine.RunFrames(51);
-		Assert.False(house.activeSelf);
-		cam.position = new Vector3(100, 0, 0);
+		player.transform.position = farm.position + new Vector3(0, 0, -70);
 		Engine.RunFrames(50);
-		Assert.True(house.activeSelf);
-		Assert.Empty(Engine.exceptions);
-	}
+		Assert.True(oakFar.enabled && !oak.enabled);
+		player.transform.position = farm.position + new Vector3(0, 0, -20);
+		Engine.RunFrames(50);
+		Assert.True(rock.enabled && rock.GetComponent<Collider>().enabled && palm.enabled && oak.enabled && !oakFar.enabled && barn.activeSelf && shed.activeSelf);
+		Quaternion turned = vane.rotation;
+		Engine.RunFrames(10);
+		Assert.Equal(9f, Quaternion.Angle(turned, vane.rotation), 1);
+		Assert.Equal(0f, Vector3.Angle(LevelStatus.currCamera.position - glow.position, glow.forward), 1);
 
-	[Fact]
-	public void DeactivateObjectsOnDistKeepsEachObjectToItsOwnDistance()
-	{
-		GameObject tower = null, shed = null;
-		Transform cam = Level(Vector3.zero, () =>
-		{
-			tower = Prop("tower", new Vector3(0, 0, 180));
-			shed = Prop("shed", new Vector3(0, 0, 60));
-			DeactivateObjectsOnDist lod = new GameObject("TownLOD").AddComponent<DeactivateObjectsOnDist>();
-			lod.objectsToDeactivate = new GameObject[] { tower, shed };
-			lod.activeDistances = new float[] { 200, 50 };
-			lod.checkOnEnable = new bool[] { true, false };
-		});
+		// Out of the camera's view again, the vane stops and the glow no longer turns.
+		player.transform.position = Vector3.zero;
 		Engine.RunFrames(2);
-		Assert.True(tower.activeSelf);
-		Assert.False(shed.activeSelf);
-		cam.position = new Vector3(0, 0, 20);
-		Engine.RunFrames(50);
-		Assert.True(tower.activeSelf && shed.activeSelf);
-		cam.position = new Vector3(0, 0, -30);
-		Engine.RunFrames(50);
-		Assert.False(tower.activeSelf || shed.activeSelf);
+		turned = vane.rotation;
+		Engine.RunFrames(10);
+		Assert.Equal(turned, vane.rotation);
+		Assert.False(glow.GetComponent<PropEffectsLookAt>().enabled);
 		Assert.Empty(Engine.exceptions);
 	}
 
 	[Fact]
-	public void RandomTreeTurnsScalesTintsAndHidesWhenFar()
+	public void AsTheLevelStartsTheFarmSetsItsLooksAndTheSignalFlareGoesUpBurstsAndGoes()
 	{
-		GameObject tree = null;
-		Material bark = new Material(Shader.Find("Diffuse")) { name = "Bark" };
-		Transform cam = Level(Vector3.zero, () =>
-		{
-			tree = Prop("pine", new Vector3(0, 0, 120));
-			RandomTree rt = tree.AddComponent<RandomTree>();
-			rt.minScale = rt.maxScale = 1.5f;
-			rt.materials = new Material[] { bark };
-			rt.checkDistance = true;
-			rt.treeTransform = tree.transform;
-			rt.treeRenderer = tree.GetComponent<Renderer>();
-			rt.treeCollider = tree.GetComponent<Collider>();
-		});
-		Engine.RunFrames(51);
-		Assert.Equal(1.5f, tree.transform.localScale.x, 4);
-		Assert.Equal("Bark (Instance)", tree.GetComponent<Renderer>().material.name);
-		Assert.False(tree.GetComponent<Renderer>().enabled || tree.GetComponent<Collider>().enabled);
-		cam.position = new Vector3(0, 0, 40);
-		Engine.RunFrames(50);
-		Assert.True(tree.GetComponent<Renderer>().enabled && tree.GetComponent<Collider>().enabled);
-	}
+		TestLevel.Load(PropsBuilder.Build);
+		Transform farm = GameObject.Find("Farm").transform;
+		Assert.Contains(farm.Find("Crate").GetComponent<Renderer>().sharedMaterial.name, new[] { "CrateA", "CrateB" });
+		Assert.Equal(0.2f, farm.Find("ChimneySmoke").GetComponent<ParticleEmitter>().maxSize, 4);
+		Assert.Equal(2f, farm.Find("ChimneySmoke").GetComponent<ParticleEmitter>().localVelocity.y, 4);
+		Assert.Equal((int)AvatarPose.CrouchAim, farm.Find("Lookout").GetComponent<Animator>().GetInteger("pose"));
+		Assert.Equal(2f, Shader.GetGlobalFloat("_VertexLitWaveScale"));
+		Color wind = Shader.GetGlobalColor("_GrassWind");
 
-	[Fact]
-	public void RandomTree2ShowsTheFullTreeNearTheLowDetailOneFartherAndNothingBeyond()
-	{
-		Renderer full = null, low = null;
-		Transform cam = Level(new Vector3(0, 0, -70), () =>
-		{
-			GameObject tree = Prop("oak", Vector3.zero);
-			full = tree.GetComponent<Renderer>();
-			low = new GameObject("oakLOD").AddComponent<MeshRenderer>();
-			low.transform.parent = tree.transform;
-			RandomTree2 rt = tree.AddComponent<RandomTree2>();
-			rt.materials = new Material[] { new Material(Shader.Find("Diffuse")) { name = "Oak" } };
-			rt.lodMaterials = new Material[] { new Material(Shader.Find("Diffuse")) { name = "OakFar" } };
-			rt.checkDistance = true;
-			rt.prefabRootTransform = tree.transform;
-			rt.treeRenderer = full;
-			rt.lodRenderer = low;
-		});
-		Engine.RunFrames(51);
-		Assert.Equal("OakFar (Instance)", low.material.name);
-		Assert.True(low.enabled && !full.enabled);
-		cam.position = new Vector3(0, 0, -30);
-		Engine.RunFrames(50);
-		Assert.True(full.enabled && !low.enabled);
-		cam.position = new Vector3(0, 0, -120);
-		Engine.RunFrames(50);
-		Assert.False(full.enabled || low.enabled);
-	}
+		Transform shell = farm.Find("SignalFlare/Shell"), burst = farm.Find("SignalFlare/Burst");
+		Engine.RunFrames(10);
+		Assert.True(shell.position.y > 0.5f);
+		Assert.NotEqual(wind.r, Shader.GetGlobalColor("_GrassWind").r);
+		Engine.RunFrames(85);
+		Assert.True(shell.position.y < 0.2f);
+		Assert.False(burst.gameObject.activeSelf);
 
-	[Fact]
-	public void RandomMaterialGivesTheProjectorOneOfItsMaterials()
-	{
-		Projector decal = null;
-		Material[] stains = { new Material(Shader.Find("Projector")) { name = "Stain1" }, new Material(Shader.Find("Projector")) { name = "Stain2" } };
-		Engine.Build(() =>
-		{
-			GameObject go = new GameObject("BloodDecal");
-			decal = go.AddComponent<Projector>();
-			RandomMaterial rm = go.AddComponent<RandomMaterial>();
-			rm.materialType = MaterialType.ProjectorMaterial;
-			rm.materials = stains;
-		});
-		Assert.Contains(decal.material, stains);
+		// Lit after 2 s, a second later it has risen, turned 90 degrees, swollen threefold and dropped its sparks.
+		Engine.RunFrames(56);
+		Assert.True(burst.position.y > 10.5f);
+		Assert.Equal(0f, burst.forward.z, 1);
+		Assert.Equal(3f, burst.localScale.x, 2);
+		Assert.True(burst.Find("Sparks").position.y < burst.position.y - 3);
+		Engine.RunFrames(200);
+		Assert.True(burst == null);
+		Assert.Empty(Engine.exceptions);
 	}
 
 	// ---- effect scripts ----
@@ -211,33 +116,6 @@ public class SmallScriptTests
 		Assert.NotNull(made);
 		Assert.Equal(marker.transform.position, made.transform.position);
 		Assert.Null(GameObject.Find("Barrel(Clone)"));
-	}
-
-	[Fact]
-	public void MoveThisAdvancedDriftsUpThenFallsUnderItsGravity()
-	{
-		GameObject spark = new GameObject("spark");
-		moveThisAdvanced move = spark.AddComponent<moveThisAdvanced>();
-		move.translationSpeedX = 2;
-		Engine.RunFrames(5);
-		Assert.True(spark.transform.position.y > 0);
-		Engine.RunFrames(45);
-		Assert.True(spark.transform.position.y < -3);
-		Assert.True(spark.transform.position.x > 1);
-	}
-
-	[Fact]
-	public void ActivateWithDelayTurnsItsObjectOnAfterTheDelay()
-	{
-		GameObject flare = new GameObject("flare");
-		flare.SetActive(false);
-		activateWithDelay a = new GameObject("fuse").AddComponent<activateWithDelay>();
-		a.activateThis = flare;
-		a.delay = 1;
-		Engine.RunFrames(49);
-		Assert.False(flare.activeSelf);
-		Engine.RunFrames(2);
-		Assert.True(flare.activeSelf);
 	}
 
 	[Fact]
@@ -294,59 +172,10 @@ public class SmallScriptTests
 	}
 
 	[Fact]
-	public void ObjectRotatorTurnsOnlyWhileACameraSeesIt()
-	{
-		GameObject fan = null;
-		Level(new Vector3(0, 0, -10), () =>
-		{
-			fan = Prop("fan", Vector3.zero);
-			fan.AddComponent<ObjectRotator>().speedY = 90;
-		});
-		Engine.RunFrames(50);
-		Assert.Equal(1f, fan.transform.forward.x, 3);
-		fan.transform.position = new Vector3(0, 0, -20);
-		Engine.RunFrames(2);
-		Quaternion hidden = fan.transform.rotation;
-		Engine.RunFrames(20);
-		Assert.Equal(hidden, fan.transform.rotation);
-		fan.transform.position = Vector3.zero;
-		Engine.RunFrames(20);
-		Assert.NotEqual(hidden, fan.transform.rotation);
-	}
-
-	[Fact]
-	public void PropEffectsLookAtFacesTheCameraWhileSeen()
-	{
-		GameObject glow = null;
-		Level(new Vector3(0, 0, -10), () => glow = Prop("glow", new Vector3(3, 0, 0)));
-		glow.AddComponent<PropEffectsLookAt>();
-		Engine.RunFrames(2);
-		Vector3 facing = glow.transform.forward;
-		Assert.Equal(0f, Vector3.Angle(new Vector3(-3, 0, -10), facing), 2);
-		glow.transform.position = new Vector3(0, 0, -20);
-		Engine.RunFrames(2);
-		Assert.False(glow.GetComponent<PropEffectsLookAt>().enabled);
-		facing = glow.transform.forward;
-		glow.transform.position = new Vector3(5, 0, -25);
-		Engine.RunFrames(2);
-		Assert.Equal(facing, glow.transform.forward);
-	}
-
-	[Fact]
 	public void LookFromSnapPinsThePointToTheHeadWhileTheBodyIsSeenAndEasesItBackInFirstPerson()
 	{
-		Transform lookFrom = null, head = null;
-		TestLevel.Load(() =>
-		{
-			Player p = UnityEngine.Object.FindObjectOfType<Player>();
-			head = p.transform.Find("Hips/Spine/Neck/Head");
-			GameObject torso = Designer.Child(p.gameObject, "Torso", new Vector3(0, 1.3f, 0.2f));
-			torso.AddComponent<MeshRenderer>();
-			lookFrom = Designer.Child(p.gameObject, "LookFrom", new Vector3(0, 1.5f, 0)).transform;
-			LookFromSnap snap = torso.AddComponent<LookFromSnap>();
-			snap.lookFromTransform = lookFrom;
-			snap.snapToTransform = head;
-		});
+		Player p = TestLevel.Load(() => { });
+		Transform lookFrom = p.transform.Find("LookFrom"), head = p.transform.Find("Hips/Spine/Neck/Head");
 		Engine.RunFrames(5);
 		Assert.Equal(0f, Vector3.Distance(head.position, lookFrom.position), 3);
 		Input.Press("Camera");
@@ -374,46 +203,6 @@ public class SmallScriptTests
 		Engine.RunFrames(1);
 		Assert.True(ragdoll.GetComponent<MobileBloom>().enabled);
 		Assert.False(ragdoll.GetComponent<ColoredNoise>().enabled);
-	}
-
-	[Fact]
-	public void ParticleScaleScalesTheEmittersSizesAndSpeeds()
-	{
-		GameObject smoke = new GameObject("smoke");
-		ParticleEmitter pe = smoke.AddComponent<ParticleEmitter>();
-		pe.maxSize = 1;
-		pe.localVelocity = new Vector3(0, 2, 0);
-		pe.rndAngularVelocity = 10;
-		smoke.AddComponent<ParticleScale>().particleScale = 3;
-		Engine.RunFrames(1);
-		Assert.Equal(3f, pe.maxSize, 4);
-		Assert.Equal(6f, pe.localVelocity.y, 4);
-		Assert.Equal(30f, pe.rndAngularVelocity, 4);
-	}
-
-	[Fact]
-	public void AnimatorPoseSelectorSetsThePoseOnStart()
-	{
-		GameObject sniper = new GameObject("sniper");
-		Animator anim = sniper.AddComponent<Animator>();
-		sniper.AddComponent<AnimatorPoseSelector>().poseOnStart = AvatarPose.CrouchAim;
-		Engine.RunFrames(1);
-		Assert.Equal(3, anim.GetInteger("pose"));
-	}
-
-	[Fact]
-	public void VegetationShaderSetupSetsTheGlobalsAndBlowsTheWind()
-	{
-		setupAtsMobileVegetationShaders veg = new GameObject("vegetation").AddComponent<setupAtsMobileVegetationShaders>();
-		veg.vertexLitWaveScale = 3;
-		Engine.RunFrames(1);
-		Assert.Equal(3f, Shader.GetGlobalFloat("_VertexLitWaveScale"));
-		Assert.Equal(veg.vertexLitTranslucencyColor, Shader.GetGlobalColor("_VertexLitTranslucencyColor"));
-		Color first = Shader.GetGlobalColor("_GrassWind");
-		Engine.RunFrames(10);
-		Color later = Shader.GetGlobalColor("_GrassWind");
-		Assert.NotEqual(first.r, later.r);
-		Assert.Equal(0.5f, later.a);
 	}
 }
 
