@@ -1,8 +1,9 @@
 // The doors and keys of a level, west of the start, as the inspector would hold them: the bunker door that swings
 // open for whoever walks up to it, with a radio before it that crackles as one first walks past; the armory door
 // whose lock wants the blue access card and the store door whose lock wants the crowbar (an inventory item), the
-// card and the crowbar; a trigger that tells of the card; a jump pad; a ladder up a wall to a roof; and a cave
-// whose mouth and way out are portals. Past the bunker door the bunker's inside streams in (an additive scene).
+// card and the crowbar; a trigger that tells of the card; a jump pad; a ladder up a wall to a roof; a cave
+// whose mouth and way out are portals; a yard behind a fence, with lava beyond; and two collision filters. Past the
+// bunker door the bunker's inside streams in (an additive scene).
 // Doors face +z: one walks through them northward.
 using UnityEngine;
 
@@ -42,6 +43,44 @@ public static class DoorsBuilder
 		JumpPad("JumpPad", new Vector3(-60, 0, 0), 6);
 		Ladder("Ladder", new Vector3(-70, 0, 8), 4);
 		Cave(new Vector3(-85, 0, -8), new Vector3(-85, 0, -60));
+		Yard(new Vector3(-80, 0, 8));
+		Filters(new Vector3(-120, 2, 40));
+	}
+
+	// A fence (tagged Barrier) that one vaults, the yard behind it whose ground wakes the level's navmesh collider
+	// while the player is in it, and a pool of lava beyond, death to what falls in.
+	public static void Yard(Vector3 fence)
+	{
+		EnemyBuilder.Block("Fence", fence + new Vector3(0, 0.5f, 0), new Vector3(4, 1, 0.2f), "Wood").tag = "Barrier";
+		GameObject navmesh = new GameObject("NavmeshCollider");
+		navmesh.SetActive(false);
+		GameObject.Find("LevelStatus").GetComponent<LevelStatus>().navmeshCollider = navmesh;
+		Zone("Yard", fence + new Vector3(0, 0, 6), new Vector3(4, 2, 4)).AddComponent<NavmeshColliderTrigger>().gameObject.layer = 2;
+		Zone("Lava", fence + new Vector3(0, 0, 16), new Vector3(4, 2, 2)).AddComponent<InstantDeathCollider>().gameObject.layer = 2;
+	}
+
+	// Collision filters, each a kinematic body with a solid wall and a wider trigger before it (facing west): the wire
+	// fence lets crates (tagged Thing) and animals through, the scrap chute 20 m north takes crates and scrap.
+	public static void Filters(Vector3 position)
+	{
+		GameObject fence = Filter("WireFence", position);
+		fence.AddComponent<IgnoreCollisionByTag>();
+		fence.AddComponent<IgnoreCollisionByLayer>().layersToIgnore = 1 << AnimalsBuilder.layer;
+		GameObject chute = Filter("ScrapChute", position + new Vector3(0, 0, 20));
+		chute.AddComponent<DestroyObjectByName>().nameToDestroy = "Scrap";
+		chute.AddComponent<DestroyOnTriggerEnterByTag>();
+	}
+
+	static GameObject Filter(string name, Vector3 position)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.position = position;
+		go.AddComponent<Rigidbody>().isKinematic = true;
+		go.AddComponent<BoxCollider>().size = new Vector3(0.5f, 4, 4);
+		BoxCollider trigger = go.AddComponent<BoxCollider>();
+		trigger.size = new Vector3(3, 4, 4);
+		trigger.isTrigger = true;
+		return go;
 	}
 
 	// The cave: its mouth takes one inside (dark, indoors, the AI's second zone, its patrol paths woken up), its way

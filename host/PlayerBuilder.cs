@@ -69,6 +69,8 @@ public static class PlayerBuilder
 		PlayerSpeech speech = body.AddComponent<PlayerSpeech>();
 		speech.lookFrom = head;
 		speech.voice = voice;
+		// Over a fence tagged Barrier in one step.
+		body.AddComponent<BarrierTeleporter>();
 
 		// The camera rig: the third-person pivot above the shoulders, the first-person one at the eyes.
 		Transform thdTarget = Designer.Child(body, "TPSTarget", new Vector3(0, 1.6f, 0)).transform;

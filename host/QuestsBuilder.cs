@@ -37,6 +37,7 @@ public static class QuestsBuilder
 		{
 			Player player = GameObject.FindWithTag("Player").GetComponentInParent<Player>();
 			Bags(player);
+			ChargesSpot(new Vector3(32, 0, -20), player.GetComponent<CarringTheBags>().bagsWeaponIndex);
 			Pilot(player);
 		}
 	}
@@ -136,6 +137,17 @@ public static class QuestsBuilder
 		GameObject dropped = PickupsBuilder.Pickup(null, "DemolitionCharges", PickupType.Item, bags.bagsInventoryIndex, Vector3.zero, 1, "ItemFound");
 		dropped.SetActive(false);
 		bags.bagsItemPrefab = Engine.MakePrefab(dropped);
+	}
+
+	// The foot of the bridge pillar: walking in carrying the bags, once an item is found, lays the charges there.
+	static void ChargesSpot(Vector3 position, int bagsWeaponIndex)
+	{
+		ActivateObjectOnTriggerEnter spot = DoorsBuilder.Zone("ChargesSpot", position, new Vector3(2, 2, 4)).AddComponent<ActivateObjectOnTriggerEnter>();
+		spot.gameObject.layer = 2;
+		spot.bagsWeaponIndex = bagsWeaponIndex;
+		spot.objectToActivate = Designer.Child(spot.gameObject, "PlacedCharges", new Vector3(0, 0.5f, 0));
+		spot.objectToActivate.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse")) { name = "C4" };
+		spot.objectToActivate.SetActive(false);
 	}
 
 	static Transform Bag(string name, Vector3 position)

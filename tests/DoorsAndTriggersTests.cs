@@ -20,48 +20,28 @@ public class DoorsAndTriggersTests
 		return body;
 	}
 
-	// A kinematic body with a solid box and a wider trigger in front of it, as the collision filters sit in a level.
-	static GameObject Filter(string name, Vector3 position)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.position = position;
-		go.AddComponent<Rigidbody>().isKinematic = true;
-		go.AddComponent<BoxCollider>().size = new Vector3(0.5f, 4, 4);
-		BoxCollider trigger = go.AddComponent<BoxCollider>();
-		trigger.size = new Vector3(3, 4, 4);
-		trigger.isTrigger = true;
-		return go;
-	}
-
 	[Fact]
 	public void CollisionFiltersLetThroughOrDestroyWhatTheyName()
 	{
-		Rigidbody thing = null, ghost = null, stone = null, leaf = null, junk = null, rock = null;
-		Engine.Build(() =>
+		Rigidbody thing = null, ghost = null, stone = null, scrap = null, junk = null, rock = null;
+		Level(() =>
 		{
-			GameObject fence = Filter("Fence", new Vector3(5, 0, 0));
-			fence.AddComponent<IgnoreCollisionByTag>();
-			fence.AddComponent<IgnoreCollisionByLayer>().layersToIgnore = 1 << 9;
-			thing = Ball("Box", new Vector3(0, 0, 0), new Vector3(4, 0, 0));
+			thing = Ball("Box", new Vector3(-125, 2, 39), new Vector3(4, 0, 0));
 			thing.tag = "Thing";
-			ghost = Ball("Ghost", new Vector3(0, 0, 1), new Vector3(4, 0, 0));
-			ghost.gameObject.layer = 9;
-			stone = Ball("Stone", new Vector3(0, 0, -1), new Vector3(4, 0, 0));
-
-			GameObject pit = Filter("Pit", new Vector3(5, 0, 20));
-			pit.AddComponent<DestroyObjectByName>().nameToDestroy = "Leaf";
-			pit.AddComponent<DestroyOnTriggerEnterByTag>();
-			leaf = Ball("Leaf", new Vector3(0, 0, 20), new Vector3(4, 0, 0));
-			junk = Ball("Can", new Vector3(0, 0, 21), new Vector3(4, 0, 0));
+			ghost = Ball("Ghost", new Vector3(-125, 2, 40), new Vector3(4, 0, 0));
+			ghost.gameObject.layer = AnimalsBuilder.layer;
+			stone = Ball("Stone", new Vector3(-125, 2, 41), new Vector3(4, 0, 0));
+			scrap = Ball("Scrap", new Vector3(-125, 2, 59), new Vector3(4, 0, 0));
+			junk = Ball("Can", new Vector3(-125, 2, 60), new Vector3(4, 0, 0));
 			junk.tag = "Thing";
-			rock = Ball("Rock", new Vector3(0, 0, 19), new Vector3(4, 0, 0));
+			rock = Ball("Rock", new Vector3(-125, 2, 61), new Vector3(4, 0, 0));
 		});
 		Engine.RunFrames(150);
 
-		Assert.True(thing.position.x > 6 && ghost.position.x > 6);
-		Assert.True(stone.position.x < 5);
-		Assert.True(leaf == null && junk == null);
-		Assert.True(rock != null && rock.position.x < 5);
+		Assert.True(thing.position.x > -119 && ghost.position.x > -119);
+		Assert.True(stone.position.x < -120);
+		Assert.True(scrap == null && junk == null);
+		Assert.True(rock != null && rock.position.x < -120);
 		Assert.Empty(Engine.exceptions);
 	}
 
@@ -70,21 +50,15 @@ public class DoorsAndTriggersTests
 	{
 		Rigidbody crate = null, wreck = null, tank = null;
 		CharacterDamage character = null;
-		Engine.Build(() =>
+		Level(() =>
 		{
-			GameObject pit = new GameObject("Pit");
-			pit.transform.position = new Vector3(0, -20, 0);
-			BoxCollider box = pit.AddComponent<BoxCollider>();
-			box.size = new Vector3(100, 2, 100);
-			box.isTrigger = true;
-			pit.AddComponent<InstantDeathCollider>();
-			crate = Ball("Crate", new Vector3(0, -17, 0), Vector3.down * 5);
-			wreck = Ball("Wreck", new Vector3(3, -17, 0), Vector3.down * 5);
+			crate = Ball("Crate", new Vector3(-81.5f, 3, 24), Vector3.down * 5);
+			wreck = Ball("Wreck", new Vector3(-80.5f, 3, 24), Vector3.down * 5);
 			wreck.gameObject.AddComponent<TimedObjectDestructor>();
-			tank = Ball("Tank", new Vector3(6, -17, 0), Vector3.down * 5);
+			tank = Ball("Tank", new Vector3(-79.5f, 3, 24), Vector3.down * 5);
 			tank.gameObject.AddComponent<DamageReceiver>().crewPrefabs = new Transform[0];
 			GameObject soldier = new GameObject("Soldier");
-			soldier.transform.position = new Vector3(9, -17, 0);
+			soldier.transform.position = new Vector3(-78.5f, 3, 24);
 			soldier.AddComponent<CharacterController>();
 			soldier.AddComponent<CharacterMotor>();
 			soldier.AddComponent<AudioSource>();
@@ -197,17 +171,7 @@ public class DoorsAndTriggersTests
 	public void PlayerVaultsTheBarrierWakesTheNavmeshColliderAndDiesInTheLava()
 	{
 		Player player = Level();
-		GameObject navmesh = null;
-		Engine.Build(() =>
-		{
-			player.gameObject.AddComponent<BarrierTeleporter>();
-			EnemyBuilder.Block("Fence", new Vector3(-80, 0.5f, 8), new Vector3(4, 1, 0.2f), "Wood").tag = "Barrier";
-			navmesh = new GameObject("NavmeshCollider");
-			navmesh.SetActive(false);
-			player.levelStateMachine.navmeshCollider = navmesh;
-			DoorsBuilder.Zone("Yard", new Vector3(-80, 0, 14), new Vector3(4, 2, 4)).AddComponent<NavmeshColliderTrigger>();
-			DoorsBuilder.Zone("Lava", new Vector3(-80, 0, 24), new Vector3(4, 2, 2)).AddComponent<InstantDeathCollider>();
-		});
+		GameObject navmesh = player.levelStateMachine.navmeshCollider;
 		Walk(player, new Vector3(-80, 0, 6), 55);
 		Assert.True(player.transform.position.z > 12);
 		Assert.True(navmesh.activeSelf && LevelStatus.isPlayerInsideGroundTrigger);
@@ -218,35 +182,27 @@ public class DoorsAndTriggersTests
 	}
 
 	[Fact]
-	public void LevelGateOpensWithItsCutSceneOnceTheFuelBarrelsAreDestroyed()
+	public void DepotGateOpensWithItsCutSceneOnceTheBarrelsBlowAndTheSwitchTurnsTheLaserOff()
 	{
-		GameObject gate = null, gateCamera = null;
-		DamageReceiver[] barrels = new DamageReceiver[2];
-		Player player = Level(() =>
-		{
-			Transform blast = ExplosivesBuilder.Blast();
-			barrels[0] = ExplosivesBuilder.Barrel("FuelBarrel", new Vector3(-100, 0, 0), blast);
-			barrels[1] = ExplosivesBuilder.Barrel("FuelBarrel", new Vector3(-110, 0, 0), blast);
-			gate = EnemyBuilder.Block("DepotGate", new Vector3(-105, 1.5f, 10), new Vector3(6, 3, 0.5f), "Metal");
-			gate.AddComponent<AudioSource>().clip = Designer.Clip("GateHum", 2f);
-			gateCamera = new GameObject("GateCamera", typeof(Camera));
-			LevelStatus status = GameObject.Find("LevelStatus").GetComponent<LevelStatus>();
-			status.needToCompleteQuests = true;
-			status.objectsToDestroy = new GameObject[] { barrels[0].gameObject, barrels[1].gameObject };
-			status.gate = new Gate { gateType = GateType.AllObjectsDestroyed, gateObject = gate, gateCamera = gateCamera.transform, gateSound = Designer.Clip("GateOpens", 2f) };
-		});
-		barrels[0].SendMessage("ApplyDamage", new DamageInfo(200, Vector3.forward, DamageType.Bullet, false));
+		Island.NewGame();
+		Player player = LevelStatus.player;
+		Gate gate = player.levelStateMachine.gate;
+		Assert.False(gate.gateCamera.gameObject.activeSelf);
+		player.levelStateMachine.objectsToDestroy[0].SendMessage("ApplyDamage", new DamageInfo(200, Vector3.forward, DamageType.Bullet, false));
 		Engine.RunFrames(10);
-		Assert.True(gate.activeSelf && !gateCamera.activeSelf);
-
-		barrels[1].SendMessage("ApplyDamage", new DamageInfo(200, Vector3.forward, DamageType.Bullet, false));
-		Engine.RunFrames(10);
-		Assert.False(gate.activeSelf);
+		Assert.False(gate.gateObject.activeSelf);
 		Assert.Equal("Gate Opened", player.playerGUI.infoTextGUI.text);
-		Assert.Contains(player.levelStateMachine.gate.gateSound, AudioSource.allClipsPlayed);
-		Assert.True(LevelStatus.currCamera == gateCamera.transform && LevelStatus.pauseMenu.hideGUI);
+		Assert.True(Island.Played("GateOpens"));
+		Assert.True(LevelStatus.currCamera == gate.gateCamera && LevelStatus.pauseMenu.hideGUI);
 		Engine.RunFrames(100);
+		Assert.True(Island.Played("Siren"));
 		Assert.True(LevelStatus.currCamera == player.camTransform && !LevelStatus.pauseMenu.hideGUI);
+
+		GameObject laser = GameObject.Find("LaserTrap");
+		player.transform.position = new Vector3(-106, 0, 16);
+		Input.Press("Action");
+		Engine.RunFrames(2);
+		Assert.False(laser.activeSelf);
 		Assert.Empty(Engine.exceptions);
 	}
 
@@ -284,31 +240,13 @@ public class DoorsAndTriggersTests
 	}
 
 	[Fact]
-	public void RadioCracklesOnceAndTheDropZoneWantsThePistolAndAFoundItem()
+	public void RadioCracklesOnceAsOneFirstWalksPast()
 	{
-		GameObject stash = null;
-		Player player = Level(() =>
-		{
-			stash = new GameObject("Stash");
-			stash.SetActive(false);
-			ActivateObjectOnTriggerEnter drop = DoorsBuilder.Zone("DropZone", new Vector3(-20, 0, 30), new Vector3(3, 2, 3)).AddComponent<ActivateObjectOnTriggerEnter>();
-			drop.bagsWeaponIndex = 1;
-			drop.objectToActivate = stash;
-		});
+		Player player = Level();
 		TriggeredSound radio = GameObject.Find("BunkerRadio").GetComponent<TriggeredSound>();
 		Walk(player, new Vector3(-40, 0, 1), 20);
 		Walk(player, new Vector3(-40, 0, 1), 20);
 		Assert.Single(radio.GetComponent<AudioSource>().clipsPlayed, radio.sound);
-
-		Walk(player, new Vector3(-20, 0, 27), 20);
-		Walk(player, new Vector3(-35, 0, -8), 20);
-		Walk(player, new Vector3(-20, 0, 27), 20);
-		Assert.False(stash.activeSelf);
-		Input.Press("1");
-		Engine.RunFrames(60);
-		Assert.Equal(1, player.currentWeapon);
-		Walk(player, new Vector3(-20, 0, 27), 20);
-		Assert.True(stash.activeSelf);
 		Assert.Empty(Engine.exceptions);
 	}
 

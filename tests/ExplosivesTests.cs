@@ -29,71 +29,27 @@ public class ExplosivesTests
 	}
 
 	[Fact]
-	public void ShotTankBreaksSpawnsItsCrewThenExplodesHurtingPushingAndDroppingLoot()
+	public void ShotTankBreaksLetsItsCrewOutThenBlowsUpSparingWhatTheSandbagsShelter()
 	{
-		GameObject crew = Prefab("Tankman");
-		GameObject blast = Prefab("Explosion", typeof(DetonatorDamage));
-		GameObject loot = Prefab("Ammo", typeof(DroppableMover));
-		AudioClip creak = AudioClip.Create("creak", 22050, 1, 44100, false);
-		DamageReceiver tank = null, crate = null;
-		Engine.Build(() =>
-		{
-			tank = Prop("Tank", Vector3.zero, 100);
-			tank.gameObject.AddComponent<AudioSource>();
-			tank.brokenPoints = 30; tank.brokenSound = creak; tank.brokenDelay = 0;
-			tank.crewPrefabs = new Transform[] { crew.transform };
-			tank.crewSpawnPoints = new Vector3[] { new Vector3(2, 0, 0) };
-			tank.crewSpawnDelay = 1;
-			tank.explosion = blast.transform;
-			Droppable drop = tank.gameObject.AddComponent<Droppable>();
-			drop.isRagdoll = false; drop.delay = 0;
-			drop.dropPrefab = new DroppableMover[] { loot.GetComponent<DroppableMover>() };
-			crate = Prop("Crate", new Vector3(3, 0, 0), 200);
-			crate.gameObject.AddComponent<Rigidbody>().useGravity = false;
-		});
-		Engine.RunFrames(1);
+		DoorsAndTriggersTests.Level(() => ExplosivesBuilder.Build());
+		DamageReceiver tank = GameObject.Find("Tank").GetComponent<DamageReceiver>();
+		DamageReceiver open = GameObject.Find("AmmoCrate").GetComponent<DamageReceiver>();
+		DamageReceiver hidden = GameObject.Find("ShelteredCrate").GetComponent<DamageReceiver>();
 
 		tank.SendMessage("ApplyDamage", new DamageInfo(80, Vector3.forward, DamageType.Bullet, false));
-		Engine.RunFrames(55);
+		Engine.RunFrames(52);
 		Assert.True(tank.broken);
-		Assert.Contains(creak, tank.GetComponent<AudioSource>().clipsPlayed);
-		GameObject man = GameObject.Find("Tankman(Clone)");
-		Assert.NotNull(man);
-		Assert.Equal(new Vector3(2, 0, 0), man.transform.position);
+		Assert.Contains(tank.brokenSound, tank.GetComponent<AudioSource>().clipsPlayed);
+		Assert.True(Vector3.Distance(new Vector3(-115, 0, -16), GameObject.Find("Tankman(Clone)").transform.position) < 0.1f);
 
 		tank.SendMessage("ApplyDamage", new DamageInfo(30, Vector3.forward, DamageType.Bullet, false));
 		Engine.RunFrames(2);
 		Assert.True(tank == null);
 		Assert.Equal(1, GameStatus.enemiesKilled);
-		Assert.NotNull(GameObject.Find("Explosion(Clone)"));
+		Assert.NotNull(GameObject.Find("TankBlast(Clone)"));
 		Assert.NotNull(Object.FindObjectOfType(typeof(DroppableMover)));
-		Assert.Equal(75f, crate.hitPoints, 2);
-		Assert.True(crate.GetComponent<Rigidbody>().velocity.x > 0);
-		Assert.Empty(Engine.exceptions);
-	}
-
-	[Fact]
-	public void BlastBehindAWallHurtsAndPushesOnlyAsMuchAsItsInvisibleValues()
-	{
-		DamageReceiver open = null, hidden = null;
-		Engine.Build(() =>
-		{
-			open = Prop("Open", new Vector3(-3, 0, 0), 1000);
-			hidden = Prop("Hidden", new Vector3(3, 0, 0), 1000);
-			foreach (DamageReceiver d in new[] { open, hidden })
-			{
-				d.gameObject.layer = 8;
-				d.gameObject.AddComponent<Rigidbody>().useGravity = false;
-			}
-			GameObject wall = new GameObject("Wall");
-			wall.transform.position = new Vector3(1.5f, 0, 0);
-			wall.AddComponent<BoxCollider>().size = new Vector3(0.2f, 4, 4);
-			new GameObject("Grenade blast").AddComponent<DetonatorDamageCheckVisibility>();
-		});
-		Engine.RunFrames(2);
-
-		Assert.Equal(1000 - 0.5f * 250, open.hitPoints, 2);
-		Assert.Equal(1000 - 0.5f * 15, hidden.hitPoints, 2);
+		Assert.Equal(200 - 0.5f * 250, open.hitPoints, 2);
+		Assert.Equal(200 - 0.5f * 15, hidden.hitPoints, 2);
 		float push = -open.GetComponent<Rigidbody>().velocity.x;
 		Assert.True(push > 0);
 		Assert.Equal(push * 350 / 3500, hidden.GetComponent<Rigidbody>().velocity.x, 3);

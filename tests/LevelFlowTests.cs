@@ -189,8 +189,10 @@ public class LevelFlowTests
 		Assert.Equal(player.weapons.Length - 1, player.currentWeapon);
 		Assert.Equal("LeftHand", GameObject.Find("LeftBag").transform.parent.name);
 		Assert.Equal(1.5f, player.cm.movement.maxForwardSpeed);
+		Assert.Null(GameObject.Find("PlacedCharges"));
 
 		Island.WalkTo(32, -20, () => bridge.questState == QuestState.Done);
+		Assert.NotNull(GameObject.Find("PlacedCharges"));
 		Assert.Equal(QuestState.Activated, airfield.questState);
 		Player pilot = LevelStatus.player;
 		Assert.Equal("Pilot", pilot.name);
