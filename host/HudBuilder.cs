@@ -67,6 +67,7 @@ public static class HudBuilder
 		fps.transform.position = new Vector3(0.02f, 0.05f, 0);
 		fps.AddComponent<GUIText>();
 		fps.AddComponent<FramesPerSecond>();
+		fps.AddComponent<HideGuiWhenPaused>();
 
 		GameObject vignette = Designer.Child(root, "Vignette", Vector3.zero);
 		vignette.AddComponent<GUITexture>().color = new Color(0.5f, 0.5f, 0.5f, 0.3f);
@@ -77,6 +78,8 @@ public static class HudBuilder
 		};
 		vignette.AddComponent<FullscreenGUITexture>().onlySpecificCamera = player.GetComponentInChildren<Camera>();
 
+		// The player's HUD scales with the controls.
+		player.playerGUI.healthGUI.transform.parent.parent = root.transform;
 		Designer.Serialized(root.AddComponent<GUIScaling>());
 		Radar(body);
 	}

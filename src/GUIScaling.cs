@@ -10,6 +10,7 @@ public class GUIScaling : MonoBehaviour
     public GUITexture[] textures ;
     public Joystick[] joysticks ;
     private GameStatus gameStatus ;
+    private Vector3[] positions ;
     /// <summary>
     /// Scaling happens once on Awake. It is skipped entirely without a GameStatus or when the
     /// multiplier is already 1.
@@ -30,6 +31,8 @@ public class GUIScaling : MonoBehaviour
         {
             joysticks = gameObject.GetComponentsInChildren<Joystick>(true);
         }
+        // The screen spots, kept before the sticks fold theirs into their insets (Joystick.Start).
+        positions = Array.ConvertAll(textures, texture => texture.transform.position);
         if (gameStatus == null || GameStatus.guiMult == 1.0f)
         {
             return;
@@ -68,6 +71,9 @@ public class GUIScaling : MonoBehaviour
                 guiTextures [i].pixelInset = insetX;
                 Rect insetY = guiTextures [i].pixelInset;
                 insetY.y *= mult;
+                // A stick folds its screen spot into its inset at Start (its transform is then at 0): that part
+                // follows the height from the last size (savedRes), not mult (the width's), as a fresh level has it.
+                if (guiTextures [i].transform.position.y == 0) insetY.y += positions [i].y * (Screen.height - GameStatus.savedRes.height * mult);
                 guiTextures [i].pixelInset = insetY;
                 Rect insetWidth = guiTextures [i].pixelInset;
                 insetWidth.width *= mult;

@@ -150,6 +150,9 @@ public class HudAndTouchTests
 		Engine.RunFrames(2);
 		Assert.Equal(240f, stick.pixelInset.width, 3);
 		Assert.Equal(58.88f * 1.875f, stick.pixelInset.x, 3);
+		// Its centre stays at 20% of the new height, as in a level started at this size; the HUD's text grows too.
+		Assert.Equal(216f, stick.pixelInset.center.y, 3);
+		Assert.Equal(38, LevelStatus.player.playerGUI.livesGUI.fontSize);
 		Assert.Equal(new Rect(-720, -540, 1440, 1080), vignette.pixelInset);
 		Assert.Empty(Engine.exceptions);
 	}
@@ -184,6 +187,13 @@ public class HudAndTouchTests
 		Engine.RunFrames(50);
 		Assert.Contains("GUIText: 50.00", GUI.screen);
 		Assert.Contains("GUIText: 19.6ms 50.98FPS     AvgFPS : 50.98", GUI.screen);
+		// The counter hides with the HUD while paused.
+		GUI.Click("Pause");
+		Engine.RunFrames(2);
+		Assert.DoesNotContain("GUIText: 50.00", GUI.screen);
+		GUI.Click("Resume");
+		Engine.RunFrames(2);
+		Assert.Contains("GUIText: 50.00", GUI.screen);
 		Input.Press("0");
 		Engine.RunFrames(1);
 		Assert.DoesNotContain("GUIText: 50.00", GUI.screen);
