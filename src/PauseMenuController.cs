@@ -1173,7 +1173,7 @@ public class PauseMenuController : MonoBehaviour
 		hideGUI=hide;
 		
 		foreach(var s in hideScripts){s.DidPause(hide);}
-		foreach(var s in enableScripts){s.DidPause(hide);}
+		foreach(var s in enableScripts){s.DidPause(hide && !gameOver);}
 	}
 	
 	

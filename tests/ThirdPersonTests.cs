@@ -231,6 +231,7 @@ public class ThirdPersonTests
 		Assert.Contains("Button: Main Menu", GUI.screen);
 		Assert.Contains("Button: Restart Level", GUI.screen);
 		Assert.DoesNotContain("Button: Continue", GUI.screen);
+		Assert.DoesNotContain("Button: Resume", GUI.screen);
 		Click("Main Menu");
 		Assert.True(Until(() => Application.loadedLevelName == "StartMenu" && !GameStatus.fade));
 		Assert.Empty(Engine.exceptions);
