@@ -1350,7 +1350,7 @@ public virtual IEnumerator Reloading ( float reloadTime )
     reloading = true;
 int currWeapon = player.currentWeapon;
 	// The standing or crouched reload clip is chosen by stance. Reload ends early if the weapon
-	// changes, and it stops clips of the new weapon's index.
+	// changes, and it stops the clips of the weapon it started with.
 	if ( crouch == false && (a [ "reload" + player.currentWeapon ]) != null )
 	{
 	    a.CrossFade ( "reload" + player.currentWeapon, 0.3f ) ;
@@ -1364,13 +1364,13 @@ int currWeapon = player.currentWeapon;
 	    reloadTime -= Time.deltaTime;
 		if ( reloadTime <= 0 || currWeapon != player.currentWeapon )
 		{
-			if ( (a [ "reload" + player.currentWeapon ]) != null && a.IsPlaying ( "reload" + player.currentWeapon ) )
+			if ( (a [ "reload" + currWeapon ]) != null && a.IsPlaying ( "reload" + currWeapon ) )
 			{
-			    a.Stop ( "reload" + player.currentWeapon ) ;
+			    a.Stop ( "reload" + currWeapon ) ;
 			}
-			else if ( (a [ "creload" + player.currentWeapon ]) != null )
+			else if ( (a [ "creload" + currWeapon ]) != null )
 			{
-			    a.Stop ( "creload" + player.currentWeapon ) ;
+			    a.Stop ( "creload" + currWeapon ) ;
 			}
 		    gunIsEmpty = false;
 		    reloading = false;

@@ -132,8 +132,16 @@ public class ThirdPersonTests
 		Assert.Equal(30, rifle.bulletsLeft);
 		Assert.Contains("GUIText: 3", GUI.screen);
 
+		// A switch to the pistol in the middle of a reload stops the rifle's reload.
+		Fire(10);
+		Input.Press("Reload");
+		Engine.RunFrames(10);
+		Animation a = player.GetComponent<Animation>();
+		Assert.True(a.IsPlaying("reload0"));
 		Input.Press("1");
-		Engine.RunFrames(40);
+		Engine.RunFrames(2);
+		Assert.False(player.tpsAnim.reloading || a.IsPlaying("reload0"));
+		Engine.RunFrames(38);
 		Assert.Equal(1, player.currentWeapon);
 		Assert.False(rifle.gameObject.activeInHierarchy);
 		Assert.Contains("GUIText: Single", GUI.screen);
