@@ -25,6 +25,9 @@ public static class SpawnersBuilder
 		EnemyRespawn reinforcements = Waves("Reinforcements", new Vector3(-40, 0, -40), new GameObject[] { soldier, soldier }, new Vector3(-50, 0, -50), new Vector3(-30, 0, -55));
 		reinforcements.setPlayerLostDist = true;
 		reinforcements.playerLostDistance = 25;
+		// They march to the camp on their own, where the news comes as the first of them arrives.
+		reinforcements.randomEnemy[0].waypointsGroupName = new string[] { "ToTheCamp" };
+		EnemyBuilder.Waypoints("ToTheCamp", 10, new Vector3(-32, 0, -26));
 		Arrival(new Vector3(-32, 0, -26), "Reinforcements", "Reinforcements have reached the camp");
 
 		Transform dead = EnemyBuilder.DeadBody();

@@ -79,25 +79,22 @@ public class SpawnersTests
 	[Fact]
 	public void AnAllyOfTheWaveWearsOneHeadgearAndReachingThePlaceBringsTheNews()
 	{
-		EnemyRespawn respawn = null;
+		// The level's spawners, the player on his way to the beach camp.
 		Player player = TestLevel.Load(() =>
 		{
 			WorldBuilder.Build();
-			UniversalGun rifle = Object.FindObjectOfType<Player>().weapons[0].weapon;
-			GameObject soldier = SpawnersBuilder.Prefab(SpawnersBuilder.Headgear(AlliesBuilder.Soldier("Reinforcement", Vector3.zero, 0, rifle.bullet[0], rifle.emptyHull, EnemyBuilder.DeadBody()).gameObject));
-			respawn = SpawnersBuilder.Waves("Reinforcements", new Vector3(0, 0, 5), new GameObject[] { soldier }, new Vector3(0, 0, -14));
-			respawn.setPlayerLostDist = true;
-			respawn.playerLostDistance = 25;
-			SpawnersBuilder.Arrival(new Vector3(0, 0, -6), "Reinforcements", "Reinforcements are here");
-		});
+			SpawnersBuilder.Build();
+		}, () => PlayerBuilder.Build(new Vector3(-20, 0, -12), 0));
+		EnemyRespawn respawn = GameObject.Find("Reinforcements").GetComponent<EnemyRespawn>();
 
 		for (int i = 0; i < 150 && respawn.arr.Count == 0; i++) Engine.RunFrames(1);
-		Transform head = Assert.Single(respawn.arr).transform.Find("Hips/Spine/Neck/Head");
+		Assert.Equal(2, respawn.arr.Count);
+		Transform head = respawn.arr[0].transform.Find("Hips/Spine/Neck/Head");
 		Assert.Single(new[] { "Helmet", "Cap", "Beret" }, gear => head.Find(gear).gameObject.activeSelf);
-		Assert.NotEqual("Reinforcements are here", player.playerGUI.infoTextGUI.text);
-		// He comes to the player over the knee-high pad.
-		Engine.RunFrames(300);
-		Assert.Equal("Reinforcements are here", player.playerGUI.infoTextGUI.text);
+		Assert.NotEqual("Reinforcements have reached the camp", player.playerGUI.infoTextGUI.text);
+		// They march to the camp out of the player's sight.
+		Engine.RunFrames(600);
+		Assert.Equal("Reinforcements have reached the camp", player.playerGUI.infoTextGUI.text);
 		Assert.Empty(Engine.exceptions);
 	}
 
