@@ -121,9 +121,12 @@ public static class AlliesBuilder
 		Transform hips = Designer.Child(body, "Hips", new Vector3(0, 0.95f, 0)).transform;
 		Transform spine = Designer.Child(hips.gameObject, "Spine", new Vector3(0, 0.15f, 0)).transform;
 		Transform head = Designer.Child(Designer.Child(spine.gameObject, "Neck", new Vector3(0, 0.45f, 0)), "Head", new Vector3(0, 0.12f, 0)).transform;
-		// The eyes are what others look at: a hit sphere wider than the body's capsule, so a line of sight meets it first.
+		// The eyes are what others look at: a hit box around the whole body, wider than its capsule, so a line of sight
+		// meets it first from any side, even from a wolf's eyes at his feet.
 		head.tag = "Friend";
-		SphereCollider hitBox = head.gameObject.AddComponent<SphereCollider>();
+		CapsuleCollider hitBox = head.gameObject.AddComponent<CapsuleCollider>();
+		hitBox.center = new Vector3(0, -0.77f, 0);
+		hitBox.height = 1.9f;
 		hitBox.radius = 0.4f;
 		hitBox.isTrigger = true;
 		Designer.Child(body, "Mesh", Vector3.zero).AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse")) { name = armed ? "FriendUniform" : "CivilianClothes" };

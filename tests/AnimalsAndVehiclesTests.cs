@@ -63,7 +63,12 @@ public class AnimalsAndVehiclesTests
 	public void WolfSeesBarksLeapsAndBitesThePlayerAndDiesWhenShot()
 	{
 		AnimalAI wolf = null;
-		Player player = TestLevel.Load(() => wolf = AnimalsBuilder.Wolf(new Vector3(0, 0, 12)));
+		FriendlyAI hostage = null;
+		Player player = TestLevel.Load(() =>
+		{
+			wolf = AnimalsBuilder.Wolf(new Vector3(0, 0, 12));
+			hostage = AlliesBuilder.Citizen("Hostage", new Vector3(10, 0, 25), 180);
+		});
 		GameStatus.enemiesKilled = 0;
 
 		int landings = 0;
@@ -79,6 +84,11 @@ public class AnimalsAndVehiclesTests
 		Assert.True(player.playerHealth.hitPoints < player.playerHealth.maximumHitPoints);
 		// Each attack is a leap: the wolf lands and leaps again.
 		Assert.True(landings >= 2);
+
+		// With the player gone, it goes for the hostage, whose eyes are far above its own, and bites him too.
+		player.transform.position = new Vector3(0, 0, -40);
+		Engine.RunFrames(300);
+		Assert.True(hostage.GetComponent<CharacterDamage>().hitPoints < 100);
 
 		wolf.SendMessage("ApplyDamage", new DamageInfo(100, Vector3.forward, DamageType.Bullet, false));
 		Engine.RunFrames(100);
