@@ -16,7 +16,7 @@ public static class AlliesBuilder
 		Transform dead = EnemyBuilder.DeadBody();
 		Soldier("Sergeant", new Vector3(-30, 0, -24), 45, rifle.bullet[0], rifle.emptyHull, dead);
 		Soldier("Private", new Vector3(-33, 0, -20), 45, rifle.bullet[0], rifle.emptyHull, dead);
-		Citizen("Hostage", new Vector3(-45, 0, 45), 0);
+		Citizen("Hostage", new Vector3(-40, 0, 40), 0);
 		SafeZone(new Vector3(-30, 0, 30));
 		SpeechSpot(new Vector3(-20, 0, -12), 0);
 	}
