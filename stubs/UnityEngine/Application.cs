@@ -3,8 +3,7 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, OSXDashboardPlayer = 4, WindowsWebPlayer = 5,
-		WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, WebGLPlayer = 17
+		OSXWebPlayer = 3, OSXDashboardPlayer = 4, WindowsWebPlayer = 5, LinuxPlayer = 13
 	}
 
 	public static class Application
@@ -16,13 +15,11 @@ namespace UnityEngine
 		public static bool isEditor { get { return false; } }
 		public static string absoluteURL { get { return ""; } }
 		public static string loadedLevelName { get { return Engine.loadedLevelName; } }
-		public static int loadedLevel { get { return Engine.loadedLevel; } }
 		public static bool isLoadingLevel { get { return Engine.IsLoading; } }
 		// Unity's Pro feature check: this is a free Unity.
 		public static bool HasProLicense() { return false; }
 
 		public static void LoadLevel(string name) { Engine.RequestLoad(name, false); }
-		public static void LoadLevel(int index) { LoadLevel(Engine.SceneName(index)); }
 		public static AsyncOperation LoadLevelAsync(string name) { LoadLevel(name); return new AsyncOperation(); }
 		public static void LoadLevelAdditive(string name) { Engine.RequestLoad(name, true); }
 		public static AsyncOperation LoadLevelAdditiveAsync(string name) { LoadLevelAdditive(name); return new AsyncOperation(); }

@@ -18,8 +18,6 @@ namespace UnityEngine
 	{
 		public bool isDone { get { return true; } }
 		public float progress { get { return 1f; } }
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	public sealed class Coroutine : YieldInstruction

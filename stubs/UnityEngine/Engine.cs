@@ -45,7 +45,6 @@ namespace UnityEngine
 			scenes[name] = builder;
 		}
 		public static bool HasScene(string name) { return name != null && scenes.ContainsKey(name); }
-		public static string SceneName(int index) { return index >= 0 && index < sceneOrder.Count ? sceneOrder[index] : null; }
 
 		/// <summary>Runs a builder as a scene is deserialized: objects wake only once it is done.</summary>
 		public static void Build(Action builder)

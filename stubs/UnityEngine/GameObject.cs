@@ -65,7 +65,6 @@ namespace UnityEngine
 			return c;
 		}
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		public Component AddComponent(string className) { return AddComponent(Engine.TypeByName(className)); }
 
 		public Component GetComponent(Type type)
 		{
@@ -86,7 +85,6 @@ namespace UnityEngine
 		}
 		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T), false); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
 		{
 			List<Component> found = new List<Component>();
@@ -112,13 +110,6 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-		public Component[] GetComponentsInParent(Type type)
-		{
-			List<Component> found = new List<Component>();
-			for (Transform t = tf; t != null; t = t.parentTf) found.AddRange(t.gameObject.GetComponents(type));
-			return found.ToArray();
-		}
-		public T[] GetComponentsInParent<T>() { return Array.ConvertAll(GetComponentsInParent(typeof(T)), c => (T)(object)c); }
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver, false); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver, true); }
@@ -131,7 +122,6 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
 		}
 		public void SendMessageUpwards(string methodName) { SendUp(methodName, null, SendMessageOptions.RequireReceiver, false); }
-		public void SendMessageUpwards(string methodName, object value) { SendUp(methodName, value, SendMessageOptions.RequireReceiver, true); }
 		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendUp(methodName, null, options, false); }
 		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { SendUp(methodName, value, options, true); }
 		void SendUp(string methodName, object value, SendMessageOptions options, bool hasValue)
@@ -182,17 +172,6 @@ namespace UnityEngine
 		{
 			return Engine.Live().FindAll(go => go.activeInHierarchy && go.tag == tag).ToArray();
 		}
-
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Light light { get { return GetComponent<Light>(); } }
-		public GUIText guiText { get { return GetComponent<GUIText>(); } }
-		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
-		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 	}
 
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }

@@ -6,7 +6,6 @@ namespace UnityEngine
 		static System.Random generator = new System.Random(0);
 
 		public static void InitState(int seed) { generator = new System.Random(seed); }
-		public static int seed { set { InitState(value); } }
 		public static float value { get { return (float)generator.NextDouble(); } }
 		public static float Range(float min, float max) { return min + (max - min) * value; }
 		public static int Range(int min, int max) { return max <= min ? min : generator.Next(min, max); }
@@ -17,15 +16,6 @@ namespace UnityEngine
 			{
 				Vector3 v;
 				do v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f || v.sqrMagnitude < 1e-6f);
-				return v;
-			}
-		}
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				Vector2 v;
-				do v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f);
 				return v;
 			}
 		}

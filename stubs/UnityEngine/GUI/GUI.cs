@@ -146,11 +146,7 @@ namespace UnityEngine
 		// ---- GUI ----
 		public static void Label(Rect position, string text) { DoLabel(new GUIContent(text), skin.label); }
 		public static void Label(Rect position, string text, GUIStyle style) { DoLabel(new GUIContent(text), style); }
-		public static void Label(Rect position, GUIContent content) { DoLabel(content, skin.label); }
-		public static void Label(Rect position, GUIContent content, GUIStyle style) { DoLabel(content, style); }
-		public static bool Button(Rect position, string text) { return DoButton(new GUIContent(text), skin.button); }
 		public static bool Button(Rect position, string text, GUIStyle style) { return DoButton(new GUIContent(text), style); }
-		public static bool Button(Rect position, GUIContent content) { return DoButton(content, skin.button); }
 		public static bool Button(Rect position, GUIContent content, GUIStyle style) { return DoButton(content, style); }
 		public static void DrawTexture(Rect position, Texture image)
 		{
@@ -168,16 +164,11 @@ namespace UnityEngine
 	{
 		public static void Label(string text, params GUILayoutOption[] options) { GUI.DoLabel(new GUIContent(text), GUI.skin.label); }
 		public static void Label(Texture image, params GUILayoutOption[] options) { GUI.DoLabel(new GUIContent(image), GUI.skin.label); }
-		public static void Label(GUIContent content, params GUILayoutOption[] options) { GUI.DoLabel(content, GUI.skin.label); }
 		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.DoLabel(new GUIContent(text), style); }
-		public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { GUI.DoLabel(content, style); }
 
 		public static void Box(string text, params GUILayoutOption[] options) { GUI.DoBox(new GUIContent(text)); }
-		public static void Box(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.DoBox(new GUIContent(text)); }
 
 		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.DoButton(new GUIContent(text), GUI.skin.button); }
-		public static bool Button(Texture image, params GUILayoutOption[] options) { return GUI.DoButton(new GUIContent(image), GUI.skin.button); }
-		public static bool Button(GUIContent content, params GUILayoutOption[] options) { return GUI.DoButton(content, GUI.skin.button); }
 		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.DoButton(new GUIContent(text), style); }
 		public static bool Button(Texture image, GUIStyle style, params GUILayoutOption[] options) { return GUI.DoButton(new GUIContent(image), style); }
 		public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { return GUI.DoButton(content, style); }
@@ -189,7 +180,6 @@ namespace UnityEngine
 		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
 		public static void EndScrollView() { }
 		public static void BeginArea(Rect screenRect) { }
-		public static void BeginArea(Rect screenRect, string text) { GUI.DoArea(text); }
 		public static void BeginArea(Rect screenRect, string text, GUIStyle style) { GUI.DoArea(text); }
 		public static void EndArea() { }
 		public static void BeginHorizontal(params GUILayoutOption[] options) { }

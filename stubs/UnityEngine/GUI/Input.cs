@@ -102,17 +102,12 @@ namespace UnityEngine
 
 		public static bool GetButton(string buttonName) { return held.Contains(buttonName); }
 		public static bool GetButtonDown(string buttonName) { return down.Contains(buttonName); }
-		public static bool GetButtonUp(string buttonName) { return up.Contains(buttonName); }
 		public static bool GetKey(string name) { return held.Contains(name); }
 		public static bool GetKeyDown(string name) { return down.Contains(name); }
-		public static bool GetKeyUp(string name) { return up.Contains(name); }
-		public static bool GetKey(KeyCode key) { return held.Contains(KeyName(key)); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(KeyName(key)); }
-		public static bool GetKeyUp(KeyCode key) { return up.Contains(KeyName(key)); }
 		public static bool GetMouseButton(int button) { return held.Contains("mouse " + button); }
 		public static bool GetMouseButtonDown(int button) { return down.Contains("mouse " + button); }
 		public static bool GetMouseButtonUp(int button) { return up.Contains("mouse " + button); }
-		public static bool anyKey { get { return held.Count > 0; } }
 		public static bool anyKeyDown { get { return down.Count > 0; } }
 
 		public static float GetAxis(string axisName)
@@ -120,7 +115,6 @@ namespace UnityEngine
 			float value;
 			return axes.TryGetValue(axisName, out value) ? value : 0f;
 		}
-		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 
 		public static int touchCount { get { return touchList.Count; } }
 		public static Touch[] touches { get { return touchList.ToArray(); } }

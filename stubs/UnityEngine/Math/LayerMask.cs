@@ -20,20 +20,5 @@ namespace UnityEngine
             return result;
         }
 
-        // Layers have no names in this stand-in: every name is unknown.
-        public static int NameToLayer(string layerName) { return -1; }
-
-        public static string LayerToName(int layer) { return ""; }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string name in layerNames)
-            {
-                int layer = NameToLayer(name);
-                if (layer != -1) mask |= 1 << layer;
-            }
-            return mask;
-        }
     }
 }

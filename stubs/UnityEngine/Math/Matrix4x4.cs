@@ -66,8 +66,6 @@ namespace UnityEngine
             }
         }
 
-        public static Matrix4x4 zero { get { return new Matrix4x4(); } }
-
         public static Matrix4x4 identity
         {
             get
@@ -79,10 +77,6 @@ namespace UnityEngine
         }
 
         public Vector4 GetColumn(int i) { return new Vector4(this[0, i], this[1, i], this[2, i], this[3, i]); }
-        public Vector4 GetRow(int i) { return new Vector4(this[i, 0], this[i, 1], this[i, 2], this[i, 3]); }
-
-        public void SetColumn(int i, Vector4 v) { this[0, i] = v.x; this[1, i] = v.y; this[2, i] = v.z; this[3, i] = v.w; }
-        public void SetRow(int i, Vector4 v) { this[i, 0] = v.x; this[i, 1] = v.y; this[i, 2] = v.z; this[i, 3] = v.w; }
 
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
         {
@@ -97,123 +91,6 @@ namespace UnityEngine
             m.m30 = 0f; m.m31 = 0f; m.m32 = 0f; m.m33 = 1f;
             return m;
         }
-
-        public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
-
-        public static Matrix4x4 Scale(Vector3 v)
-        {
-            Matrix4x4 m = new Matrix4x4();
-            m.m00 = v.x; m.m11 = v.y; m.m22 = v.z; m.m33 = 1f;
-            return m;
-        }
-
-        public Matrix4x4 transpose
-        {
-            get
-            {
-                Matrix4x4 r = new Matrix4x4();
-                for (int i = 0; i < 4; i++)
-                    for (int j = 0; j < 4; j++)
-                        r[i, j] = this[j, i];
-                return r;
-            }
-        }
-
-        // General inverse by Gauss-Jordan elimination with partial pivoting; a singular matrix gives zero.
-        public Matrix4x4 inverse
-        {
-            get
-            {
-                double[,] a = new double[4, 8];
-                for (int i = 0; i < 4; i++)
-                {
-                    for (int j = 0; j < 4; j++) a[i, j] = this[i, j];
-                    a[i, 4 + i] = 1.0;
-                }
-                for (int col = 0; col < 4; col++)
-                {
-                    int pivot = col;
-                    for (int r = col + 1; r < 4; r++)
-                        if (Math.Abs(a[r, col]) > Math.Abs(a[pivot, col])) pivot = r;
-                    if (Math.Abs(a[pivot, col]) < 1e-30) return zero;
-                    if (pivot != col)
-                        for (int j = 0; j < 8; j++) { double t = a[col, j]; a[col, j] = a[pivot, j]; a[pivot, j] = t; }
-                    double inv = 1.0 / a[col, col];
-                    for (int j = 0; j < 8; j++) a[col, j] *= inv;
-                    for (int r = 0; r < 4; r++)
-                    {
-                        if (r == col) continue;
-                        double f = a[r, col];
-                        if (f == 0.0) continue;
-                        for (int j = 0; j < 8; j++) a[r, j] -= f * a[col, j];
-                    }
-                }
-                Matrix4x4 result = new Matrix4x4();
-                for (int i = 0; i < 4; i++)
-                    for (int j = 0; j < 4; j++)
-                        result[i, j] = (float)a[i, 4 + j];
-                return result;
-            }
-        }
-
-        public static Matrix4x4 Inverse(Matrix4x4 m) { return m.inverse; }
-
-        public Vector3 MultiplyPoint(Vector3 v)
-        {
-            Vector3 r;
-            r.x = m00 * v.x + m01 * v.y + m02 * v.z + m03;
-            r.y = m10 * v.x + m11 * v.y + m12 * v.z + m13;
-            r.z = m20 * v.x + m21 * v.y + m22 * v.z + m23;
-            float w = m30 * v.x + m31 * v.y + m32 * v.z + m33;
-            w = 1f / w;
-            r.x *= w; r.y *= w; r.z *= w;
-            return r;
-        }
-
-        public Vector3 MultiplyPoint3x4(Vector3 v)
-        {
-            Vector3 r;
-            r.x = m00 * v.x + m01 * v.y + m02 * v.z + m03;
-            r.y = m10 * v.x + m11 * v.y + m12 * v.z + m13;
-            r.z = m20 * v.x + m21 * v.y + m22 * v.z + m23;
-            return r;
-        }
-
-        public Vector3 MultiplyVector(Vector3 v)
-        {
-            Vector3 r;
-            r.x = m00 * v.x + m01 * v.y + m02 * v.z;
-            r.y = m10 * v.x + m11 * v.y + m12 * v.z;
-            r.z = m20 * v.x + m21 * v.y + m22 * v.z;
-            return r;
-        }
-
-        public static Matrix4x4 operator *(Matrix4x4 lhs, Matrix4x4 rhs)
-        {
-            Matrix4x4 r = new Matrix4x4();
-            for (int i = 0; i < 4; i++)
-                for (int j = 0; j < 4; j++)
-                    r[i, j] = lhs[i, 0] * rhs[0, j] + lhs[i, 1] * rhs[1, j] + lhs[i, 2] * rhs[2, j] + lhs[i, 3] * rhs[3, j];
-            return r;
-        }
-
-        public static Vector4 operator *(Matrix4x4 lhs, Vector4 v)
-        {
-            Vector4 r;
-            r.x = lhs.m00 * v.x + lhs.m01 * v.y + lhs.m02 * v.z + lhs.m03 * v.w;
-            r.y = lhs.m10 * v.x + lhs.m11 * v.y + lhs.m12 * v.z + lhs.m13 * v.w;
-            r.z = lhs.m20 * v.x + lhs.m21 * v.y + lhs.m22 * v.z + lhs.m23 * v.w;
-            r.w = lhs.m30 * v.x + lhs.m31 * v.y + lhs.m32 * v.z + lhs.m33 * v.w;
-            return r;
-        }
-
-        public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs)
-        {
-            return lhs.GetColumn(0) == rhs.GetColumn(0) && lhs.GetColumn(1) == rhs.GetColumn(1)
-                && lhs.GetColumn(2) == rhs.GetColumn(2) && lhs.GetColumn(3) == rhs.GetColumn(3);
-        }
-
-        public static bool operator !=(Matrix4x4 lhs, Matrix4x4 rhs) { return !(lhs == rhs); }
 
         public override bool Equals(object other)
         {

@@ -12,7 +12,6 @@ namespace UnityEngine
         public float z;
 
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
 
         public float this[int index]
         {
@@ -42,16 +41,12 @@ namespace UnityEngine
         public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
         public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
         public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
-        public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
         public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
         public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-        public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
 
         public float magnitude { get { return MathF.Sqrt(x * x + y * y + z * z); } }
         public float sqrMagnitude { get { return x * x + y * y + z * z; } }
         public Vector3 normalized { get { return Normalize(this); } }
-
-        public void Set(float newX, float newY, float newZ) { x = newX; y = newY; z = newZ; }
 
         public void Normalize()
         {
@@ -89,7 +84,6 @@ namespace UnityEngine
         }
 
         public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
-        public void Scale(Vector3 scale) { x *= scale.x; y *= scale.y; z *= scale.z; }
 
         public static Vector3 Min(Vector3 lhs, Vector3 rhs)
         {
@@ -156,38 +150,9 @@ namespace UnityEngine
             return current + a / magnitude * maxDistanceDelta;
         }
 
-        public static Vector3 RotateTowards(Vector3 current, Vector3 target, float maxRadiansDelta, float maxMagnitudeDelta)
-        {
-            float lenA = current.magnitude;
-            float lenB = target.magnitude;
-            if (lenA > kEpsilon && lenB > kEpsilon)
-            {
-                Vector3 na = current / lenA;
-                Vector3 nb = target / lenB;
-                float dot = Dot(na, nb);
-                if (dot > 1f - kEpsilon) return MoveTowards(current, target, maxMagnitudeDelta);
-                Vector3 axis;
-                if (dot < -1f + kEpsilon)
-                    axis = Cross(na, MathF.Abs(na.x) < 0.9f ? right : up).normalized;
-                else
-                    axis = Cross(na, nb).normalized;
-                float angle = MathF.Acos(Mathf.Clamp(dot, -1f, 1f));
-                float step = Mathf.Min(maxRadiansDelta, angle);
-                Vector3 dir = Quaternion.AngleAxis(step * Mathf.Rad2Deg, axis) * na;
-                float len = Mathf.MoveTowards(lenA, lenB, maxMagnitudeDelta);
-                return dir * len;
-            }
-            return MoveTowards(current, target, maxMagnitudeDelta);
-        }
-
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
         {
             return SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
-        }
-
-        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed)
-        {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
         }
 
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
@@ -219,23 +184,9 @@ namespace UnityEngine
             return onNormal * Dot(vector, onNormal) / sqrMag;
         }
 
-        public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal)
-        {
-            return vector - Project(vector, planeNormal);
-        }
-
         public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal)
         {
             return -2f * Dot(inNormal, inDirection) * inNormal + inDirection;
-        }
-
-        public static void OrthoNormalize(ref Vector3 normal, ref Vector3 tangent)
-        {
-            normal = Normalize(normal);
-            if (normal == zero) normal = right;
-            tangent = ProjectOnPlane(tangent, normal);
-            tangent = Normalize(tangent);
-            if (tangent == zero) tangent = Cross(normal, MathF.Abs(normal.x) < 0.9f ? right : up).normalized;
         }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }

@@ -19,12 +19,6 @@ namespace UnityEngine
 		List<AnimationState> states;
 		bool live;
 
-		public WrapMode wrapMode
-		{
-			get { return m_WrapMode; }
-			set { m_WrapMode = value; foreach (AnimationState s in States()) s.wrapMode = value; }
-		}
-
 		public AnimationState this[string name]
 		{
 			get { foreach (AnimationState s in States()) if (s.name == name) return s; return null; }
@@ -54,7 +48,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		public void CrossFade(string animation) { CrossFade(animation, 0.3f, PlayMode.StopSameLayer); }
 		public void CrossFade(string animation, float fadeLength) { CrossFade(animation, fadeLength, PlayMode.StopSameLayer); }
 		public void CrossFade(string animation, float fadeLength, PlayMode mode)
 		{
@@ -66,8 +59,6 @@ namespace UnityEngine
 			state.FadeTo(1f, fadeLength, false);
 		}
 
-		public void Blend(string animation) { Blend(animation, 1f, 0.3f); }
-		public void Blend(string animation, float targetWeight) { Blend(animation, targetWeight, 0.3f); }
 		public void Blend(string animation, float targetWeight, float fadeLength)
 		{
 			AnimationState state = Find(animation);

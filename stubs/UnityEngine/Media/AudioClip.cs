@@ -15,10 +15,5 @@ namespace UnityEngine
 			clip.seconds = frequency > 0 ? (float)lengthSamples / frequency : 0f;
 			return clip;
 		}
-		// Unity 4's form.
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
-		{
-			return Create(name, lengthSamples, channels, frequency, stream);
-		}
 	}
 }

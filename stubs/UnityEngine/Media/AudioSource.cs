@@ -16,7 +16,6 @@ namespace UnityEngine
 		public float pitch = 1f;
 		public bool loop;
 		public bool playOnAwake = true;
-		public bool mute;
 		public bool ignoreListenerVolume;
 		public bool ignoreListenerPause;
 		public float minDistance = 1f;
@@ -61,19 +60,6 @@ namespace UnityEngine
 			if (clip == null || !isActiveAndEnabled) return;
 			clipsPlayed.Add(clip); allClipsPlayed.Add(clip);
 			oneShotsLeft.Add(clip.length / Mathf.Max(Mathf.Abs(pitch), 0.01f));
-		}
-
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { PlayClipAtPoint(clip, position, 1f); }
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
-		{
-			if (clip == null) return;
-			GameObject go = new GameObject("One shot audio");
-			go.transform.position = position;
-			AudioSource source = go.AddComponent<AudioSource>();
-			source.clip = clip;
-			source.volume = volume;
-			source.Play();
-			Destroy(go, clip.length * Mathf.Max(Time.timeScale, 0.01f));
 		}
 
 		// Plays on waking (object active and source enabled, once a scene builder is done) when playOnAwake; a source

@@ -3,8 +3,6 @@
 // distance along it. Nothing is rendered.
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-
 	public sealed class Camera : Behaviour
 	{
 		public float fieldOfView = 60f;
@@ -12,8 +10,6 @@ namespace UnityEngine
 		public float farClipPlane = 1000f;
 		public float depth;
 		public int cullingMask = -1;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-		public Color backgroundColor = new Color(0.192f, 0.302f, 0.475f, 0.02f);
 		public bool orthographic;
 		public float orthographicSize = 5f;
 		[SerializeField] Rect m_Rect = new Rect(0f, 0f, 1f, 1f);

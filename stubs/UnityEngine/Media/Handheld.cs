@@ -1,8 +1,8 @@
 // Stand-in for Unity's Handheld (UnityEngine): a desktop player shows no full-screen movie; the call returns at once.
 namespace UnityEngine
 {
-	public enum FullScreenMovieControlMode { Full = 0, Minimal = 1, CancelOnInput = 2, Hidden = 3 }
-	public enum FullScreenMovieScalingMode { None = 0, AspectFit = 1, AspectFill = 2, Fill = 3 }
+	public enum FullScreenMovieControlMode { CancelOnInput = 2 }
+	public enum FullScreenMovieScalingMode { AspectFit = 1 }
 
 	public static class Handheld
 	{

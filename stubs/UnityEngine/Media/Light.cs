@@ -1,13 +1,12 @@
 // Stand-in for Unity's Light (UnityEngine): a light's settings; nothing is lit.
 namespace UnityEngine
 {
-	public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
+	public enum LightType { Directional = 1, Point = 2 }
 
 	public sealed class Light : Behaviour
 	{
 		public LightType type = LightType.Point;
 		public Color color = Color.white;
 		public float intensity = 1f;
-		public float range = 10f;
 	}
 }

@@ -4,7 +4,6 @@ namespace UnityEngine
 	public sealed class LineRenderer : Renderer
 	{
 		[SerializeField] Vector3[] m_Positions = new Vector3[2];
-		public bool useWorldSpace = true;
 		[SerializeField] float m_StartWidth = 1f, m_EndWidth = 1f;
 
 		public void SetVertexCount(int count) { System.Array.Resize(ref m_Positions, Mathf.Max(count, 0)); }
@@ -14,9 +13,6 @@ namespace UnityEngine
 			m_Positions[index] = position;
 		}
 		public Vector3 GetPosition(int index) { return m_Positions[index]; }
-		public int positionCount { get { return m_Positions.Length; } }
 		public void SetWidth(float start, float end) { m_StartWidth = start; m_EndWidth = end; }
-		public float startWidth { get { return m_StartWidth; } }
-		public float endWidth { get { return m_EndWidth; } }
 	}
 }

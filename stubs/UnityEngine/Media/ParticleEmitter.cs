@@ -16,11 +16,7 @@ namespace UnityEngine
 		readonly List<float> lives = new List<float>();
 		float owed;
 
-		public int particleCount { get { return lives.Count; } }
-
-		public void Emit() { Emit(Mathf.RoundToInt((minEmission + maxEmission) * 0.5f)); }
 		public void Emit(int count) { for (int i = 0; i < count; i++) lives.Add((minEnergy + maxEnergy) * 0.5f); }
-		public void ClearParticles() { lives.Clear(); owed = 0f; }
 
 		internal override void EngineUpdate()
 		{

@@ -2,7 +2,7 @@
 // (Engine.Reset restores Unity's defaults).
 namespace UnityEngine
 {
-	public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
+	public enum FogMode { ExponentialSquared = 3 }
 
 	public static class RenderSettings
 	{

@@ -4,7 +4,7 @@ using System;
 
 namespace UnityEngine
 {
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
+	public enum TextureWrapMode { Repeat = 0 }
 
 	public class Texture : Object
 	{

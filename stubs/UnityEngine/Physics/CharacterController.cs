@@ -28,7 +28,6 @@ namespace UnityEngine
 
 		public bool isGrounded { get { return grounded; } }
 		public Vector3 velocity { get { return moved; } }
-		public CollisionFlags collisionFlags { get { return flags; } }
 		public bool detectCollisions { get { return collide; } set { collide = value; } }
 
 		internal override Shape GetShape()
@@ -222,14 +221,10 @@ namespace UnityEngine
 		internal Vector3 m_Point, m_Normal, m_MoveDirection;
 		internal float m_MoveLength;
 
-		public CharacterController controller { get { return m_Controller; } }
 		public Collider collider { get { return m_Collider; } }
 		public Rigidbody rigidbody { get { return m_Collider.attachedRigidbody; } }
 		public GameObject gameObject { get { return m_Collider.gameObject; } }
-		public Transform transform { get { return m_Collider.transform; } }
-		public Vector3 point { get { return m_Point; } }
 		public Vector3 normal { get { return m_Normal; } }
 		public Vector3 moveDirection { get { return m_MoveDirection; } }
-		public float moveLength { get { return m_MoveLength; } }
 	}
 }

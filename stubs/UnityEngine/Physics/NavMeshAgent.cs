@@ -28,7 +28,6 @@ namespace UnityEngine
 		public bool pathPending { get { return false; } }
 		public Vector3 steeringTarget { get { return routed ? goal : transform.position; } }
 		public float remainingDistance { get { return routed ? Vector3.Distance(transform.position, goal) : 0f; } }
-		public Vector3 velocity { get { return lastVelocity; } }
 		public NavMeshPath path
 		{
 			get

@@ -58,23 +58,12 @@ namespace UnityEngine
 		}
 
 		// ---- queries ----
-		public static bool Raycast(Vector3 origin, Vector3 direction) { RaycastHit h; return Cast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers, out h); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { RaycastHit h; return Cast(origin, direction, distance, DefaultRaycastLayers, out h); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { RaycastHit h; return Cast(origin, direction, distance, layerMask, out h); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Cast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers, out hitInfo); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { return Cast(origin, direction, distance, DefaultRaycastLayers, out hitInfo); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask) { return Cast(origin, direction, distance, layerMask, out hitInfo); }
-		public static bool Raycast(Ray ray) { RaycastHit h; return Cast(ray.origin, ray.direction, float.PositiveInfinity, DefaultRaycastLayers, out h); }
-		public static bool Raycast(Ray ray, float distance) { RaycastHit h; return Cast(ray.origin, ray.direction, distance, DefaultRaycastLayers, out h); }
-		public static bool Raycast(Ray ray, float distance, int layerMask) { RaycastHit h; return Cast(ray.origin, ray.direction, distance, layerMask, out h); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Cast(ray.origin, ray.direction, float.PositiveInfinity, DefaultRaycastLayers, out hitInfo); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Cast(ray.origin, ray.direction, distance, DefaultRaycastLayers, out hitInfo); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { return Cast(ray.origin, ray.direction, distance, layerMask, out hitInfo); }
 
-		public static RaycastHit[] RaycastAll(Ray ray) { return CastAll(ray.origin, ray.direction, float.PositiveInfinity, DefaultRaycastLayers).ToArray(); }
-		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return CastAll(ray.origin, ray.direction, distance, DefaultRaycastLayers).ToArray(); }
-		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask) { return CastAll(ray.origin, ray.direction, distance, layerMask).ToArray(); }
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction) { return CastAll(origin, direction, float.PositiveInfinity, DefaultRaycastLayers).ToArray(); }
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance) { return CastAll(origin, direction, distance, DefaultRaycastLayers).ToArray(); }
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask) { return CastAll(origin, direction, distance, layerMask).ToArray(); }
 
@@ -87,7 +76,6 @@ namespace UnityEngine
 			return Cast(start, d, d.magnitude, layerMask, out hitInfo);
 		}
 
-		public static Collider[] OverlapSphere(Vector3 position, float radius) { return OverlapSphere(position, radius, AllLayersMask); }
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
 		{
 			Shape ball = Shape.Round(position, position, radius);

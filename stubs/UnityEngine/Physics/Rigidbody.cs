@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1 }
 
 	public class Rigidbody : Component
 	{
@@ -42,7 +42,6 @@ namespace UnityEngine
 		}
 		internal Vector3 worldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
 
-		public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
 		public void AddForce(Vector3 f, ForceMode mode)
 		{
 			switch (mode)
@@ -74,7 +73,6 @@ namespace UnityEngine
 			AddForce((dist > 1e-6f ? d / dist : Vector3.up) * explosionForce * scale, ForceMode.Force);
 		}
 		public Vector3 GetPointVelocity(Vector3 worldPoint) { return linear + Vector3.Cross(angular, worldPoint - worldCenterOfMass); }
-		public void MovePosition(Vector3 p) { transform.position = p; }
 
 		Bounds OwnBounds()
 		{
@@ -243,8 +241,6 @@ namespace UnityEngine
 
 		public Vector3 point { get { return m_Point; } }
 		public Vector3 normal { get { return m_Normal; } }
-		public Collider thisCollider { get { return m_This; } }
-		public Collider otherCollider { get { return m_Other; } }
 	}
 
 	public class Collision
@@ -253,10 +249,8 @@ namespace UnityEngine
 		internal Vector3 m_RelativeVelocity;
 		internal ContactPoint[] m_Contacts;
 
-		public Collider collider { get { return m_Collider; } }
 		public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
 		public Transform transform { get { Rigidbody r = rigidbody; return r != null ? r.transform : m_Collider != null ? m_Collider.transform : null; } }
-		public GameObject gameObject { get { Transform t = transform; return t != null ? t.gameObject : null; } }
 		public ContactPoint[] contacts { get { return m_Contacts; } }
 		public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
 	}
