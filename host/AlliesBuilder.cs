@@ -61,7 +61,6 @@ public static class AlliesBuilder
 		ai.avatar = Designer.Texture(name + "Avatar");
 		ai.deactivatedAvatar = Designer.Texture(name + "AvatarAway");
 		ai.detectionSound = new AudioClip[] { Designer.Clip("ContactFront", 1f) };
-		ai.commandSound = new AudioClip[] { Designer.Clip("Roger", 0.5f) };
 		ai.playerDetectionSound = new AudioClip[] { Designer.Clip("ReadyWhenYouAre", 1f) };
 		return Finish(ai, yaw);
 	}

@@ -47,7 +47,6 @@ public class FriendlyAI : MonoBehaviour
 	public AudioClip[] detectionSound = new AudioClip[0];
 	public float detectionInterval = 10.0F;
 	public AudioClip[] playerDetectionSound = new AudioClip[0];
-	public AudioClip[] commandSound = new AudioClip[0];
 	public AudioClip[] panicSound = new AudioClip[0];
 	public float panicInterval = 6.0F;
 	public float panicRepathInterval = 1.0F;
@@ -116,13 +115,8 @@ public class FriendlyAI : MonoBehaviour
 	
 	public virtual void Awake ()
 	{
-		// Looked up here as well as in Start: RecruitFriend and SaveCitizen read aiAnim.hasWeapon
-		// as soon as the player meets this character.
-		FindComponents();
-	}
-	
-	public virtual void FindComponents ()
-	{
+		// Looked up here, not in Start: RecruitFriend and SaveCitizen read aiAnim.hasWeapon as soon
+		// as the player meets this character.
 		t = transform;
 		aiAnim = (AIAnimation) GetComponent(typeof(AIAnimation));
 		headLookControl = (HeadLookController) GetComponent(typeof(HeadLookController));
@@ -135,7 +129,6 @@ public class FriendlyAI : MonoBehaviour
 	
 	public virtual void Start ()
 	{
-		FindComponents();
 		initialPosition = t.position;
 		
 		// The agent only plans paths; movement and turning are left to the animation component,
@@ -236,7 +229,6 @@ public class FriendlyAI : MonoBehaviour
 		returning = false;
 		reached = false;
 		idle = false;
-		Acknowledge();
 	}
 	
 	/// <summary>
@@ -251,19 +243,16 @@ public class FriendlyAI : MonoBehaviour
 		idle = false;
 		// The way back is known even when the player is out of sight.
 		playerDetected = true;
-		Acknowledge();
 	}
 	
 	public virtual void CommandCeaseFire ()
 	{
 		commandCease = true;
-		Acknowledge();
 	}
 	
 	public virtual void CommandFireAtWill ()
 	{
 		commandCease = false;
-		Acknowledge();
 	}
 	
 	/// <summary>
@@ -281,16 +270,6 @@ public class FriendlyAI : MonoBehaviour
 		idle = false;
 		playerDetected = false;
 		NextWaypoint();
-		Acknowledge();
-	}
-	
-	public virtual void Acknowledge ()
-	{
-		if (commandSound != null && commandSound.GetLength(0) != 0 && gameObject.activeInHierarchy)
-		{
-			// Waits for the player's own order line to be heard first.
-			StartCoroutine(MaySpeak(commandSound, 1.0F));
-		}
 	}
 	
 	public virtual Vector3 SlotPosition ()
