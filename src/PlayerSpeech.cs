@@ -13,8 +13,7 @@ using System.Collections.Generic;
 /// GameStatus.autoAim.autoAiming on and the current weapon allowing it, `enemy` is the Enemy-tagged
 /// target in sight and range nearest to the aim (the camera's, or the player's facing with
 /// relativeToPlayer); with isSelectable the target stays locked until the player picks another
-/// (tap or click on an enemy, or switchTargetKey for the next one). It is cleared when the target
-/// dies or goes out of sight or range.
+/// (tap or click on an enemy). It is cleared when the target dies or goes out of sight or range.
 /// </summary>
 [Serializable]
 [AddComponentMenu("Shooter Engine/Player/Player Speech")]
@@ -37,7 +36,6 @@ public class PlayerSpeech : MonoBehaviour
 	public AudioClip[] triggeredSound = new AudioClip[0];
 	public float autoAimRange = 50.0F;
 	public float autoAimAngle = 60.0F;
-	public string switchTargetKey = "tab";
 	[HideInInspector]
 	public Transform friend;
 	[HideInInspector]
@@ -78,6 +76,7 @@ public class PlayerSpeech : MonoBehaviour
 	Player player;
 	AudioSource au;
 	Transform detectedEnemy;
+	AutoAim options;
 	float detectionTimer = -1.0F;
 	float vol = 1.0F;
 	
@@ -277,8 +276,10 @@ public class PlayerSpeech : MonoBehaviour
 	public virtual bool AutoAimOn ()
 	{
 		GameStatus gameStatus = (player != null && player.gameStatus != null)? player.gameStatus: LevelStatus.gameStatus;
+		// The game's auto-aim options, kept for the target choice that follows.
+		options = gameStatus != null? gameStatus.autoAim: null;
 		
-		if (gameStatus == null || gameStatus.autoAim == null || !gameStatus.autoAim.autoAiming)
+		if (options == null || !options.autoAiming)
 		{
 			return false;
 		}
@@ -300,18 +301,6 @@ public class PlayerSpeech : MonoBehaviour
 		return weapon != null && weapon.weapon != null && weapon.enableAutoAiming;
 	}
 	
-	public virtual bool IsSelectable ()
-	{
-		GameStatus gameStatus = (player != null && player.gameStatus != null)? player.gameStatus: LevelStatus.gameStatus;
-		return gameStatus != null && gameStatus.autoAim != null && gameStatus.autoAim.isSelectable;
-	}
-	
-	public virtual bool RelativeToPlayer ()
-	{
-		GameStatus gameStatus = (player != null && player.gameStatus != null)? player.gameStatus: LevelStatus.gameStatus;
-		return gameStatus != null && gameStatus.autoAim != null && gameStatus.autoAim.relativeToPlayer;
-	}
-	
 	public virtual bool IsValidTarget (Transform target)
 	{
 		return IsAlive(target) && CanSeeTarget(target, autoAimRange);
@@ -323,7 +312,7 @@ public class PlayerSpeech : MonoBehaviour
 	/// </summary>
 	public virtual float AimAngle (Transform target)
 	{
-		if (RelativeToPlayer())
+		if (options.relativeToPlayer)
 		{
 			Vector3 forward = t.forward;
 			Vector3 direction = target.position - t.position;
@@ -390,23 +379,13 @@ public class PlayerSpeech : MonoBehaviour
 				enemy = null;
 			}
 			
-			if (IsSelectable())
+			if (options.isSelectable)
 			{
 				Transform picked = PickedTarget();
 				
 				if (picked != null)
 				{
 					enemy = picked;
-				}
-				else if (switchTargetKey != "" && Input.GetKeyDown(switchTargetKey))
-				{
-					List<Transform> candidates = Candidates(enemies);
-					
-					if (candidates.Count != 0)
-					{
-						int index = enemy != null? candidates.IndexOf(enemy): -1;
-						enemy = candidates[(index + 1) % candidates.Count];
-					}
 				}
 				
 				// The target stays locked; only without one is the nearest to the aim taken.
