@@ -138,7 +138,6 @@ public class CharacterMotor : MonoBehaviour {
 				// The push-down found no ground: take it back, the fall starts from here.
 				tr.position += pushDown * Vector3.up;
 			}
-			SendMessage("OnFall", SendMessageOptions.DontRequireReceiver);
 		}
 		else if (!grounded && onGround && movement.velocity.y <= 0.001f) {
 			grounded = true;
@@ -146,7 +145,6 @@ public class CharacterMotor : MonoBehaviour {
 			if (movement.velocity.y < 0) {
 				movement.velocity = new Vector3(movement.velocity.x, 0, movement.velocity.z);
 			}
-			SendMessage("OnLand", SendMessageOptions.DontRequireReceiver);
 		}
 	}
 	
@@ -241,8 +239,6 @@ public class CharacterMotor : MonoBehaviour {
 				
 				velocity.y = 0;
 				velocity += jumping.jumpDir * JumpVerticalSpeed(jumping.baseHeight);
-				
-				SendMessage("OnJump", SendMessageOptions.DontRequireReceiver);
 			}
 			else {
 				jumping.holdingJumpButton = false;
