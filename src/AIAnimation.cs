@@ -26,7 +26,7 @@ public class AIAnimation : MonoBehaviour
 
     public TPSJumping aiJumping = new TPSJumping();
 
-    public AIIdle aiIdle = new AIIdle();
+    public AnimalIdle aiIdle = new AnimalIdle();
 
     public FPSLeftHand aiLeftHand = new FPSLeftHand();
 
@@ -186,21 +186,21 @@ public class AIAnimation : MonoBehaviour
             aiJumping.doJumping = true;
             grounded = false;
         }
-        if (aiIdle.idleAnimations.Length != 0)
+        if (aiIdle.idleAnim.Length != 0)
         {
             if (a != null)
             {
-                for (i = 0; i < aiIdle.idleAnimations.Length; i++)
+                for (i = 0; i < aiIdle.idleAnim.Length; i++)
                 {
-                    if (aiIdle.idleAnimations[i] != null)
+                    if (aiIdle.idleAnim[i] != null)
                     {
                         if (aiIdle.idleAnimSpine != null)
                         {
-                            SetupAnimation(aiIdle.idleAnimations[i], "idleAnimation" + i, 2, aiIdle.idleAnimSpine);
+                            SetupAnimation(aiIdle.idleAnim[i], "idleAnimation" + i, 2, aiIdle.idleAnimSpine);
                         }
                         else if (aiNoLocomotion.hasNoLocomotion)
                         {
-                            a[aiIdle.idleAnimations[i].name].layer = 1;
+                            a[aiIdle.idleAnim[i].name].layer = 1;
                         }
                     }
                 }
@@ -406,7 +406,7 @@ public class AIAnimation : MonoBehaviour
             {
                 // The same index selects the clip and its sound, so idleSounds, when not empty, is
                 // read at this index and must be at least as long as idleAnimations.
-                int index = UnityEngine.Random.Range(0, aiIdle.idleAnimations.Length);
+                int index = UnityEngine.Random.Range(0, aiIdle.idleAnim.Length);
                 // Stored as a float because the Animator reads it through the damped "waiting"
                 // parameter below.
                 random = index;
@@ -418,7 +418,7 @@ public class AIAnimation : MonoBehaviour
                 }
                 else
                 {
-                    aiIdle.waitingAnimation = aiIdle.idleAnimations[index];
+                    aiIdle.waitingAnimation = aiIdle.idleAnim[index];
                 }
                 if (a != null)
                 {
