@@ -31,4 +31,4 @@ public class CharacterMotorMovement {
 
 	[NonSerialized]
 	public Vector3 velocity;
-	}
+}
