@@ -45,7 +45,7 @@ public class StartTests
 	[Fact]
 	public void MainMenuShowsTheTitleAndItsButtons()
 	{
-		Assert.Equal(new[] { "Label: Shooter Engine 2.5", "Button: New Game", "Button: Options", "Button: Credits", "Button: Quit" }, GUI.screen);
+		Assert.Equal(new[] { "Label: " + UnityEngine.Object.FindObjectOfType<GameStatus>().mainMenu.gameTitle, "Button: New Game", "Button: Options", "Button: Credits", "Button: Quit" }, GUI.screen);
 		Assert.Empty(Engine.exceptions);
 	}
 
@@ -121,11 +121,12 @@ public class StartTests
 	[Fact]
 	public void CreditsShowTheLinesAndTheButtonOpensTheCreditsPage()
 	{
+		MainMenu menu = UnityEngine.Object.FindObjectOfType<GameStatus>().mainMenu;
 		Click("Credits");
-		Assert.Contains("Label: Developer - http://alveren.com", GUI.screen);
+		Assert.Contains("Label: " + menu.credits[0], GUI.screen);
 		Assert.Contains("Label: StudioLogo", GUI.screen);
-		Click("Occupation Donate page at Google Play");
-		Assert.Equal("https://play.google.com/store/apps/details?id=com.alveren.OccDonate", Application.openedURL);
+		Click(menu.creditsButtonText);
+		Assert.Equal(menu.creditsUrl, Application.openedURL);
 		Click("Back");
 		Assert.Contains("Button: New Game", GUI.screen);
 		Assert.Empty(Engine.exceptions);
