@@ -3,7 +3,7 @@
 // ("mouse 0") share one set of names: GetButton, GetKey and GetMouseButton read the same held state.
 //   Input.Press(name): down and held for the next frame, released at its end (Up the frame after).
 //   Input.Hold(name): down for the next frame, then held until Input.Release(name) (Up for one frame).
-//   Input.SetAxis(name, value): GetAxis/GetAxisRaw read the value until it is set again.
+//   Input.SetAxis(name, value): GetAxis reads the value until it is set again.
 //   Input.SetMousePosition(Vector3), Input.SetTouches(params Touch[]), Input.SetTouchSupported(bool),
 //   Input.gyro.attitude / rotationRateUnbiased (settable).
 // Touches stay: at a frame's end Began and Moved become Stationary, Ended and Canceled are removed.

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Vector4 (UnityEngine): 4D vector struct with Unity's operators and conversions.
+// Stand-in for Unity's Vector4 (UnityEngine): 4D vector struct.
 namespace UnityEngine
 {
     public struct Vector4

@@ -7,7 +7,7 @@ namespace UnityEngine
 {
 	public sealed class AudioSource : Behaviour
 	{
-		// Every clip any source was asked to play (Play, PlayOneShot, PlayClipAtPoint), in order; cleared by Engine.Reset.
+		// Every clip any source was asked to play (Play, PlayOneShot), in order; cleared by Engine.Reset.
 		public static readonly List<AudioClip> allClipsPlayed = new List<AudioClip>();
 		static AudioSource() { Engine.OnReset += () => allClipsPlayed.Clear(); }
 
