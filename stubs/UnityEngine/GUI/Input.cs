@@ -3,7 +3,7 @@
 // ("mouse 0") share one set of names: GetButton, GetKey and GetMouseButton read the same held state.
 //   Input.Press(name): down and held for the next frame, released at its end (Up the frame after).
 //   Input.Hold(name): down for the next frame, then held until Input.Release(name) (Up for one frame).
-//   Input.SetAxis(name, value): GetAxis/GetAxisRaw read the value until it is set again.
+//   Input.SetAxis(name, value): GetAxis reads the value until it is set again.
 //   Input.SetMousePosition(Vector3), Input.SetTouches(params Touch[]), Input.SetTouchSupported(bool),
 //   Input.gyro.attitude / rotationRateUnbiased (settable).
 // Touches stay: at a frame's end Began and Moved become Stationary, Ended and Canceled are removed.
@@ -102,17 +102,12 @@ namespace UnityEngine
 
 		public static bool GetButton(string buttonName) { return held.Contains(buttonName); }
 		public static bool GetButtonDown(string buttonName) { return down.Contains(buttonName); }
-		public static bool GetButtonUp(string buttonName) { return up.Contains(buttonName); }
 		public static bool GetKey(string name) { return held.Contains(name); }
 		public static bool GetKeyDown(string name) { return down.Contains(name); }
-		public static bool GetKeyUp(string name) { return up.Contains(name); }
-		public static bool GetKey(KeyCode key) { return held.Contains(KeyName(key)); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(KeyName(key)); }
-		public static bool GetKeyUp(KeyCode key) { return up.Contains(KeyName(key)); }
 		public static bool GetMouseButton(int button) { return held.Contains("mouse " + button); }
 		public static bool GetMouseButtonDown(int button) { return down.Contains("mouse " + button); }
 		public static bool GetMouseButtonUp(int button) { return up.Contains("mouse " + button); }
-		public static bool anyKey { get { return held.Count > 0; } }
 		public static bool anyKeyDown { get { return down.Count > 0; } }
 
 		public static float GetAxis(string axisName)
@@ -120,7 +115,6 @@ namespace UnityEngine
 			float value;
 			return axes.TryGetValue(axisName, out value) ? value : 0f;
 		}
-		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 
 		public static int touchCount { get { return touchList.Count; } }
 		public static Touch[] touches { get { return touchList.ToArray(); } }
