@@ -151,7 +151,7 @@ public class HudAndTouchTests
 		Assert.Equal(240f, stick.pixelInset.width, 3);
 		Assert.Equal(58.88f * 1.875f, stick.pixelInset.x, 3);
 		// Its centre stays at 20% of the new height, as in a level started at this size; the HUD's text grows too.
-		Assert.Equal(216f, stick.pixelInset.center.y, 3);
+		Assert.Equal(216f, stick.pixelInset.y + stick.pixelInset.height / 2, 3);
 		Assert.Equal(38, LevelStatus.player.playerGUI.livesGUI.fontSize);
 		Assert.Equal(new Rect(-720, -540, 1440, 1080), vignette.pixelInset);
 		Assert.Empty(Engine.exceptions);
