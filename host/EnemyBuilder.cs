@@ -1,8 +1,8 @@
 // Enemy soldiers as the level's prefab holds them: the body (CharacterController, CharacterMotor, voice, Animation
 // with the leg animator's "locomotion" group and the upper-body and death clips), EnemyAI with its eyes (the head,
 // tagged Enemy), AIAnimation, AIWeapons with a rifle in the right hand that AimWeapons turns toward the target
-// (AimOffscreen when unseen), CharacterDamage with its score and the dead body that replaces it; and the
-// waypoints (AutoWayPoint) of their patrol group.
+// (AimOffscreen when unseen) and the left arm on it, CharacterDamage with its score and the dead body that replaces it
+// and bleeds; and the waypoints (AutoWayPoint) of their patrol group.
 using UnityEngine;
 
 public static class EnemyBuilder
@@ -60,8 +60,28 @@ public static class EnemyBuilder
 	public static Transform DeadBody()
 	{
 		GameObject go = new GameObject("SoldierDead");
-		Bones(go);
+		Transform hips = Bones(go).parent;
 		go.AddComponent<TimedObjectDestructor>().timeOut = 10;
+		// The hips fall and lie still; then blood spreads under them.
+		hips.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.3f, 0.3f);
+		BloodPool blood = go.AddComponent<BloodPool>();
+		blood.bloodPoolOrigin = hips.gameObject.AddComponent<Rigidbody>();
+		blood.bloodPoolPrefab = Blood();
+		blood.raycastLayerMask = -1;
+		go.SetActive(false);
+		return Engine.MakePrefab(go).transform;
+	}
+
+	// The pool a body bleeds: a blood decal projected on the ground, which grows; gone after a while.
+	static Transform Blood()
+	{
+		GameObject go = new GameObject("BloodPool");
+		Projector decal = Designer.Child(go, "Decal", Vector3.zero).AddComponent<Projector>();
+		decal.orthographicSize = 0.1f;
+		decal.material = new Material(Shader.Find("Projector/Multiply")) { name = "Blood" };
+		TimedObjectDestructor timer = go.AddComponent<TimedObjectDestructor>();
+		timer.timeOut = 30;
+		timer.isProjector = true;
 		go.SetActive(false);
 		return Engine.MakePrefab(go).transform;
 	}
@@ -75,6 +95,7 @@ public static class EnemyBuilder
 		Transform head = spine.Find("Neck/Head");
 		head.tag = "Enemy";
 		head.gameObject.AddComponent<SphereCollider>().radius = 0.12f;
+		PlayerBuilder.LeftArm(body, spine);
 
 		GameObject hand = Designer.Child(spine.gameObject, "RightHand", new Vector3(0.2f, 0.3f, 0.3f));
 		AimWeapons aim = hand.AddComponent<AimWeapons>();

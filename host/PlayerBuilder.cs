@@ -1,7 +1,8 @@
 // The third-person player as the level's prefab holds it: the body (CharacterController, CharacterMotor, its
-// voice AudioSource, Animation with the leg animator's locomotion groups, the head-look bones), Player with its
-// health and HUD, PlayerWeapons with the rifle and pistol, TPSAnimation and the TPS camera rig with its aim targets,
-// PlayerSpeech. The "Player"-tagged object is the body model (the hips), not the root. The HUD (GUITexts and GUITextures) is a separate object, as HidePlayer hides the body's children.
+// voice AudioSource, Animation with the leg animator's locomotion groups, the head-look bones, the head that turns
+// with the first-person view and the left arm that holds the gun), Player with its health, HUD and the body he leaves
+// with its ragdoll camera, PlayerWeapons with the rifle and pistol, TPSAnimation and the TPS camera rig with its aim
+// targets and image effects, PlayerSpeech. The "Player"-tagged object is the body model (the hips), not the root. The HUD (GUITexts and GUITextures) is a separate object, as HidePlayer hides the body's children.
 using UnityEngine;
 
 public static class PlayerBuilder
@@ -41,6 +42,8 @@ public static class PlayerBuilder
 			new BendingSegment { firstTransform = spine, lastTransform = neck, useForAiming = true, maxBendingAngle = 40 },
 			new BendingSegment { firstTransform = head, lastTransform = head, maxBendingAngle = 60 },
 		};
+		body.AddComponent<HeadLook>().head = head;
+		LeftArm(body, spine);
 
 		Player player = body.AddComponent<Player>();
 		player.currentWeapon = 0;
@@ -85,6 +88,9 @@ public static class PlayerBuilder
 		tpsCam.cameraR = camera;
 		tpsCam.playerMesh = body.transform.Find("Mesh").GetComponent<Renderer>();
 		tpsCam.replaceMat = new Material[0];
+		rig.AddComponent<MobileBloom>();
+		rig.AddComponent<ColoredNoise>().enabled = false;
+		player.playerHealth.deadReplacement = DeadBody();
 
 		ThirdPerson(player, tps, holder, camera);
 		Hud(player.playerGUI);
@@ -129,6 +135,41 @@ public static class PlayerBuilder
 		body.GetComponent<HeadLookController>().targetTransform = aimTarget;
 
 		body.AddComponent<UnarmedTPSPlayerCorrections>().noLocomotionStand = new AnimationClip("unarmedStand", 1f);
+	}
+
+	// The left arm, from the shoulder: ArmIK lays its hand on the gun's left-hand point while the gun is up.
+	public static ArmIK LeftArm(GameObject body, Transform spine)
+	{
+		ArmChain arm = body.AddComponent<ArmIK>().arms[0];
+		arm.upperArm = Designer.Child(spine.gameObject, "LeftArm", new Vector3(-0.15f, 0.4f, 0.1f)).transform;
+		arm.forearm = Designer.Child(arm.upperArm.gameObject, "LeftForeArm", new Vector3(0, -0.35f, 0)).transform;
+		arm.hand = Designer.Child(arm.forearm.gameObject, "LeftHand", new Vector3(0, -0.3f, 0.15f)).transform;
+		return body.GetComponent<ArmIK>();
+	}
+
+	// The body he leaves when he dies: his bones, which take his last pose, and the ragdoll camera the view moves to,
+	// which takes on the image effects of his camera as they are then.
+	static Transform DeadBody()
+	{
+		GameObject go = new GameObject("PlayerDead");
+		Transform head = Designer.Child(Designer.Child(Designer.Child(Designer.Child(go, "Hips", new Vector3(0, 0.95f, 0)),
+			"Spine", new Vector3(0, 0.15f, 0)), "Neck", new Vector3(0, 0.45f, 0)), "Head", new Vector3(0, 0.12f, 0)).transform;
+		GameObject rig = Designer.Child(go, "RagdollCamera", new Vector3(0.6f, 1.9f, -1.2f));
+		rig.tag = "MainCamera";
+		TPSCamera cam = rig.AddComponent<TPSCamera>();
+		cam.ragdollCamera = true;
+		cam.switchViews = false;
+		cam.cameraR = rig.AddComponent<Camera>();
+		cam.cameraR.fieldOfView = 60;
+		cam.rotateTransform = rig.transform;
+		cam.thdTarget = Designer.Child(go, "TPSTarget", new Vector3(0, 1.6f, 0)).transform;
+		cam.fstTarget = Designer.Child(head.gameObject, "FPSTarget", new Vector3(0, 0.05f, 0.1f)).transform;
+		cam.replaceMat = new Material[0];
+		rig.AddComponent<InheritedRagdollCameraEffects>();
+		rig.AddComponent<MobileBloom>();
+		rig.AddComponent<ColoredNoise>();
+		go.SetActive(false);
+		return Engine.MakePrefab(go).transform;
 	}
 
 	static AnimationClip Clip(Animation animation, string name, float length)

@@ -21,6 +21,8 @@ public static class QuestsBuilder
 		Giver("QuestGiver", new Vector3(6, 0, -20), 0);
 		// On Island_1 the radio operator by the mast gives the second quest; on Island_2 the first one leads on to it.
 		if (level == "Island_1") Giver("RadioOperator", new Vector3(26, 0, -20), 1);
+		// The tide floods the shore while his quest runs.
+		if (level == "Island_1") WorldBuilder.Tide(1);
 
 		GameObject first = Marker("FirstQuestMarker", new Vector3(18, 3, -20));
 		GameObject second = Marker("SecondQuestMarker", level == "Island_1" ? new Vector3(32, 3, -20) : new Vector3(15, 3, -35));

@@ -1,7 +1,8 @@
 // The guns of a level and what they throw, as the inspector would hold them: the bullet prefab (a raycast
 // UniversalBullet with its impact sounds), the empty hull prefab the guns eject, the Spawner that pools both, a gun
 // (UniversalGun with its sounds, sight target, shell ejection and left-hand points) and the player's two guns, each
-// in its SwitchWeapons slot under PlayerWeapons: the automatic rifle (slot 0, with a laser sight) and the pistol.
+// in its SwitchWeapons slot under PlayerWeapons: the automatic rifle (slot 0, with a laser sight) and the pistol, which
+// throw out a fading muzzle flash with each bullet.
 using UnityEngine;
 
 public static class WeaponsBuilder
@@ -31,9 +32,23 @@ public static class WeaponsBuilder
 		AudioSource au = go.AddComponent<AudioSource>();
 		au.clip = Designer.Clip("ShellDrop", 0.2f);
 		au.playOnAwake = false;
+		// Each shell handed out takes one of the drop sounds at its own pitch.
+		go.AddComponent<RandomSound>().sounds = new AudioClip[] { au.clip, Designer.Clip("ShellDrop2", 0.2f) };
 		go.AddComponent<EmptyHull>().life = 5;
 		go.SetActive(false);
 		return Engine.MakePrefab(go).GetComponent<Rigidbody>();
+	}
+
+	// The flash a shot throws out at the muzzle: a light that holds a moment and fades, gone after a second. It is
+	// inactive before its parts go on, as a prefab's scripts get no messages.
+	public static GameObject MuzzleFlash()
+	{
+		GameObject go = new GameObject("MuzzleFlash");
+		go.SetActive(false);
+		go.AddComponent<Light>().intensity = 2f;
+		go.AddComponent<FadeLight>();
+		go.AddComponent<TimedObjectDestructor>().timeOut = 1f;
+		return Engine.MakePrefab(go);
 	}
 
 	// The level's pools: each prefab gets a cache that Spawner.Spawn hands out and takes back.
@@ -84,6 +99,8 @@ public static class WeaponsBuilder
 		SwitchWeapons pistolSlot = Slot(holder, "PistolSlot", 1);
 		UniversalGun pistol = Gun(pistolSlot.gameObject, "Pistol", bullet, hull, BurstMode.Single, 12, 3);
 		pistolSlot.primaryWeapon = pistol.gameObject;
+		// Each shot also throws out a muzzle flash: a light that holds a moment and fades.
+		rifle.bullet = pistol.bullet = new GameObject[] { bullet, MuzzleFlash() };
 
 		Texture crosshair = Designer.Texture("crosshair", 32, 32);
 		player.weapons = new Weapons[]

@@ -1,8 +1,9 @@
 // A level's world, as the inspector would hold it: the sky system (time of day, sun and moon, clouds, ambient light
 // and fog, the lamps that light at night), its day and night sound beds with the gulls, the background music and the
 // slow-motion keys (the player's death slows time through them), the water with its underwater effects and the
-// morning fog that rises and clears, a puddle that leaves wet footprints, the raided camp, and on the player its
-// footsteps and water interactions. Call it after the player is built. Missing art is blank placeholders.
+// morning fog that rises and clears, a flood gate, a puddle that leaves wet footprints, a crate and a bottle that fall,
+// the raided camp, and on the player its footsteps and water interactions. Call it after the player is built. Missing
+// art is blank placeholders.
 using UnityEngine;
 
 public static class WorldBuilder
@@ -15,6 +16,8 @@ public static class WorldBuilder
 		MobileSkySystem sky = Sky();
 		Puddle(new Vector3(6, 0, 6));
 		Base(new Vector3(0, 0, 160));
+		Props(new Vector3(10, 4, 14));
+		Flood(new Vector3(25, 0, -50));
 		// The "Player" tag is on the player's body model; its root holds the CharacterController.
 		foreach (GameObject body in GameObject.FindGameObjectsWithTag("Player"))
 			if (body.transform.root.GetComponent<FootPrints>() == null) Character(body.transform.root.gameObject);
@@ -62,6 +65,11 @@ public static class WorldBuilder
 		gulls.timeTo = 0.75f;
 		gulls.nextClipDelayMin = 5f;
 		gulls.nextClipDelayMax = 15f;
+		// Thunder far out at sea, heard each time the other sounds come back: near or far by the camera's distance.
+		DistanceRandomSound thunder = Designer.Child(beds.otherSounds, "Thunder", new Vector3(0, 50, 150)).AddComponent<DistanceRandomSound>();
+		thunder.nearSounds = new AudioClip[] { Designer.Clip("ThunderNear", 4f) };
+		thunder.farSounds = new AudioClip[] { Designer.Clip("ThunderFar", 6f) };
+		thunder.playAudio = true;
 		return beds;
 	}
 
@@ -93,7 +101,56 @@ public static class WorldBuilder
 		AudioSource surf = water.aAudioObject.AddComponent<AudioSource>();
 		surf.clip = Designer.Clip("Surf", 12f);
 		surf.loop = true;
+		water.aAudioObject.AddComponent<RestorePitchOnActivation>();
+		water.aAudioObject.AddComponent<ForcedAudioSourceRestart>();
 		return water;
+	}
+
+	// The tide: while the quest runs, a moving surface takes the place of the sea's and rises a metre over the shore;
+	// once the quest is done it ebbs back.
+	public static WaterLevel Tide(int questIndex)
+	{
+		UnderwaterEffects water = Object.FindObjectOfType<UnderwaterEffects>();
+		WaterLevel tide = water.gameObject.AddComponent<WaterLevel>();
+		tide.questIndex = questIndex;
+		tide.waterSurfNormal = water.waterSurface.transform;
+		tide.underwaterSurf = water.underwaterSurface.transform;
+		tide.waterSurfToMove = Designer.Child(water.gameObject, "TideSurface", Vector3.zero).transform;
+		tide.waterSurfToMove.gameObject.SetActive(false);
+		tide.startWaterLevel = water.waterLevel;
+		tide.maxWaterLevel = 1f;
+		tide.speedWaterLevel = 0f;
+		tide.upTime = tide.speedTime = tide.downTime = 0.5f;
+		return tide;
+	}
+
+	// The flood gate south of the shore: walking through it raises the water 5 m, over the head; the sluice on its
+	// landward side lets it back down to the sea's level.
+	public static ChangeWaterLevel Flood(Vector3 position)
+	{
+		GameObject gate = DoorsBuilder.Zone("FloodGate", position, new Vector3(4, 2, 1));
+		ChangeWaterLevel flood = gate.AddComponent<ChangeWaterLevel>();
+		flood.newWaterLevel = 5f;
+		gate.AddComponent<TriggeredSound>().sound = Designer.Clip("FloodAlarm", 4f);
+		DoorsBuilder.Zone("Sluice", position + new Vector3(0, 0, 6), new Vector3(4, 2, 1)).AddComponent<ChangeWaterLevel>().newWaterLevel = -2f;
+		return flood;
+	}
+
+	// A crate and a bottle that fall onto the sand as the level starts: each sounds its hit as it lands.
+	public static void Props(Vector3 position)
+	{
+		GameObject crate = new GameObject("Crate");
+		crate.transform.position = position;
+		crate.AddComponent<BoxCollider>();
+		OnCollisionSound hit = Designer.Serialized(crate.AddComponent<OnCollisionSound>());
+		hit.weakHitSound = new AudioClip[] { Designer.Clip("CrateWeak", 0.5f) };
+		hit.hitSound = new AudioClip[] { Designer.Clip("CrateHit", 0.8f) };
+		GameObject bottle = new GameObject("Bottle");
+		bottle.transform.position = position + new Vector3(2, 0, 0);
+		bottle.AddComponent<BoxCollider>().size = new Vector3(0.1f, 0.3f, 0.1f);
+		bottle.AddComponent<SphereCollider>().isTrigger = true;
+		OnTriggerSound splash = Designer.Serialized(bottle.AddComponent<OnTriggerSound>());
+		splash.hitSound = new AudioClip[] { Designer.Clip("BottleHit", 0.6f) };
 	}
 
 	// A puddle of water: a character stepping out of it leaves wet footprints.

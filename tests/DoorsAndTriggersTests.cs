@@ -212,8 +212,9 @@ public class DoorsAndTriggersTests
 		Assert.True(player.transform.position.z > 12);
 		Assert.True(navmesh.activeSelf && LevelStatus.isPlayerInsideGroundTrigger);
 		Walk(player, player.transform.position, 90);
-		Assert.False(navmesh.activeSelf);
-		Assert.True(player.isDead);
+		// Out of the yard and dead in the lava: the view is on his body's camera, which has the navmesh collider on.
+		Assert.True(player.isDead && !LevelStatus.isPlayerInsideGroundTrigger);
+		Assert.True(navmesh.activeSelf && LevelStatus.currCamera.name == "RagdollCamera");
 		Assert.Empty(Engine.exceptions);
 	}
 

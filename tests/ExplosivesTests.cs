@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Explosives and destructibles: props that break and blow up, blasts, traps and blood pools, as a level holds them.
+// Explosives and destructibles: props that break and blow up, blasts and traps, as a level holds them.
 public class ExplosivesTests
 {
 	public ExplosivesTests()
@@ -129,45 +129,6 @@ public class ExplosivesTests
 		Assert.NotNull(GameObject.Find("Sparks(Clone)"));
 		Engine.RunFrames(10);
 		Assert.Equal(700f, guard.hitPoints);
-		Assert.Empty(Engine.exceptions);
-	}
-
-	[Fact]
-	public void BloodPoolSpreadsUnderABodyOnceItLiesStill()
-	{
-		GameObject pool = Prefab("BloodPool");
-		GameObject decal = new GameObject("Decal");
-		decal.transform.parent = pool.transform;
-		Projector projector = decal.AddComponent<Projector>();
-		projector.orthographicSize = 0.1f;
-		Engine.MakePrefab(pool);
-		GameStatus.projectorsAllowed = true;
-		GameStatus.projectors = 0;
-		Rigidbody corpse = null;
-		Engine.Build(() =>
-		{
-			GameObject ground = new GameObject("Ground");
-			ground.AddComponent<BoxCollider>().size = new Vector3(20, 0.2f, 20);
-			corpse = new GameObject("Corpse").AddComponent<Rigidbody>();
-			corpse.transform.position = new Vector3(1, 3, 0);
-			corpse.useGravity = false;
-			corpse.velocity = new Vector3(2, 0, 0);
-			BloodPool blood = corpse.gameObject.AddComponent<BloodPool>();
-			blood.bloodPoolPrefab = pool.transform;
-			blood.bloodPoolOrigin = corpse;
-			blood.raycastLayerMask = -1;
-		});
-		Engine.RunFrames(150);
-		Assert.Null(GameObject.Find("BloodPool(Clone)"));
-
-		corpse.velocity = Vector3.zero;
-		Engine.RunFrames(110);
-		GameObject dropped = GameObject.Find("BloodPool(Clone)");
-		Assert.True(Vector3.Distance(new Vector3(corpse.position.x, 0.1f, 0), dropped.transform.position) < 0.001f);
-		Assert.Equal(1, GameStatus.projectors);
-		float size = dropped.GetComponentInChildren<Projector>().orthographicSize;
-		Engine.RunFrames(100);
-		Assert.True(dropped.GetComponentInChildren<Projector>().orthographicSize > size);
 		Assert.Empty(Engine.exceptions);
 	}
 

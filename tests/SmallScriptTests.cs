@@ -356,27 +356,6 @@ public class SmallScriptTests
 	}
 
 	[Fact]
-	public void RagdollCameraTakesThePlayerCamerasEffectStates()
-	{
-		InheritedRagdollCameraEffects ragdoll = null;
-		TestLevel.Load(() =>
-		{
-			GameObject cam = UnityEngine.Object.FindObjectOfType<TPSCamera>().gameObject;
-			cam.AddComponent<MobileBloom>();
-			cam.AddComponent<ColoredNoise>().enabled = false;
-		});
-		Engine.Build(() =>
-		{
-			ragdoll = new GameObject("RagdollCamera").AddComponent<InheritedRagdollCameraEffects>();
-			ragdoll.gameObject.AddComponent<MobileBloom>().enabled = false;
-			ragdoll.gameObject.AddComponent<ColoredNoise>();
-		});
-		Engine.RunFrames(1);
-		Assert.True(ragdoll.GetComponent<MobileBloom>().enabled);
-		Assert.False(ragdoll.GetComponent<ColoredNoise>().enabled);
-	}
-
-	[Fact]
 	public void ParticleScaleScalesTheEmittersSizesAndSpeeds()
 	{
 		GameObject smoke = new GameObject("smoke");
@@ -416,7 +395,3 @@ public class SmallScriptTests
 		Assert.Equal(0.5f, later.a);
 	}
 }
-
-// Camera image effects the ragdoll camera inherits by name; the project holds none (they are the engine's Pro assets).
-public class MobileBloom : MonoBehaviour { }
-public class ColoredNoise : MonoBehaviour { }

@@ -108,6 +108,14 @@ public class ThirdPersonTests
 		Assert.Equal(0f, t.position.y, 2);
 		Assert.InRange(player.playerHealth.hitPoints, 50f, 55f);
 		Assert.Equal(100f, player.playerHealth.armor);
+
+		// In the first-person view his head turns beyond his neck toward where the camera looks.
+		Transform neck = t.Find("Hips/Spine/Neck"), head = neck.Find("Head");
+		Input.Press("Camera");
+		Walk("Mouse Y", 0.5f, 10);
+		Engine.RunFrames(20);
+		Vector3 look = Camera.main.transform.forward;
+		Assert.True(look.y > 0.5f && Vector3.Angle(head.forward, look) < Vector3.Angle(neck.forward, look) - 10);
 		Assert.Empty(Engine.exceptions);
 	}
 
@@ -115,8 +123,14 @@ public class ThirdPersonTests
 	public void Fire1ShootsTheRifleAnEmptyGunReloadsTheKeysSwitchWeaponsAndTheLaserSightToggles()
 	{
 		UniversalGun rifle = player.weapons[0].weapon;
+		GameStatus.enableLights = true;
 		Fire(10);
 		Engine.RunFrames(5);
+		// The gun is up with the left hand on it; each shot's muzzle flash is still at full light.
+		Assert.True(Vector3.Distance(player.GetComponent<ArmIK>().arms[0].hand.position, rifle.leftArmPos.position) < 0.001f);
+		Light[] flashes = Array.ConvertAll(UnityEngine.Object.FindObjectsOfType<FadeLight>(), f => f.GetComponent<Light>());
+		Assert.True(flashes.Length == 2 && Array.TrueForAll(flashes, l => l.enabled && l.intensity == 2f));
+		Assert.True(Until(() => Array.TrueForAll(flashes, l => !l.enabled), 40));
 		Assert.Equal(28, rifle.bulletsLeft);
 		Assert.Contains("GUIText: 28", GUI.screen);
 		Assert.True(Heard(rifle, "M4ShotNear"));
@@ -125,6 +139,7 @@ public class ThirdPersonTests
 		Assert.Contains(AudioSource.allClipsPlayed, c => c.name == "BulletConcrete");
 
 		Fire(200);
+		Assert.Contains(AudioSource.allClipsPlayed, c => c.name == "ShellDrop2");
 		Assert.Equal(0, rifle.bulletsLeft);
 		Assert.True(player.tpsAnim.reloading);
 		Assert.Contains("GUIText: *", GUI.screen);
@@ -172,6 +187,8 @@ public class ThirdPersonTests
 		Assert.True(Heard(brave, "OpenFire"));
 		Assert.True(Until(() => player.playerHealth.armor < 100));
 		Assert.Equal(brave.transform, PlayerSpeech.enemy);
+		ArmChain arm = brave.GetComponent<ArmIK>().arms[0];
+		Assert.True(Until(() => Vector3.Distance(arm.hand.position, arm.aimWeapon.position) < 0.001f));
 
 		// Back west behind the wall, out of his sight at once: he searches for the player but runs into the wall
 		// (rather than round its end, behind the player), gives up and goes back to his rounds.
@@ -188,7 +205,14 @@ public class ThirdPersonTests
 		Assert.Contains("GUIText: Enemies: 1", GUI.screen);
 		Assert.Contains("GUIText: Money: 100", GUI.screen);
 		Assert.True(Until(() => brave == null));
-		Assert.NotNull(GameObject.Find("SoldierDead(Clone)"));
+		// His body falls, lies still and bleeds: the pool spreads on the ground under it.
+		Transform hips = GameObject.Find("SoldierDead(Clone)").transform.Find("Hips");
+		GameObject pool = null;
+		Assert.True(Until(() => (pool = GameObject.Find("BloodPool(Clone)")) != null, 200));
+		Assert.True(Vector3.Distance(new Vector3(hips.position.x, 0, hips.position.z), pool.transform.position) < 0.001f);
+		float size = pool.GetComponentInChildren<Projector>().orthographicSize;
+		Engine.RunFrames(50);
+		Assert.True(pool.GetComponentInChildren<Projector>().orthographicSize > size);
 
 		// The other one runs whenever he sees the player.
 		Assert.True(Until(() => Heard(scared, "TakeCover")));
@@ -213,6 +237,10 @@ public class ThirdPersonTests
 		Assert.True(Until(() => player.isDead));
 		Assert.Contains("GUIText: You are dead", GUI.screen);
 		Assert.True(Until(() => Time.timeScale < 0.5f));
+		// The view is on his body's ragdoll camera, with his camera's image effects as they were.
+		Assert.True(Until(() => LevelStatus.currCamera.name == "RagdollCamera"));
+		Engine.RunFrames(2);
+		Assert.True(LevelStatus.currCamera.GetComponent<MobileBloom>().enabled && !LevelStatus.currCamera.GetComponent<ColoredNoise>().enabled);
 		Assert.True(Until(() => !player.isDead, 1000));
 		Assert.Equal(checkpoint.transform.position, t.position);
 		Assert.Equal(100f, player.playerHealth.hitPoints);

@@ -52,74 +52,36 @@ public class WorldTests
 		Assert.Empty(Engine.exceptions);
 	}
 
-	static AudioClip[] Clips(params string[] names)
-	{
-		return System.Array.ConvertAll(names, n => Designer.Clip(n, 1f));
-	}
+	static AudioSource Source(string name) { return GameObject.Find(name).GetComponent<AudioSource>(); }
 
 	[Fact]
 	public void SoundEffectsPlayByTimeDistanceAndHitsAndFollowSlowMotion()
 	{
-		AudioSource gulls = null, thunder = null, shot = null, crate = null, bottle = null, radio = null;
-		Level(() =>
-		{
-			GameObject go = new GameObject("Thunder");
-			go.transform.position = new Vector3(0, 50, 150);
-			DistanceRandomSound distance = go.AddComponent<DistanceRandomSound>();
-			distance.nearSounds = Clips("ThunderNear");
-			distance.farSounds = Clips("ThunderFar");
-			distance.playAudio = true;
-			thunder = go.GetComponent<AudioSource>();
-			RandomSound random = new GameObject("Shot").AddComponent<RandomSound>();
-			random.sounds = Clips("Shot1", "Shot2");
-			random.playAudio = true;
-			shot = random.GetComponent<AudioSource>();
-			OnCollisionSound hit = new GameObject("Crate").AddComponent<OnCollisionSound>();
-			hit.transform.position = new Vector3(3, 4, 0);
-			hit.gameObject.AddComponent<BoxCollider>();
-			hit.weakHitSound = Clips("CrateWeak");
-			hit.hitSound = Clips("CrateHit");
-			hit.moveSound = new AudioClip[0];
-			crate = hit.GetComponent<AudioSource>();
-			OnTriggerSound splash = new GameObject("Bottle").AddComponent<OnTriggerSound>();
-			splash.transform.position = new Vector3(-3, 4, 0);
-			splash.gameObject.AddComponent<SphereCollider>().isTrigger = true;
-			splash.weakHitSound = new AudioClip[0];
-			splash.hitSound = Clips("BottleHit");
-			splash.moveSound = new AudioClip[0];
-			bottle = splash.GetComponent<AudioSource>();
-			radio = new GameObject("Radio").AddComponent<AudioSource>();
-			radio.clip = Designer.Clip("RadioSong", 120f);
-			radio.loop = true;
-			radio.gameObject.AddComponent<RestorePitchOnActivation>();
-			radio.gameObject.AddComponent<ForcedAudioSourceRestart>();
-		});
-		gulls = GameObject.Find("Gulls").GetComponent<AudioSource>();
+		Level();
+		AudioSource gulls = Source("Gulls"), thunder = Source("Thunder"), crate = Source("Crate"), bottle = Source("Bottle"), surf = Source("Surf");
 		Engine.RunFrames(60);
 		Assert.Equal("ThunderFar", thunder.clipsPlayed[0].name);
 		Assert.StartsWith("Gull", gulls.clipsPlayed[0].name);
-		Assert.StartsWith("Shot", shot.clipsPlayed[0].name);
-		Assert.InRange(shot.pitch, 0.9f, 1.1f);
 		Assert.Equal("CrateHit", crate.clipsPlayed[0].name);
 		Assert.Equal("BottleHit", bottle.clipsPlayed[0].name);
-		radio.maxDistance = 20f;
+		surf.maxDistance = 20f;
 		Engine.RunFrames(1);
-		radio = radio.GetComponent<AudioSource>();
-		Assert.True(radio.isPlaying && radio.loop && radio.maxDistance == 500f && radio.clip.name == "RadioSong");
+		surf = Source("Surf");
+		Assert.True(surf.isPlaying && surf.loop && surf.maxDistance == 500f && surf.clip.name == "Surf");
 
 		thunder.transform.position = new Vector3(0, 20, 20);
 		Input.Press("[-]");
 		Engine.RunFrames(400);
 		Assert.Equal("ThunderNear", thunder.clip.name);
 		Assert.Equal(0.5f, Time.timeScale, 2);
-		Assert.Equal(0.5f, radio.pitch, 2);
-		radio.gameObject.SetActive(false);
-		radio.gameObject.SetActive(true);
-		Assert.Equal(1f, radio.pitch);
+		Assert.Equal(0.5f, surf.pitch, 2);
+		surf.gameObject.SetActive(false);
+		surf.gameObject.SetActive(true);
+		Assert.Equal(1f, surf.pitch);
 		Input.Press("[+]");
 		Engine.RunFrames(400);
 		Assert.Equal(1f, Time.timeScale);
-		Assert.Equal(1f, shot.pitch);
+		Assert.Equal(1f, thunder.pitch);
 		Assert.Empty(Engine.exceptions);
 	}
 
@@ -169,18 +131,9 @@ public class WorldTests
 	}
 
 	[Fact]
-	public void FloodGateRaisesTheWaterOverThePlayerAndTheCameraGoesUnder()
+	public void FloodGateRaisesTheWaterOverThePlayerAndTheCameraGoesUnderTillTheSluiceLetsItDown()
 	{
-		TriggeredSound alarm = null;
-		Player player = Level(() =>
-		{
-			GameObject gate = new GameObject("FloodGate");
-			gate.transform.position = new Vector3(0, 1, 4);
-			gate.AddComponent<BoxCollider>().isTrigger = true;
-			gate.AddComponent<ChangeWaterLevel>().newWaterLevel = 5f;
-			alarm = gate.AddComponent<TriggeredSound>();
-			alarm.sound = Designer.Clip("FloodAlarm", 4f);
-		});
+		Player player = Level();
 		UnderwaterEffects water = LevelStatus.underwaterScript;
 		WaterInteractions wet = player.GetComponentInChildren<WaterInteractions>();
 		DayNightSounds beds = LevelStatus.skySystem.soundsScript;
@@ -191,39 +144,18 @@ public class WorldTests
 		Engine.RunFrames(865);
 		Assert.Equal(0.12f, RenderSettings.fogDensity, 2);
 
-		Input.SetAxis("Vertical", 1);
-		Engine.RunFrames(100);
-		Input.SetAxis("Vertical", 0);
+		WalkTo(25, -52);
 		Engine.RunFrames(5);
 		Assert.Equal(5f, water.waterLevel);
-		Assert.Equal("FloodAlarm", alarm.GetComponent<AudioSource>().clipsPlayed[0].name);
+		Assert.Equal("FloodAlarm", Source("FloodGate").clipsPlayed[0].name);
 		Assert.True(wet.inWater && wet.underWater && player.underWater);
 		Assert.Equal(5f - player.transform.position.y, wet.waterDepth, 3);
 		Assert.True(water.belowWater && !water.waterSurface.enabled && water.underwaterSurface.enabled && !water.aAudioObject.activeSelf);
 		Assert.True(RenderSettings.fogDensity == water.uDensity && RenderSettings.fogMode == FogMode.ExponentialSquared);
 		Assert.True(!beds.daySoundsSource.isPlaying && !beds.otherSounds.activeSelf);
-		Assert.Empty(Engine.exceptions);
-	}
-
-	[Fact]
-	public void MuzzleFlashLightFadesAfterItsDelayEachTimeThePoolHandsItOut()
-	{
-		GameStatus.enableLights = true;
-		GameObject flash = new GameObject("MuzzleFlash");
-		flash.AddComponent<Light>().intensity = 2f;
-		flash.AddComponent<FadeLight>();
-		flash.SetActive(false);
-		Engine.MakePrefab(flash);
-		Engine.Build(() => new GameObject("Spawner").AddComponent<Spawner>().caches = new ObjectCache[] { new ObjectCache { prefab = flash, cacheSize = 1 } });
-		for (int shot = 0; shot < 2; shot++)
-		{
-			Light light = Spawner.Spawn(flash, Vector3.up, Quaternion.identity).GetComponent<Light>();
-			Engine.RunFrames(14);
-			Assert.True(light.enabled && light.intensity == 2f);
-			Engine.RunFrames(30);
-			Assert.False(light.enabled);
-			Spawner.Destroy(light.gameObject);
-		}
+		WalkTo(25, -40);
+		Engine.RunFrames(5);
+		Assert.True(water.waterLevel == -2f && !water.belowWater && water.aAudioObject.activeSelf && !wet.inWater);
 		Assert.Empty(Engine.exceptions);
 	}
 
@@ -287,23 +219,12 @@ public class WorldTests
 	[Fact]
 	public void TideFloodsTheShoreWhileTheRadioQuestRunsAndEbbsWhenItIsDone()
 	{
-		WaterLevel tide = null;
 		Player player = Level(() =>
 		{
 			HudBuilder.Build();
 			QuestsBuilder.Build("Island_1");
-			Transform water = GameObject.Find("Water").transform;
-			tide = water.gameObject.AddComponent<WaterLevel>();
-			tide.questIndex = 1;
-			tide.waterSurfNormal = water.Find("WaterSurface");
-			tide.underwaterSurf = water.Find("UnderwaterSurface");
-			tide.waterSurfToMove = Designer.Child(water.gameObject, "TideSurface", Vector3.zero).transform;
-			tide.waterSurfToMove.gameObject.SetActive(false);
-			tide.startWaterLevel = -2f;
-			tide.maxWaterLevel = 1f;
-			tide.speedWaterLevel = 0f;
-			tide.upTime = tide.speedTime = tide.downTime = 0.5f;
 		});
+		WaterLevel tide = Object.FindObjectOfType<WaterLevel>();
 		WaterInteractions wet = player.GetComponentInChildren<WaterInteractions>();
 		WalkTo(26, -20);
 		Engine.RunFrames(100);
