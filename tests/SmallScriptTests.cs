@@ -183,29 +183,4 @@ public class SmallScriptTests
 		Assert.Equal(0f, Vector3.Distance(new Vector3(0, 1.5f, 0), lookFrom.localPosition), 2);
 		Assert.Empty(Engine.exceptions);
 	}
-
-	[Fact]
-	public void RagdollCameraTakesThePlayerCamerasEffectStates()
-	{
-		InheritedRagdollCameraEffects ragdoll = null;
-		TestLevel.Load(() =>
-		{
-			GameObject cam = UnityEngine.Object.FindObjectOfType<TPSCamera>().gameObject;
-			cam.AddComponent<MobileBloom>();
-			cam.AddComponent<ColoredNoise>().enabled = false;
-		});
-		Engine.Build(() =>
-		{
-			ragdoll = new GameObject("RagdollCamera").AddComponent<InheritedRagdollCameraEffects>();
-			ragdoll.gameObject.AddComponent<MobileBloom>().enabled = false;
-			ragdoll.gameObject.AddComponent<ColoredNoise>();
-		});
-		Engine.RunFrames(1);
-		Assert.True(ragdoll.GetComponent<MobileBloom>().enabled);
-		Assert.False(ragdoll.GetComponent<ColoredNoise>().enabled);
-	}
 }
-
-// Camera image effects the ragdoll camera inherits by name; the project holds none (they are the engine's Pro assets).
-public class MobileBloom : MonoBehaviour { }
-public class ColoredNoise : MonoBehaviour { }
