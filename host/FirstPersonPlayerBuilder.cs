@@ -1,6 +1,6 @@
 // The first-person player: the host's player (PlayerBuilder: body, health, HUD, speech, the rifle and pistol) with
 // the third-person parts traded for the first-person ones: FPSAnimation with its settings, the camera at the eyes
-// with FPSCamera (mouse look, head bob, zoom, down-sight), the arms that play the weapons' first-person clips and
+// with FPSCamera (mouse look, head bob, zoom, down-sight) and GyroCamera, the arms that play the weapons' first-person clips and
 // hold the guns, and FirstPersonPushBodies. The level is first-person from the start, as the FPS camera claims it.
 using UnityEngine;
 
@@ -34,6 +34,9 @@ public static class FirstPersonPlayerBuilder
 		FPSCamera fpsCam = rig.AddComponent<FPSCamera>();
 		fpsCam.downSightObject = arms.transform;
 		fpsCam.zoomFOV = 40;
+		// The gyroscope's camera, unticked: enabled it would turn the rig by the device alone (with
+		// GameStatus.useGyro) and otherwise hold it still, over FPSCamera's look.
+		rig.AddComponent<GyroCamera>().enabled = false;
 
 		FPSAnimation fps = body.AddComponent<FPSAnimation>();
 		fps.playerObject = eyes.transform;

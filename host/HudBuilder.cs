@@ -18,13 +18,27 @@ public static class HudBuilder
 		ButtonController bc = buttons.AddComponent<ButtonController>();
 		GameObject body = player.gameObject;
 
-		tps.tpsMovement.movementJoystick = tps.tpsMovement.jumpJoystick = Stick(root, "MoveStick", JoystickType.Joystick, 0.12f, 0.2f, 128);
+		Joystick move = Stick(root, "MoveStick", JoystickType.Joystick, 0.12f, 0.2f, 128);
 		Joystick pad = Stick(root, "LookPad", JoystickType.TouchPad, 0.5f, 0.3f, 0);
 		pad.GetComponent<GUITexture>().pixelInset = new Rect(0, 0, 512, 384);
-		player.GetComponentInChildren<TPSCamera>().cameraJoystick = pad;
-		tps.tpsMovement.fireJoystick = bc.fireButton = Button(root, "Fire", 0.9f, 0.15f, null, "");
-		tps.tpsMovement.fireTapCount = 1;
+		bc.fireButton = Button(root, "Fire", 0.9f, 0.15f, null, "");
 		bc.fireButtonAimed = Designer.Texture("FireAimed");
+		// The sticks drive the player's movement, jump, fire and camera: the third-person parts, or the first-person ones.
+		if (tps != null)
+		{
+			tps.tpsMovement.movementJoystick = tps.tpsMovement.jumpJoystick = move;
+			tps.tpsMovement.fireJoystick = bc.fireButton;
+			tps.tpsMovement.fireTapCount = 1;
+			player.GetComponentInChildren<TPSCamera>().cameraJoystick = pad;
+		}
+		else
+		{
+			FPSAnimation first = player.GetComponent<FPSAnimation>();
+			first.fpsMovement.movementJoystick = first.fpsMovement.jumpJoystick = move;
+			first.fpsMovement.fireJoystick = bc.fireButton;
+			first.fpsMovement.fireTapCount = 1;
+			player.GetComponentInChildren<FPSCamera>().cameraJoystick = pad;
+		}
 
 		bc.levelTaskButton = Button(root, "Task", 0.5f, 0.93f, buttons, "ShowTask");
 		bc.levelTaskSound = Designer.Clip("NewTask", 1f);

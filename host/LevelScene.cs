@@ -10,7 +10,9 @@ public static class LevelScene
 		Ground(level);
 		Level(level);
 		Start(new Vector3(0, 0, 0), 0);
-		PlayerBuilder.Build(new Vector3(0, 0, 0), 0);
+		// Island_2's player prefab is the first-person one.
+		if (level == "Island_2") FirstPersonPlayerBuilder.Build(new Vector3(0, 0, 0), 0);
+		else PlayerBuilder.Build(new Vector3(0, 0, 0), 0);
 		EnemyBuilder.Build();
 		WorldBuilder.Build();
 		HudBuilder.Build();

@@ -3,7 +3,8 @@
 //   frames N | click TEXT | slide LABEL VALUE | press NAME | hold NAME | release NAME | axis NAME VALUE | screen | quit
 // click and slide run the frame that takes them and the next, which draws their outcome; press runs its frame.
 // The game's log lines go to standard output as they come; PlayerPrefs are kept in the file named by the first
-// argument (player.prefs.txt by default) and saved at the end.
+// argument (player.prefs.txt by default) and saved at the end. The argument "arcade" starts the game in arcade mode
+// instead of the story campaign.
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -13,8 +14,9 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		Engine.Reset();
-		PlayerPrefs.Load(args.Length > 0 ? args[0] : "player.prefs.txt");
-		Scenes.Register();
+		string[] files = Array.FindAll(args, a => a != "arcade");
+		PlayerPrefs.Load(files.Length > 0 ? files[0] : "player.prefs.txt");
+		Scenes.Register(files.Length < args.Length);
 		Engine.LoadScene(Scenes.first, false);
 		Engine.RunFrames(1);
 		string line;

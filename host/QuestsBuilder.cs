@@ -1,9 +1,9 @@
 // The quests of a level, as the inspector holds them: the quest givers whose triggers start the quests (Quest), the
 // markers each quest shows (QuestsAndLevelObjects), and on Island_2 the bags the player carries for its first quest
-// and the pilot, the alternate player of its last quest. Quests write their task to the HUD's task button
-// (HudBuilder's ButtonController). Each quest is an additive scene named in GameStatus.levels[].quests[].level,
-// holding its QuestStatus and what the quest asks for. The quests lie along the shore, 20 m south of the start,
-// eastward (+x): the giver, then each quest's place.
+// (a third-person one) and the pilot, the alternate player of its last quest, who walks into the finale. Quests write
+// their task to the HUD's task button (HudBuilder's ButtonController). Each quest is an additive scene named in
+// GameStatus.levels[].quests[].level, holding its QuestStatus and what the quest asks for. The quests lie along the
+// shore, 20 m south of the start, eastward (+x): the giver, then each quest's place.
 using UnityEngine;
 
 public static class QuestsBuilder
@@ -36,7 +36,9 @@ public static class QuestsBuilder
 		if (level == "Island_2")
 		{
 			Player player = GameObject.FindWithTag("Player").GetComponentInParent<Player>();
-			Bags(player);
+			// CarringTheBags works the third-person body (TPSAnimation, the unarmed corrections): a first-person
+			// player takes the charges in his inventory only.
+			if (player.GetComponent<TPSAnimation>() != null) Bags(player);
 			Pilot(player);
 		}
 	}
@@ -147,10 +149,14 @@ public static class QuestsBuilder
 		return go.transform;
 	}
 
-	// Quest 2 of Island_2: the pilot takes over at the airfield, south of the shore, and walks north to the plane.
+	// Quest 2 of Island_2, the story's last: the pilot takes over at the airfield, south of the shore, and walks
+	// north to the plane, where the finale plays and completes the quest.
 	static void Airfield()
 	{
-		QuestStatus quest = Reach("Island_2_Airfield", "The airfield", new Vector3(15, 0, -35), 200);
+		GameObject root = new GameObject("Island_2_Airfield");
+		root.transform.position = new Vector3(15, 0, -35);
+		QuestStatus quest = Status(root, "The airfield", 200);
+		SleepBuilder.Finale(root.transform.position, "").transform.parent = root.transform;
 		quest.alternatePlayer.useAlternatePlayer = true;
 		quest.alternatePlayer.currentWeapon = 0;
 		quest.alternatePlayer.position = Designer.Child(quest.gameObject, "PilotStart", new Vector3(0, 0, -10)).transform;

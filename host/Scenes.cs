@@ -6,9 +6,9 @@ public static class Scenes
 {
 	public const string first = "StartMenu";
 
-	public static void Register()
+	public static void Register(bool arcade = false)
 	{
-		Engine.RegisterScene("StartMenu", StartMenuScene.Build);
+		Engine.RegisterScene("StartMenu", () => StartMenuScene.Build(arcade));
 		Engine.RegisterScene("Island_1", () => LevelScene.Build("Island_1"));
 		Engine.RegisterScene("Island_2", () => LevelScene.Build("Island_2"));
 		Engine.RegisterScene("Score", ScoreScenes.BuildScore);

@@ -20,7 +20,10 @@ public static class SpawnersBuilder
 		UniversalGun rifle = Object.FindObjectOfType<Player>().weapons[0].weapon;
 
 		GameObject wolf = Prefab(AnimalsBuilder.Wolf(Vector3.zero).gameObject);
-		Pack("WolfPack", new Vector3(-90, 0, 90), new GameObject[] { wolf }, 2, 4, new Vector3(-100, 0, 95), new Vector3(-85, 0, 105));
+		EnemyMassRespawn wolves = Pack("WolfPack", new Vector3(-90, 0, 90), new GameObject[] { wolf }, 2, 4, new Vector3(-100, 0, 95), new Vector3(-85, 0, 105));
+		// A night's sleep in the bed (SleepBuilder) starts the wolf pack over.
+		GoSleep bed = Object.FindObjectOfType<GoSleep>();
+		if (bed != null) bed.respawnsToRestart = wolves.gameObject;
 		GameObject soldier = Prefab(Headgear(AlliesBuilder.Soldier("Reinforcement", Vector3.zero, 0, rifle.bullet[0], rifle.emptyHull, EnemyBuilder.DeadBody()).gameObject));
 		EnemyRespawn reinforcements = Waves("Reinforcements", new Vector3(-40, 0, -40), new GameObject[] { soldier, soldier }, new Vector3(-50, 0, -50), new Vector3(-30, 0, -55));
 		reinforcements.setPlayerLostDist = true;

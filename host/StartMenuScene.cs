@@ -4,7 +4,10 @@ using UnityEngine;
 
 public static class StartMenuScene
 {
-	public static void Build()
+	public static void Build() { Build(false); }
+
+	// The game is a story campaign of quests (arcadeMode off), or played level by level in arcade mode.
+	public static void Build(bool arcade)
 	{
 		GameObject camera = new GameObject("Main Camera");
 		camera.tag = "MainCamera";
@@ -17,6 +20,7 @@ public static class StartMenuScene
 		status.mainMenuLevel = "StartMenu";
 		status.scoreLevel = "Score";
 		status.gameOverLevel = "GameOver";
+		status.arcadeMode = arcade;
 		status.levels = new Levels[]
 		{
 			Level("Island_1", "Island: the beach", "Find the way off the beach", "Island_1_Camp", "Island_1_Radio"),

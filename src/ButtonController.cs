@@ -253,7 +253,7 @@ public class ButtonController : MonoBehaviour
 				// Priority: shooting shows the active picture; otherwise the aimed picture is
 				// shown only if one is assigned, the player is aiming and TPSAnimation is not
 				// busy; else the idle picture.
-				fireButton.gui.texture = (((!LevelStatus.player.tpsAnim.shoot) ? (((!(fireButtonAimed != null) || !LevelStatus.player.tpsAnim.aim) || TPSAnimation.busy) ? fireGUI : fireButtonAimed) : fireTex) as Texture);
+				fireButton.gui.texture = (((!(LevelStatus.player.fpsAnim != null ? LevelStatus.player.fpsAnim.shoot : LevelStatus.player.tpsAnim.shoot)) ? (((!(fireButtonAimed != null) || !(LevelStatus.player.fpsAnim != null ? LevelStatus.player.fpsAnim.aim : LevelStatus.player.tpsAnim.aim)) || TPSAnimation.busy) ? fireGUI : fireButtonAimed) : fireTex) as Texture);
 			}
 		}
 		if ((flashLightButton != null))

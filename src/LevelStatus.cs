@@ -531,7 +531,7 @@ public class LevelStatus : MonoBehaviour
 		if (player != null)
 		{
 			pauseMenu.HideGUI(true);
-			if (!intro.hidePlayer)
+			if (!intro.hidePlayer && player.tpsAnim != null)
 			{
 				player.tpsAnim.aim = false;
 				if (player.tpsAnim.crouch)
@@ -539,7 +539,7 @@ public class LevelStatus : MonoBehaviour
 					player.tpsAnim.Crouch();
 				}
 			}
-			else
+			else if (intro.hidePlayer)
 			{
 				player.HidePlayer(true);
 			}

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Doors, keys, gates, portals, ladders, jump pads, barriers, level triggers, streamed level parts, sleep and the finale.
+// Doors, keys, gates, portals, ladders, jump pads, barriers, level triggers, streamed level parts and sleep.
 public class DoorsAndTriggersTests
 {
 	public DoorsAndTriggersTests()
@@ -362,35 +362,6 @@ public class DoorsAndTriggersTests
 		Assert.Equal(player.playerHealth.maximumHitPoints, PlayerPrefs.GetFloat("resumehitPoints"));
 		Assert.InRange(PlayerPrefs.GetFloat("resumetime"), 0.333f, 0.34f);
 		Assert.Contains(bed.playerUnhideSound, bed.GetComponent<AudioSource>().clipsPlayed);
-		Assert.Empty(Engine.exceptions);
-	}
-
-	[Fact]
-	public void FinaleFadesToTheAfterSceneThenCompletesTheLastQuestIntoEndlessMode()
-	{
-		FinalSceneScript finale = null;
-		Trigger lastQuest = null;
-		Player player = Level(() =>
-		{
-			finale = SleepBuilder.Finale(new Vector3(100, 0, -100), "Island_2_Airfield");
-			lastQuest = Order(ActionType.ActivateQuest, null, 1);
-		});
-		lastQuest.SendMessage("Detonate");
-		Walk(player, new Vector3(100, 0, -103), 20);
-		Engine.RunFrames(100);
-		Assert.True(Time.timeScale < 0.7f && LevelStatus.introIsPlaying && finale.playerCameraFrame.activeSelf);
-		Assert.Contains(finale.finalMusic, finale.GetComponent<AudioSource>().clipsPlayed);
-
-		Engine.RunFrames(280);
-		Assert.Equal(finale.endlessPos.position, player.transform.position);
-		Assert.True(LevelStatus.currCamera == finale.afterfadeCamera && !finale.introObjs.activeSelf);
-		Engine.RunFrames(180);
-		Assert.Equal(finale.finalText, player.playerGUI.infoTextGUI.text);
-		Engine.RunFrames(100);
-		Assert.Equal("Island_2_Airfield", GameStatus.addLevel);
-		Assert.Equal(3, LevelStatus.aiZone);
-		Assert.Equal(QuestState.Done, LevelStatus.gameStatus.levels[0].quests[1].questState);
-		Assert.True(finale.afterfadeCamera.parent.parent == null && !LevelStatus.introIsPlaying);
 		Assert.Empty(Engine.exceptions);
 	}
 

@@ -2,32 +2,29 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// First-person play: the first-person player in a level, driven by the keyboard and mouse axes, and the gyroscope
-// camera.
+// First-person play: Island_2, whose player is the first-person one, driven by the keyboard and mouse axes with its
+// HUD, and the gyroscope camera on his camera rig.
 public class FirstPersonTests
 {
-	public FirstPersonTests()
-	{
-		Engine.Reset();
-	}
-
 	[Fact]
-	public void WalksLooksJumpsCrouchesFiresAndAimsDownSights()
+	public void Island2IsPlayedFirstPersonWalksLooksJumpsCrouchesFiresAimsDownSightsAndTurnsWithTheGyro()
 	{
-		Rigidbody crate = null;
-		Player player = TestLevel.Load(() =>
-		{
-			GameObject box = new GameObject("Crate");
-			box.transform.position = new Vector3(0, 0.5f, 2);
-			box.AddComponent<BoxCollider>();
-			crate = box.AddComponent<Rigidbody>();
-		}, () => FirstPersonPlayerBuilder.Build(Vector3.zero, 0));
+		Island.NewGame();
+		Island.NextLevel("Island_2");
+		Input.Press("return");
+		Engine.RunFrames(2);
+		Player player = LevelStatus.player;
 		FPSCamera cam = player.fpsCam;
 		Camera view = cam.GetComponent<Camera>();
 		UniversalGun rifle = player.weapons[0].weapon;
 		Assert.Same(cam.transform, LevelStatus.currCamera);
+		Assert.Contains("GUITexture: HealthBar", GUI.screen);
 
-		// Walking into the crate pushes it ahead.
+		// Walking into a crate pushes it ahead.
+		GameObject box = new GameObject("Crate");
+		box.transform.position = new Vector3(0, 0.5f, 2);
+		box.AddComponent<BoxCollider>();
+		Rigidbody crate = box.AddComponent<Rigidbody>();
 		Input.SetAxis("Vertical", 1);
 		Engine.RunFrames(100);
 		Input.SetAxis("Vertical", 0);
@@ -65,6 +62,7 @@ public class FirstPersonTests
 		Engine.RunFrames(30);
 		Input.Release("Fire1");
 		Assert.True(rifle.bulletsLeft < rifle.bulletsPerClip);
+		Assert.Contains("GUIText: " + rifle.bulletsLeft, GUI.screen);
 
 		// Down the sights: the view zooms in to the camera's zoom, and out again when let go.
 		Input.Hold("Fire2");
@@ -75,25 +73,19 @@ public class FirstPersonTests
 		Engine.RunFrames(60);
 		Assert.False(FPSCamera.downSight);
 		Assert.True(view.fieldOfView > 58);
-		Assert.Empty(Engine.exceptions);
-	}
 
-	[Fact]
-	public void GyroCameraTurnsWithTheDevice()
-	{
+		// Ticked on a device with a gyroscope, the rig's GyroCamera turns the view with the device.
 		GameStatus.gyroSupported = GameStatus.useGyro = true;
 		GameStatus.fullVR = false;
-		GyroCamera gyro = null;
-		try
-		{
-			Engine.Build(() => gyro = new GameObject("GyroCamera").AddComponent<GyroCamera>());
-			Engine.RunFrames(1);
-			Input.gyro.rotationRateUnbiased = new Vector3(-0.5f, -1, 0);
-			Engine.RunFrames(10);
-			Assert.True(Input.gyro.enabled);
-			Assert.Equal(10 * GameStatus.gyroSensitivity, gyro.transform.eulerAngles.y, 2);
-			Assert.Equal(5 * GameStatus.gyroSensitivity, gyro.transform.eulerAngles.x, 2);
-		}
-		finally { GameStatus.gyroSupported = GameStatus.useGyro = false; GameStatus.fullVR = true; }
+		GyroCamera gyro = cam.GetComponent<GyroCamera>();
+		gyro.enabled = true;
+		Engine.RunFrames(1);
+		Vector3 start = gyro.transform.eulerAngles;
+		Input.gyro.rotationRateUnbiased = new Vector3(-0.5f, -1, 0);
+		Engine.RunFrames(10);
+		Assert.True(Input.gyro.enabled);
+		Assert.Equal(10 * GameStatus.gyroSensitivity, Mathf.DeltaAngle(start.y, gyro.transform.eulerAngles.y), 2);
+		Assert.Equal(5 * GameStatus.gyroSensitivity, Mathf.DeltaAngle(start.x, gyro.transform.eulerAngles.x), 2);
+		Assert.Empty(Engine.exceptions);
 	}
 }

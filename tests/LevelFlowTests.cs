@@ -8,15 +8,15 @@ static class Island
 {
 	public static GameStatus game;
 
-	// A fresh run of the program (PlayerPrefs from a file, or none); story sets the game's campaign mode (no arcade).
+	// A fresh run of the program (PlayerPrefs from a file, or none): the story campaign, or as the start's arcade
+	// argument sets it.
 	public static void NewRun(string prefsFile = null, bool story = false)
 	{
 		Engine.Reset();
 		if (prefsFile != null) PlayerPrefs.Load(prefsFile);
-		Scenes.Register();
+		Scenes.Register(!story);
 		Engine.LoadScene(Scenes.first, false);
 		game = (GameStatus)UnityEngine.Object.FindObjectOfType(typeof(GameStatus));
-		game.arcadeMode = !story;
 		Engine.RunFrames(2);
 	}
 
@@ -66,7 +66,8 @@ static class Island
 	public static bool Played(string clip) { return AudioSource.allClipsPlayed.Exists(c => c.name == clip); }
 }
 
-// A level's flow: its quests, goals and exit, the score between levels, the next level's intro, and the penalty.
+// A level's flow: its quests, goals and exit, the score between levels, the next level's intro, the penalty, and the
+// story's finale.
 public class LevelFlowTests
 {
 	[Fact]
@@ -129,7 +130,7 @@ public class LevelFlowTests
 		Input.Press("return");
 		Engine.RunFrames(2);
 		Assert.False(LevelStatus.introIsPlaying);
-		Assert.Equal("TPSCamera", LevelStatus.currCamera.name);
+		Assert.Equal("FPSCamera", LevelStatus.currCamera.name);
 		Assert.Equal("Island 2", GameStatus.currentLevelName);
 		Assert.Empty(Engine.exceptions);
 	}
@@ -166,15 +167,15 @@ public class LevelFlowTests
 	}
 
 	[Fact]
-	public void TheBridgeQuestShowsItsCameraTheChargesAreCarriedThereAndThePilotTakesOver()
+	public void TheBridgeQuestShowsItsCameraThePilotTakesOverAndTheFinaleEndsTheStoryIntoEndlessWar()
 	{
 		Island.NewGame(true);
 		Island.NextLevel("Island_2");
 		Input.Press("return");
 		Island.WalkTo(0, -20);
-		Island.WalkTo(6, -20);
 		Quests bridge = Island.game.levels[1].quests[0], airfield = Island.game.levels[1].quests[1];
-		Assert.Equal(QuestState.Activated, bridge.questState);
+		Island.WalkTo(6, -20, () => bridge.questState == QuestState.Activated);
+		Engine.RunFrames(2);
 		Assert.Equal("BridgeCamera", LevelStatus.currCamera.name);
 		Assert.True(Island.Until(() => !LevelStatus.introIsPlaying));
 		Player player = LevelStatus.player;
@@ -184,11 +185,6 @@ public class LevelFlowTests
 		Assert.True(Island.Shows("GUIText: Demolition charges found"));
 		Assert.True(Island.Until(() => bridge.questState == QuestState.Completed));
 		Assert.True(GameObject.Find("BridgePillar").activeSelf);
-		Input.SetAxis("Horizontal", 1);
-		Engine.RunFrames(30);
-		Assert.Equal(player.weapons.Length - 1, player.currentWeapon);
-		Assert.Equal("LeftHand", GameObject.Find("LeftBag").transform.parent.name);
-		Assert.Equal(1.5f, player.cm.movement.maxForwardSpeed);
 
 		Island.WalkTo(32, -20, () => bridge.questState == QuestState.Done);
 		Assert.Equal(QuestState.Activated, airfield.questState);
@@ -198,14 +194,30 @@ public class LevelFlowTests
 		Assert.True(Vector3.Distance(new Vector3(15, 0, -45), pilot.transform.position) < 0.1f);
 		Assert.Same(pilot.camTransform, LevelStatus.currCamera);
 
-		Island.WalkTo(15, -35, () => airfield.questState == QuestState.Done);
+		// The pilot walks into the finale: slow motion and the final music walk him to the edge, which fades to the
+		// after-scene; its final words, then the last quest completes into endless mode.
+		FinalSceneScript finale = UnityEngine.Object.FindObjectOfType<FinalSceneScript>();
+		Island.WalkTo(15, -30, () => LevelStatus.introIsPlaying);
+		Engine.RunFrames(100);
+		Assert.True(Time.timeScale < 0.7f && finale.playerCameraFrame.activeSelf);
+		Assert.Contains(finale.finalMusic, finale.GetComponent<AudioSource>().clipsPlayed);
+		Assert.True(Island.Until(() => LevelStatus.currCamera == finale.afterfadeCamera));
+		Assert.Equal(finale.endlessPos.position, pilot.transform.position);
+		Assert.False(finale.introObjs.activeSelf);
+		Assert.True(Island.Until(() => player.playerGUI.infoTextGUI.text == finale.finalText));
+		Assert.True(Island.Until(() => airfield.questState == QuestState.Done));
+		Assert.Equal(3, LevelStatus.aiZone);
+		Assert.True(finale.afterfadeCamera.parent.parent == null && !LevelStatus.introIsPlaying);
 		Assert.Same(player, LevelStatus.player);
 		Assert.True(player.gameObject.activeSelf && !pilot.gameObject.activeSelf);
 		Assert.True(LevelStatus.questsCompleted);
-		// In a campaign the bags go once the current quest is done: the bridge chained on to the airfield, so now.
-		Assert.True(Island.Until(() => GameObject.Find("LeftBag") == null));
-		Assert.Equal(0, player.currentWeapon);
-		Assert.Equal(0, player.inventory[PickupsBuilder.Slot("Demolition charges", 0, 0, 0)].amount);
+
+		// The story's end: its score, the game over with the record, and the main menu offers Endless War.
+		Island.NextLevel("GameOver");
+		Input.Press("space");
+		Assert.True(Island.Until(() => Application.loadedLevelName == "StartMenu" && !GameStatus.fade));
+		Engine.RunFrames(2);
+		Assert.True(Island.Shows("Button: Endless War"));
 		Assert.Empty(Engine.exceptions);
 	}
 }

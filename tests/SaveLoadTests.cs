@@ -26,6 +26,13 @@ public class SaveLoadTests
 			Assert.Equal(150, GameStatus.levelScore);
 			Player player = LevelStatus.player;
 			int lives = player.playerHealth.lives;
+			Input.Press("Fire1");
+			Engine.RunFrames(5);
+			Input.Hold("Fire1");
+			Engine.RunFrames(20);
+			Input.Release("Fire1");
+			int bullets = player.weapons[0].weapon.bulletsLeft;
+			Assert.True(bullets < player.weapons[0].weapon.bulletsPerClip);
 			Input.Press("escape");
 			Engine.RunFrames(2);
 			Island.Click("Save Game");
@@ -45,6 +52,7 @@ public class SaveLoadTests
 			player = LevelStatus.player;
 			Assert.True(Vector3.Distance(player.transform.position, new Vector3(13, 0, -7)) < 0.3f);
 			Assert.Equal(lives, player.playerHealth.lives);
+			Assert.Equal(bullets, player.weapons[0].weapon.bulletsLeft);
 			Assert.Equal(150, GameStatus.levelScore);
 			Assert.Equal(1, player.inventory[PickupsBuilder.Slot("Radio parts", 0, 0, 0)].amount);
 			Assert.Equal(QuestState.Done, Island.game.levels[0].quests[0].questState);

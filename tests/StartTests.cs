@@ -178,7 +178,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void QuitEndsTheProgramAndSavesThePlayerPrefsToItsFile()
+	public void TheArcadeArgumentOffersRestartLevelAndQuitEndsTheProgramSavingThePlayerPrefs()
 	{
 		string file = Path.GetTempFileName();
 		TextReader stdin = Console.In;
@@ -186,15 +186,18 @@ public class StartTests
 		StringWriter output = new StringWriter();
 		try
 		{
-			Console.SetIn(new StringReader("frames 2\nclick Options\nslide Main volume 0.5\nclick Save/Back\nclick Quit\nscreen\n"));
+			Console.SetIn(new StringReader("frames 2\nclick Options\nslide Main volume 0.5\nclick Save/Back\nclick New Game\nframes 150\npress escape\nscreen\nclick Main Menu\nframes 150\nclick Quit\nscreen\n"));
 			Console.SetOut(output);
-			Assert.Equal(0, Program.Main(new[] { file }));
+			Assert.Equal(0, Program.Main(new[] { file, "arcade" }));
 		}
 		finally { Console.SetIn(stdin); Console.SetOut(stdout); }
 		string saved = File.ReadAllText(file);
 		File.Delete(file);
 		Assert.True(Engine.quitRequested);
 		Assert.Contains("float\tlistenerVolume\t0.5", saved);
-		Assert.DoesNotContain("--- screen", output.ToString());
+		// In arcade mode the pause menu offers to restart the level; after Quit no command runs.
+		string[] screens = output.ToString().Split("--- screen");
+		Assert.Equal(2, screens.Length);
+		Assert.Contains("Button: Restart Level", screens[1]);
 	}
 }

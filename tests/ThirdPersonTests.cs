@@ -12,7 +12,7 @@ public class ThirdPersonTests
 	public ThirdPersonTests()
 	{
 		Engine.Reset();
-		Scenes.Register();
+		Scenes.Register(true); // arcade mode, as the start's arcade argument sets it
 		Engine.LoadScene(Scenes.first, false);
 		Engine.RunFrames(2);
 		Click("New Game");
