@@ -333,35 +333,37 @@ public class DoorsAndTriggersTests
 	}
 
 	[Fact]
-	public void BedSkipsToMorningHealsAndSaves()
+	public void BedSkipsToMorningHealsSavesAndStartsTheWolfPackOver()
 	{
-		GoSleep bed = null;
-		Trigger start = null, done = null;
-		Player player = Level(() =>
-		{
-			bed = SleepBuilder.Bed("Bed", new Vector3(-44, 0, 12));
-			Object.FindObjectOfType<MobileSkySystem>().time = 0.8f;
-			start = Order(ActionType.ActivateQuest, null, 0);
-			done = Order(ActionType.CompleteQuest, null, 0);
-		});
-		// An evening in a story game whose first quest is done: the bed may save.
-		LevelStatus.gameStatus.arcadeMode = false;
-		start.SendMessage("Detonate");
-		Engine.RunFrames(2);
-		done.SendMessage("Detonate");
-		player.SendMessage("ApplyDamage", new DamageInfo(40, Vector3.zero, DamageType.Bullet, false));
-		Engine.RunFrames(60);
-		int day = LevelStatus.skySystem.day;
+		// A story game whose first quest is done: the bed may save.
+		Island.NewGame(true);
+		Island.WalkTo(0, -20);
+		Island.WalkTo(6, -20);
+		Island.WalkTo(18, -20);
+		Player player = LevelStatus.player;
+		// Near their woods the wolves come out.
+		EnemyMassRespawn wolves = GameObject.Find("WolfPack").GetComponent<EnemyMassRespawn>();
+		player.transform.position = new Vector3(-60, 0, 60);
+		Assert.True(Island.Until(() => wolves.arr.Count > 0));
+		GameObject wolf = wolves.arr[0];
 
-		Walk(player, new Vector3(-44, 0, 8), 30);
-		Engine.RunFrames(400);
+		// An evening, hurt, a step from the bed: he walks in once no fight is on.
+		GoSleep bed = Object.FindObjectOfType<GoSleep>();
+		player.transform.position = new Vector3(-44, 0, 6);
+		LevelStatus.skySystem.time = 0.8f;
+		player.SendMessage("ApplyDamage", new DamageInfo(40, Vector3.zero, DamageType.Bullet, false));
+		Assert.True(Island.Until(() => !LevelStatus.fight));
+		int day = LevelStatus.skySystem.day;
+		player.transform.position = new Vector3(-44, 0, 10.6f);
+		Engine.RunFrames(2);
+		Assert.True(Island.Until(() => LevelStatus.skySystem.day == day + 1));
+		Assert.True(wolf == null);
 		Assert.InRange(LevelStatus.skySystem.time, 0.333f, 0.34f);
-		Assert.Equal(day + 1, LevelStatus.skySystem.day);
-		Assert.Equal("08:00", player.playerGUI.infoTextGUI.text);
+		Assert.True(Island.Until(() => player.playerGUI.infoTextGUI.text == "08:00"));
+		Assert.True(Island.Until(() => bed.GetComponent<AudioSource>().clipsPlayed.Contains(bed.playerUnhideSound)));
 		Assert.Equal(player.playerHealth.maximumHitPoints, player.playerHealth.hitPoints);
 		Assert.Equal(player.playerHealth.maximumHitPoints, PlayerPrefs.GetFloat("resumehitPoints"));
 		Assert.InRange(PlayerPrefs.GetFloat("resumetime"), 0.333f, 0.34f);
-		Assert.Contains(bed.playerUnhideSound, bed.GetComponent<AudioSource>().clipsPlayed);
 		Assert.Empty(Engine.exceptions);
 	}
 
