@@ -1,7 +1,8 @@
 // The first-person player: the host's player (PlayerBuilder: body, health, HUD, speech, the rifle and pistol) with
 // the third-person parts traded for the first-person ones: FPSAnimation with its settings, the camera at the eyes
-// with FPSCamera (mouse look, head bob, zoom, down-sight) and GyroCamera, the arms that play the weapons' first-person clips and
-// hold the guns, and FirstPersonPushBodies. The level is first-person from the start, as the FPS camera claims it.
+// with FPSCamera (mouse look, head bob, zoom, down-sight) and GyroCamera, the arms that play the weapons'
+// first-person clips and hold the guns, and FirstPersonPushBodies. The level is first-person from the start, as the
+// FPS camera claims it.
 using UnityEngine;
 
 public static class FirstPersonPlayerBuilder

@@ -23,7 +23,7 @@ public static class HudBuilder
 		pad.GetComponent<GUITexture>().pixelInset = new Rect(0, 0, 512, 384);
 		bc.fireButton = Button(root, "Fire", 0.9f, 0.15f, null, "");
 		bc.fireButtonAimed = Designer.Texture("FireAimed");
-		// The sticks drive the player's movement, jump, fire and camera: the third-person parts, or the first-person ones.
+		// The sticks drive the player's moves, jumps, fire and look: his third-person parts, or his first-person ones.
 		if (tps != null)
 		{
 			tps.tpsMovement.movementJoystick = tps.tpsMovement.jumpJoystick = move;
