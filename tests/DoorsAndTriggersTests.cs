@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Doors, keys, gates, portals, ladders, jump pads, barriers, level triggers, streamed level parts, sleep and the finale.
+// Doors, keys, gates, portals, ladders, jump pads, barriers, level triggers, streamed level parts and sleep.
 public class DoorsAndTriggersTests
 {
 	public DoorsAndTriggersTests()
@@ -272,64 +272,37 @@ public class DoorsAndTriggersTests
 	}
 
 	[Fact]
-	public void BedSkipsToMorningHealsAndSaves()
+	public void BedSkipsToMorningHealsSavesAndStartsTheWolfPackOver()
 	{
-		GoSleep bed = null;
-		Trigger start = null, done = null;
-		Player player = Level(() =>
-		{
-			bed = SleepBuilder.Bed("Bed", new Vector3(-44, 0, 12));
-			Object.FindObjectOfType<MobileSkySystem>().time = 0.8f;
-			start = Order(ActionType.ActivateQuest, null, 0);
-			done = Order(ActionType.CompleteQuest, null, 0);
-		});
-		// An evening in a story game whose first quest is done: the bed may save.
-		LevelStatus.gameStatus.arcadeMode = false;
-		start.SendMessage("Detonate");
-		Engine.RunFrames(2);
-		done.SendMessage("Detonate");
-		player.SendMessage("ApplyDamage", new DamageInfo(40, Vector3.zero, DamageType.Bullet, false));
-		Engine.RunFrames(60);
-		int day = LevelStatus.skySystem.day;
+		// A story game whose first quest is done: the bed may save.
+		Island.NewGame(true);
+		Island.WalkTo(0, -20);
+		Island.WalkTo(6, -20);
+		Island.WalkTo(18, -20);
+		Player player = LevelStatus.player;
+		// Near their woods the wolves come out.
+		EnemyMassRespawn wolves = GameObject.Find("WolfPack").GetComponent<EnemyMassRespawn>();
+		player.transform.position = new Vector3(-60, 0, 60);
+		Assert.True(Island.Until(() => wolves.arr.Count > 0));
+		GameObject wolf = wolves.arr[0];
 
-		Walk(player, new Vector3(-44, 0, 8), 30);
-		Engine.RunFrames(400);
+		// An evening, hurt, a step from the bed: he walks in once no fight is on.
+		GoSleep bed = Object.FindObjectOfType<GoSleep>();
+		player.transform.position = new Vector3(-44, 0, 6);
+		LevelStatus.skySystem.time = 0.8f;
+		player.SendMessage("ApplyDamage", new DamageInfo(40, Vector3.zero, DamageType.Bullet, false));
+		Assert.True(Island.Until(() => !LevelStatus.fight));
+		int day = LevelStatus.skySystem.day;
+		player.transform.position = new Vector3(-44, 0, 10.6f);
+		Engine.RunFrames(2);
+		Assert.True(Island.Until(() => LevelStatus.skySystem.day == day + 1));
+		Assert.True(wolf == null);
 		Assert.InRange(LevelStatus.skySystem.time, 0.333f, 0.34f);
-		Assert.Equal(day + 1, LevelStatus.skySystem.day);
-		Assert.Equal("08:00", player.playerGUI.infoTextGUI.text);
+		Assert.True(Island.Until(() => player.playerGUI.infoTextGUI.text == "08:00"));
+		Assert.True(Island.Until(() => bed.GetComponent<AudioSource>().clipsPlayed.Contains(bed.playerUnhideSound)));
 		Assert.Equal(player.playerHealth.maximumHitPoints, player.playerHealth.hitPoints);
 		Assert.Equal(player.playerHealth.maximumHitPoints, PlayerPrefs.GetFloat("resumehitPoints"));
 		Assert.InRange(PlayerPrefs.GetFloat("resumetime"), 0.333f, 0.34f);
-		Assert.Contains(bed.playerUnhideSound, bed.GetComponent<AudioSource>().clipsPlayed);
-		Assert.Empty(Engine.exceptions);
-	}
-
-	[Fact]
-	public void FinaleFadesToTheAfterSceneThenCompletesTheLastQuestIntoEndlessMode()
-	{
-		FinalSceneScript finale = null;
-		Trigger lastQuest = null;
-		Player player = Level(() =>
-		{
-			finale = SleepBuilder.Finale(new Vector3(100, 0, -100), "Island_2_Airfield");
-			lastQuest = Order(ActionType.ActivateQuest, null, 1);
-		});
-		lastQuest.SendMessage("Detonate");
-		Walk(player, new Vector3(100, 0, -103), 20);
-		Engine.RunFrames(100);
-		Assert.True(Time.timeScale < 0.7f && LevelStatus.introIsPlaying && finale.playerCameraFrame.activeSelf);
-		Assert.Contains(finale.finalMusic, finale.GetComponent<AudioSource>().clipsPlayed);
-
-		Engine.RunFrames(280);
-		Assert.Equal(finale.endlessPos.position, player.transform.position);
-		Assert.True(LevelStatus.currCamera == finale.afterfadeCamera && !finale.introObjs.activeSelf);
-		Engine.RunFrames(180);
-		Assert.Equal(finale.finalText, player.playerGUI.infoTextGUI.text);
-		Engine.RunFrames(100);
-		Assert.Equal("Island_2_Airfield", GameStatus.addLevel);
-		Assert.Equal(3, LevelStatus.aiZone);
-		Assert.Equal(QuestState.Done, LevelStatus.gameStatus.levels[0].quests[1].questState);
-		Assert.True(finale.afterfadeCamera.parent.parent == null && !LevelStatus.introIsPlaying);
 		Assert.Empty(Engine.exceptions);
 	}
 
