@@ -30,6 +30,14 @@ public static class AlliesBuilder
 		recruit.recruitDistance = 3;
 		recruit.dialogText = new string[] { "Join my squad?", "It costs 500." };
 		recruit.recruitSound = new AudioClip[] { Designer.Clip("WelcomeAboard", 1f) };
+		// The sign shown above a free ally while the player is within recruitDistance: Action (or a touch) on it asks.
+		GameObject sign = new GameObject("RecruitSign");
+		SphereCollider touch = sign.AddComponent<SphereCollider>();
+		touch.radius = 0.5f;
+		touch.isTrigger = true;
+		sign.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse")) { name = "RecruitSign" };
+		sign.SetActive(false);
+		recruit.touchPrefab = Engine.MakePrefab(sign);
 
 		PlayerSpeech speech = player.GetComponent<PlayerSpeech>();
 		speech.commands.numberedSound = new AudioClip[] { Designer.Clip("One", 0.4f), Designer.Clip("Two", 0.4f) };
@@ -91,6 +99,7 @@ public static class AlliesBuilder
 	public static SaveCitizen SafeZone(Vector3 position)
 	{
 		GameObject zone = new GameObject("SafeZone");
+		zone.layer = Designer.ignoreRaycast;
 		zone.transform.position = position;
 		BoxCollider box = zone.AddComponent<BoxCollider>();
 		box.isTrigger = true;

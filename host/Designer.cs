@@ -7,6 +7,10 @@ using UnityEngine;
 
 public static class Designer
 {
+	// Unity's built-in "Ignore Raycast" layer: the levels' trigger zones lie on it, so rays (and the bullets, whose mask
+	// leaves it out) pass through them; the characters' hit boxes stay on the default layer.
+	public const int ignoreRaycast = 2;
+
 	public static Texture2D Texture(string name, int width = 64, int height = 64)
 	{
 		return new Texture2D(width, height) { name = name };

@@ -14,12 +14,13 @@ public static class DoorsBuilder
 		Engine.RegisterScene("Island_1_Bunker", () => Interior("BunkerInside", new Vector3(-40, 0, 16), "The bunker"));
 	}
 
-	// A streamed level part: its root names the part and is what the next part to stream in removes.
+	// A streamed level part: its root names the part and is what the next part to stream in removes. Its concrete floor
+	// stands a centimetre above the ground, so the footsteps' ray meets it first.
 	public static GameObject Interior(string name, Vector3 position, string title)
 	{
 		GameObject root = new GameObject(name);
 		root.transform.position = position;
-		EnemyBuilder.Block(name + "Floor", position + new Vector3(0, -0.05f, 3), new Vector3(8, 0.1f, 6), "Concrete").transform.parent = root.transform;
+		EnemyBuilder.Block(name + "Floor", position + new Vector3(0, -0.04f, 3), new Vector3(8, 0.1f, 6), "Concrete").transform.parent = root.transform;
 		AdditionalLevelStatus status = root.AddComponent<AdditionalLevelStatus>();
 		status.levelNameToShow = title;
 		status.levelToDestroy = root;
@@ -92,6 +93,7 @@ public static class DoorsBuilder
 		{
 			BoxCollider zone = go.AddComponent<BoxCollider>();
 			zone.isTrigger = true;
+			go.layer = Designer.ignoreRaycast;
 			zone.center = new Vector3(0, 1.2f, 0);
 			zone.size = new Vector3(3.5f, 2.4f, 5);
 		}
@@ -112,6 +114,7 @@ public static class DoorsBuilder
 	public static KeyOpensDoor Lock(Doors door, KeyType key)
 	{
 		GameObject go = Designer.Child(door.gameObject, door.name + "Lock", new Vector3(0, 0, -1.5f));
+		go.layer = Designer.ignoreRaycast;
 		BoxCollider zone = go.AddComponent<BoxCollider>();
 		zone.isTrigger = true;
 		zone.center = new Vector3(0, 1.2f, 0);
@@ -128,6 +131,7 @@ public static class DoorsBuilder
 	public static GameObject Zone(string name, Vector3 position, Vector3 size)
 	{
 		GameObject go = new GameObject(name);
+		go.layer = Designer.ignoreRaycast;
 		go.transform.position = position;
 		BoxCollider box = go.AddComponent<BoxCollider>();
 		box.isTrigger = true;
@@ -183,6 +187,7 @@ public static class DoorsBuilder
 
 		GameObject ladder = new GameObject(name);
 		ladder.tag = "Ladder";
+		ladder.layer = Designer.ignoreRaycast;
 		ladder.transform.position = position + new Vector3(0, 0, -0.4f);
 		ladder.transform.rotation = Quaternion.Euler(0, 180, 0);
 		BoxCollider climb = ladder.AddComponent<BoxCollider>();
@@ -192,6 +197,7 @@ public static class DoorsBuilder
 
 		GameObject top = new GameObject(name + "Top");
 		top.tag = "TopLadder";
+		top.layer = Designer.ignoreRaycast;
 		top.transform.position = position + new Vector3(0, height + 1.9f, -0.4f);
 		BoxCollider exit = top.AddComponent<BoxCollider>();
 		exit.isTrigger = true;

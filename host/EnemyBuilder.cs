@@ -19,6 +19,7 @@ public static class EnemyBuilder
 		Block("LookoutRock", new Vector3(25, 2.5f, -10), new Vector3(6, 5, 6), "Dirt");
 		Block("WatchTower", new Vector3(35, 5, -10), new Vector3(4, 10, 4), "Wood");
 		GameObject checkpoint = new GameObject("Checkpoint");
+		checkpoint.layer = Designer.ignoreRaycast;
 		checkpoint.transform.position = new Vector3(25, 0, 5);
 		BoxCollider zone = checkpoint.AddComponent<BoxCollider>();
 		zone.isTrigger = true;
@@ -69,12 +70,16 @@ public static class EnemyBuilder
 	public static EnemyAI Soldier(string name, Vector3 position, float yaw, string group, GameObject bullet, Rigidbody hull, Transform deadBody)
 	{
 		GameObject body = Designer.Character(name, position);
-		body.tag = "Enemy";
+		// The body is flesh to the bullets; the eyes are the Enemy that others (and the radar) find: a hit sphere wider
+		// than the body's capsule, so a line of sight meets it first.
+		body.tag = "Flesh";
 		body.AddComponent<AudioSource>().playOnAwake = false;
 		Transform spine = Bones(body);
 		Transform head = spine.Find("Neck/Head");
 		head.tag = "Enemy";
-		head.gameObject.AddComponent<SphereCollider>().radius = 0.12f;
+		SphereCollider eyes = head.gameObject.AddComponent<SphereCollider>();
+		eyes.radius = 0.4f;
+		eyes.isTrigger = true;
 
 		GameObject hand = Designer.Child(spine.gameObject, "RightHand", new Vector3(0.2f, 0.3f, 0.3f));
 		AimWeapons aim = hand.AddComponent<AimWeapons>();

@@ -14,8 +14,13 @@ public static class LevelGoalsBuilder
 		status.unlockedGateSound = Designer.Clip("ExitUnlocked", 2f);
 		status.levelCompleteSound = Designer.Clip("LevelCompleted", 3f);
 		status.negativeScore.negativeScoreNeeded = -100;
+		// What the score screen counts: the enemies placed in the level (the compound's two soldiers, two wolves, the
+		// jeep and the sentry gun) and its items (the crowbar and the first quest's radio parts or charges).
+		status.enemiesOnLevel = 6;
+		status.itemsNeeded = 2;
 
 		GameObject boat = new GameObject("Boat");
+		boat.layer = Designer.ignoreRaycast;
 		boat.transform.position = new Vector3(-12, 0, -20);
 		BoxCollider zone = boat.AddComponent<BoxCollider>();
 		zone.isTrigger = true;

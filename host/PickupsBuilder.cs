@@ -35,6 +35,7 @@ public static class PickupsBuilder
 	public static GameObject Pickup(GameObject parent, string name, PickupType type, int index, Vector3 position, int amount, string sound)
 	{
 		GameObject go = new GameObject(name);
+		go.layer = Designer.ignoreRaycast;
 		if (parent != null) go.transform.parent = parent.transform;
 		go.transform.position = position;
 		BoxCollider box = go.AddComponent<BoxCollider>();

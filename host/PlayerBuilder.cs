@@ -69,6 +69,7 @@ public static class PlayerBuilder
 		PlayerSpeech speech = body.AddComponent<PlayerSpeech>();
 		speech.lookFrom = head;
 		speech.voice = voice;
+		speech.noKeySound = new AudioClip[] { Designer.Clip("NeedAKey", 1f) };
 
 		// The camera rig: the third-person pivot above the shoulders, the first-person one at the eyes.
 		Transform thdTarget = Designer.Child(body, "TPSTarget", new Vector3(0, 1.6f, 0)).transform;
@@ -78,6 +79,8 @@ public static class PlayerBuilder
 		Camera camera = rig.AddComponent<Camera>();
 		camera.fieldOfView = 60;
 		rig.AddComponent<AudioListener>();
+		// The camera's own sound: UnderwaterEffects plays the underwater sound on it.
+		rig.AddComponent<AudioSource>().playOnAwake = false;
 		TPSCamera tpsCam = rig.AddComponent<TPSCamera>();
 		tpsCam.rotateTransform = rig.transform;
 		tpsCam.fstTarget = fstTarget;

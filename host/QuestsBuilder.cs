@@ -32,6 +32,12 @@ public static class QuestsBuilder
 		};
 		objects.endlessToActivate = new GameObject[0];
 		objects.endlessToDeactivate = new[] { first, second };
+		// Once the first quest is taken on, the radar points the way to its place.
+		Trigger way = new GameObject("FirstQuestRadarTarget").AddComponent<Trigger>();
+		way.triggerType = TriggerType.OnQuestActivate;
+		way.foundItemNumber = 0;
+		way.actionType = ActionType.SetNewRadarTarget;
+		way.actionObject = first;
 
 		if (level == "Island_2")
 		{
@@ -76,6 +82,7 @@ public static class QuestsBuilder
 	static QuestStatus Reach(string scene, string title, Vector3 place, int reward)
 	{
 		GameObject root = new GameObject(scene);
+		root.layer = Designer.ignoreRaycast;
 		QuestStatus quest = Status(root, title, reward);
 		root.transform.position = place;
 		BoxCollider zone = root.AddComponent<BoxCollider>();
@@ -162,12 +169,15 @@ public static class QuestsBuilder
 		quest.questNameToShow = title;
 		quest.questToDestroy = root;
 		quest.questCompletionReward = reward;
+		// A quest sets the level's penalty limit while it runs: the level's own.
+		quest.negativeScoreNeeded = -100;
 		return Designer.Serialized(quest);
 	}
 
 	static GameObject Zone(string name, Vector3 position, Vector3 size)
 	{
 		GameObject go = new GameObject(name);
+		go.layer = Designer.ignoreRaycast;
 		go.transform.position = position;
 		BoxCollider zone = go.AddComponent<BoxCollider>();
 		zone.isTrigger = true;

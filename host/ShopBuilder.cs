@@ -17,6 +17,7 @@ public static class ShopBuilder
 		player.weapons[1].ammoPrice = 20;
 
 		GameObject stall = new GameObject("TraderStall");
+		stall.layer = Designer.ignoreRaycast;
 		stall.transform.position = new Vector3(-10, 0, 0);
 		BoxCollider zone = stall.AddComponent<BoxCollider>();
 		zone.isTrigger = true;

@@ -16,6 +16,7 @@ public static class SleepBuilder
 	public static GoSleep Bed(string name, Vector3 position)
 	{
 		GameObject go = new GameObject(name);
+		go.layer = Designer.ignoreRaycast;
 		go.transform.position = position;
 		BoxCollider zone = go.AddComponent<BoxCollider>();
 		zone.isTrigger = true;

@@ -24,6 +24,7 @@ public static class StartMenuScene
 		};
 		status.levels[1].quests[0].activateNext = true; // the bridge leads straight on to the airfield
 		status.questCompletedSound = Designer.Clip("QuestCompleted", 2f);
+		status.showRadarMenu = true;
 		status.shopGuiStyles.purchaseSound = Designer.Clip("Purchase", 1f);
 		status.mainMenu = Menu();
 		status.ingameMenu = IngameMenu();

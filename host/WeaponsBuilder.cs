@@ -1,7 +1,8 @@
 // The guns of a level and what they throw, as the inspector would hold them: the bullet prefab (a raycast
 // UniversalBullet with its impact sounds), the empty hull prefab the guns eject, the Spawner that pools both, a gun
-// (UniversalGun with its sounds, sight target, shell ejection and left-hand points) and the player's two guns, each
-// in its SwitchWeapons slot under PlayerWeapons: the automatic rifle (slot 0, with a laser sight) and the pistol.
+// (UniversalGun with its sounds, sight target, shell ejection and left-hand points) and the player's guns in their
+// SwitchWeapons slots under PlayerWeapons: the automatic rifle (slot 0, with a laser sight, its grenade launcher the
+// slot's secondary weapon) and the pistol.
 using UnityEngine;
 
 public static class WeaponsBuilder
@@ -14,10 +15,26 @@ public static class WeaponsBuilder
 		bullet.life = 2;
 		bullet.damage = 20;
 		bullet.impactForce = 5;
+		bullet.bulletLayerMask = ~(1 << Designer.ignoreRaycast);
 		bullet.bulletFleshSound = new AudioClip[] { Designer.Clip("BulletFlesh", 0.3f) };
 		bullet.bulletConcreteSound = new AudioClip[] { Designer.Clip("BulletConcrete", 0.3f) };
 		bullet.bulletMetalSound = new AudioClip[] { Designer.Clip("BulletMetal", 0.3f) };
 		Designer.Serialized(bullet);
+		go.SetActive(false);
+		return Engine.MakePrefab(go);
+	}
+
+	// The launcher's grenade: slow, and it bursts (the level's blast) where it lands.
+	static GameObject Grenade()
+	{
+		GameObject go = new GameObject("Grenade");
+		UniversalBullet grenade = go.AddComponent<UniversalBullet>();
+		grenade.speed = 40;
+		grenade.damage = 50;
+		grenade.ricochets = false;
+		grenade.bulletLayerMask = ~(1 << Designer.ignoreRaycast);
+		grenade.explosion = ExplosivesBuilder.Blast().gameObject;
+		Designer.Serialized(grenade);
 		go.SetActive(false);
 		return Engine.MakePrefab(go);
 	}
@@ -78,6 +95,10 @@ public static class WeaponsBuilder
 		SwitchWeapons rifleSlot = Slot(holder, "RifleSlot", 0);
 		UniversalGun rifle = Gun(rifleSlot.gameObject, "M4", bullet, hull, BurstMode.Auto, 30, 4);
 		rifleSlot.primaryWeapon = rifle.gameObject;
+		// Its underbarrel grenade launcher is the slot's secondary weapon (weapon 2): PrimSec and SwitchWeapon swap them.
+		UniversalGun launcher = Gun(rifleSlot.gameObject, "M203", Grenade(), hull, BurstMode.Single, 1, 5);
+		rifleSlot.secondaryWeapon = launcher.gameObject;
+		rifleSlot.secondaryIndex = 2;
 		GameObject laser = Designer.Child(rifle.gameObject, "laserSight", new Vector3(0, -0.03f, 0.4f));
 		laser.AddComponent<LineRenderer>().enabled = false;
 		laser.AddComponent<LaserSightControl>().weaponIndex = 0;
@@ -90,16 +111,17 @@ public static class WeaponsBuilder
 		{
 			new Weapons { weapon = rifle, weaponName = "M4", ammoName = "M4 clips", weaponTexture = Designer.Texture("M4Icon"), ammoTexture = Designer.Texture("M4Clip"), crosshairTexture = crosshair, weaponChangeSound = Designer.Clip("RifleDraw", 0.5f) },
 			new Weapons { weapon = pistol, weaponName = "Pistol", ammoName = "Pistol clips", weaponTexture = Designer.Texture("PistolIcon"), ammoTexture = Designer.Texture("PistolClip"), crosshairTexture = crosshair, weaponChangeSound = Designer.Clip("PistolDraw", 0.4f) },
+			new Weapons { weapon = launcher, weaponName = "M203", ammoName = "M203 grenades", weaponTexture = Designer.Texture("M203Icon"), ammoTexture = Designer.Texture("M203Grenade"), crosshairTexture = crosshair, weaponChangeSound = Designer.Clip("LauncherClick", 0.3f) },
 		};
 		player.currentWeapon = 0;
 
-		tps.tpsAnims = new TPSAnims[] { Anims("Rifle"), Anims("Pistol") };
+		tps.tpsAnims = new TPSAnims[] { Anims("Rifle"), Anims("Pistol"), Anims("Launcher") };
 		tps.GetComponent<LegController>().motionGroups = new string[] { "locomotion", "aimLocomotion", "fireLocomotion", "crouchLocomotion", "crouchAimLocomotion", "crouchFireLocomotion" };
 		AimWeapons aim = holder.AddComponent<AimWeapons>();
 		aim.targetType = Target.CameraFixedTarget;
 	}
 
-	// A slot holds one gun: primary and secondary index are both its index.
+	// A slot holds its gun as the primary; until a secondary is paired with it, both indices are the gun's.
 	static SwitchWeapons Slot(GameObject holder, string name, int index)
 	{
 		SwitchWeapons slot = Designer.Child(holder, name, Vector3.zero).AddComponent<SwitchWeapons>();

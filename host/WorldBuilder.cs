@@ -100,6 +100,7 @@ public static class WorldBuilder
 	public static FootPrintsStarter Puddle(Vector3 position)
 	{
 		GameObject go = new GameObject("Puddle");
+		go.layer = Designer.ignoreRaycast;
 		go.transform.position = position;
 		BoxCollider area = go.AddComponent<BoxCollider>();
 		area.isTrigger = true;
@@ -123,12 +124,37 @@ public static class WorldBuilder
 		for (int i = 0; i < 2; i++)
 		{
 			raid.randomObjects[i] = Designer.Child(go, "Raiders" + (i + 1), new Vector3(i * 10 - 5, 0, 20));
+			Raiders(raid.randomObjects[i], go);
 			raid.randomObjects[i].SetActive(false);
 		}
 		raid.@object = Designer.Child(go, "Alarm", Vector3.zero);
 		raid.@object.AddComponent<AudioSource>().clip = Designer.Clip("Siren", 3f);
 		raid.@object.SetActive(false);
 		return raid;
+	}
+
+	// A raider group: while it is active a wave of two raiders comes out at it (EnemyRespawn), and when the wave is
+	// beaten a Trigger broadcasts Detonate in the group, whose second Trigger broadcasts StopAttack to the camp two
+	// seconds later (the camp then switches the group off, which takes back what is left of the wave).
+	static void Raiders(GameObject group, GameObject camp)
+	{
+		UniversalGun rifle = Object.FindObjectOfType<Player>().weapons[0].weapon;
+		GameObject raider = SpawnersBuilder.Prefab(EnemyBuilder.Soldier(group.name + "Raider", Vector3.zero, 0, "Shared", rifle.bullet[0], rifle.emptyHull, EnemyBuilder.DeadBody()).gameObject);
+		EnemyRespawn wave = group.AddComponent<EnemyRespawn>();
+		// It comes whenever the raid is on: the camp calls the raid within 75 m of the player.
+		wave.spawnRange = 100;
+		wave.randomEnemy = new RandomEnemy[] { new RandomEnemy { enemyPrefab = new[] { raider, raider }, respawnPoint = new[] { group }, radius = 2 } };
+		Designer.Serialized(wave);
+		Trigger beaten = group.AddComponent<Trigger>();
+		beaten.triggerType = TriggerType.AllSpawnEnemiesKilled;
+		beaten.actionType = ActionType.BroadcastMsgDetonate;
+		beaten.actionObject = group;
+		Trigger over = group.AddComponent<Trigger>();
+		over.triggerType = TriggerType.OnDetonate;
+		over.actionType = ActionType.BroadcastMessage;
+		over.infoText = "StopAttack";
+		over.actionObject = camp;
+		over.actionDelay = 2;
 	}
 
 	// A character's feet: its footsteps by the ground it walks on and the prints it leaves, and how it stands in

@@ -316,6 +316,7 @@ public class LevelStatus : MonoBehaviour
 			AudioListener.pause = false;
 			AudioListener.volume = GameStatus.listenerVolume;
 			gameStatus.ResetScore(player);
+			gameStatus.SetWaterEffects();
 		}
 		else if (PlayerPrefs.HasKey("listenerVolume"))
 		{

@@ -27,17 +27,24 @@ public class AlliesTests
 		});
 		AudioSource voice = player.playerSpeech.voice;
 
-		// Not enough money: the player is told the price.
+		// Seen 8 m off he asks nothing; walking up to him shows the sign above him, and Action on it without the
+		// money tells the price.
 		GameStatus.levelScore = 100;
 		Engine.RunFrames(5);
+		Assert.NotEqual("Recruit price is 500. Not enough money!", player.playerGUI.infoTextGUI.text);
+		Input.SetAxis("Vertical", 1);
+		for (int i = 0; i < 300 && GameObject.Find("RecruitSign(Clone)") == null; i++) Engine.RunFrames(1);
+		Input.SetAxis("Vertical", 0);
+		Assert.NotNull(GameObject.Find("RecruitSign(Clone)"));
+		Input.Press("Action");
+		Engine.RunFrames(2);
 		Assert.Equal("Recruit price is 500. Not enough money!", player.playerGUI.infoTextGUI.text);
 		Assert.Empty(recruit.recruitedFriends);
 
-		// With the money, walking up to him asks whether to recruit him.
+		// With the money, Action on the sign asks whether to recruit him.
 		GameStatus.levelScore = 800;
-		Input.SetAxis("Vertical", 1);
-		for (int i = 0; i < 300 && !OnScreen("Join my squad?"); i++) Engine.RunFrames(1);
-		Input.SetAxis("Vertical", 0);
+		Input.Press("Action");
+		Engine.RunFrames(2);
 		Assert.True(OnScreen("Join my squad?"));
 		GUI.Click("Ok");
 		Engine.RunFrames(60);

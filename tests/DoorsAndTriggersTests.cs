@@ -104,8 +104,6 @@ public class DoorsAndTriggersTests
 	public void DoorsSwingOpenForThePlayerAndTheArmoryLockWantsTheBlueCard()
 	{
 		Player player = Level();
-		AudioClip noKey = Designer.Clip("NeedAKey", 1f);
-		player.playerSpeech.noKeySound = new AudioClip[] { noKey };
 		Doors bunker = GameObject.Find("BunkerDoor").GetComponent<Doors>();
 		Doors armory = GameObject.Find("ArmoryDoor").GetComponent<Doors>();
 
@@ -123,7 +121,7 @@ public class DoorsAndTriggersTests
 		Walk(player, new Vector3(-50, 0, 3), 40);
 		Assert.Contains("GUIText: Blue access card required", GUI.screen);
 		Assert.Contains(reader.lockedSound, reader.GetComponent<AudioSource>().clipsPlayed);
-		Assert.Contains(noKey, player.GetComponent<AudioSource>().clipsPlayed);
+		Assert.Contains(player.GetComponent<AudioSource>().clipsPlayed, c => c.name == "NeedAKey");
 		Assert.True(player.transform.position.z < 8);
 		Assert.Equal(0f, armory.doorL.localEulerAngles.z, 1);
 
@@ -261,7 +259,9 @@ public class DoorsAndTriggersTests
 			sergeant = AlliesBuilder.Soldier("Sergeant", new Vector3(-84, 0, -14), 180, rifle.bullet[0], rifle.emptyHull, EnemyBuilder.DeadBody());
 		});
 		GameStatus.levelScore = 800;
-		player.transform.position = new Vector3(-85, 0, -19);
+		player.transform.position = new Vector3(-84.5f, 0, -16);
+		Engine.RunFrames(2);
+		Input.Press("Action");
 		Engine.RunFrames(2);
 		GUI.Click("Ok");
 		Engine.RunFrames(2);
@@ -269,7 +269,7 @@ public class DoorsAndTriggersTests
 		GameObject paths = GameObject.Find("Cave").transform.Find("CavePaths").gameObject;
 		Portal mouth = GameObject.Find("CaveMouth").GetComponent<Portal>();
 
-		Walk(player, player.transform.position, 100);
+		Walk(player, new Vector3(-85, 0, -19), 100);
 		Assert.True(Vector3.Distance(player.transform.position, new Vector3(-85, 0, -60)) < 1);
 		Assert.True(paths.activeSelf && LevelStatus.skySystem.caves && LevelStatus.skySystem.soundsScript.inHouse);
 		Assert.Equal(2, LevelStatus.aiZone);

@@ -195,7 +195,9 @@ public class HudAndTouchTests
 		Transform crate = null;
 		Level(() =>
 		{
-			Tagged("Enemy", new Vector3(10, 0, 10));
+			// A soldier near (one blip for the man) and something hostile far off.
+			UniversalGun rifle = UnityEngine.Object.FindObjectOfType<Player>().weapons[0].weapon;
+			EnemyBuilder.Soldier("Soldier", new Vector3(10, 0, 10), 0, "", rifle.bullet[0], rifle.emptyHull, EnemyBuilder.DeadBody());
 			Tagged("Enemy", new Vector3(50, 0, 0));
 			Tagged("Friend", new Vector3(-5, 0, 5));
 			crate = Tagged("Untagged", new Vector3(20, 0, 0));

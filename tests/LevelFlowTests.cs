@@ -84,6 +84,8 @@ public class LevelFlowTests
 		Assert.True(Island.Until(() => Island.Shows("Label: The fishermen's camp")));
 		Assert.True(Island.Until(() => GameStatus.currLevelTask == "Quest 1"));
 		Assert.True(Island.Shows("GUITexture: TaskOn"));
+		// The radar points the way to the quest's place.
+		Assert.True(Island.Shows("Texture: RadarTarget"));
 		Input.Press("ShowTask");
 		Engine.RunFrames(2);
 		Assert.True(Island.Shows("Label: Quest 1"));
@@ -138,6 +140,10 @@ public class LevelFlowTests
 	public void EachVillagerLostCostsScoreUntilThePenaltyEndsTheGame()
 	{
 		Island.NewGame();
+		// A quest runs: it keeps the level's limit.
+		Island.WalkTo(0, -20);
+		Island.WalkTo(6, -20);
+		Assert.Equal(QuestState.Activated, Island.game.levels[0].quests[0].questState);
 		GameObject.Find("Villager1").SendMessage("ApplyDamage", new DamageInfo(200, Vector3.forward, DamageType.Bullet, false));
 		Engine.RunFrames(2);
 		Assert.Equal(-60, GameStatus.negativeScore);

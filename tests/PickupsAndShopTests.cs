@@ -101,7 +101,12 @@ public class PickupsAndShopTests
 		Island.WalkTo(0, -4);
 		Island.WalkTo(13, -4);
 		Island.WalkTo(13, 0);
-		Island.WalkTo(-10, 0);
+		// North of the stall, once the counter shows (within a second), Action at it opens the shop: the ray passes
+		// the stall's trigger zone.
+		Island.WalkTo(-10, 2.3f);
+		Engine.RunFrames(50);
+		Input.Press("Action");
+		Engine.RunFrames(2);
 		Assert.True(Island.Shows("Label: Money: 50"));
 		Island.Click("Buy Goods");
 		Island.Click("Other");

@@ -92,8 +92,10 @@ public class StartTests
 
 			Click("Game");
 			Click("Autoaiming");
+			Click("Hardcore Realistic Mode");
 			Slide("Camera Sensitivity X", 25f);
 			Assert.Contains("Toggle: [x] Autoaiming", GUI.screen);
+			Assert.Contains("Toggle: [x] Show Radar", GUI.screen);
 			Assert.Contains("Label: Camera Sensitivity X: 25.0", GUI.screen);
 
 			Click("System");
@@ -103,6 +105,7 @@ public class StartTests
 			Assert.Equal(0.4f, PlayerPrefs.GetFloat("listenerVolume"));
 			Assert.Equal(1, PlayerPrefs.GetInt("enableLights"));
 			Assert.Equal(1, PlayerPrefs.GetInt("autoAiming"));
+			Assert.Equal(1, PlayerPrefs.GetInt("realMode"));
 			Assert.Equal(25f, PlayerPrefs.GetFloat("mouseSensitivityX"));
 			PlayerPrefs.Save();
 			Assert.Empty(Engine.exceptions);
@@ -141,7 +144,7 @@ public class StartTests
 		LevelStatus.player.SendMessage("LevelCompleted");
 		Assert.True(Until(() => Application.loadedLevelName == "Score" && !GameStatus.fade));
 		Engine.RunFrames(2);
-		foreach (string line in new[] { "Label: Island 1", "Label: Level score:", "Label: Player Deaths: 0", "Label: Level Score: 150", "Label: Totals:", "Label: Total Score: 150" })
+		foreach (string line in new[] { "Label: Island 1", "Label: Level score:", "Label: Enemies Killed: 0 from 6", "Label: Items Found: 0 from 2", "Label: Player Deaths: 0", "Label: Level Score: 150", "Label: Totals:", "Label: Total Score: 150" })
 			Assert.Contains(line, GUI.screen);
 		Assert.Contains(GUI.screen, l => l.StartsWith("Label: Level Time: 00:00:0"));
 

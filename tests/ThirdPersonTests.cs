@@ -115,14 +115,18 @@ public class ThirdPersonTests
 	public void Fire1ShootsTheRifleAnEmptyGunReloadsTheKeysSwitchWeaponsAndTheLaserSightToggles()
 	{
 		UniversalGun rifle = player.weapons[0].weapon;
+		// Firing north from south of the trader's stall.
+		t.position = new Vector3(-10, 0, -4);
+		Engine.RunFrames(10);
 		Fire(10);
 		Engine.RunFrames(5);
 		Assert.Equal(28, rifle.bulletsLeft);
 		Assert.Contains("GUIText: 28", GUI.screen);
 		Assert.True(Heard(rifle, "M4ShotNear"));
 		Assert.NotNull(GameObject.Find("EmptyHull(Clone)"));
-		// The bullets met the compound wall ahead.
+		// The bullets passed the trader's stall (a trigger zone) and met the compound wall ahead.
 		Assert.Contains(AudioSource.allClipsPlayed, c => c.name == "BulletConcrete");
+		t.position = Vector3.zero;
 
 		Fire(200);
 		Assert.Equal(0, rifle.bulletsLeft);
@@ -140,6 +144,14 @@ public class ThirdPersonTests
 		Assert.Contains("GUIText: 12", GUI.screen);
 		Assert.Contains("GUITexture: PistolIcon", GUI.screen);
 		Input.Press("`");
+		Engine.RunFrames(40);
+		Assert.Equal(0, player.currentWeapon);
+		// SwitchWeapon swaps the rifle for its grenade launcher, the same slot's secondary weapon, and back.
+		Input.Press("SwitchWeapon");
+		Engine.RunFrames(40);
+		Assert.Equal(2, player.currentWeapon);
+		Assert.Contains("GUITexture: M203Icon", GUI.screen);
+		Input.Press("SwitchWeapon");
 		Engine.RunFrames(40);
 		Assert.Equal(0, player.currentWeapon);
 
@@ -171,7 +183,7 @@ public class ThirdPersonTests
 		Assert.True(brave.wasDetected);
 		Assert.True(Heard(brave, "OpenFire"));
 		Assert.True(Until(() => player.playerHealth.armor < 100));
-		Assert.Equal(brave.transform, PlayerSpeech.enemy);
+		Assert.Equal(brave.lookFrom, PlayerSpeech.enemy);
 
 		// Back west behind the wall, out of his sight at once: he searches for the player but runs into the wall
 		// (rather than round its end, behind the player), gives up and goes back to his rounds.

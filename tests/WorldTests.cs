@@ -190,6 +190,10 @@ public class WorldTests
 		Assert.Equal(0.01f, RenderSettings.fogDensity);
 		Engine.RunFrames(865);
 		Assert.Equal(0.12f, RenderSettings.fogDensity, 2);
+		// Knee-deep, ripples show round him.
+		water.waterLevel = 1f;
+		Engine.RunFrames(2);
+		Assert.True(wet.waterEffect.activeSelf);
 
 		Input.SetAxis("Vertical", 1);
 		Engine.RunFrames(100);
@@ -197,10 +201,12 @@ public class WorldTests
 		Engine.RunFrames(5);
 		Assert.Equal(5f, water.waterLevel);
 		Assert.Equal("FloodAlarm", alarm.GetComponent<AudioSource>().clipsPlayed[0].name);
-		Assert.True(wet.inWater && wet.underWater && player.underWater);
+		Assert.True(wet.inWater && wet.underWater && player.underWater && !wet.waterEffect.activeSelf);
 		Assert.Equal(5f - player.transform.position.y, wet.waterDepth, 3);
 		Assert.True(water.belowWater && !water.waterSurface.enabled && water.underwaterSurface.enabled && !water.aAudioObject.activeSelf);
 		Assert.True(RenderSettings.fogDensity == water.uDensity && RenderSettings.fogMode == FogMode.ExponentialSquared);
+		AudioSource heard = LevelStatus.currCamera.GetComponent<AudioSource>();
+		Assert.True(heard.isPlaying && heard.clip == water.uAudio);
 		Assert.True(!beds.daySoundsSource.isPlaying && !beds.otherSounds.activeSelf);
 		Assert.Empty(Engine.exceptions);
 	}
@@ -232,16 +238,14 @@ public class WorldTests
 	{
 		Player player = Level(() =>
 		{
-			GameObject deck = new GameObject("Boardwalk");
-			deck.tag = "Wood";
-			deck.transform.position = new Vector3(0, -0.04f, 4);
-			deck.AddComponent<BoxCollider>().size = new Vector3(3, 0.1f, 4);
+			// The bunker's inside (a streamed part of the level) with its concrete floor, north of the start.
+			DoorsBuilder.Interior("BunkerInside", new Vector3(0, 0, -1), "The bunker");
 			WorldBuilder.Puddle(new Vector3(0, 0, 9));
 		});
 		AudioSource steps = player.GetComponent<FootPrints>().footAudioSource;
 		Input.SetAxis("Vertical", 1);
 		Engine.RunFrames(60);
-		Assert.Equal(6, steps.clipsPlayed.FindAll(c => c.name == "StepWood").Count);
+		Assert.Equal(7, steps.clipsPlayed.FindAll(c => c.name == "StepConcrete").Count);
 		Engine.RunFrames(100);
 		Assert.StartsWith("StepDirt", steps.clipsPlayed[steps.clipsPlayed.Count - 1].name);
 		Transform[] prints = System.Array.FindAll(Object.FindObjectsOfType<Transform>(), t => t.name.StartsWith("WetPrint"));
@@ -265,7 +269,11 @@ public class WorldTests
 		Engine.RunFrames(200);
 		Assert.True(Vector3.Distance(player.transform.position, camp.transform.position) > camp.activeDistance);
 		Assert.Equal(1, LevelStatus.aiZone);
-		camp.SendMessage("StopAttack");
+		// Its two raiders came; once both are beaten the raid is over.
+		EnemyAI[] raiders = System.Array.FindAll(Object.FindObjectsOfType<EnemyAI>(), ai => ai.name.StartsWith("Raiders"));
+		Assert.Equal(2, raiders.Length);
+		foreach (EnemyAI raider in raiders) raider.SendMessage("ApplyDamage", new DamageInfo(500, Vector3.forward, DamageType.Bullet, false));
+		Engine.RunFrames(200);
 		Assert.True(!camp.@object.activeSelf && !camp.randomObjects[0].activeSelf && !camp.randomObjects[1].activeSelf);
 		Assert.Empty(Engine.exceptions);
 	}
