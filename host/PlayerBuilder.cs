@@ -72,6 +72,7 @@ public static class PlayerBuilder
 		PlayerSpeech speech = body.AddComponent<PlayerSpeech>();
 		speech.lookFrom = head;
 		speech.voice = voice;
+		speech.noKeySound = new AudioClip[] { Designer.Clip("NeedAKey", 1f) };
 		// Over a fence tagged Barrier in one step.
 		body.AddComponent<BarrierTeleporter>();
 
@@ -83,6 +84,8 @@ public static class PlayerBuilder
 		Camera camera = rig.AddComponent<Camera>();
 		camera.fieldOfView = 60;
 		rig.AddComponent<AudioListener>();
+		// The camera's own sound: UnderwaterEffects plays the underwater sound on it.
+		rig.AddComponent<AudioSource>().playOnAwake = false;
 		TPSCamera tpsCam = rig.AddComponent<TPSCamera>();
 		tpsCam.rotateTransform = rig.transform;
 		tpsCam.fstTarget = fstTarget;

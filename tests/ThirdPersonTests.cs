@@ -124,6 +124,9 @@ public class ThirdPersonTests
 	{
 		UniversalGun rifle = player.weapons[0].weapon;
 		GameStatus.enableLights = true;
+		// Firing north from south of the trader's stall.
+		t.position = new Vector3(-10, 0, -4);
+		Engine.RunFrames(10);
 		Fire(10);
 		Engine.RunFrames(5);
 		// The gun is up with the left hand on it; each shot's muzzle flash is still at full light.
@@ -135,8 +138,9 @@ public class ThirdPersonTests
 		Assert.Contains("GUIText: 28", GUI.screen);
 		Assert.True(Heard(rifle, "M4ShotNear"));
 		Assert.NotNull(GameObject.Find("EmptyHull(Clone)"));
-		// The bullets met the compound wall ahead.
+		// The bullets passed the trader's stall (a trigger zone) and met the compound wall ahead.
 		Assert.Contains(AudioSource.allClipsPlayed, c => c.name == "BulletConcrete");
+		t.position = Vector3.zero;
 
 		Fire(200);
 		Assert.Contains(AudioSource.allClipsPlayed, c => c.name == "ShellDrop2");
@@ -163,6 +167,14 @@ public class ThirdPersonTests
 		Assert.Contains("GUIText: 12", GUI.screen);
 		Assert.Contains("GUITexture: PistolIcon", GUI.screen);
 		Input.Press("`");
+		Engine.RunFrames(40);
+		Assert.Equal(0, player.currentWeapon);
+		// SwitchWeapon swaps the rifle for its grenade launcher, the same slot's secondary weapon, and back.
+		Input.Press("SwitchWeapon");
+		Engine.RunFrames(40);
+		Assert.Equal(2, player.currentWeapon);
+		Assert.Contains("GUITexture: M203Icon", GUI.screen);
+		Input.Press("SwitchWeapon");
 		Engine.RunFrames(40);
 		Assert.Equal(0, player.currentWeapon);
 
@@ -194,7 +206,7 @@ public class ThirdPersonTests
 		Assert.True(brave.wasDetected);
 		Assert.True(Heard(brave, "OpenFire"));
 		Assert.True(Until(() => player.playerHealth.armor < 100));
-		Assert.Equal(brave.transform, PlayerSpeech.enemy);
+		Assert.Equal(brave.lookFrom, PlayerSpeech.enemy);
 		ArmChain arm = brave.GetComponent<ArmIK>().arms[0];
 		Assert.True(Until(() => Vector3.Distance(arm.hand.position, arm.aimWeapon.position) < 0.001f));
 
