@@ -1,7 +1,8 @@
 // The start: does Unity's part for the game. Registers the scenes, loads the main menu, then runs frames and
 // feeds input from standard input, one command a line:
-//   frames N | click TEXT | slide LABEL VALUE | press NAME | hold NAME | release NAME | axis NAME VALUE | screen | quit
-// click and slide run the frame that takes them and the next, which draws their outcome; press runs its frame.
+//   frames N | click TEXT | slide LABEL VALUE | press NAME | hold NAME | release NAME | axis NAME VALUE | touch X Y PHASE
+//   | screen | quit
+// click and slide run the frame that takes them and the next, which draws their outcome; press and touch run theirs.
 // The game's log lines go to standard output as they come; PlayerPrefs are kept in the file named by the first
 // argument (player.prefs.txt by default) and saved at the end. The argument "arcade" starts the game in arcade mode
 // instead of the story campaign.

@@ -2,8 +2,7 @@
 // UniversalBullet with its impact sounds), the empty hull prefab the guns eject, the Spawner that pools both, a gun
 // (UniversalGun with its sounds, sight target, shell ejection and left-hand points) and the player's guns in their
 // SwitchWeapons slots under PlayerWeapons: the automatic rifle (slot 0, with a laser sight, its grenade launcher the
-// slot's secondary weapon) and the pistol, which
-// throw out a fading muzzle flash with each bullet.
+// slot's secondary weapon) and the pistol, which throw out a fading muzzle flash with each bullet.
 using UnityEngine;
 
 public static class WeaponsBuilder
