@@ -1,9 +1,10 @@
 // The quests of a level, as the inspector holds them: the quest givers whose triggers start the quests (Quest), the
-// markers each quest shows (QuestsAndLevelObjects), and on Island_2 the bags the player carries for its first quest
-// (a third-person one) and the pilot, the alternate player of its last quest, who walks into the finale. Quests write
-// their task to the HUD's task button (HudBuilder's ButtonController). Each quest is an additive scene named in
-// GameStatus.levels[].quests[].level, holding its QuestStatus and what the quest asks for. The quests lie along the
-// shore, 20 m south of the start, eastward (+x): the giver, then each quest's place.
+// markers each quest shows (QuestsAndLevelObjects), on Island_1 the bags the (third-person) player carries the load of
+// its radio quest in and the spot at the mast that shows it placed, and on Island_2 the pilot, the alternate player of
+// its last quest, who walks into the finale. Quests write their task to the HUD's task button (HudBuilder's
+// ButtonController). Each quest is an additive scene named in GameStatus.levels[].quests[].level, holding its
+// QuestStatus and what the quest asks for. The quests lie along the shore, 20 m south of the start, eastward (+x): the
+// giver, then each quest's place.
 using UnityEngine;
 
 public static class QuestsBuilder
@@ -11,7 +12,7 @@ public static class QuestsBuilder
 	public static void Register()
 	{
 		Engine.RegisterScene("Island_1_Camp", Camp);
-		Engine.RegisterScene("Island_1_Radio", () => Reach("Island_1_Radio", "The radio mast", new Vector3(32, 0, -20), 150));
+		Engine.RegisterScene("Island_1_Radio", Radio);
 		Engine.RegisterScene("Island_2_Bridge", Bridge);
 		Engine.RegisterScene("Island_2_Airfield", Airfield);
 	}
@@ -41,18 +42,11 @@ public static class QuestsBuilder
 		way.actionType = ActionType.SetNewRadarTarget;
 		way.actionObject = first;
 
-		if (level == "Island_2")
-		{
-			Player player = GameObject.FindWithTag("Player").GetComponentInParent<Player>();
-			// CarringTheBags works the third-person body (TPSAnimation, the unarmed corrections): a first-person
-			// player takes the charges in his inventory only.
-			if (player.GetComponent<TPSAnimation>() != null)
-			{
-				Bags(player);
-				ChargesSpot(new Vector3(32, 0, -20), player.GetComponent<CarringTheBags>().bagsWeaponIndex);
-			}
-			Pilot(player);
-		}
+		Player player = GameObject.FindWithTag("Player").GetComponentInParent<Player>();
+		// The third-person player of Island_1 carries the radio's battery to the mast in his bags; the first-person
+		// one of Island_2 takes the bridge's charges in his inventory only.
+		if (level == "Island_1") LoadSpot(new Vector3(32, 0, -20), Bags(player, "RadioBattery", "Radio battery").bagsWeaponIndex, "RadioBattery");
+		if (level == "Island_2") Pilot(player);
 	}
 
 	static void Giver(string name, Vector3 position, int questIndex)
@@ -86,39 +80,45 @@ public static class QuestsBuilder
 		quest.itemsToFind = new[] { parts };
 	}
 
-	// A quest done by walking into its place.
-	static QuestStatus Reach(string scene, string title, Vector3 place, int reward)
+	// Quest 2 of Island_1: the radio operator's spare battery stands by his hut, south of him; the player carries it
+	// to the foot of the mast.
+	static void Radio()
 	{
-		GameObject root = new GameObject(scene);
-		root.layer = Designer.ignoreRaycast;
-		QuestStatus quest = Status(root, title, reward);
-		root.transform.position = place;
-		BoxCollider zone = root.AddComponent<BoxCollider>();
-		zone.isTrigger = true;
-		zone.center = new Vector3(0, 1, 0);
-		zone.size = new Vector3(4, 2, 2);
-		return quest;
+		Carry("Island_1_Radio", "The radio mast", 150, 1, "RadioBattery", "Radio battery", new Vector3(26, 0, -26), "MastFoot", new Vector3(32, 0, -20));
 	}
 
-	// Quest 1 of Island_2 opens with a look at the bridge from the quest's own camera. The demolition charges lie in
-	// the camp halfway; once the player has them (and carries them, slowly) the quest's goal, the bridge pillar,
-	// shows, and bringing them there ends the quest.
-	static void Bridge()
+	// A quest of bringing a heavy load (the pickup load, in the inventory slot of that name) from one place to another:
+	// once the player has it (a third-person one carries it in his bags, slowly) the quest's goal, the place, shows,
+	// and bringing it there ends quest questIndex.
+	static QuestStatus Carry(string scene, string title, int reward, int questIndex, string load, string slot, Vector3 from, string place, Vector3 to)
 	{
-		GameObject root = new GameObject("Island_2_Bridge");
-		Pickup charges = PickupsBuilder.Pickup(root, "DemolitionCharges", PickupType.Item, PickupsBuilder.Slot("Demolition charges", PickupType.Item, 0, 0), new Vector3(18, 0, -20), 1, "ItemFound").GetComponent<Pickup>();
-		QuestStatus quest = Status(root, "The bridge", 100);
+		GameObject root = new GameObject(scene);
+		Pickup item = Load(root, load, slot, from).GetComponent<Pickup>();
+		QuestStatus quest = Status(root, title, reward);
 		quest.needToFindAllItems = true;
-		quest.itemsToFind = new[] { charges };
+		quest.itemsToFind = new[] { item };
 		quest.useQuestGoal = true;
-		quest.questGoal = Zone("BridgePillar", new Vector3(32, 0, -20), new Vector3(2, 2, 4));
+		quest.questGoal = Zone(place, to, new Vector3(2, 2, 4));
 		quest.questGoal.transform.parent = root.transform;
 		Quest goal = quest.questGoal.AddComponent<Quest>();
+		goal.questIndex = questIndex;
 		goal.activateQuest = false;
 		goal.requiredWeapons = new int[0];
 		goal.requiredInventory = new int[0];
+		return quest;
+	}
 
-		GameObject camera = Designer.Child(root, "BridgeCamera", new Vector3(22, 8, -30));
+	static GameObject Load(GameObject parent, string load, string slot, Vector3 position)
+	{
+		return PickupsBuilder.Pickup(parent, load, PickupType.Item, PickupsBuilder.Slot(slot, PickupType.Item, 0, 0), position, 1, "ItemFound");
+	}
+
+	// Quest 1 of Island_2 opens with a look at the bridge from the quest's own camera. The demolition charges lie in
+	// the camp halfway, to be brought to the bridge pillar.
+	static void Bridge()
+	{
+		QuestStatus quest = Carry("Island_2_Bridge", "The bridge", 100, 0, "DemolitionCharges", "Demolition charges", new Vector3(18, 0, -20), "BridgePillar", new Vector3(32, 0, -20));
+		GameObject camera = Designer.Child(quest.gameObject, "BridgeCamera", new Vector3(22, 8, -30));
 		camera.tag = "MainCamera";
 		camera.AddComponent<Camera>();
 		quest.questIntro.introType = IntroType.IntroCamera;
@@ -126,13 +126,13 @@ public static class QuestsBuilder
 		quest.questIntro.introTime = 3f;
 	}
 
-	// The player's hands for the charges: the bags he carries (CarringTheBags), their inventory slot and the empty
-	// weapon slot he holds while carrying them (no gun: the unarmed stand).
-	static void Bags(Player player)
+	// The player's hands for a load: the bags he carries (CarringTheBags), their inventory slot and the empty weapon
+	// slot he holds while carrying them (no gun: the unarmed stand), after his guns.
+	static CarringTheBags Bags(Player player, string load, string slot)
 	{
 		Weapons[] weapons = new Weapons[player.weapons.Length + 1];
 		player.weapons.CopyTo(weapons, 0);
-		weapons[weapons.Length - 1] = new Weapons { weapon = null, hasWeapon = false, weaponName = "Charges", ammoName = "", weaponTexture = Designer.Texture("chargesIcon") };
+		weapons[weapons.Length - 1] = new Weapons { weapon = null, hasWeapon = false, weaponName = slot, ammoName = "", weaponTexture = Designer.Texture(load + "Icon") };
 		player.weapons = weapons;
 		TPSAnimation tps = player.GetComponent<TPSAnimation>();
 		TPSAnims[] anims = new TPSAnims[tps.tpsAnims.Length + 1];
@@ -142,25 +142,27 @@ public static class QuestsBuilder
 
 		CarringTheBags bags = player.gameObject.AddComponent<CarringTheBags>();
 		bags.bagsWeaponIndex = weapons.Length - 1;
-		bags.bagsInventoryIndex = PickupsBuilder.Slot("Demolition charges", PickupType.Item, 0, 0);
+		bags.bagsInventoryIndex = PickupsBuilder.Slot(slot, PickupType.Item, 0, 0);
 		Transform spine = player.transform.Find("Hips/Spine");
 		bags.leftHand = Designer.Child(spine.gameObject, "LeftHand", new Vector3(-0.3f, -0.2f, 0.1f)).transform;
 		bags.rightHand = Designer.Child(spine.gameObject, "RightHand", new Vector3(0.3f, -0.2f, 0.1f)).transform;
 		bags.leftBag = Bag("LeftBag", new Vector3(-0.4f, 0, 0.3f));
 		bags.rightBag = Bag("RightBag", new Vector3(0.4f, 0, 0.3f));
-		GameObject dropped = PickupsBuilder.Pickup(null, "DemolitionCharges", PickupType.Item, bags.bagsInventoryIndex, Vector3.zero, 1, "ItemFound");
+		// Dropped where he dies, to be picked up again.
+		GameObject dropped = Load(null, load, slot, Vector3.zero);
 		dropped.SetActive(false);
 		bags.bagsItemPrefab = Engine.MakePrefab(dropped);
+		return bags;
 	}
 
-	// The foot of the bridge pillar: walking in carrying the bags, once an item is found, lays the charges there.
-	static void ChargesSpot(Vector3 position, int bagsWeaponIndex)
+	// Where a load is set down: walking in carrying the bags, once an item is found, shows the load placed there.
+	static void LoadSpot(Vector3 position, int bagsWeaponIndex, string load)
 	{
-		ActivateObjectOnTriggerEnter spot = DoorsBuilder.Zone("ChargesSpot", position, new Vector3(2, 2, 4)).AddComponent<ActivateObjectOnTriggerEnter>();
+		ActivateObjectOnTriggerEnter spot = DoorsBuilder.Zone("LoadSpot", position, new Vector3(2, 2, 4)).AddComponent<ActivateObjectOnTriggerEnter>();
 		spot.gameObject.layer = 2;
 		spot.bagsWeaponIndex = bagsWeaponIndex;
-		spot.objectToActivate = Designer.Child(spot.gameObject, "PlacedCharges", new Vector3(0, 0.5f, 0));
-		spot.objectToActivate.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse")) { name = "C4" };
+		spot.objectToActivate = Designer.Child(spot.gameObject, "Placed" + load, new Vector3(0, 0.5f, 0));
+		spot.objectToActivate.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse")) { name = load };
 		spot.objectToActivate.SetActive(false);
 	}
 

@@ -103,8 +103,22 @@ public class LevelFlowTests
 		Assert.True(Island.Until(() => !music.pause));
 		Assert.Null(GameObject.Find("Island_1_Camp"));
 
+		// The radio operator's battery is carried to the mast in the bags, slowly, and shows placed there.
+		Island.WalkTo(26, -20);
+		Assert.Equal(QuestState.Activated, radio.questState);
+		Island.WalkTo(26, -26);
+		Assert.True(Island.Shows("GUIText: Radio battery found"));
+		Assert.True(Island.Until(() => radio.questState == QuestState.Completed));
+		Assert.True(GameObject.Find("MastFoot").activeSelf);
+		Input.SetAxis("Horizontal", 1);
+		Engine.RunFrames(30);
+		Player player = LevelStatus.player;
+		Assert.Equal(player.weapons.Length - 1, player.currentWeapon);
+		Assert.Equal("LeftHand", GameObject.Find("LeftBag").transform.parent.name);
+		Assert.Equal(1.5f, player.cm.movement.maxForwardSpeed);
 		Island.WalkTo(32, -20);
 		Assert.Equal(QuestState.Done, radio.questState);
+		Assert.True(GameObject.Find("PlacedRadioBattery").activeSelf);
 		Assert.Equal(250, GameStatus.levelScore);
 		Assert.True(Island.Until(() => Island.Shows("GUIText: Exit Unlocked")));
 		Assert.True(GameObject.Find("Flare").activeSelf);

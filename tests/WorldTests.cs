@@ -239,6 +239,8 @@ public class WorldTests
 		Assert.True(LevelStatus.underwaterScript.waterLevel > 0.9f && tide.underwaterSurf.position.y > 0.9f);
 		Assert.True(wet.inWater && !wet.underWater && wet.waterDepth > 0.9f);
 		Assert.True(tide.waterSurfToMove.gameObject.activeSelf && !tide.waterSurfNormal.gameObject.activeSelf);
+		// The battery, then the mast.
+		WalkTo(26, -26);
 		WalkTo(32, -20);
 		Engine.RunFrames(100);
 		Assert.Equal(QuestState.Done, LevelStatus.gameStatus.levels[0].quests[1].questState);
