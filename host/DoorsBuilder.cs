@@ -43,7 +43,8 @@ public static class DoorsBuilder
 		Note("ArmoryNote", new Vector3(-50, 0, 4), "The armory needs the blue access card");
 		JumpPad("JumpPad", new Vector3(-60, 0, 0), 6);
 		Ladder("Ladder", new Vector3(-70, 0, 8), 4);
-		Cave(new Vector3(-85, 0, -8), new Vector3(-85, 0, -60));
+		// Portal teleports by the third-person camera: a first-person level has no cave.
+		if (Object.FindObjectOfType<TPSAnimation>() != null) Cave(new Vector3(-85, 0, -8), new Vector3(-85, 0, -60));
 		Yard(new Vector3(-80, 0, 8));
 		Filters(new Vector3(-120, 2, 40));
 	}

@@ -16,8 +16,6 @@ public static class FirstPersonPlayerBuilder
 		Object.DestroyImmediate(body.GetComponent<UnarmedTPSPlayerCorrections>());
 		GameObject rig = body.GetComponentInChildren<TPSCamera>().gameObject;
 		Object.DestroyImmediate(rig.GetComponent<TPSCamera>());
-		// LevelStatus picks its camera by the game type as the level wakes, before the FPS camera's Start claims it.
-		GameStatus.gameType = GameType.FirstPerson;
 
 		// The eyes: the pivot that crouching lowers, the camera on it, the arms and the guns in front of the camera.
 		GameObject eyes = Designer.Child(body, "Eyes", new Vector3(0, 1.6f, 0));
@@ -57,7 +55,7 @@ public static class FirstPersonPlayerBuilder
 	}
 
 	// One weapon's first-person clips on the arms: stand, walk and run, each plain, aimed and firing; reload, draw,
-	// the jump and the idle fidget.
+	// the jump, the hands at a bomb and the idle fidget.
 	static FPSAnims Anims(Animation arms, string weapon)
 	{
 		return new FPSAnims
@@ -67,7 +65,7 @@ public static class FirstPersonPlayerBuilder
 			walkAnim = Clip(arms, weapon + "Walk", 1f), walkAimAnim = Clip(arms, weapon + "WalkAim", 1f), walkShootAnim = Clip(arms, weapon + "WalkShoot", 0.2f),
 			runAnim = Clip(arms, weapon + "Run", 0.7f), runAimAnim = Clip(arms, weapon + "RunAim", 0.7f), runShootAnim = Clip(arms, weapon + "RunShoot", 0.2f),
 			reloadAnim = Clip(arms, weapon + "Reload", 1.5f), changeWeaponAnim = Clip(arms, weapon + "Draw", 0.5f),
-			jumpingAnimation = Clip(arms, weapon + "Jump", 0.8f),
+			jumpingAnimation = Clip(arms, weapon + "Jump", 0.8f), deactivateAnimation = Clip(arms, weapon + "Defuse", 2f),
 			idleAnimations = new AnimationClip[] { Clip(arms, weapon + "Fidget", 3f) },
 		};
 	}

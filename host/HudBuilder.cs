@@ -47,7 +47,8 @@ public static class HudBuilder
 		bc.walkRunButton = Button(root, "WalkRun", 0.3f, 0.08f, body, "Run");
 		bc.crouchButton = Button(root, "Crouch", 0.38f, 0.08f, buttons, "Crouch");
 		bc.jumpButton = Button(root, "Jump", 0.78f, 0.08f, buttons, "Jump");
-		bc.fpsTpsViewButton = Button(root, "View", 0.62f, 0.08f, buttons, "SwitchCamera");
+		// The view button switches the third-person camera to its first-person view: a first-person player has none.
+		if (tps != null) bc.fpsTpsViewButton = Button(root, "View", 0.62f, 0.08f, buttons, "SwitchCamera");
 		bc.aimButton = Button(root, "Aim", 0.78f, 0.2f, body, "Aim");
 		bc.downSightButton = Button(root, "DownSight", 0.7f, 0.2f, buttons, "DownSight");
 		bc.primSecModeButton = Button(root, "PrimSec", 0.62f, 0.2f, buttons, "PrimarySecondary");

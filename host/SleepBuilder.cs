@@ -10,6 +10,8 @@ public static class SleepBuilder
 {
 	public static void Build()
 	{
+		// GoSleep works the third-person camera and body throughout: a first-person level has no bed.
+		if (Object.FindObjectOfType<TPSAnimation>() == null) return;
 		Bed("Bed", new Vector3(-44, 0, 12));
 	}
 

@@ -449,7 +449,7 @@ public class ButtonController : MonoBehaviour
 	/// </summary>
 	public virtual void DownSight()
 	{
-		LevelStatus.player.tpsCam.SendMessage("DownSight", SendMessageOptions.DontRequireReceiver);
+		(LevelStatus.player.fpsCam != null ? (MonoBehaviour)LevelStatus.player.fpsCam : LevelStatus.player.tpsCam).SendMessage("DownSight", SendMessageOptions.DontRequireReceiver);
 	}
 
 	public virtual void LaserSight()
@@ -480,12 +480,12 @@ public class ButtonController : MonoBehaviour
 
 	public virtual void Crouch()
 	{
-		LevelStatus.player.tpsAnim.SendMessage("Crouch", SendMessageOptions.DontRequireReceiver);
+		(LevelStatus.player.fpsAnim != null ? (MonoBehaviour)LevelStatus.player.fpsAnim : LevelStatus.player.tpsAnim).SendMessage("Crouch", SendMessageOptions.DontRequireReceiver);
 	}
 
 	public virtual void Jump()
 	{
-		LevelStatus.player.tpsAnim.SendMessage("Jump", SendMessageOptions.DontRequireReceiver);
+		(LevelStatus.player.fpsAnim != null ? (MonoBehaviour)LevelStatus.player.fpsAnim : LevelStatus.player.tpsAnim).SendMessage("Jump", SendMessageOptions.DontRequireReceiver);
 	}
 
 	public virtual void NextWeapon()

@@ -109,11 +109,6 @@ public class FPSCamera : MonoBehaviour
 		// Parent position in camera space, taken once at Start and used for the scope offset in
 		// LateUpdate5.
 		this.camToParentDiff = t.InverseTransformPoint (t.parent.position);
-		
-		if(GameStatus.gameType != GameType.FirstPerson)
-		{
-			GameStatus.gameType = GameType.FirstPerson;
-		}
 	}
 
 	public virtual void  Update ()
@@ -345,7 +340,8 @@ public class FPSCamera : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The pause effect is switched off whenever the camera is enabled.
+	/// The pause effect is switched off whenever the camera is enabled, and the game type is
+	/// first person again (also when the player comes back after a third-person alternate player).
 	/// </summary>
 	public virtual void OnEnable ()
 	{
@@ -354,6 +350,11 @@ public class FPSCamera : MonoBehaviour
 		if(pauseEffect != null)
 		{
 			pauseEffect.enabled = false;
+		}
+		
+		if(GameStatus.gameType != GameType.FirstPerson)
+		{
+			GameStatus.gameType = GameType.FirstPerson;
 		}
 	}
 }

@@ -211,9 +211,9 @@ public class LevelStatus : MonoBehaviour
 		player = (Player)FindObjectOfType(typeof(Player));
 		if (Camera.main != null)
 		{
-			// With no Player found the main camera is used; otherwise the first-person camera or
-			// the third-person rotate transform, chosen by game type.
-			currCamera = (!(player != null)) ? Camera.main.transform : ((GameStatus.gameType != GameType.FirstPerson) ? player.GetComponentInChildren<TPSCamera>().rotateTransform : player.GetComponentInChildren<FPSCamera>().transform);
+			// With no Player found the main camera is used; otherwise the first-person camera when
+			// the player has one, else the third-person rotate transform.
+			currCamera = (!(player != null)) ? Camera.main.transform : ((player.GetComponentInChildren<FPSCamera>() == null) ? player.GetComponentInChildren<TPSCamera>().rotateTransform : player.GetComponentInChildren<FPSCamera>().transform);
 			ChangeCamera(currCamera);
 		}
 		if (intro.introCamera != null)

@@ -216,6 +216,7 @@ public class LevelFlowTests
 		Assert.True(finale.afterfadeCamera.parent.parent == null && !LevelStatus.introIsPlaying);
 		Assert.Same(player, LevelStatus.player);
 		Assert.True(player.gameObject.activeSelf && !pilot.gameObject.activeSelf);
+		Assert.Equal(GameType.FirstPerson, GameStatus.gameType);
 		Assert.True(LevelStatus.questsCompleted);
 
 		// The story's end: its score, the game over with the record, and the main menu offers Endless War.
@@ -224,6 +225,10 @@ public class LevelFlowTests
 		Assert.True(Island.Until(() => Application.loadedLevelName == "StartMenu" && !GameStatus.fade));
 		Engine.RunFrames(2);
 		Assert.True(Island.Shows("Button: Endless War"));
+		// A new game starts on Island_1 in third person again.
+		Island.Click("New Game");
+		Assert.True(Island.Until(() => Application.loadedLevelName == "Island_1" && !GameStatus.fade));
+		Assert.Same(LevelStatus.player.tpsCam.transform, LevelStatus.currCamera);
 		Assert.Empty(Engine.exceptions);
 	}
 }
