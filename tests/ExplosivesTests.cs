@@ -47,12 +47,17 @@ public class ExplosivesTests
 		Assert.True(tank == null);
 		Assert.Equal(1, GameStatus.enemiesKilled);
 		Assert.NotNull(GameObject.Find("TankBlast(Clone)"));
-		Assert.NotNull(Object.FindObjectOfType(typeof(DroppableMover)));
+		// Its loot bounces out, not to be picked up while it moves, and comes to rest on the ground.
+		DroppableMover drop = (DroppableMover)Object.FindObjectOfType(typeof(DroppableMover));
+		Assert.True(drop.busy && drop.transform.position.y > 0.5f);
 		Assert.Equal(200 - 0.5f * 250, open.hitPoints, 2);
 		Assert.Equal(200 - 0.5f * 15, hidden.hitPoints, 2);
 		float push = -open.GetComponent<Rigidbody>().velocity.x;
 		Assert.True(push > 0);
 		Assert.Equal(push * 350 / 3500, hidden.GetComponent<Rigidbody>().velocity.x, 3);
+		Engine.RunFrames(260);
+		Assert.False(drop.busy);
+		Assert.Equal(0f, drop.transform.position.y, 1);
 		Assert.Empty(Engine.exceptions);
 	}
 
