@@ -97,13 +97,7 @@ public static class AlliesBuilder
 	// The safe house door: a rescued hostage is lifted over the barrier, sent to the "Safe" waypoints and paid for.
 	public static SaveCitizen SafeZone(Vector3 position)
 	{
-		GameObject zone = new GameObject("SafeZone");
-		zone.layer = Designer.ignoreRaycast;
-		zone.transform.position = position;
-		BoxCollider box = zone.AddComponent<BoxCollider>();
-		box.isTrigger = true;
-		box.center = new Vector3(0, 1, 0);
-		box.size = new Vector3(4, 2, 4);
+		GameObject zone = DoorsBuilder.Zone("SafeZone", position, new Vector3(4, 2, 4));
 		SaveCitizen save = zone.AddComponent<SaveCitizen>();
 		save.newWaypointsName = "Safe";
 		EnemyBuilder.Waypoints("Safe", 30, position + new Vector3(-6, 0, 4), position + new Vector3(-8, 0, 8));

@@ -18,13 +18,7 @@ public static class EnemyBuilder
 		Block("CompoundWall", new Vector3(0, 2, 25), new Vector3(40, 4, 1), "Concrete");
 		Block("LookoutRock", new Vector3(25, 2.5f, -10), new Vector3(6, 5, 6), "Dirt");
 		Block("WatchTower", new Vector3(35, 5, -10), new Vector3(4, 10, 4), "Wood");
-		GameObject checkpoint = new GameObject("Checkpoint");
-		checkpoint.layer = Designer.ignoreRaycast;
-		checkpoint.transform.position = new Vector3(25, 0, 5);
-		BoxCollider zone = checkpoint.AddComponent<BoxCollider>();
-		zone.isTrigger = true;
-		zone.center = new Vector3(0, 1.5f, 0);
-		zone.size = new Vector3(4, 3, 4);
+		GameObject checkpoint = DoorsBuilder.Zone("Checkpoint", new Vector3(25, 0, 5), new Vector3(4, 3, 4));
 		checkpoint.AddComponent<Respawn>().respawnSound = Designer.Clip("Respawn", 1f);
 
 		Waypoints("Compound", 3, new Vector3(2, 0, 35), new Vector3(18, 0, 35), new Vector3(10, 0, 42));

@@ -19,13 +19,7 @@ public static class LevelGoalsBuilder
 		status.enemiesOnLevel = 6;
 		status.itemsNeeded = 2;
 
-		GameObject boat = new GameObject("Boat");
-		boat.layer = Designer.ignoreRaycast;
-		boat.transform.position = new Vector3(-12, 0, -20);
-		BoxCollider zone = boat.AddComponent<BoxCollider>();
-		zone.isTrigger = true;
-		zone.center = new Vector3(0, 1, 0);
-		zone.size = new Vector3(2, 2, 4);
+		GameObject boat = DoorsBuilder.Zone("Boat", new Vector3(-12, 0, -20), new Vector3(2, 2, 4));
 		boat.AddComponent<LevelCompleted>().sound = Designer.Clip("BoatEngine", 2f);
 		status.exitGateway = Designer.Child(boat, "MooringChain", new Vector3(1, 0.5f, 0));
 		status.exitGateway.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse")) { name = "RustyChain" };

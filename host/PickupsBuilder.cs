@@ -34,14 +34,8 @@ public static class PickupsBuilder
 	/// <summary>A pickup (under parent, or a root) giving amount of its kind, taken away once used.</summary>
 	public static GameObject Pickup(GameObject parent, string name, PickupType type, int index, Vector3 position, int amount, string sound)
 	{
-		GameObject go = new GameObject(name);
-		go.layer = Designer.ignoreRaycast;
+		GameObject go = DoorsBuilder.Zone(name, position, Vector3.one);
 		if (parent != null) go.transform.parent = parent.transform;
-		go.transform.position = position;
-		BoxCollider box = go.AddComponent<BoxCollider>();
-		box.isTrigger = true;
-		box.center = new Vector3(0, 0.5f, 0);
-		box.size = new Vector3(1, 1, 1);
 		Pickup pickup = go.AddComponent<Pickup>();
 		pickup.pickupType = type;
 		pickup.index = index;

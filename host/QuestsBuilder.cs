@@ -51,7 +51,7 @@ public static class QuestsBuilder
 
 	static void Giver(string name, Vector3 position, int questIndex)
 	{
-		Quest quest = Zone(name, position, new Vector3(1, 2, 3)).AddComponent<Quest>();
+		Quest quest = DoorsBuilder.Zone(name, position, new Vector3(1, 2, 3)).AddComponent<Quest>();
 		quest.questIndex = questIndex;
 		quest.requiredWeapons = new int[0];
 		quest.requiredInventory = new int[0];
@@ -98,7 +98,7 @@ public static class QuestsBuilder
 		quest.needToFindAllItems = true;
 		quest.itemsToFind = new[] { item };
 		quest.useQuestGoal = true;
-		quest.questGoal = Zone(place, to, new Vector3(2, 2, 4));
+		quest.questGoal = DoorsBuilder.Zone(place, to, new Vector3(2, 2, 4));
 		quest.questGoal.transform.parent = root.transform;
 		Quest goal = quest.questGoal.AddComponent<Quest>();
 		goal.questIndex = questIndex;
@@ -197,18 +197,6 @@ public static class QuestsBuilder
 		// A quest sets the level's penalty limit while it runs: the level's own.
 		quest.negativeScoreNeeded = -100;
 		return Designer.Serialized(quest);
-	}
-
-	static GameObject Zone(string name, Vector3 position, Vector3 size)
-	{
-		GameObject go = new GameObject(name);
-		go.layer = Designer.ignoreRaycast;
-		go.transform.position = position;
-		BoxCollider zone = go.AddComponent<BoxCollider>();
-		zone.isTrigger = true;
-		zone.center = new Vector3(0, size.y * 0.5f, 0);
-		zone.size = size;
-		return go;
 	}
 
 	static GameObject Marker(string name, Vector3 position)

@@ -16,13 +16,7 @@ public static class ShopBuilder
 		player.weapons[1].weaponPrice = 300;
 		player.weapons[1].ammoPrice = 20;
 
-		GameObject stall = new GameObject("TraderStall");
-		stall.layer = Designer.ignoreRaycast;
-		stall.transform.position = new Vector3(-10, 0, 0);
-		BoxCollider zone = stall.AddComponent<BoxCollider>();
-		zone.isTrigger = true;
-		zone.center = new Vector3(0, 1, 0);
-		zone.size = new Vector3(2, 2, 3);
+		GameObject stall = DoorsBuilder.Zone("TraderStall", new Vector3(-10, 0, 0), new Vector3(2, 2, 3));
 		stall.AddComponent<AudioSource>().playOnAwake = false;
 		Shop shop = stall.AddComponent<Shop>();
 		shop.goods = new Goods[]

@@ -17,13 +17,7 @@ public static class SleepBuilder
 
 	public static GoSleep Bed(string name, Vector3 position)
 	{
-		GameObject go = new GameObject(name);
-		go.layer = Designer.ignoreRaycast;
-		go.transform.position = position;
-		BoxCollider zone = go.AddComponent<BoxCollider>();
-		zone.isTrigger = true;
-		zone.center = new Vector3(0, 1, 0);
-		zone.size = new Vector3(2.5f, 2, 3);
+		GameObject go = DoorsBuilder.Zone(name, position, new Vector3(2.5f, 2, 3));
 		go.AddComponent<AudioSource>().playOnAwake = false;
 		GameObject touch = Designer.Child(go, "BedFrame", new Vector3(0, 0.25f, 0));
 		touch.AddComponent<BoxCollider>().size = new Vector3(1, 0.5f, 2);
