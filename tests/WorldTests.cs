@@ -148,7 +148,7 @@ public class WorldTests
 		Engine.RunFrames(2);
 		Assert.True(wet.waterEffect.activeSelf);
 
-		WalkTo(25, -52);
+		Island.WalkTo(25, -52);
 		Engine.RunFrames(5);
 		Assert.Equal(5f, water.waterLevel);
 		Assert.Equal("FloodAlarm", Source("FloodGate").clipsPlayed[0].name);
@@ -159,7 +159,7 @@ public class WorldTests
 		AudioSource heard = LevelStatus.currCamera.GetComponent<AudioSource>();
 		Assert.True(heard.isPlaying && heard.clip == water.uAudio);
 		Assert.True(!beds.daySoundsSource.isPlaying && !beds.otherSounds.activeSelf);
-		WalkTo(25, -40);
+		Island.WalkTo(25, -40);
 		Engine.RunFrames(5);
 		Assert.True(water.waterLevel == -2f && !water.belowWater && water.aAudioObject.activeSelf && !wet.inWater);
 		Assert.Empty(Engine.exceptions);
@@ -210,20 +210,6 @@ public class WorldTests
 		Assert.Empty(Engine.exceptions);
 	}
 
-	static void WalkTo(float x, float z)
-	{
-		for (int i = 0; i < 1500; i++)
-		{
-			Vector3 d = new Vector3(x, 0, z) - LevelStatus.player.transform.position;
-			if (new Vector2(d.x, d.z).magnitude < 0.3f) break;
-			Input.SetAxis("Horizontal", Mathf.Clamp(d.x, -1, 1));
-			Input.SetAxis("Vertical", Mathf.Clamp(d.z, -1, 1));
-			Engine.Frame();
-		}
-		Input.SetAxis("Vertical", 0);
-		Input.SetAxis("Horizontal", 0);
-	}
-
 	[Fact]
 	public void TideFloodsTheShoreWhileTheRadioQuestRunsAndEbbsWhenItIsDone()
 	{
@@ -234,14 +220,14 @@ public class WorldTests
 		});
 		WaterLevel tide = Object.FindObjectOfType<WaterLevel>();
 		WaterInteractions wet = player.GetComponentInChildren<WaterInteractions>();
-		WalkTo(26, -20);
+		Island.WalkTo(26, -20);
 		Engine.RunFrames(100);
 		Assert.True(LevelStatus.underwaterScript.waterLevel > 0.9f && tide.underwaterSurf.position.y > 0.9f);
 		Assert.True(wet.inWater && !wet.underWater && wet.waterDepth > 0.9f);
 		Assert.True(tide.waterSurfToMove.gameObject.activeSelf && !tide.waterSurfNormal.gameObject.activeSelf);
 		// The battery, then the mast.
-		WalkTo(26, -26);
-		WalkTo(32, -20);
+		Island.WalkTo(26, -26);
+		Island.WalkTo(32, -20);
 		Engine.RunFrames(100);
 		Assert.Equal(QuestState.Done, LevelStatus.gameStatus.levels[0].quests[1].questState);
 		Assert.True(LevelStatus.underwaterScript.waterLevel < -1.98f && !wet.inWater);
