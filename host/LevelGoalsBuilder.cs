@@ -1,7 +1,7 @@
 // A level's goals and its ends, as the inspector holds them: LevelStatus wants the level's quests done, then
-// unlocks the exit (its sound, "Exit Unlocked", the boat's mooring chain falls, the flare over it lights up); the
-// boat on the shore, 20 m south and 12 m west of the start, is the exit (LevelCompleted: until then it refuses with
-// the unmet goal's text). The villagers on the beach count against the player: each one lost costs 60, past 100
+// unlocks the exit (its sound, "Exit Unlocked", the boat's mooring chain falls, the flare over it lights up, shown
+// from the exit camera); the boat on the shore, 20 m south and 12 m west of the start, is the exit (LevelCompleted:
+// until then it refuses with the unmet goal's text). The villagers on the beach count against the player: each one lost costs 60, past 100
 // the game is over. Island_2 opens with a flight over the island (the intro camera), which Return or Action skips.
 using UnityEngine;
 
@@ -15,8 +15,8 @@ public static class LevelGoalsBuilder
 		status.levelCompleteSound = Designer.Clip("LevelCompleted", 3f);
 		status.negativeScore.negativeScoreNeeded = -100;
 		// What the score screen counts: the enemies placed in the level (the compound's two soldiers, two wolves, the
-		// jeep and the sentry gun) and its items (the crowbar and the first quest's radio parts or charges).
-		status.enemiesOnLevel = 6;
+		// jeep, the sentry gun and the tank) and its items (the crowbar and the first quest's radio parts or charges).
+		status.enemiesOnLevel = 7;
 		status.itemsNeeded = 2;
 
 		GameObject boat = DoorsBuilder.Zone("Boat", new Vector3(-12, 0, -20), new Vector3(2, 2, 4));
@@ -28,6 +28,12 @@ public static class LevelGoalsBuilder
 		creak.loop = true;
 		status.levelGoal = Designer.Child(boat, "Flare", new Vector3(0, 4, 0));
 		status.levelGoal.AddComponent<Light>().type = LightType.Point;
+		// The unlock's cut-scene: this camera shows the boat for unlockedGateTime, then the player's view and HUD return.
+		GameObject exitCamera = Designer.Child(boat, "ExitCamera", new Vector3(8, 5, -8));
+		exitCamera.tag = "MainCamera";
+		exitCamera.AddComponent<Camera>();
+		exitCamera.transform.LookAt(boat.transform);
+		status.unlockedGateCamera = exitCamera.transform;
 
 		Villager("Villager1", new Vector3(0, 0, -40));
 		Villager("Villager2", new Vector3(2, 0, -40));

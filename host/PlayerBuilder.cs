@@ -223,7 +223,9 @@ public static class PlayerBuilder
 		gui.bossesGUI = Text(hud, "Bosses", 0.7f, 0.91f);
 		gui.itemsGUI = Text(hud, "Items", 0.7f, 0.87f);
 		gui.scoreGUI = Text(hud, "Score", 0.85f, 0.95f);
-		gui.infoTextGUI = Text(hud, "InfoText", 0.5f, 0.6f);
+		// The info text stays on while the HUD is hidden: the cut-scenes tell their words on it (the exit unlocked, the
+		// final words).
+		gui.infoTextGUI = Text(hud, "InfoText", 0.5f, 0.6f, false);
 		gui.infoTextGUI.gameObject.AddComponent<TimedFadeText>();
 	}
 
@@ -246,11 +248,11 @@ public static class PlayerBuilder
 		return t;
 	}
 
-	static GUIText Text(GameObject hud, string name, float x, float y)
+	static GUIText Text(GameObject hud, string name, float x, float y, bool hideWhenPaused = true)
 	{
 		GameObject go = Designer.Child(hud, name, Vector3.zero);
 		go.transform.position = new Vector3(x, y, 0);
-		go.AddComponent<HideGuiWhenPaused>();
+		if (hideWhenPaused) go.AddComponent<HideGuiWhenPaused>();
 		GUIText t = go.AddComponent<GUIText>();
 		t.material = new Material(Shader.Find("GUI/Text Shader")) { name = "Font Material" };
 		t.fontSize = 20;

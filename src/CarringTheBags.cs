@@ -225,8 +225,10 @@ public class CarringTheBags : MonoBehaviour {
 	
 	
 	public virtual IEnumerator SaveBagsState() {
-		// Cleared first so Update does not start this coroutine again on the next frame.
+		// Cleared first, with the bags' slot emptied, so Update neither sets the bags up again nor
+		// starts this coroutine again on the next frame.
 		switched = false;
+		player.inventory[bagsInventoryIndex].amount = 0;
 		yield return 0;
 
 		// Delivered bags no longer count as a found item in the saved resume data.

@@ -73,7 +73,7 @@ public class LevelFlowTests
 	[Fact]
 	public void QuestsFromTheGiversPayAndUnlockTheExitWhichRefusedBeforeAndEndsTheLevel()
 	{
-		Island.NewGame();
+		Island.NewGame(true);
 		Island.WalkTo(0, -20);
 		Island.WalkTo(-12, -20);
 		Assert.True(Island.Shows("GUIText: Not all quests were completed yet"));
@@ -119,6 +119,12 @@ public class LevelFlowTests
 		Island.WalkTo(32, -20);
 		Assert.Equal(QuestState.Done, radio.questState);
 		Assert.True(GameObject.Find("PlacedRadioBattery").activeSelf);
+		// In the story the delivered bags are put away: the gun back in hand, the slot empty, the battery no longer an item.
+		Engine.RunFrames(5);
+		Assert.Null(GameObject.Find("LeftBag"));
+		Assert.Equal(0, player.currentWeapon);
+		Assert.Equal(0, player.inventory[player.GetComponent<CarringTheBags>().bagsInventoryIndex].amount);
+		Assert.Equal(1, GameStatus.itemsFound);
 		Assert.Equal(250, GameStatus.levelScore);
 		Assert.True(Island.Until(() => Island.Shows("GUIText: Exit Unlocked")));
 		Assert.True(GameObject.Find("Flare").activeSelf);
@@ -131,6 +137,7 @@ public class LevelFlowTests
 		Engine.RunFrames(2);
 		Assert.True(Island.Shows("Label: Level Score: 250"));
 		Assert.True(Island.Shows("Label: Total Score: 250"));
+		Assert.True(Island.Shows("Label: Items Found: 1 from 2"));
 		Assert.Empty(Engine.exceptions);
 	}
 
@@ -224,7 +231,7 @@ public class LevelFlowTests
 		Assert.True(Island.Until(() => LevelStatus.currCamera == finale.afterfadeCamera));
 		Assert.Equal(finale.endlessPos.position, pilot.transform.position);
 		Assert.False(finale.introObjs.activeSelf);
-		Assert.True(Island.Until(() => player.playerGUI.infoTextGUI.text == finale.finalText));
+		Assert.True(Island.Until(() => Island.Shows("GUIText: " + finale.finalText)));
 		Assert.True(Island.Until(() => airfield.questState == QuestState.Done));
 		Assert.Equal(3, LevelStatus.aiZone);
 		Assert.True(finale.afterfadeCamera.parent.parent == null && !LevelStatus.introIsPlaying);
@@ -233,8 +240,15 @@ public class LevelFlowTests
 		Assert.Equal(GameType.FirstPerson, GameStatus.gameType);
 		Assert.True(LevelStatus.questsCompleted);
 
-		// The story's end: its score, the game over with the record, and the main menu offers Endless War.
-		Island.NextLevel("GameOver");
+		// The exit unlocks, shown from its camera; then his view and HUD are back and he walks to the boat. The story's
+		// end: its score, the game over with the record, and the main menu offers Endless War.
+		Assert.True(Island.Until(() => LevelStatus.currCamera == player.camTransform && !LevelStatus.pauseMenu.hideGUI));
+		Assert.True(Island.Shows("GUITexture: HealthBar"));
+		Island.WalkTo(-12, -20);
+		Assert.True(Island.Until(() => Application.loadedLevelName == "Score" && !GameStatus.fade));
+		Engine.RunFrames(50);
+		Input.Press("space");
+		Assert.True(Island.Until(() => Application.loadedLevelName == "GameOver" && !GameStatus.fade));
 		Input.Press("space");
 		Assert.True(Island.Until(() => Application.loadedLevelName == "StartMenu" && !GameStatus.fade));
 		Engine.RunFrames(2);

@@ -145,7 +145,7 @@ public class StartTests
 		LevelStatus.player.SendMessage("LevelCompleted");
 		Assert.True(Until(() => Application.loadedLevelName == "Score" && !GameStatus.fade));
 		Engine.RunFrames(2);
-		foreach (string line in new[] { "Label: Island 1", "Label: Level score:", "Label: Enemies Killed: 0 from 6", "Label: Items Found: 0 from 2", "Label: Player Deaths: 0", "Label: Level Score: 150", "Label: Totals:", "Label: Total Score: 150" })
+		foreach (string line in new[] { "Label: Island 1", "Label: Level score:", "Label: Enemies Killed: 0 from 7", "Label: Items Found: 0 from 2", "Label: Player Deaths: 0", "Label: Level Score: 150", "Label: Totals:", "Label: Total Score: 150" })
 			Assert.Contains(line, GUI.screen);
 		Assert.Contains(GUI.screen, l => l.StartsWith("Label: Level Time: 00:00:0"));
 
