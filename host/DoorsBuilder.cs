@@ -1,9 +1,9 @@
 // The doors and keys of a level, west of the start, as the inspector would hold them: the bunker door that swings
-// open for whoever walks up to it, with a radio before it that crackles as one first walks past; the armory door
-// whose lock wants the blue access card and the store door whose lock wants the crowbar (an inventory item), the
-// card and the crowbar; a trigger that tells of the card; a jump pad; a ladder up a wall to a roof; a cave
-// whose mouth and way out are portals; a yard behind a fence, with lava beyond; and two collision filters. Past the
-// bunker door the bunker's inside streams in (an additive scene).
+// open for whoever walks up to it and gives the indoor sound behind it, with a radio before it that crackles as one
+// first walks past; the armory door whose lock wants the blue access card and the store door whose lock wants the
+// crowbar (an inventory item), the card and the crowbar; a trigger that tells of the card; a jump pad; a ladder up a
+// wall to a roof; a cave whose mouth and way out are portals; a yard behind a fence, with lava beyond; and two
+// collision filters. Past the bunker door the bunker's inside streams in (an additive scene).
 // Doors face +z: one walks through them northward.
 using UnityEngine;
 
@@ -30,7 +30,12 @@ public static class DoorsBuilder
 
 	public static void Build()
 	{
-		Door("BunkerDoor", new Vector3(-40, 0, 8), true);
+		// The bunker door sets the ambience: shut in behind it, past the step inside, one hears the indoor sound; out
+		// past the step before it, the outdoor one again.
+		Doors bunker = Door("BunkerDoor", new Vector3(-40, 0, 8), true);
+		bunker.affectAmbience = true;
+		Ambience("BunkerIndoors", new Vector3(-40, 0, 11.5f), ActionType.InHouseOn, bunker);
+		Ambience("BunkerOutdoors", new Vector3(-40, 0, 4.5f), ActionType.InHouseOff, bunker);
 		Radio("BunkerRadio", new Vector3(-40, 0, 3));
 		Zone("BunkerEntrance", new Vector3(-40, 0, 13), new Vector3(3.5f, 2.4f, 1)).AddComponent<AdditionalLevel>().levelToLoad = "Island_1_Bunker";
 		Doors armory = Door("ArmoryDoor", new Vector3(-50, 0, 8), false);
@@ -61,8 +66,9 @@ public static class DoorsBuilder
 		Zone("Lava", fence + new Vector3(0, 0, 16), new Vector3(4, 2, 2)).AddComponent<InstantDeathCollider>().gameObject.layer = 2;
 	}
 
-	// Collision filters, each a kinematic body with a solid wall and a wider trigger before it (facing west): the wire
-	// fence lets crates (tagged Thing) and animals through, the scrap chute 20 m north takes crates and scrap.
+	// Collision filters, each a kinematic body with a solid wall and a wider, taller trigger around it (facing west):
+	// the wire fence lets crates (tagged Thing) and animals through, the scrap chute 20 m north takes crates and scrap.
+	// As the level starts a crate falls onto the fence, and through it, and scrap and a crate drop into the chute.
 	public static void Filters(Vector3 position)
 	{
 		GameObject fence = Filter("WireFence", position);
@@ -71,6 +77,18 @@ public static class DoorsBuilder
 		GameObject chute = Filter("ScrapChute", position + new Vector3(0, 0, 20));
 		chute.AddComponent<DestroyObjectByName>().nameToDestroy = "Scrap";
 		chute.AddComponent<DestroyOnTriggerEnterByTag>();
+		Drop("FenceCrate", position + new Vector3(0, 4, 0)).tag = "Thing";
+		Drop("Scrap", position + new Vector3(0, 4, 19));
+		Drop("ChuteCrate", position + new Vector3(0, 4, 21)).tag = "Thing";
+	}
+
+	static GameObject Drop(string name, Vector3 position)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.position = position;
+		go.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
+		go.AddComponent<Rigidbody>();
+		return go;
 	}
 
 	static GameObject Filter(string name, Vector3 position)
@@ -79,8 +97,12 @@ public static class DoorsBuilder
 		go.transform.position = position;
 		go.AddComponent<Rigidbody>().isKinematic = true;
 		go.AddComponent<BoxCollider>().size = new Vector3(0.5f, 4, 4);
-		BoxCollider trigger = go.AddComponent<BoxCollider>();
-		trigger.size = new Vector3(3, 4, 4);
+		// The trigger on the Ignore Raycast layer, as the other zones are: bullets pass through it.
+		GameObject zone = Designer.Child(go, name + "Zone", Vector3.zero);
+		zone.layer = Designer.ignoreRaycast;
+		BoxCollider trigger = zone.AddComponent<BoxCollider>();
+		trigger.center = new Vector3(0, 0.5f, 0);
+		trigger.size = new Vector3(3, 5, 4);
 		trigger.isTrigger = true;
 		return go;
 	}
@@ -178,6 +200,15 @@ public static class DoorsBuilder
 		box.center = new Vector3(0, size.y * 0.5f, 0);
 		box.size = size;
 		return go;
+	}
+
+	// A step that tells the door whether the player is in or out (SetOutside) as he walks over it.
+	static void Ambience(string name, Vector3 position, ActionType action, Doors door)
+	{
+		Trigger trigger = Zone(name, position, new Vector3(3.5f, 2.4f, 1)).AddComponent<Trigger>();
+		trigger.triggerType = TriggerType.OnCollide;
+		trigger.actionType = action;
+		trigger.actionObject = door.gameObject;
 	}
 
 	// A Trigger that shows a line when the player walks into it, once.

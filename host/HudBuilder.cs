@@ -46,6 +46,8 @@ public static class HudBuilder
 		bc.ingameMenuButton = Button(root, "IngameMenu", 0.05f, 0.93f, menu, "InGameMenu");
 		bc.walkRunButton = Button(root, "WalkRun", 0.3f, 0.08f, body, "Run");
 		bc.crouchButton = Button(root, "Crouch", 0.38f, 0.08f, buttons, "Crouch");
+		// Action for a touch player: the switches, the bomb, the bed, the recruit sign and the shop read it.
+		Button(root, "Action", 0.5f, 0.08f, body, "Action");
 		bc.jumpButton = Button(root, "Jump", 0.78f, 0.08f, buttons, "Jump");
 		// The view button switches the third-person camera to its first-person view: a first-person player has none.
 		if (tps != null) bc.fpsTpsViewButton = Button(root, "View", 0.62f, 0.08f, buttons, "SwitchCamera");
@@ -153,10 +155,11 @@ public static class HudBuilder
 		radar.targetTexture = Designer.Texture("RadarTarget", 16, 16);
 	}
 
-	// A debug line at the top left: the frame time and rate, each second, and their average so far (ShowFps).
+	// A debug line at the top left: the frame time and rate, each second, and their average so far (ShowFps), scaled
+	// with the controls. Call it after Build.
 	public static void FrameTime()
 	{
-		GameObject go = new GameObject("FrameTime");
+		GameObject go = Designer.Child(GameObject.Find("OnScreenControls"), "FrameTime", Vector3.zero);
 		go.transform.position = new Vector3(0.02f, 0.99f, 0);
 		go.AddComponent<HideGuiWhenPaused>();
 		go.AddComponent<GUIText>();

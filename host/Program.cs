@@ -48,7 +48,9 @@ public static class Program
 				Input.SetTouches(new Touch
 				{
 					position = new Vector2(float.Parse(touch[0], CultureInfo.InvariantCulture), float.Parse(touch[1], CultureInfo.InvariantCulture)),
-					phase = (TouchPhase)Enum.Parse(typeof(TouchPhase), touch[2], true)
+					phase = (TouchPhase)Enum.Parse(typeof(TouchPhase), touch[2], true),
+					// A device counts at least one tap for a finger that is down.
+					tapCount = 1
 				});
 				Engine.RunFrames(1);
 				break;

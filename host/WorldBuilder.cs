@@ -65,8 +65,9 @@ public static class WorldBuilder
 		gulls.timeTo = 0.75f;
 		gulls.nextClipDelayMin = 5f;
 		gulls.nextClipDelayMax = 15f;
-		// Thunder far out at sea, heard each time the other sounds come back: near or far by the camera's distance.
-		DistanceRandomSound thunder = Designer.Child(beds.otherSounds, "Thunder", new Vector3(0, 50, 150)).AddComponent<DistanceRandomSound>();
+		// Thunder over the hills north of the start, heard each time the other sounds come back: far from the start, near
+		// within 50 m of the camera on the way north to the camp.
+		DistanceRandomSound thunder = Designer.Child(beds.otherSounds, "Thunder", new Vector3(0, 20, 60)).AddComponent<DistanceRandomSound>();
 		thunder.nearSounds = new AudioClip[] { Designer.Clip("ThunderNear", 4f) };
 		thunder.farSounds = new AudioClip[] { Designer.Clip("ThunderFar", 6f) };
 		thunder.playAudio = true;
@@ -148,7 +149,10 @@ public static class WorldBuilder
 		GameObject bottle = new GameObject("Bottle");
 		bottle.transform.position = position + new Vector3(2, 0, 0);
 		bottle.AddComponent<BoxCollider>().size = new Vector3(0.1f, 0.3f, 0.1f);
-		bottle.AddComponent<SphereCollider>().isTrigger = true;
+		// Its splash sphere, on the Ignore Raycast layer as the other zones are: bullets pass through it.
+		GameObject splashZone = Designer.Child(bottle, "BottleSplash", Vector3.zero);
+		splashZone.layer = Designer.ignoreRaycast;
+		splashZone.AddComponent<SphereCollider>().isTrigger = true;
 		OnTriggerSound splash = Designer.Serialized(bottle.AddComponent<OnTriggerSound>());
 		splash.hitSound = new AudioClip[] { Designer.Clip("BottleHit", 0.6f) };
 	}

@@ -1168,6 +1168,9 @@ public class Player : MonoBehaviour {
 			yield break;
 		}
 
+		// Raised at the frame's end, so each reader's Update sees it once, wherever in the frame
+		// the call came.
+		yield return new WaitForEndOfFrame();
 		action = true;
 		yield return action;
 		action = false;

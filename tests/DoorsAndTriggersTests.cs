@@ -23,24 +23,22 @@ public class DoorsAndTriggersTests
 	[Fact]
 	public void CollisionFiltersLetThroughOrDestroyWhatTheyName()
 	{
-		Rigidbody thing = null, ghost = null, stone = null, scrap = null, junk = null, rock = null;
+		Rigidbody ghost = null, stone = null, rock = null;
 		Level(() =>
 		{
-			thing = Ball("Box", new Vector3(-125, 2, 39), new Vector3(4, 0, 0));
-			thing.tag = "Thing";
 			ghost = Ball("Ghost", new Vector3(-125, 2, 40), new Vector3(4, 0, 0));
 			ghost.gameObject.layer = AnimalsBuilder.layer;
 			stone = Ball("Stone", new Vector3(-125, 2, 41), new Vector3(4, 0, 0));
-			scrap = Ball("Scrap", new Vector3(-125, 2, 59), new Vector3(4, 0, 0));
-			junk = Ball("Can", new Vector3(-125, 2, 60), new Vector3(4, 0, 0));
-			junk.tag = "Thing";
 			rock = Ball("Rock", new Vector3(-125, 2, 61), new Vector3(4, 0, 0));
 		});
+		GameObject crate = GameObject.Find("FenceCrate");
 		Engine.RunFrames(150);
 
-		Assert.True(thing.position.x > -119 && ghost.position.x > -119);
+		// The level's crate falls through the fence to the ground; the chute takes its scrap and crate.
+		Assert.True(crate.transform.position.y < 1);
+		Assert.True(GameObject.Find("Scrap") == null && GameObject.Find("ChuteCrate") == null);
+		Assert.True(ghost.position.x > -119);
 		Assert.True(stone.position.x < -120);
-		Assert.True(scrap == null && junk == null);
 		Assert.True(rock != null && rock.position.x < -120);
 		Assert.Empty(Engine.exceptions);
 	}
@@ -90,6 +88,12 @@ public class DoorsAndTriggersTests
 		Engine.RunFrames(60);
 		Assert.Equal(0f, bunker.doorL.localEulerAngles.z, 1);
 		Assert.Contains(bunker.closeSound, bunker.GetComponent<AudioSource>().clipsPlayed);
+		// Shut in behind it he hears the indoor sound; back out, the outdoor one.
+		DayNightSounds sounds = LevelStatus.skySystem.soundsScript;
+		Assert.True(sounds.inHouse && !sounds.otherSounds.activeSelf);
+		Island.WalkTo(-40, 2);
+		Engine.RunFrames(60);
+		Assert.True(!sounds.inHouse && sounds.otherSounds.activeSelf);
 
 		KeyOpensDoor reader = armory.GetComponentInChildren<KeyOpensDoor>();
 		Walk(player, new Vector3(-50, 0, 3), 40);

@@ -89,9 +89,21 @@ public class HudAndTouchTests
 	[Fact]
 	public void ButtonsActOnThePlayerAndShowHisStateThePanelsAndTheTask()
 	{
-		Level();
+		GameObject lamp = null;
+		Level(() => ExplosivesBuilder.Switch("LampSwitch", new Vector3(0, 1, 1), lamp = new GameObject("Lamp")));
 		TPSAnimation tps = LevelStatus.player.tpsAnim;
 		Assert.Contains("GUITexture: CrouchButton", GUI.screen);
+
+		// Action by touch works the switch beside him.
+		Tap(0.5f, 0.08f);
+		Assert.False(lamp.activeSelf);
+
+		// Fire held by the start's touch command: the first touch raises the gun, the next one held fires on.
+		UniversalGun rifle = LevelStatus.player.weapons[0].weapon;
+		foreach (string phase in new[] { "Began", "Ended", "Began" }) Program.Run("touch 921 115 " + phase);
+		Program.Run("frames 60");
+		Program.Run("touch 921 115 Ended");
+		Assert.True(rifle.bulletsLeft < 25);
 
 		Tap(0.38f, 0.08f);
 		Assert.True(tps.crouch);
@@ -134,7 +146,7 @@ public class HudAndTouchTests
 	[Fact]
 	public void TheHudFitsTheScreenAndGrowsWithANewResolution()
 	{
-		Level();
+		Level(HudBuilder.FrameTime);
 		GUITexture stick = Control("MoveStick").gui, vignette = GameObject.Find("Vignette").GetComponent<GUITexture>();
 		Assert.Equal("Vignette4x3", vignette.texture.name);
 		Assert.Equal(new Rect(-512, -384, 1024, 768), vignette.pixelInset);
@@ -153,6 +165,7 @@ public class HudAndTouchTests
 		// Its centre stays at 20% of the new height, as in a level started at this size; the HUD's text grows too.
 		Assert.Equal(216f, stick.pixelInset.y + stick.pixelInset.height / 2, 3);
 		Assert.Equal(38, LevelStatus.player.playerGUI.livesGUI.fontSize);
+		Assert.Equal(Mathf.RoundToInt(UnityEngine.Object.FindObjectOfType<GameStatus>().mainMenu.defaultFontSize * 1.875f), GameObject.Find("FrameTime").GetComponent<GUIText>().fontSize);
 		Assert.Equal(new Rect(-720, -540, 1440, 1080), vignette.pixelInset);
 		Assert.Empty(Engine.exceptions);
 	}

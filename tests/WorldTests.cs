@@ -69,7 +69,7 @@ public class WorldTests
 		surf = Source("Surf");
 		Assert.True(surf.isPlaying && surf.loop && surf.maxDistance == 500f && surf.clip.name == "Surf");
 
-		thunder.transform.position = new Vector3(0, 20, 20);
+		Island.WalkTo(0, 30);
 		Input.Press("[-]");
 		Engine.RunFrames(400);
 		Assert.Equal("ThunderNear", thunder.clip.name);
