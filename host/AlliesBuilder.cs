@@ -40,6 +40,7 @@ public static class AlliesBuilder
 		recruit.touchPrefab = Engine.MakePrefab(sign);
 
 		PlayerSpeech speech = player.GetComponent<PlayerSpeech>();
+		speech.commands.navmeshMask = 1 << LevelScene.groundLayer;
 		speech.commands.numberedSound = new AudioClip[] { Designer.Clip("One", 0.4f), Designer.Clip("Two", 0.4f) };
 		speech.commands.moveToSound = Designer.Clip("MoveTo", 0.6f);
 		speech.commands.thereSound = Designer.Clip("There", 0.4f);

@@ -33,10 +33,14 @@ public static class LevelScene
 		ReplacePlayerBuilder.Build(level);
 	}
 
+	// The ground's own layer: the squad's destination ray (Commands.navmeshMask) takes only it.
+	public const int groundLayer = 9;
+
 	// The floor: a wide flat box whose top is at y = 0.
 	public static void Ground(string level)
 	{
 		GameObject ground = new GameObject(level + "Ground");
+		ground.layer = groundLayer;
 		ground.transform.position = new Vector3(0, -0.5f, 0);
 		ground.AddComponent<BoxCollider>().size = new Vector3(400, 1, 400);
 		ground.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse")) { name = "Sand" };

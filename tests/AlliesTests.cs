@@ -69,7 +69,8 @@ public class AlliesTests
 		Engine.RunFrames(2);
 		GUI.Click("Move to ...");
 		Engine.RunFrames(30);
-		Vector3 point = new Vector3(6, 0, 12);
+		// Its ray passes by the player's body: only the ground takes it.
+		Vector3 point = player.transform.position + new Vector3(-3, 0, 8);
 		Input.SetMousePosition(Camera.main.WorldToScreenPoint(point));
 		Input.Press("mouse 0");
 		Engine.RunFrames(400);
