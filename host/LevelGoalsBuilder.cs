@@ -1,8 +1,9 @@
 // A level's goals and its ends, as the inspector holds them: LevelStatus wants the level's quests done, then
 // unlocks the exit (its sound, "Exit Unlocked", the boat's mooring chain falls, the flare over it lights up, shown
 // from the exit camera); the boat on the shore, 20 m south and 12 m west of the start, is the exit (LevelCompleted:
-// until then it refuses with the unmet goal's text). The villagers on the beach count against the player: each one lost costs 60, past 100
-// the game is over. Island_2 opens with a flight over the island (the intro camera), which Return or Action skips.
+// until then it refuses with the unmet goal's text). The villagers on the beach count against the player: each one
+// lost costs 60, past 100 the game is over. Island_2 opens with a flight over the island (the intro camera), which
+// Return or Action skips.
 using UnityEngine;
 
 public static class LevelGoalsBuilder
