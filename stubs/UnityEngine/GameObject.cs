@@ -58,9 +58,8 @@ namespace UnityEngine
 			Engine.Added(c);
 			foreach (object a in type.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				RequireComponent r = (RequireComponent)a;
-				foreach (Type need in new Type[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-					if (need != null && GetComponent(need) == null) AddComponent(need);
+				Type need = ((RequireComponent)a).m_Type0;
+				if (GetComponent(need) == null) AddComponent(need);
 			}
 			return c;
 		}

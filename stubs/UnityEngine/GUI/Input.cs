@@ -4,8 +4,8 @@
 //   Input.Press(name): down and held for the next frame, released at its end (Up the frame after).
 //   Input.Hold(name): down for the next frame, then held until Input.Release(name) (Up for one frame).
 //   Input.SetAxis(name, value): GetAxis reads the value until it is set again.
-//   Input.SetMousePosition(Vector3), Input.SetTouches(params Touch[]), Input.SetTouchSupported(bool),
-//   Input.gyro.attitude / rotationRateUnbiased (settable).
+//   Input.SetMousePosition(Vector3), Input.SetTouches(params Touch[]), Input.gyro.attitude / rotationRateUnbiased
+//   (settable).
 // Touches stay: at a frame's end Began and Moved become Stationary, Ended and Canceled are removed.
 // Names nobody set read as not pressed and 0. Input.EndFrame (the core, at each frame's end) clears Down and Up.
 using System.Collections.Generic;
@@ -41,7 +41,7 @@ namespace UnityEngine
 		static readonly List<Touch> touchList = new List<Touch>();
 
 		public static Vector3 mousePosition { get; private set; }
-		public static bool touchSupported { get; private set; }
+		public static bool touchSupported { get { return false; } }
 		public static Gyroscope gyro { get; private set; } = new Gyroscope();
 
 		static Input()
@@ -49,7 +49,7 @@ namespace UnityEngine
 			Engine.OnReset += () =>
 			{
 				held.Clear(); down.Clear(); up.Clear(); taps.Clear(); axes.Clear(); touchList.Clear();
-				mousePosition = Vector3.zero; touchSupported = false; gyro = new Gyroscope();
+				mousePosition = Vector3.zero; gyro = new Gyroscope();
 			};
 		}
 
@@ -71,7 +71,6 @@ namespace UnityEngine
 		public static void SetAxis(string name, float value) { axes[name] = value; }
 		public static void SetMousePosition(Vector3 position) { mousePosition = position; }
 		public static void SetTouches(params Touch[] touches) { touchList.Clear(); touchList.AddRange(touches); }
-		public static void SetTouchSupported(bool supported) { touchSupported = supported; }
 
 		internal static void EndFrame()
 		{

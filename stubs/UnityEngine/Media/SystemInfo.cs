@@ -1,11 +1,15 @@
-// Stand-in for Unity's SystemInfo (UnityEngine): a fixed description of a desktop with no gyroscope or accelerometer.
+// Stand-in for Unity's SystemInfo (UnityEngine): the memory and processors of the machine it runs on, from .NET; a
+// desktop with no gyroscope or accelerometer, and graphics of the stand-in's own (it draws nothing).
+using System;
+using System.Runtime.InteropServices;
+
 namespace UnityEngine
 {
 	public static class SystemInfo
 	{
-		public static int systemMemorySize { get { return 4096; } }
-		public static int processorCount { get { return 4; } }
-		public static string processorType { get { return "x86_64"; } }
+		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
+		public static int processorCount { get { return Environment.ProcessorCount; } }
+		public static string processorType { get { return RuntimeInformation.OSArchitecture.ToString(); } }
 		public static string graphicsDeviceName { get { return "Stand-in Graphics"; } }
 		public static string graphicsDeviceVendor { get { return "None"; } }
 		public static string graphicsDeviceVersion { get { return "OpenGL 2.1"; } }

@@ -188,14 +188,14 @@ namespace UnityEngine
 			foreach (KeyValuePair<string, Pair> m in messages)
 			{
 				Contact c = m.Value.contact;
-				Tell(c.self, m.Key, Report(c.self, c.other, c.point, c.normal, c.relativeVelocity));
-				Tell(c.other, m.Key, Report(c.other, c.self, c.point, -c.normal, c.relativeVelocity));
+				Tell(c.self, m.Key, Report(c.other, c.point, c.normal, c.relativeVelocity));
+				Tell(c.other, m.Key, Report(c.self, c.point, -c.normal, c.relativeVelocity));
 			}
 		}
 
-		static Collision Report(Collider self, Collider other, Vector3 point, Vector3 normal, Vector3 relativeVelocity)
+		static Collision Report(Collider other, Vector3 point, Vector3 normal, Vector3 relativeVelocity)
 		{
-			ContactPoint cp = new ContactPoint { m_Point = point, m_Normal = normal, m_This = self, m_Other = other };
+			ContactPoint cp = new ContactPoint { m_Point = point, m_Normal = normal };
 			return new Collision { m_Collider = other, m_RelativeVelocity = relativeVelocity, m_Contacts = new ContactPoint[] { cp } };
 		}
 

@@ -237,7 +237,6 @@ namespace UnityEngine
 	public struct ContactPoint
 	{
 		internal Vector3 m_Point, m_Normal;
-		internal Collider m_This, m_Other;
 
 		public Vector3 point { get { return m_Point; } }
 		public Vector3 normal { get { return m_Normal; } }
