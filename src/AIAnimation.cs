@@ -405,7 +405,7 @@ public class AIAnimation : MonoBehaviour
             if (!waiting && Time.time > aiIdle.idleTimer + aiIdle.idleTimeThreshold || (waiting && ((a != null) ? (a[aiIdle.waitingAnimation.name].time >= aiIdle.waitingAnimation.length) : (Time.time >= aiIdle.idleLengthTimer))))
             {
                 // The same index selects the clip and its sound, so idleSounds, when not empty, is
-                // read at this index and must be at least as long as idleAnimations.
+                // read at this index and must be at least as long as idleAnim.
                 int index = UnityEngine.Random.Range(0, aiIdle.idleAnim.Length);
                 // Stored as a float because the Animator reads it through the damped "waiting"
                 // parameter below.

@@ -253,7 +253,7 @@ public class ButtonController : MonoBehaviour
 				// Priority: shooting shows the active picture; otherwise the aimed picture is
 				// shown only if one is assigned, the player is aiming and TPSAnimation is not
 				// busy; else the idle picture.
-				fireButton.gui.texture = (((!(LevelStatus.player.fpsAnim != null ? LevelStatus.player.fpsAnim.shoot : LevelStatus.player.tpsAnim.shoot)) ? (((!(fireButtonAimed != null) || !(LevelStatus.player.fpsAnim != null ? LevelStatus.player.fpsAnim.aim : LevelStatus.player.tpsAnim.aim)) || TPSAnimation.busy) ? fireGUI : fireButtonAimed) : fireTex) as Texture);
+				fireButton.gui.texture = (((!((!(LevelStatus.player.fpsAnim != null)) ? LevelStatus.player.tpsAnim.shoot : LevelStatus.player.fpsAnim.shoot)) ? (((!(fireButtonAimed != null) || !((!(LevelStatus.player.fpsAnim != null)) ? LevelStatus.player.tpsAnim.aim : LevelStatus.player.fpsAnim.aim)) || TPSAnimation.busy) ? fireGUI : fireButtonAimed) : fireTex) as Texture);
 			}
 		}
 		if ((flashLightButton != null))
@@ -449,7 +449,7 @@ public class ButtonController : MonoBehaviour
 	/// </summary>
 	public virtual void DownSight()
 	{
-		(LevelStatus.player.fpsCam != null ? (MonoBehaviour)LevelStatus.player.fpsCam : LevelStatus.player.tpsCam).SendMessage("DownSight", SendMessageOptions.DontRequireReceiver);
+		((!(LevelStatus.player.fpsCam != null)) ? (LevelStatus.player.tpsCam as MonoBehaviour) : LevelStatus.player.fpsCam).SendMessage("DownSight", SendMessageOptions.DontRequireReceiver);
 	}
 
 	public virtual void LaserSight()
@@ -480,12 +480,12 @@ public class ButtonController : MonoBehaviour
 
 	public virtual void Crouch()
 	{
-		(LevelStatus.player.fpsAnim != null ? (MonoBehaviour)LevelStatus.player.fpsAnim : LevelStatus.player.tpsAnim).SendMessage("Crouch", SendMessageOptions.DontRequireReceiver);
+		((!(LevelStatus.player.fpsAnim != null)) ? (LevelStatus.player.tpsAnim as MonoBehaviour) : LevelStatus.player.fpsAnim).SendMessage("Crouch", SendMessageOptions.DontRequireReceiver);
 	}
 
 	public virtual void Jump()
 	{
-		(LevelStatus.player.fpsAnim != null ? (MonoBehaviour)LevelStatus.player.fpsAnim : LevelStatus.player.tpsAnim).SendMessage("Jump", SendMessageOptions.DontRequireReceiver);
+		((!(LevelStatus.player.fpsAnim != null)) ? (LevelStatus.player.tpsAnim as MonoBehaviour) : LevelStatus.player.fpsAnim).SendMessage("Jump", SendMessageOptions.DontRequireReceiver);
 	}
 
 	public virtual void NextWeapon()

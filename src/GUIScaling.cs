@@ -65,7 +65,8 @@ public class GUIScaling : MonoBehaviour
             int textureCount = guiTextures.Length;
             for (int i = 0; i < textureCount; ++i)
             {
-                // Position and size are multiplied together. Calling this twice scales twice.
+                // Position and size are multiplied by mult, all but a stick's folded screen spot, which follows the
+                // height (below). Calling this twice scales twice.
                 Rect insetX = guiTextures [i].pixelInset;
                 insetX.x *= mult;
                 guiTextures [i].pixelInset = insetX;
@@ -73,7 +74,10 @@ public class GUIScaling : MonoBehaviour
                 insetY.y *= mult;
                 // A stick folds its screen spot into its inset at Start (its transform is then at 0): that part
                 // follows the height from the last size (savedRes), not mult (the width's), as a fresh level has it.
-                if (guiTextures [i].transform.position.y == 0) insetY.y += positions [i].y * (Screen.height - GameStatus.savedRes.height * mult);
+                if (guiTextures [i].transform.position.y == 0)
+                {
+                    insetY.y += positions [i].y * (Screen.height - GameStatus.savedRes.height * mult);
+                }
                 guiTextures [i].pixelInset = insetY;
                 Rect insetWidth = guiTextures [i].pixelInset;
                 insetWidth.width *= mult;
