@@ -120,9 +120,8 @@ public static class AlliesBuilder
 		// The agent the portals turn off while they teleport a recruit (RecruitFriend.TeleportFriend).
 		body.AddComponent<NavMeshAgent>();
 		body.AddComponent<AudioSource>().playOnAwake = false;
-		Transform hips = Designer.Child(body, "Hips", new Vector3(0, 0.95f, 0)).transform;
-		Transform spine = Designer.Child(hips.gameObject, "Spine", new Vector3(0, 0.15f, 0)).transform;
-		Transform head = Designer.Child(Designer.Child(spine.gameObject, "Neck", new Vector3(0, 0.45f, 0)), "Head", new Vector3(0, 0.12f, 0)).transform;
+		Transform head = Designer.Bones(body);
+		Transform spine = head.parent.parent;
 		// The eyes are what others look at: a hit box around the whole body, wider than its capsule, so a line of sight
 		// meets it first from any side, even from a wolf's eyes at his feet.
 		head.tag = "Friend";

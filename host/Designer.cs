@@ -52,6 +52,13 @@ public static class Designer
 		return go;
 	}
 
+	// A man's bones in his body, Hips/Spine/Neck/Head: returns the head, whose parents are the others.
+	public static Transform Bones(GameObject body)
+	{
+		GameObject spine = Child(Child(body, "Hips", new Vector3(0, 0.95f, 0)), "Spine", new Vector3(0, 0.15f, 0));
+		return Child(Child(spine, "Neck", new Vector3(0, 0.45f, 0)), "Head", new Vector3(0, 0.12f, 0)).transform;
+	}
+
 	/// <summary>Null arrays on the component (and in its serializable settings) become empty, as a scene holds them.</summary>
 	public static T Serialized<T>(T o) { EmptyArrays(o, 0); return o; }
 

@@ -57,8 +57,8 @@ public static class DoorsBuilder
 		GameObject navmesh = new GameObject("NavmeshCollider");
 		navmesh.SetActive(false);
 		GameObject.Find("LevelStatus").GetComponent<LevelStatus>().navmeshCollider = navmesh;
-		Zone("Yard", fence + new Vector3(0, 0, 6), new Vector3(4, 2, 4)).AddComponent<NavmeshColliderTrigger>().gameObject.layer = 2;
-		Zone("Lava", fence + new Vector3(0, 0, 16), new Vector3(4, 2, 2)).AddComponent<InstantDeathCollider>().gameObject.layer = 2;
+		Zone("Yard", fence + new Vector3(0, 0, 6), new Vector3(4, 2, 4)).AddComponent<NavmeshColliderTrigger>();
+		Zone("Lava", fence + new Vector3(0, 0, 16), new Vector3(4, 2, 2)).AddComponent<InstantDeathCollider>();
 	}
 
 	// Collision filters, each a kinematic body with a solid wall and a wider trigger before it (facing west): the wire
@@ -153,12 +153,8 @@ public static class DoorsBuilder
 	// The card reader before a locked door: touching it uses the card (or refuses), then opens the door.
 	public static KeyOpensDoor Lock(Doors door, KeyType key)
 	{
-		GameObject go = Designer.Child(door.gameObject, door.name + "Lock", new Vector3(0, 0, -1.5f));
-		go.layer = Designer.ignoreRaycast;
-		BoxCollider zone = go.AddComponent<BoxCollider>();
-		zone.isTrigger = true;
-		zone.center = new Vector3(0, 1.2f, 0);
-		zone.size = new Vector3(3.5f, 2.4f, 1);
+		GameObject go = Zone(door.name + "Lock", door.transform.TransformPoint(new Vector3(0, 0, -1.5f)), new Vector3(3.5f, 2.4f, 1));
+		go.transform.parent = door.transform;
 		go.AddComponent<AudioSource>().playOnAwake = false;
 		KeyOpensDoor lockScript = go.AddComponent<KeyOpensDoor>();
 		lockScript.keyType = key;

@@ -152,10 +152,7 @@ public static class EnemyBuilder
 
 	static Transform Bones(GameObject body)
 	{
-		Transform hips = Designer.Child(body, "Hips", new Vector3(0, 0.95f, 0)).transform;
-		Transform spine = Designer.Child(hips.gameObject, "Spine", new Vector3(0, 0.15f, 0)).transform;
-		Transform neck = Designer.Child(spine.gameObject, "Neck", new Vector3(0, 0.45f, 0)).transform;
-		Designer.Child(neck.gameObject, "Head", new Vector3(0, 0.12f, 0));
+		Transform spine = Designer.Bones(body).parent.parent;
 		Designer.Child(body, "Mesh", Vector3.zero).AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse")) { name = "EnemyUniform" };
 		return spine;
 	}

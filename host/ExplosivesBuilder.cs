@@ -46,18 +46,17 @@ public static class ExplosivesBuilder
 	}
 
 	// A switch (a Trigger on the Action key, its default): Action next to it turns its object off, and on again.
-	public static Trigger Switch(string name, Vector3 position, GameObject target)
+	public static void Switch(string name, Vector3 position, GameObject target)
 	{
 		Trigger trigger = new GameObject(name).AddComponent<Trigger>();
 		trigger.transform.position = position;
 		trigger.actionType = ActionType.ActiveInactiveTrigger;
 		trigger.actionObject = target;
-		return trigger;
 	}
 
 	// A tank (its pivot at its middle): shot down to 30 it breaks and a second later its crew climbs out behind it; at
 	// none it blows up, dropping a clip. Its blast hurts and pushes less what is behind an obstacle.
-	public static DamageReceiver Tank(string name, Vector3 position, GameObject crew)
+	public static void Tank(string name, Vector3 position, GameObject crew)
 	{
 		GameObject go = new GameObject(name);
 		go.transform.position = position + new Vector3(0, 1, 0);
@@ -77,12 +76,12 @@ public static class ExplosivesBuilder
 		blast.SetActive(false);
 		receiver.explosion = Engine.MakePrefab(blast).transform;
 		Loot(go, 1);
-		return Designer.Serialized(receiver);
+		Designer.Serialized(receiver);
 	}
 
 	// An ammo crate that can be shot to pieces and pushed, on the props' layer (8): obstacles to a blast are on the
 	// default one.
-	public static DamageReceiver Crate(string name, Vector3 position)
+	public static void Crate(string name, Vector3 position)
 	{
 		GameObject go = new GameObject(name);
 		go.layer = 8;
@@ -92,7 +91,7 @@ public static class ExplosivesBuilder
 		DamageReceiver receiver = go.AddComponent<DamageReceiver>();
 		receiver.isEnemy = false;
 		receiver.maximumHitPoints = receiver.hitPoints = 200;
-		return Designer.Serialized(receiver);
+		Designer.Serialized(receiver);
 	}
 
 	// The explosion: it hurts and pushes what is near as it appears, sounds, and is gone after a while.

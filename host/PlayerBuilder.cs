@@ -14,10 +14,10 @@ public static class PlayerBuilder
 		voice.playOnAwake = false;
 
 		// Bones: the spine mixes the upper-body clips, spine to head bend toward the look target.
-		Transform hips = Designer.Child(body, "Hips", new Vector3(0, 0.95f, 0)).transform;
-		Transform spine = Designer.Child(hips.gameObject, "Spine", new Vector3(0, 0.15f, 0)).transform;
-		Transform neck = Designer.Child(spine.gameObject, "Neck", new Vector3(0, 0.45f, 0)).transform;
-		Transform head = Designer.Child(neck.gameObject, "Head", new Vector3(0, 0.12f, 0)).transform;
+		Transform head = Designer.Bones(body);
+		Transform neck = head.parent;
+		Transform spine = neck.parent;
+		Transform hips = spine.parent;
 		// The body model is the "Player" (Player.playerObject): TPSAnimation lowers it when crouching, enemies look
 		// at it and bullets hit it.
 		hips.tag = "Player";
@@ -154,13 +154,12 @@ public static class PlayerBuilder
 	}
 
 	// The left arm, from the shoulder: ArmIK lays its hand on the gun's left-hand point while the gun is up.
-	public static ArmIK LeftArm(GameObject body, Transform spine)
+	public static void LeftArm(GameObject body, Transform spine)
 	{
 		ArmChain arm = body.AddComponent<ArmIK>().arms[0];
 		arm.upperArm = Designer.Child(spine.gameObject, "LeftArm", new Vector3(-0.15f, 0.4f, 0.1f)).transform;
 		arm.forearm = Designer.Child(arm.upperArm.gameObject, "LeftForeArm", new Vector3(0, -0.35f, 0)).transform;
 		arm.hand = Designer.Child(arm.forearm.gameObject, "LeftHand", new Vector3(0, -0.3f, 0.15f)).transform;
-		return body.GetComponent<ArmIK>();
 	}
 
 	// The body he leaves when he dies: his bones, which take his last pose, and the ragdoll camera the view moves to,
@@ -168,8 +167,7 @@ public static class PlayerBuilder
 	static Transform DeadBody()
 	{
 		GameObject go = new GameObject("PlayerDead");
-		Transform head = Designer.Child(Designer.Child(Designer.Child(Designer.Child(go, "Hips", new Vector3(0, 0.95f, 0)),
-			"Spine", new Vector3(0, 0.15f, 0)), "Neck", new Vector3(0, 0.45f, 0)), "Head", new Vector3(0, 0.12f, 0)).transform;
+		Transform head = Designer.Bones(go);
 		GameObject rig = Designer.Child(go, "RagdollCamera", new Vector3(0.6f, 1.9f, -1.2f));
 		rig.tag = "MainCamera";
 		TPSCamera cam = rig.AddComponent<TPSCamera>();

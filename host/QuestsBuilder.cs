@@ -159,7 +159,6 @@ public static class QuestsBuilder
 	static void LoadSpot(Vector3 position, int bagsWeaponIndex, string load)
 	{
 		ActivateObjectOnTriggerEnter spot = DoorsBuilder.Zone("LoadSpot", position, new Vector3(2, 2, 4)).AddComponent<ActivateObjectOnTriggerEnter>();
-		spot.gameObject.layer = 2;
 		spot.bagsWeaponIndex = bagsWeaponIndex;
 		spot.objectToActivate = Designer.Child(spot.gameObject, "Placed" + load, new Vector3(0, 0.5f, 0));
 		spot.objectToActivate.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse")) { name = load };

@@ -4,8 +4,6 @@ using UnityEngine;
 
 public static class StartMenuScene
 {
-	public static void Build() { Build(false); }
-
 	// The game is a story campaign of quests (arcadeMode off), or played level by level in arcade mode.
 	public static void Build(bool arcade)
 	{

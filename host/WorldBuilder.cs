@@ -108,7 +108,7 @@ public static class WorldBuilder
 
 	// The tide: while the quest runs, a moving surface takes the place of the sea's and rises a metre over the shore;
 	// once the quest is done it ebbs back.
-	public static WaterLevel Tide(int questIndex)
+	public static void Tide(int questIndex)
 	{
 		UnderwaterEffects water = Object.FindObjectOfType<UnderwaterEffects>();
 		WaterLevel tide = water.gameObject.AddComponent<WaterLevel>();
@@ -121,19 +121,16 @@ public static class WorldBuilder
 		tide.maxWaterLevel = 1f;
 		tide.speedWaterLevel = 0f;
 		tide.upTime = tide.speedTime = tide.downTime = 0.5f;
-		return tide;
 	}
 
 	// The flood gate south of the shore: walking through it raises the water 5 m, over the head; the sluice on its
 	// landward side lets it back down to the sea's level.
-	public static ChangeWaterLevel Flood(Vector3 position)
+	public static void Flood(Vector3 position)
 	{
 		GameObject gate = DoorsBuilder.Zone("FloodGate", position, new Vector3(4, 2, 1));
-		ChangeWaterLevel flood = gate.AddComponent<ChangeWaterLevel>();
-		flood.newWaterLevel = 5f;
+		gate.AddComponent<ChangeWaterLevel>().newWaterLevel = 5f;
 		gate.AddComponent<TriggeredSound>().sound = Designer.Clip("FloodAlarm", 4f);
 		DoorsBuilder.Zone("Sluice", position + new Vector3(0, 0, 6), new Vector3(4, 2, 1)).AddComponent<ChangeWaterLevel>().newWaterLevel = -2f;
-		return flood;
 	}
 
 	// A crate and a bottle that fall onto the sand as the level starts: each sounds its hit as it lands.

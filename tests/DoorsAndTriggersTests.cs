@@ -586,7 +586,7 @@ public class DoorsAndTriggersTests
 	// sounds and slow motion, the doors part and what a test adds.
 	internal static Player Level(System.Action parts = null, bool firstPerson = false)
 	{
-		Engine.RegisterScene("StartMenu", StartMenuScene.Build);
+		Engine.RegisterScene("StartMenu", () => StartMenuScene.Build(false));
 		DoorsBuilder.Register();
 		Engine.RegisterScene("Island_1", () =>
 		{

@@ -7,7 +7,7 @@ public static class TestLevel
 {
 	public static Player Load(Action parts, Func<Player> player = null)
 	{
-		Engine.RegisterScene("StartMenu", StartMenuScene.Build);
+		Engine.RegisterScene("StartMenu", () => StartMenuScene.Build(false));
 		Engine.RegisterScene("TestLevel", () =>
 		{
 			LevelScene.Ground("TestLevel");
