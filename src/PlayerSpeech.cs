@@ -326,12 +326,12 @@ public class PlayerSpeech : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Valid targets within autoAimAngle of the aim, nearest to the aim first.
+	/// The valid target within autoAimAngle of the aim that is nearest to the aim, or null.
 	/// </summary>
-	public virtual List<Transform> Candidates (GameObject[] enemies)
+	public virtual Transform NearestTarget (GameObject[] enemies)
 	{
-		List<Transform> list = new List<Transform>();
-		List<float> angles = new List<float>();
+		Transform nearest = null;
+		float nearestAngle = 0;
 		
 		foreach (GameObject e in enemies)
 		{
@@ -344,23 +344,14 @@ public class PlayerSpeech : MonoBehaviour
 			
 			float angle = AimAngle(et);
 			
-			if (angle > autoAimAngle)
+			if (angle <= autoAimAngle && (nearest == null || angle < nearestAngle))
 			{
-				continue;
+				nearest = et;
+				nearestAngle = angle;
 			}
-			
-			int i = 0;
-			
-			while (i < angles.Count && angles[i] <= angle)
-			{
-				i++;
-			}
-			
-			list.Insert(i, et);
-			angles.Insert(i, angle);
 		}
 		
-		return list;
+		return nearest;
 	}
 	
 	public virtual void UpdateAutoAim (GameObject[] enemies)
@@ -387,18 +378,12 @@ public class PlayerSpeech : MonoBehaviour
 				{
 					enemy = picked;
 				}
-				
-				// The target stays locked; only without one is the nearest to the aim taken.
-				if (enemy == null)
-				{
-					List<Transform> candidates = Candidates(enemies);
-					enemy = candidates.Count != 0? candidates[0]: null;
-				}
 			}
-			else
+			
+			// In selectable mode the target stays locked; only without one is the nearest to the aim taken.
+			if (!options.isSelectable || enemy == null)
 			{
-				List<Transform> candidates = Candidates(enemies);
-				enemy = candidates.Count != 0? candidates[0]: null;
+				enemy = NearestTarget(enemies);
 			}
 		}
 		
