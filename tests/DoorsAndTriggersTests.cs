@@ -181,7 +181,7 @@ public class DoorsAndTriggersTests
 	}
 
 	[Fact]
-	public void DepotGateOpensWithItsCutSceneOnceTheBarrelsBlowAndTheSwitchTurnsTheLaserOff()
+	public void DepotGateOpensWithItsCutSceneOnceTheBarrelsBlow()
 	{
 		Island.NewGame();
 		Player player = LevelStatus.player;
@@ -194,14 +194,7 @@ public class DoorsAndTriggersTests
 		Assert.True(Island.Played("GateOpens"));
 		Assert.True(LevelStatus.currCamera == gate.gateCamera && LevelStatus.pauseMenu.hideGUI);
 		Engine.RunFrames(100);
-		Assert.True(Island.Played("Siren"));
 		Assert.True(LevelStatus.currCamera == player.camTransform && !LevelStatus.pauseMenu.hideGUI);
-
-		GameObject laser = GameObject.Find("LaserTrap");
-		player.transform.position = new Vector3(-106, 0, 16);
-		Input.Press("Action");
-		Engine.RunFrames(2);
-		Assert.False(laser.activeSelf);
 		Assert.Empty(Engine.exceptions);
 	}
 

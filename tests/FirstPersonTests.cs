@@ -56,12 +56,12 @@ public class FirstPersonTests
 		Assert.False(player.fpsAnim.crouch);
 
 		// The on-screen crouch and sight buttons work his first-person parts.
-		Tap(0.38f, 0.08f);
+		HudAndTouchTests.Tap(0.38f, 0.08f);
 		Assert.True(player.fpsAnim.crouch);
-		Tap(0.38f, 0.08f);
-		Tap(0.7f, 0.2f);
+		HudAndTouchTests.Tap(0.38f, 0.08f);
+		HudAndTouchTests.Tap(0.7f, 0.2f);
 		Assert.True(FPSCamera.downSight);
-		Tap(0.7f, 0.2f);
+		HudAndTouchTests.Tap(0.7f, 0.2f);
 
 		// The first click raises the rifle, holding the trigger fires it.
 		Input.Press("Fire1");
@@ -95,14 +95,5 @@ public class FirstPersonTests
 		Assert.Equal(10 * GameStatus.gyroSensitivity, Mathf.DeltaAngle(start.y, gyro.transform.eulerAngles.y), 2);
 		Assert.Equal(5 * GameStatus.gyroSensitivity, Mathf.DeltaAngle(start.x, gyro.transform.eulerAngles.x), 2);
 		Assert.Empty(Engine.exceptions);
-	}
-
-	// A tap on a HUD button at the given viewport point.
-	static void Tap(float x, float y)
-	{
-		Input.SetTouches(new Touch { position = new Vector2(x * 1024, y * 768), phase = TouchPhase.Began });
-		Engine.RunFrames(1);
-		Input.SetTouches(new Touch { position = new Vector2(x * 1024, y * 768), phase = TouchPhase.Ended });
-		Engine.RunFrames(30);
 	}
 }

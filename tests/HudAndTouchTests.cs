@@ -36,7 +36,7 @@ public class HudAndTouchTests
 	}
 
 	// A tap on a button at the given viewport point.
-	static void Tap(float x, float y)
+	internal static void Tap(float x, float y)
 	{
 		Input.SetTouches(Finger(5, x * 1024, y * 768, TouchPhase.Began));
 		Engine.RunFrames(1);

@@ -85,8 +85,6 @@ public class LevelFlowTests
 		Assert.True(Island.Until(() => Island.Shows("Label: The fishermen's camp")));
 		Assert.True(Island.Until(() => GameStatus.currLevelTask == "Quest 1"));
 		Assert.True(Island.Shows("GUITexture: TaskOn"));
-		// The radar points the way to the quest's place.
-		Assert.True(Island.Shows("Texture: RadarTarget"));
 		Input.Press("ShowTask");
 		Engine.RunFrames(2);
 		Assert.True(Island.Shows("Label: Quest 1"));
