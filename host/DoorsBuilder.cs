@@ -77,18 +77,10 @@ public static class DoorsBuilder
 		GameObject chute = Filter("ScrapChute", position + new Vector3(0, 0, 20));
 		chute.AddComponent<DestroyObjectByName>().nameToDestroy = "Scrap";
 		chute.AddComponent<DestroyOnTriggerEnterByTag>();
-		Drop("FenceCrate", position + new Vector3(0, 4, 0)).tag = "Thing";
-		Drop("Scrap", position + new Vector3(0, 4, 19));
-		Drop("ChuteCrate", position + new Vector3(0, 4, 21)).tag = "Thing";
-	}
-
-	static GameObject Drop(string name, Vector3 position)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.position = position;
-		go.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
-		go.AddComponent<Rigidbody>();
-		return go;
+		Vector3 size = new Vector3(0.5f, 0.5f, 0.5f);
+		EnemyBuilder.Block("FenceCrate", position + new Vector3(0, 4, 0), size, "Wood").AddComponent<Rigidbody>().tag = "Thing";
+		EnemyBuilder.Block("Scrap", position + new Vector3(0, 4, 19), size, "Metal").AddComponent<Rigidbody>();
+		EnemyBuilder.Block("ChuteCrate", position + new Vector3(0, 4, 21), size, "Wood").AddComponent<Rigidbody>().tag = "Thing";
 	}
 
 	static GameObject Filter(string name, Vector3 position)
