@@ -65,9 +65,9 @@ public static class WorldBuilder
 		gulls.timeTo = 0.75f;
 		gulls.nextClipDelayMin = 5f;
 		gulls.nextClipDelayMax = 15f;
-		// Thunder over the hills north of the start, heard each time the other sounds come back: far from the start, near
-		// within 50 m of the camera on the way north to the camp.
-		DistanceRandomSound thunder = Designer.Child(beds.otherSounds, "Thunder", new Vector3(0, 20, 60)).AddComponent<DistanceRandomSound>();
+		// Thunder over the hills west of the start, heard each time the other sounds come back: far from the start, near
+		// (within 50 m of the camera) out of the bunker past its outdoor step.
+		DistanceRandomSound thunder = Designer.Child(beds.otherSounds, "Thunder", new Vector3(-70, 20, 10)).AddComponent<DistanceRandomSound>();
 		thunder.nearSounds = new AudioClip[] { Designer.Clip("ThunderNear", 4f) };
 		thunder.farSounds = new AudioClip[] { Designer.Clip("ThunderFar", 6f) };
 		thunder.playAudio = true;

@@ -71,8 +71,10 @@ public class AlliesTests
 		Engine.RunFrames(30);
 		// Its ray passes by the player's body: only the ground takes it.
 		Vector3 point = player.transform.position + new Vector3(-3, 0, 8);
-		Input.SetMousePosition(Camera.main.WorldToScreenPoint(point));
-		Input.Press("mouse 0");
+		// A touch on it, as the start's command gives it, is the mouse's click.
+		Vector3 screen = Camera.main.WorldToScreenPoint(point);
+		foreach (string phase in new[] { "Began", "Ended" })
+			Program.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "touch {0} {1} {2}", screen.x, screen.y, phase));
 		Engine.RunFrames(400);
 		Assert.True(soldier.commandMove);
 		Vector3 at = soldier.transform.position;

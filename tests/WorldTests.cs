@@ -57,7 +57,7 @@ public class WorldTests
 	[Fact]
 	public void SoundEffectsPlayByTimeDistanceAndHitsAndFollowSlowMotion()
 	{
-		Level();
+		Island.NewGame(true);
 		AudioSource gulls = Source("Gulls"), thunder = Source("Thunder"), crate = Source("Crate"), bottle = Source("Bottle"), surf = Source("Surf");
 		Engine.RunFrames(60);
 		Assert.Equal("ThunderFar", thunder.clipsPlayed[0].name);
@@ -69,10 +69,14 @@ public class WorldTests
 		surf = Source("Surf");
 		Assert.True(surf.isPlaying && surf.loop && surf.maxDistance == 500f && surf.clip.name == "Surf");
 
-		Island.WalkTo(0, 30);
+		// Out of the bunker past its outdoor step, the sounds come back with the thunder near.
+		Island.WalkTo(-40, 2);
+		Island.WalkTo(-40, 14);
+		Engine.RunFrames(60);
+		Island.WalkTo(-40, 2);
+		Assert.Equal(new[] { "ThunderFar", "ThunderNear" }, thunder.clipsPlayed.ConvertAll(c => c.name));
 		Input.Press("[-]");
 		Engine.RunFrames(400);
-		Assert.Equal("ThunderNear", thunder.clip.name);
 		Assert.Equal(0.5f, Time.timeScale, 2);
 		Assert.Equal(0.5f, surf.pitch, 2);
 		surf.gameObject.SetActive(false);

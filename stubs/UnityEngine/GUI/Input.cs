@@ -6,7 +6,8 @@
 //   Input.SetAxis(name, value): GetAxis reads the value until it is set again.
 //   Input.SetMousePosition(Vector3), Input.SetTouches(params Touch[]), Input.gyro.attitude / rotationRateUnbiased
 //   (settable).
-// Touches stay: at a frame's end Began and Moved become Stationary, Ended and Canceled are removed.
+// Touches stay: at a frame's end Began and Moved become Stationary, Ended and Canceled are removed. As on a device,
+// the first touch is the mouse: its position is mousePosition, Began holds "mouse 0", Ended or Canceled releases it.
 // Names nobody set read as not pressed and 0. Input.EndFrame (the core, at each frame's end) clears Down and Up.
 using System.Collections.Generic;
 
@@ -70,7 +71,15 @@ namespace UnityEngine
 		}
 		public static void SetAxis(string name, float value) { axes[name] = value; }
 		public static void SetMousePosition(Vector3 position) { mousePosition = position; }
-		public static void SetTouches(params Touch[] touches) { touchList.Clear(); touchList.AddRange(touches); }
+		public static void SetTouches(params Touch[] touches)
+		{
+			touchList.Clear();
+			touchList.AddRange(touches);
+			if (touches.Length == 0) return;
+			mousePosition = touches[0].position;
+			if (touches[0].phase == TouchPhase.Began) Hold("mouse 0");
+			else if (touches[0].phase == TouchPhase.Ended || touches[0].phase == TouchPhase.Canceled) Release("mouse 0");
+		}
 
 		internal static void EndFrame()
 		{
