@@ -338,6 +338,7 @@ public class AnimalAI : MonoBehaviour
 	
 	public virtual void OnDisable ()
 	{
+		StopAllCoroutines ();
 		wasDetected = false;
 	}
 	
