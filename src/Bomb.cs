@@ -180,6 +180,7 @@ public class Bomb : MonoBehaviour
 				GetComponent<AudioSource>().PlayOneShot(activatedSound, GetComponent<AudioSource>().volume);
 			
 			r.sharedMaterials = originalMat;
+			r.enabled = true;
 			
 			if(LevelStatus.player != null)
 				LevelStatus.player.InfoText("Bomb activated");
