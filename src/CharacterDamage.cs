@@ -132,7 +132,7 @@ public class CharacterDamage : MonoBehaviour
 			// Fallback without a water script: the character is in water when its pivot is below
 			// the level, and underwater when the top of the controller is below it.
 			inWater = t.position.y < LevelStatus.underwaterScript.waterLevel;
-			underWater = t.position.y + controller.height * 0.5f + controller.center.y < LevelStatus.underwaterScript.waterLevel;
+			underWater = controller != null && t.position.y + controller.height * 0.5f + controller.center.y < LevelStatus.underwaterScript.waterLevel;
 		}
 		if (footprintsScript != null)
 		{
