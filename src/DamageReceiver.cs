@@ -59,6 +59,8 @@ public class DamageReceiver : UnityEngine.MonoBehaviour
         {
             this.hitPoints = this.maximumHitPoints;
             this.isDead = false;
+            this.broken = false;
+            this.crewSpawned = false;
         }
         // Before the first Start, t and aus are still unset. On a later re-enable, the pitches go
         // back to 1.
