@@ -41,9 +41,9 @@ public class DeactivateObjectsOnDist : MonoBehaviour {
 	}
 	
 	public virtual IEnumerator CheckOnEnable(int index) {
-		if (LevelStatus.currCamera == null) {
-			// Yields one frame only; it does not wait until the camera exists.
-			yield return LevelStatus.currCamera != null;
+		while (LevelStatus.currCamera == null) {
+			// Yields one frame at a time until the camera exists.
+			yield return null;
 		}
 		if (Application.isLoadingLevel) {
 			yield return !Application.isLoadingLevel;
