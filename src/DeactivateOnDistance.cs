@@ -38,9 +38,9 @@ public class DeactivateOnDistance : MonoBehaviour {
 	}
 	
 	public virtual IEnumerator CheckOnEnable() {
-		if (LevelStatus.currCamera == null) {
-			// Yields one frame only, not until the condition holds.
-			yield return LevelStatus.currCamera != null;
+		while (LevelStatus.currCamera == null) {
+			// Waits frame by frame until a level camera is assigned.
+			yield return null;
 		}
 		if (Application.isLoadingLevel) {
 			yield return !Application.isLoadingLevel;
