@@ -121,6 +121,7 @@ public class EnemyAI : MonoBehaviour
 	
 	public virtual void OnDisable ()
 	{
+		StopAllCoroutines();
 		wasDetected = false;
 	}
 	
