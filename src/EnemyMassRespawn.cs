@@ -1000,7 +1000,7 @@ public class EnemyMassRespawn : MonoBehaviour
 				{
 					// A recruit in the group stops the restart, so the recruited friend is never
 					// destroyed.
-					if (IsRecruit(arr[i]))
+					if (arr[i] != null && IsRecruit(arr[i]))
 					{
 						return;
 					}
