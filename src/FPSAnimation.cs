@@ -443,9 +443,9 @@ public class FPSAnimation : MonoBehaviour
                 fpsAnims[player.currentWeapon].animatedMesh[fpsIdle.waitingAnimation].time = 0;
                 fpsAnims[player.currentWeapon].animatedMesh.CrossFade(fpsIdle.waitingAnimation, 0.3f);
 
-                // Idle sounds are indexed with the same random index as the idle clips, so the two
-                // arrays are expected to line up. Entries past the clip count are never chosen.
-                if (fpsIdle.idleSounds.Length != 0 && fpsIdle.idleSounds[i] != null && !LevelStatus.introIsPlaying)
+                // Idle sounds are indexed with the same random index as the idle clips; a clip past
+                // the end of idleSounds plays none.
+                if (i < fpsIdle.idleSounds.Length && fpsIdle.idleSounds[i] != null && !LevelStatus.introIsPlaying)
                 {
                     GetComponent<AudioSource>().clip = fpsIdle.idleSounds[i];
                     GetComponent<AudioSource>().volume = vol;
