@@ -204,6 +204,7 @@ public class GoSleep : MonoBehaviour
     /// </summary>
     public virtual IEnumerator Sleep()
     {
+        if (busy) { yield break; }
         busy = true;
         bool wasTPSview = false;
 
