@@ -40,7 +40,7 @@ public class GyroCamera : MonoBehaviour
     {
         t = transform;
 		x = t.eulerAngles.y;
-		y = t.eulerAngles.x;	
+		y = Mathf.DeltaAngle(0, t.eulerAngles.x);	
         // Check if the device has a gyroscope in the first place.
 		if(GameStatus.gyroSupported)
 		{
