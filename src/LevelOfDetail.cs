@@ -82,12 +82,12 @@ public class LevelOfDetail : MonoBehaviour {
 	public IEnumerator CheckOnEnable(){
 
 		//Wait
-		if(LevelStatus.currCamera == null)
-			yield return(LevelStatus.currCamera != null);
+		while(LevelStatus.currCamera == null)
+			yield return null;
 
 		//Wait for level load
-		if(Application.isLoadingLevel)
-			yield return(!Application.isLoadingLevel);
+		while(Application.isLoadingLevel)
+			yield return null;
 
 		//Check
 		CheckLOD();
