@@ -488,9 +488,9 @@ public class Player : MonoBehaviour {
 		float silenceTimeout = Time.time + 5;
 		
 		while(true) {
-			// Fading back only starts once regeneration is on and health is above 30%; until then
-			// the listener stays muted and the effect keeps playing.
-			if(!playerHealth.regenerateHealth || playerHealth.hitPoints <= (playerHealth.maximumHitPoints * 0.3f) || playerHealth.hitPoints <= 0 || isDead) {
+			// Fading back starts at once without regeneration, or with it once health is above
+			// 30%; until then the listener stays muted and the effect keeps playing.
+			if(!playerHealth.regenerateHealth || playerHealth.hitPoints > (playerHealth.maximumHitPoints * 0.3f) || playerHealth.hitPoints <= 0 || isDead) {
 				
 				playerHealth.currListenerVolume = (Time.time < silenceTimeout)? 0: Mathf.Lerp(playerHealth.currListenerVolume, GameStatus.listenerVolume, Time.deltaTime * 0.1f);
 				playerHealth.currFXVolume = Mathf.Lerp(playerHealth.currFXVolume, 0, Time.deltaTime * 0.12f);
