@@ -45,9 +45,8 @@ public class RecruitFriend : MonoBehaviour
 		// If player is LevelStatus playerspeech has a friend and there are stil some friends can be recruited spawn touch Object above the AI character if he is closer than recruit distance. When player is closer than recruit ditance recruit friend.
 		if(touchObject == null && LevelStatus.player.playerSpeech.friend != null && !AllFriendsRecruited())
 		{
-			// A new friend is handled at once, but the same friend is only handled again once the
-			// player is within recruitDistance.
-			if(LevelStatus.player.playerSpeech.friend != friend || LevelStatus.player.playerSpeech.friendDistance <= recruitDistance)
+			// A friend is only handled once the player is within recruitDistance.
+			if(LevelStatus.player.playerSpeech.friendDistance <= recruitDistance)
 			{
 				friend = LevelStatus.player.playerSpeech.friend;
 				friendlyAI = friend.root.GetComponent<FriendlyAI>();
@@ -108,9 +107,9 @@ public class RecruitFriend : MonoBehaviour
 					// Touch object and raycast			
 					ray = Camera.main.ScreenPointToRay(Input.GetTouch(i).position); 
 
-					// A touch only counts if its ray reaches the touch object's collider within
-					// recruitDistance of the camera, not of the player.
-					if(Physics.Raycast(ray, out hit, recruitDistance) && hit.collider == touchObject.GetComponent<Collider>())
+					// A touch only counts if its ray reaches the touch object's collider, which only
+					// exists while the player is within recruitDistance.
+					if(Physics.Raycast(ray, out hit, Mathf.Infinity) && hit.collider == touchObject.GetComponent<Collider>())
 						BeforeRecruit();
 				}
 			}
