@@ -503,7 +503,7 @@ public class Shop : MonoBehaviour {
 		// resolved to its primary and announced to the player's components.
 		if (!LevelStatus.player.weapons[LevelStatus.player.currentWeapon].hasWeapon || LevelStatus.player.weapons[LevelStatus.player.currentWeapon].weapon==null) {
 			for (i=0;i<LevelStatus.player.weapons.Length;i++) {
-				if (LevelStatus.player.weapons[i].hasWeapon || LevelStatus.player.weapons[i].weapon==null) {
+				if (LevelStatus.player.weapons[i].hasWeapon && LevelStatus.player.weapons[i].weapon!=null) {
 					if (i!=bagsWeaponIndex) LevelStatus.player.currentWeapon=i;
 				}
 			}
