@@ -312,8 +312,8 @@ public class SimpleCar : MonoBehaviour
 		}
 		
 		// A roll beyond 45 degrees zeroes the z rotation to right the car; eulerAngles lies in 0
-		// to 360, so a small leftward roll also reads above 45.
-		if (!(Mathf.Abs(t.localRotation.eulerAngles.z) <= 45))
+		// to 360, so the roll is first mapped to -180 to 180.
+		if (!(Mathf.Abs(Mathf.DeltaAngle(0, t.localRotation.eulerAngles.z)) <= 45))
 		{
 			t.localRotation = Quaternion.Euler(t.localRotation.eulerAngles.x, t.localRotation.eulerAngles.y, 0);
 		}
@@ -466,7 +466,10 @@ public class SimpleCar : MonoBehaviour
 	public virtual void Disable()
 	{
 		busy = true;
-		au.Stop();
+		if (au != null)
+		{
+			au.Stop();
+		}
 		
 		lookFrom.parent = t;
 	}
