@@ -415,13 +415,22 @@ public class Trigger : MonoBehaviour {
     {
         if (enemyRespawn != null)
         {
-            yield return enemyRespawn.wasOutside;
+            while (enemyRespawn != null && !enemyRespawn.wasOutside)
+            {
+                yield return null;
+            }
         }
         if (enemyMassRespawn != null)
         {
-            yield return enemyMassRespawn.wasOutside;
+            while (enemyMassRespawn != null && !enemyMassRespawn.wasOutside)
+            {
+                yield return null;
+            }
         }
-        yield return !busy;
+        while (busy)
+        {
+            yield return null;
+        }
         // Calling OnEnable clears allSpawned and enemiesKilled and schedules CheckRespawn again.
         OnEnable();
     }
