@@ -122,7 +122,7 @@ public class UnderwaterEffects : MonoBehaviour
 			
 				// distant effects //
 				
-				LevelStatus.skySystem.soundsScript.SetInHouseEffect();
+				if(LevelStatus.skySystem!=null) LevelStatus.skySystem.soundsScript.SetInHouseEffect();
 				
 				// camera effects //
 				
@@ -187,7 +187,7 @@ public class UnderwaterEffects : MonoBehaviour
 			
 				// distant effects //
 				
-				LevelStatus.skySystem.soundsScript.SetInHouseEffect();
+				if(LevelStatus.skySystem!=null) LevelStatus.skySystem.soundsScript.SetInHouseEffect();
 				
 				// camera effects //
 				
