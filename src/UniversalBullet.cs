@@ -99,6 +99,9 @@ bool hasHit;
 int ricoshetCounter;
 int glassCounter;
 
+bool damageStored;
+float startDamage;
+
 float minimumExtent;
 float partialExtent;
 float sqrMinimumExtent;
@@ -112,6 +115,13 @@ public virtual void OnEnable (){
 	// velocity is only used by the raycast mover; physics bullets move by their Rigidbody.
 	velocity=speed*t.forward;
 	hasHit=false;
+	if(!damageStored){
+		startDamage=damage;
+		damageStored=true;
+	}
+	else{
+		damage=startDamage;
+	}
 	ricoshetCounter=0;
 	glassCounter=0;
 	if(rb!=null){
@@ -347,9 +357,8 @@ public virtual void BulletUpdate (){
 		oldPos=rb.position;
 	}
 	else{
-		oldPos=t.position;
-		// Raycast mover teleports the transform after the check, so the visual position lags the
-		// tested segment by one step.
+		oldPos=newPos;
+		// Raycast mover teleports the transform after the check to the end of the tested segment.
 		t.position=newPos;
 	}
 }
