@@ -493,7 +493,10 @@ public class UniversalGun : MonoBehaviour
 
                     // Stops the projectile from colliding with the shooter's own root collider as
                     // it spawns inside it.
-                    Physics.IgnoreCollision(instantiatedProjectile.GetComponent<Collider>(), t.root.GetComponent<Collider>());
+                    if (t.root.GetComponent<Collider>() != null && t.root.GetComponent<Collider>().enabled)
+                    {
+                        Physics.IgnoreCollision(instantiatedProjectile.GetComponent<Collider>(), t.root.GetComponent<Collider>());
+                    }
                 }
                 else
                 {
