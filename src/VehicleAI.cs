@@ -483,7 +483,7 @@ public class VehicleAI : MonoBehaviour {
 				float angle = Vector3.Angle(targetDirection, forward);
 
 				//if close enough, stand still
-				if(distance < minDistanceToPlayer){
+				if(distance < minDistanceToPlayer || (reached && distance <= maxDistanceToPlayer)){
 					reached = true; 
 					speed = 0;
 				}
