@@ -404,8 +404,8 @@ public class AIAnimation : MonoBehaviour
             // clip state's time, the Animator path uses the stored end time.
             if (!waiting && Time.time > aiIdle.idleTimer + aiIdle.idleTimeThreshold || (waiting && ((a != null) ? (a[aiIdle.waitingAnimation.name].time >= aiIdle.waitingAnimation.length) : (Time.time >= aiIdle.idleLengthTimer))))
             {
-                // The same index selects the clip and its sound, so idleSounds, when not empty, is
-                // read at this index and must be at least as long as idleAnim.
+                // The same index selects the clip and its sound; a clip past the end of idleSounds
+                // plays none.
                 int index = UnityEngine.Random.Range(0, aiIdle.idleAnim.Length);
                 // Stored as a float because the Animator reads it through the damped "waiting"
                 // parameter below.
@@ -431,7 +431,7 @@ public class AIAnimation : MonoBehaviour
                     aiIdle.idleLengthTimer = Time.time + aiIdle.waitingAnimation.length;
                     avatar.SetBool("idle", true);
                 }
-                if (aiIdle.idleSounds.Length != 0 && aiIdle.idleSounds[index] != null)
+                if (index < aiIdle.idleSounds.Length && aiIdle.idleSounds[index] != null)
                 {
                     GetComponent<AudioSource>().clip = aiIdle.idleSounds[index];
                     GetComponent<AudioSource>().volume = vol;

@@ -553,8 +553,8 @@ public class AnimalAI : MonoBehaviour
 					}
 					
 					// idleSounds is indexed with the same index as idleAnim, so the two arrays are
-					// paired by position.
-					if (animalIdle.idleSounds.Length != 0 && animalIdle.idleSounds[randomWaiting] != null)
+					// paired by position; a clip past the end of idleSounds plays none.
+					if (randomWaiting < animalIdle.idleSounds.Length && animalIdle.idleSounds[randomWaiting] != null)
 					{
 						GetComponent<AudioSource>().clip = animalIdle.idleSounds [randomWaiting];
 						GetComponent<AudioSource>().volume = vol;
