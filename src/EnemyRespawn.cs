@@ -1213,7 +1213,7 @@ public class EnemyRespawn : MonoBehaviour
 			{
 				for (var i = 0; i < arr.Count; i++)
 				{
-					if (IsRecruit(arr[i]))
+					if (arr[i] != null && IsRecruit(arr[i]))
 					{
 						return;
 					}
