@@ -174,6 +174,7 @@ public class FriendlyAI : MonoBehaviour
 	
 	public virtual void OnDisable ()
 	{
+		StopAllCoroutines();
 		wasDetected = false;
 		idle = false;
 	}
