@@ -45,8 +45,8 @@ public class DeactivateObjectsOnDist : MonoBehaviour {
 			// Yields one frame at a time until the camera exists.
 			yield return null;
 		}
-		if (Application.isLoadingLevel) {
-			yield return !Application.isLoadingLevel;
+		while (Application.isLoadingLevel) {
+			yield return null;
 		}
 		float distanceFromObject = Vector3.Distance(objectsToDeactivate[index].transform.position, LevelStatus.currCamera.position);
 		objectsToDeactivate[index].SetActive(distanceFromObject < activeDistances[index]);

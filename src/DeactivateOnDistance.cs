@@ -42,8 +42,8 @@ public class DeactivateOnDistance : MonoBehaviour {
 			// Waits frame by frame until a level camera is assigned.
 			yield return null;
 		}
-		if (Application.isLoadingLevel) {
-			yield return !Application.isLoadingLevel;
+		while (Application.isLoadingLevel) {
+			yield return null;
 		}
 		CheckLOD();
 		
