@@ -285,6 +285,18 @@ public class ThirdPersonTests
 		Assert.Empty(Engine.exceptions);
 	}
 
+	// A heavy hit rings in his ears and holds back his remarks; with health well above a third, both pass in time.
+	[Fact]
+	public void AHeavyHitRingsAWhileThenHisEarsAndRemarksComeBack()
+	{
+		player.SendMessage("ApplyDamage", new DamageInfo(40, Vector3.forward, DamageType.Explosion, false));
+		Engine.RunFrames(20);
+		Assert.True(PlayerSpeech.playing && player.playerHealth.damageFXau.isPlaying);
+		Assert.True(Until(() => !PlayerSpeech.playing, 2500));
+		Assert.False(player.playerHealth.damageFXau.isPlaying);
+		Assert.Equal(GameStatus.listenerVolume, AudioListener.volume);
+	}
+
 	[Fact]
 	public void EscapePausesContinueResumesRestartLevelReloadsAndMainMenuLeaves()
 	{
