@@ -67,11 +67,9 @@ public class DamageReceiver : UnityEngine.MonoBehaviour
         if (this.t != null)
         {
             var i = 0;
-            var aus1 = this.aus;
-            var aus1Length = ((System.Array)aus1).Length;
-            while (i < aus1Length)
+            while (i < this.aus.Length)
             {
-                aus1[i].pitch = 1f;
+                this.aus[i].pitch = 1f;
                 ++i;
             }
         }
@@ -80,11 +78,11 @@ public class DamageReceiver : UnityEngine.MonoBehaviour
     public virtual void Start()
     {
         this.t = this.transform;
-        this.col = ((UnityEngine.Component)this).GetComponent<UnityEngine.Collider>();
-        this.aus = ((UnityEngine.Component)this).GetComponentsInChildren<UnityEngine.AudioSource>(true);
-        if (((UnityEngine.Component)this).GetComponent<UnityEngine.AudioSource>() != null)
+        this.col = this.GetComponent<UnityEngine.Collider>();
+        this.aus = this.GetComponentsInChildren<UnityEngine.AudioSource>(true);
+        if (this.GetComponent<UnityEngine.AudioSource>() != null)
         {
-            this.vol = ((UnityEngine.Component)this).GetComponent<UnityEngine.AudioSource>().volume;
+            this.vol = this.GetComponent<UnityEngine.AudioSource>().volume;
         }
     }
 
@@ -101,23 +99,21 @@ public class DamageReceiver : UnityEngine.MonoBehaviour
         if (!this.broken && this.hitPoints > 0 && this.hitPoints <= this.brokenPoints)
         {
             this.broken = true;
-            if (((UnityEngine.Component)this).GetComponent<UnityEngine.AudioSource>() != null && this.brokenSound != null)
+            if (this.GetComponent<UnityEngine.AudioSource>() != null && this.brokenSound != null)
             {
-                ((UnityEngine.Component)this).GetComponent<UnityEngine.AudioSource>().PlayOneShot(this.brokenSound, this.vol);
+                this.GetComponent<UnityEngine.AudioSource>().PlayOneShot(this.brokenSound, this.vol);
             }
             if (this.brokenParticleEffect != null)
             {
                 var childEmitters = this.brokenParticleEffect.GetComponentsInChildren<UnityEngine.ParticleEmitter>();
                 var i = 0;
-                var childEmitters1 = childEmitters;
-                var childEmitters1Length = ((System.Array)childEmitters1).Length;
-                while (i < childEmitters1Length)
+                while (i < childEmitters.Length)
                 {
-                    childEmitters1[i].emit = true;
+                    childEmitters[i].emit = true;
                     ++i;
                 }
             }
-            if (((System.Array)this.crewPrefabs).Length > 0)
+            if (this.crewPrefabs.Length > 0)
             {
                 this.StartCoroutine_Auto(this.Crew());
             }
@@ -126,49 +122,49 @@ public class DamageReceiver : UnityEngine.MonoBehaviour
             if (this.brokenDelay > 0)
             {
                 yield return new UnityEngine.WaitForSeconds(this.brokenDelay);
-                ((UnityEngine.Component)this).BroadcastMessage("DelayedDetonate");
+                this.BroadcastMessage("DelayedDetonate");
             }
         }
         else if (this.hitPoints <= 0)
         {
-            ((UnityEngine.Component)this).BroadcastMessage("DelayedDetonate");
+            this.BroadcastMessage("DelayedDetonate");
         }
     }
 
     public virtual System.Collections.IEnumerator Crew()
     {
-        ((UnityEngine.Component)this).BroadcastMessage("Disable", (UnityEngine.SendMessageOptions.DontRequireReceiver));
+        this.BroadcastMessage("Disable", (UnityEngine.SendMessageOptions.DontRequireReceiver));
         if (this.crewSpawnDelay > 0)
         {
             yield return new UnityEngine.WaitForSeconds(this.crewSpawnDelay);
         }
         var i = 0;
-        while (i < ((System.Array)this.crewPrefabs).Length)
+        while (i < this.crewPrefabs.Length)
         {
-            bool cond;
+            bool canSpawn;
             if (this.isEnemy || this.isBoss)
             {
                 // A cap of zero or less means no limit. Otherwise crew spawns only while the alive
                 // count is below the cap. Bosses count against the enemy cap.
-                cond = LevelStatus.maxEnemies <= 0;
-                if (!cond)
+                canSpawn = LevelStatus.maxEnemies <= 0;
+                if (!canSpawn)
                 {
-                    cond = LevelStatus.enemyAliveCount < LevelStatus.maxEnemies;
+                    canSpawn = LevelStatus.enemyAliveCount < LevelStatus.maxEnemies;
                 }
             }
             else
             {
-                cond = LevelStatus.maxFriends <= 0;
-                if (!cond)
+                canSpawn = LevelStatus.maxFriends <= 0;
+                if (!canSpawn)
                 {
-                    cond = LevelStatus.friendAliveCount < LevelStatus.maxFriends;
+                    canSpawn = LevelStatus.friendAliveCount < LevelStatus.maxFriends;
                 }
             }
-            if (cond)
+            if (canSpawn)
             {
                 // crewSpawnPoints is read in step with crewPrefabs, in this transform's local
                 // space, so it needs at least as many entries.
-                var enemy = Spawner.Spawn(((UnityEngine.Component)this.crewPrefabs[i]).gameObject, this.t.TransformPoint(this.crewSpawnPoints[i]), UnityEngine.Quaternion.identity);
+                var enemy = Spawner.Spawn(this.crewPrefabs[i].gameObject, this.t.TransformPoint(this.crewSpawnPoints[i]), UnityEngine.Quaternion.identity);
                 if (this.respawnObject != null)
                 {
                     this.respawnObject.SendMessage("AddEnemy", enemy, (UnityEngine.SendMessageOptions.DontRequireReceiver));
@@ -183,7 +179,7 @@ public class DamageReceiver : UnityEngine.MonoBehaviour
 
     public virtual System.Collections.IEnumerator DelayedDetonate()
     {
-        if (((UnityEngine.Component)this).GetComponent<UnityEngine.AudioSource>() != null && this.dieSound != null)
+        if (this.GetComponent<UnityEngine.AudioSource>() != null && this.dieSound != null)
         {
             // The die sound needs an AudioSource on this object, although it is played through
             // LevelStatus, with pitch between 0.9 and 1.1.
@@ -193,7 +189,7 @@ public class DamageReceiver : UnityEngine.MonoBehaviour
         {
             yield return new UnityEngine.WaitForSeconds(this.detonationDelay);
         }
-        ((UnityEngine.Component)this).SendMessage("Detonate");
+        this.SendMessage("Detonate");
     }
 
     public virtual void Detonate()
@@ -207,7 +203,7 @@ public class DamageReceiver : UnityEngine.MonoBehaviour
         this.isDead = true;
         if (this.respawnObject != null)
         {
-            this.respawnObject.SendMessage("RemoveEnemy", ((UnityEngine.Component)this).gameObject, (UnityEngine.SendMessageOptions.DontRequireReceiver));
+            this.respawnObject.SendMessage("RemoveEnemy", this.gameObject, (UnityEngine.SendMessageOptions.DontRequireReceiver));
         }
         if (this.isEnemy)
         {
@@ -223,8 +219,8 @@ public class DamageReceiver : UnityEngine.MonoBehaviour
         }
         if (this.explosion != null)
         {
-            var explosionClone = Spawner.Spawn(((UnityEngine.Component)this.explosion).gameObject, this.t.position, this.t.rotation).GetComponent<UnityEngine.Transform>();
-            if (!this.crewSpawned && ((System.Array)this.crewPrefabs).Length > 0)
+            var explosionClone = Spawner.Spawn(this.explosion.gameObject, this.t.position, this.t.rotation).GetComponent<UnityEngine.Transform>();
+            if (!this.crewSpawned && this.crewPrefabs.Length > 0)
             {
                 // With zero delay Crew never yields, so the whole spawn loop runs inside
                 // StartCoroutine, before Spawner.Destroy deactivates this object.
@@ -236,25 +232,23 @@ public class DamageReceiver : UnityEngine.MonoBehaviour
         {
             var childEmitters = this.brokenParticleEffect.GetComponentsInChildren<UnityEngine.ParticleEmitter>();
             var i = 0;
-            var childEmitters1 = childEmitters;
-            var childEmitters1Length = ((System.Array)childEmitters1).Length;
-            while (i < childEmitters1Length)
+            while (i < childEmitters.Length)
             {
-                childEmitters1[i].emit = false;
+                childEmitters[i].emit = false;
                 ++i;
             }
         }
         // The wreck is placed after this, and t still gives this object's last position and
         // rotation.
-        Spawner.Destroy(((UnityEngine.Component)this).gameObject);
+        Spawner.Destroy(this.gameObject);
         if (this.deadReplacement != null)
         {
-            var deadCarrier = Spawner.Spawn(((UnityEngine.Component)this.deadReplacement).gameObject, this.t.position, this.t.rotation).GetComponent<UnityEngine.Transform>();
+            var deadCarrier = Spawner.Spawn(this.deadReplacement.gameObject, this.t.position, this.t.rotation).GetComponent<UnityEngine.Transform>();
             this.CopyTransformsRecurse(this.t, deadCarrier);
             // Detaching lets wreck parts move apart. SelectWeapon receives -1 unless SetWeapon was
             // called.
             deadCarrier.DetachChildren();
-            ((UnityEngine.Component)deadCarrier).BroadcastMessage("SelectWeapon", this.weaponIndex, (UnityEngine.SendMessageOptions.DontRequireReceiver));
+            deadCarrier.BroadcastMessage("SelectWeapon", this.weaponIndex, (UnityEngine.SendMessageOptions.DontRequireReceiver));
         }
     }
 
@@ -268,10 +262,10 @@ public class DamageReceiver : UnityEngine.MonoBehaviour
 
     public virtual void CopyTransformsRecurse(UnityEngine.Transform src, UnityEngine.Transform dst)
     {
-        var dstCollider = ((UnityEngine.Component)dst).GetComponent<UnityEngine.Collider>();
+        var dstCollider = dst.GetComponent<UnityEngine.Collider>();
         // The wreck stops colliding with this object's collider only while the source is still
         // active in the hierarchy.
-        if (dstCollider != null && this.col != null && ((UnityEngine.Component)src).gameObject.activeInHierarchy)
+        if (dstCollider != null && this.col != null && src.gameObject.activeInHierarchy)
         {
             UnityEngine.Physics.IgnoreCollision(dstCollider, this.col);
         }
@@ -282,14 +276,14 @@ public class DamageReceiver : UnityEngine.MonoBehaviour
         {
             var dstChild = dst.GetChild(i);
             // Children are paired by name. A wreck child with no match keeps its own pose.
-            var srcChild = src.Find(((UnityEngine.Object)dstChild).name);
+            var srcChild = src.Find(dstChild.name);
             if (srcChild != null)
             {
                 this.CopyTransformsRecurse(srcChild, dstChild);
             }
             // A child with a ParticleEmitter anywhere below it keeps its children. Detaching
             // happens after that child's recursive copy.
-            if (this.detachChildren && ((UnityEngine.Component)dstChild).GetComponentInChildren<UnityEngine.ParticleEmitter>() == null)
+            if (this.detachChildren && dstChild.GetComponentInChildren<UnityEngine.ParticleEmitter>() == null)
             {
                 dstChild.DetachChildren();
             }

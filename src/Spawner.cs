@@ -13,7 +13,7 @@ public class Spawner : UnityEngine.MonoBehaviour
         Spawner.spawner = this;
         var cacheSize = 0;
         var i = 0;
-        for (; i < UnityScript.Lang.Extensions.get_length((System.Array)caches); i += 1)
+        for (; i < UnityScript.Lang.Extensions.get_length(caches); i += 1)
         {
             caches[i].Initialize();
             cacheSize += caches[i].cacheSize;
@@ -28,7 +28,7 @@ public class Spawner : UnityEngine.MonoBehaviour
         if ((bool)Spawner.spawner)
         {
             var i = 0;
-            for (; i < UnityScript.Lang.Extensions.get_length((System.Array)Spawner.spawner.caches); i += 1)
+            for (; i < UnityScript.Lang.Extensions.get_length(Spawner.spawner.caches); i += 1)
             {
                 // There is no break, so when several caches share a prefab, the last one in the
                 // array is used.
@@ -42,24 +42,24 @@ public class Spawner : UnityEngine.MonoBehaviour
         // later removes it for real.
         if (objCache == null)
         {
-            return ((UnityEngine.GameObject)(UnityEngine.Object.Instantiate(prefab, position, rotation) as UnityEngine.GameObject));
+            return UnityEngine.Object.Instantiate(prefab, position, rotation) as UnityEngine.GameObject;
         }
-        UnityEngine.GameObject obj = objCache.GetNextObjectInCache();
-        obj.transform.position = position;
-        obj.transform.rotation = rotation;
-        obj.SetActive(true);
-        ((System.Collections.IDictionary)Spawner.spawner.activeCachedObjects)[(object)obj] = true;
-        return obj;
+        UnityEngine.GameObject cachedObject = objCache.GetNextObjectInCache();
+        cachedObject.transform.position = position;
+        cachedObject.transform.rotation = rotation;
+        cachedObject.SetActive(true);
+        Spawner.spawner.activeCachedObjects[cachedObject] = true;
+        return cachedObject;
     }
 
     public static void Destroy(UnityEngine.GameObject objectToDestroy)
     {
-        if ((bool)Spawner.spawner && ((System.Collections.IDictionary)Spawner.spawner.activeCachedObjects).Contains(objectToDestroy))
+        if ((bool)Spawner.spawner && Spawner.spawner.activeCachedObjects.Contains(objectToDestroy))
         {
             // Only objects handed out by Spawn are deactivated. Their entry stays with false, so
             // Contains still finds the key.
             objectToDestroy.SetActive(false);
-            ((System.Collections.IDictionary)Spawner.spawner.activeCachedObjects)[(object)objectToDestroy] = false;
+            Spawner.spawner.activeCachedObjects[objectToDestroy] = false;
         }
         else
         {
