@@ -444,21 +444,21 @@ public class GameStatus : global::UnityEngine.MonoBehaviour
 			// Tablet layout requires a dpi of 204 or less, and the screen height in GUI units must
 			// leave room for the menu. Example: with height 768 and guiMult 1, menuHeight must be
 			// under 768 − 122.88 = 645.12 and below 768 minus twice the skin's top padding.
-			bool condition = !(global::UnityEngine.Screen.dpi > 204f);
-			if (condition)
+			bool tabletLayout = !(global::UnityEngine.Screen.dpi > 204f);
+			if (tabletLayout)
 			{
-				condition = global::UnityEngine.Screen.height / guiMult > this.mainMenu.menuHeight + global::UnityEngine.Screen.height * 0.16f;
+				tabletLayout = global::UnityEngine.Screen.height / guiMult > this.mainMenu.menuHeight + global::UnityEngine.Screen.height * 0.16f;
 			}
-			if (condition)
+			if (tabletLayout)
 			{
-				condition = global::UnityEngine.Screen.height / guiMult > this.mainMenu.menuHeight + this.mainMenu.tabletSkin.window.padding.top * 2;
+				tabletLayout = global::UnityEngine.Screen.height / guiMult > this.mainMenu.menuHeight + this.mainMenu.tabletSkin.window.padding.top * 2;
 			}
-			isTablet = condition;
+			isTablet = tabletLayout;
 			this.mainMenu.guiSkin = !isTablet ? this.mainMenu.phoneSkin : this.mainMenu.tabletSkin;
 			if (this.mainMenu.progressBarPrefab != null)
 			{
 				this.mainMenu.progressBar = (global::UnityEngine.GameObject)UnityEngine.Object.Instantiate(this.mainMenu.progressBarPrefab, new global::UnityEngine.Vector3(0.5f, 0.1f, 2000), global::UnityEngine.Quaternion.identity);
-				this.mainMenu.progressBarGUI = ((global::UnityEngine.GUITexture)this.mainMenu.progressBar.GetComponent<global::UnityEngine.GUITexture>());
+				this.mainMenu.progressBarGUI = this.mainMenu.progressBar.GetComponent<global::UnityEngine.GUITexture>();
 				// The rect is scaled before originalPixelRect is captured, so the fill width used
 				// while loading is already scaled.
 				this.ScaleProgress(guiMult);
@@ -868,7 +868,7 @@ public class GameStatus : global::UnityEngine.MonoBehaviour
 							// started again.
 							if (this.resumeQuestState == 1 || this.resumeQuestState == 2)
 							{
-								this.StartCoroutine_Auto(this.QuestActivated(currQuestIndex, (global::UnityEngine.GameObject)null));
+								this.StartCoroutine_Auto(this.QuestActivated(currQuestIndex, null));
 							}
 						}
 						else if (currQuestIndex != -1)
@@ -878,7 +878,7 @@ public class GameStatus : global::UnityEngine.MonoBehaviour
 							this.GetKeys(player, !this.endless ? i + "-" + currQuestIndex : "endless");
 							if (!this.endless)
 							{
-								this.StartCoroutine_Auto(this.QuestActivated(currQuestIndex, (global::UnityEngine.GameObject)null));
+								this.StartCoroutine_Auto(this.QuestActivated(currQuestIndex, null));
 							}
 							else if (this.endlessModeLevel != global::System.String.Empty)
 							{
@@ -887,7 +887,7 @@ public class GameStatus : global::UnityEngine.MonoBehaviour
 						}
 						else if (this.levels[i].runFirstQuestOnStart)
 						{
-							this.StartCoroutine_Auto(this.QuestActivated(0, (global::UnityEngine.GameObject)null));
+							this.StartCoroutine_Auto(this.QuestActivated(0, null));
 						}
 					}
 					else
@@ -1186,14 +1186,14 @@ public class GameStatus : global::UnityEngine.MonoBehaviour
 		// quest active.
 		if (!this.arcadeMode && !global::LevelStatus.player.isDead && !global::LevelStatus.pauseMenu.gameOver && currQuestIndex != -1)
 		{
-			bool condition1 = true;
+			bool updateCheckpoint = true;
 			// Re-entering the same quest that the checkpoint already records as running leaves the
 			// checkpoint as it is.
 			if (check && currLevelIndex == this.resumeLevelIndex && currQuestIndex == this.resumeQuestIndex && (this.levels[currLevelIndex].quests[currQuestIndex].questState == global::QuestState.Activated || this.levels[currLevelIndex].quests[currQuestIndex].questState == global::QuestState.Completed))
 			{
-				condition1 = false;
+				updateCheckpoint = false;
 			}
-			if (condition1)
+			if (updateCheckpoint)
 			{
 				// A checkpoint is only overwritten by progress that reaches past it. For a Done
 				// quest at or beyond the saved level, the number must be at least the saved one.
@@ -1419,7 +1419,7 @@ public class GameStatus : global::UnityEngine.MonoBehaviour
 		{
 			// Unity treats a yielded bool like null, so this only defers the rest by one frame on
 			// the first frame of a level that has an additional level.
-			yield return (object)(!global::UnityEngine.Application.isLoadingLevel);
+			yield return !global::UnityEngine.Application.isLoadingLevel;
 		}
 		if (currQuestIndex != index)
 		{
@@ -1444,7 +1444,7 @@ public class GameStatus : global::UnityEngine.MonoBehaviour
 		this.SetCurrKeys(true);
 		if (this.levels[currLevelIndex].quests[index].level != global::System.String.Empty)
 		{
-			yield return (object)this.StartCoroutine(this.LoadQuestAdditive(index));
+			yield return this.StartCoroutine(this.LoadQuestAdditive(index));
 		}
 		if (questToActivate != null)
 		{
@@ -1535,7 +1535,7 @@ public class GameStatus : global::UnityEngine.MonoBehaviour
 		// Chains straight into the next quest, but only when that quest has its own scene.
 		if (this.levels[currLevelIndex].quests[currQuestIndex].activateNext && this.levels[currLevelIndex].quests[currQuestIndex + 1].level != global::System.String.Empty)
 		{
-			this.StartCoroutine_Auto(this.QuestActivated(currQuestIndex + 1, (global::UnityEngine.GameObject)null));
+			this.StartCoroutine_Auto(this.QuestActivated(currQuestIndex + 1, null));
 		}
 	}
 	
@@ -1545,7 +1545,7 @@ public class GameStatus : global::UnityEngine.MonoBehaviour
 		if (backMusic != null && this.questCompletedSound != null)
 		{
 			backMusic.pause = true;
-			yield return (object)new global::UnityEngine.WaitForSeconds(1f);
+			yield return new global::UnityEngine.WaitForSeconds(1f);
 		}
 		if (this.questCompletedSound != null)
 		{
@@ -1560,7 +1560,7 @@ public class GameStatus : global::UnityEngine.MonoBehaviour
 			}
 			if (backMusic != null && this.questCompletedSound != null)
 			{
-				yield return (object)new global::UnityEngine.WaitForSeconds(this.questCompletedSound.length);
+				yield return new global::UnityEngine.WaitForSeconds(this.questCompletedSound.length);
 				backMusic.pause = false;
 			}
 		}

@@ -352,41 +352,41 @@ public class LevelStatus : MonoBehaviour
 		{
 			if (!unlocked)
 			{
-				bool flag;
+				bool enemiesGoalMet;
 				if (needToKillAllEnemies)
 				{
-					flag = GameStatus.enemiesKilled >= GameStatus.enemiesOnLevel;
-					if (flag)
+					enemiesGoalMet = GameStatus.enemiesKilled >= GameStatus.enemiesOnLevel;
+					if (enemiesGoalMet)
 					{
-						flag = GameStatus.bossesKilled >= GameStatus.bossesOnLevel;
+						enemiesGoalMet = GameStatus.bossesKilled >= GameStatus.bossesOnLevel;
 					}
 				}
 				else
 				{
-					flag = !needToKillAllEnemies;
+					enemiesGoalMet = !needToKillAllEnemies;
 				}
 				// Every enabled goal must hold at once; a disabled goal counts as met.
-				if (flag && (!needToFindAllItems || GameStatus.itemsFound >= GameStatus.itemsOnLevel))
+				if (enemiesGoalMet && (!needToFindAllItems || GameStatus.itemsFound >= GameStatus.itemsOnLevel))
 				{
-					bool flag2;
+					bool doorsGoalMet;
 					if (needToOpenAllDoors)
 					{
 						// needToOpenAllDoors means all three keys have been used.
-						flag2 = player.firstKeyUsed;
-						if (flag2)
+						doorsGoalMet = player.firstKeyUsed;
+						if (doorsGoalMet)
 						{
-							flag2 = player.secondKeyUsed;
+							doorsGoalMet = player.secondKeyUsed;
 						}
-						if (flag2)
+						if (doorsGoalMet)
 						{
-							flag2 = player.thirdKeyUsed;
+							doorsGoalMet = player.thirdKeyUsed;
 						}
 					}
 					else
 					{
-						flag2 = !needToOpenAllDoors;
+						doorsGoalMet = !needToOpenAllDoors;
 					}
-					if (flag2 && (!needToCompleteQuests || questsCompleted) && (!needToDestroyObjects || CheckObjects()))
+					if (doorsGoalMet && (!needToCompleteQuests || questsCompleted) && (!needToDestroyObjects || CheckObjects()))
 					{
 						StartCoroutine(UnlockLevelExit());
 						// Set right after the coroutine starts so the next frame doesn't start it
@@ -444,16 +444,16 @@ public class LevelStatus : MonoBehaviour
 				intro.progressBarGUI.enabled = true;
 				// The bar grows from its scaled left edge. Example: xMin 100, width 400, progress
 				// 0.25 gives xMax 200.
-				float num = intro.originalPixelRect.xMin + streamProgressForLevel * intro.originalPixelRect.width;
+				float barXMax = intro.originalPixelRect.xMin + streamProgressForLevel * intro.originalPixelRect.width;
 				Rect pixelInset = intro.progressBarGUI.pixelInset;
-				pixelInset.xMax = num;
+				pixelInset.xMax = barXMax;
 				intro.progressBarGUI.pixelInset = pixelInset;
 			}
-			int num4 = Mathf.RoundToInt(streamProgressForLevel * 100f);
+			int progressPercent = Mathf.RoundToInt(streamProgressForLevel * 100f);
 			// The GUI matrix scales from the design resolution, so the label rect divides screen
 			// size by guiMult to fill the bottom tenth of the screen.
 			GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(intro.guiMult, intro.guiMult, 1f));
-			GUI.Label(new Rect(0f, (float)Screen.height / intro.guiMult * 0.9f, (float)Screen.width / intro.guiMult, (float)Screen.height / intro.guiMult * 0.1f), RuntimeServices.op_Addition(RuntimeServices.op_Addition("Downloaded ", num4.ToString()), "%"), intro.loadingTextGuiStyle);
+			GUI.Label(new Rect(0f, (float)Screen.height / intro.guiMult * 0.9f, (float)Screen.width / intro.guiMult, (float)Screen.height / intro.guiMult * 0.1f), RuntimeServices.op_Addition(RuntimeServices.op_Addition("Downloaded ", progressPercent.ToString()), "%"), intro.loadingTextGuiStyle);
 			if (streamProgressForLevel == 1f && Application.CanStreamedLevelBeLoaded(intro.introNextLevel))
 			{
 				if (intro.progressBar != null)
@@ -792,35 +792,33 @@ public class LevelStatus : MonoBehaviour
 		if (gameStatus != null && pauseMenu != null)
 		{
 			Camera[] componentsInChildren = newCamera.GetComponentsInChildren<Camera>(true);
-			int num = 0;
-			Camera[] array = componentsInChildren;
-			int num2 = array.Length;
-			while (num < num2)
+			int i = 0;
+			while (i < componentsInChildren.Length)
 			{
-				if (array[num].CompareTag("MainCamera"))
+				if (componentsInChildren[i].CompareTag("MainCamera"))
 				{
 					// Headset mode shows the main camera on the right half only when it is not
 					// paused and exactly two cameras are found; otherwise it covers the full
 					// screen.
-					array[num].rect = ((!GameStatus.headsetMode || pauseMenu.IsGamePaused() || componentsInChildren.Length != 2) ? new Rect(0f, 0f, 1f, 1f) : new Rect(0.5f, 0f, 0.5f, 1f));
+					componentsInChildren[i].rect = ((!GameStatus.headsetMode || pauseMenu.IsGamePaused() || componentsInChildren.Length != 2) ? new Rect(0f, 0f, 1f, 1f) : new Rect(0.5f, 0f, 0.5f, 1f));
 				}
 				else
 				{
-					array[num].rect = new Rect(0f, 0f, 0.5f, 1f);
+					componentsInChildren[i].rect = new Rect(0f, 0f, 0.5f, 1f);
 					// The other camera takes the left half and is active only in headset mode
 					// while not paused.
-					array[num].gameObject.SetActive(GameStatus.headsetMode && !pauseMenu.IsGamePaused());
+					componentsInChildren[i].gameObject.SetActive(GameStatus.headsetMode && !pauseMenu.IsGamePaused());
 				}
 				if (!pauseMenu.isMainMenu)
 				{
-					pauseEffect = array[num].GetComponent(GameStatus.pauseEffect) as MonoBehaviour;
+					pauseEffect = componentsInChildren[i].GetComponent(GameStatus.pauseEffect) as MonoBehaviour;
 					if (pauseEffect != null)
 					{
 						// The pause effect shows only while paused and effects are enabled.
 						pauseEffect.enabled = GameStatus.enableEffects && pauseMenu.IsGamePaused();
 					}
 				}
-				num++;
+				i++;
 			}
 		}
 		if (newCamera != currCamera)
@@ -889,20 +887,18 @@ public class LevelStatus : MonoBehaviour
 	/// </summary>
 	public virtual bool CheckObjects()
 	{
-		GameObject[] array = objectsToDestroy;
-		int num = 0;
-		int num2 = array.Length;
+		int i = 0;
 		bool result;
 		while (true)
 		{
-			if (num < num2)
+			if (i < objectsToDestroy.Length)
 			{
-				if (array[num] != null)
+				if (objectsToDestroy[i] != null)
 				{
 					result = false;
 					break;
 				}
-				num++;
+				i++;
 				continue;
 			}
 			result = true;
@@ -920,19 +916,17 @@ public class LevelStatus : MonoBehaviour
 		}
 		// fight is true if the player or any Friend-tagged root with FriendlyAI or AnimalAI has
 		// been detected.
-		GameObject[] array = GameObject.FindGameObjectsWithTag("Friend");
-		int num = 0;
-		GameObject[] array2 = array;
-		int num2 = array2.Length;
-		while (num < num2)
+		GameObject[] friends = GameObject.FindGameObjectsWithTag("Friend");
+		int i = 0;
+		while (i < friends.Length)
 		{
-			FriendlyAI component = array2[num].transform.root.GetComponent<FriendlyAI>();
-			AnimalAI component2 = array2[num].transform.root.GetComponent<AnimalAI>();
-			if ((component != null && component.wasDetected) || (component2 != null && component2.wasDetected))
+			FriendlyAI friendlyAI = friends[i].transform.root.GetComponent<FriendlyAI>();
+			AnimalAI animalAI = friends[i].transform.root.GetComponent<AnimalAI>();
+			if ((friendlyAI != null && friendlyAI.wasDetected) || (animalAI != null && animalAI.wasDetected))
 			{
 				counter++;
 			}
-			num++;
+			i++;
 		}
 		fight = counter > 0;
 	}
@@ -967,19 +961,17 @@ public class LevelStatus : MonoBehaviour
 	{
 		// A new list is made, so any references to the old static list are not updated.
 		waypoints = new List<AutoWayPoint>();
-		AutoWayPoint[] array = (AutoWayPoint[])FindObjectsOfType(typeof(AutoWayPoint));
-		int num;
-		int num2 = 0;
-		AutoWayPoint[] array2 = array;
-		int num3 = array2.Length;
-		while (num2 < num3)
+		AutoWayPoint[] foundWaypoints = (AutoWayPoint[])FindObjectsOfType(typeof(AutoWayPoint));
+		int j;
+		int i = 0;
+		while (i < foundWaypoints.Length)
 		{
-			waypoints.Add(array2[num2]);
-			num2++;
+			waypoints.Add(foundWaypoints[i]);
+			i++;
 		}
-		for (num = 0; num < waypoints.Count; num++)
+		for (j = 0; j < waypoints.Count; j++)
 		{
-			RecalculateConnectedWaypoints(waypoints[num]);
+			RecalculateConnectedWaypoints(waypoints[j]);
 		}
 	}
 
@@ -1017,15 +1009,15 @@ public class LevelStatus : MonoBehaviour
 		AutoWayPoint result = null;
 		// Waypoints 100000 units or farther away are never returned; null means no match in the
 		// group.
-		float num = 100000f;
+		float closestDistance = 100000f;
 		for (int i = 0; i < waypoints.Count; i++)
 		{
 			if (!(waypoints[i] == null) && name == waypoints[i].groupName)
 			{
-				float num2 = Vector3.Distance(waypoints[i].transform.position, pos);
-				if (!(num2 >= num))
+				float distance = Vector3.Distance(waypoints[i].transform.position, pos);
+				if (!(distance >= closestDistance))
 				{
-					num = num2;
+					closestDistance = distance;
 					result = waypoints[i];
 				}
 			}

@@ -70,12 +70,12 @@ public class QuestStatus : MonoBehaviour
 			LevelStatus.player.transform.position = alternatePlayer.position.position;
 			// Only the yaw of the spawn point is copied; pitch and roll keep the player's current
 			// values.
-			float ay = alternatePlayer.position.rotation.eulerAngles.y;
-            Quaternion temp = LevelStatus.player.transform.rotation;
-            Vector3 eulerAngls = temp.eulerAngles;
-            eulerAngls.y = ay;
-            temp.eulerAngles = eulerAngls;
-            LevelStatus.player.transform.rotation = temp;
+			float spawnYaw = alternatePlayer.position.rotation.eulerAngles.y;
+            Quaternion playerRotation = LevelStatus.player.transform.rotation;
+            Vector3 playerAngles = playerRotation.eulerAngles;
+            playerAngles.y = spawnYaw;
+            playerRotation.eulerAngles = playerAngles;
+            LevelStatus.player.transform.rotation = playerRotation;
 			LevelStatus.player.gameObject.SetActive(true);
 			levelStateMachine.ChangeCamera(LevelStatus.player.camTransform);
 			int i = 0;
@@ -114,12 +114,12 @@ public class QuestStatus : MonoBehaviour
 				StartCoroutine(levelStateMachine.LoadAdditionalLevel(alternatePlayer.additionalLevel));
 			LevelStatus.player.gameObject.SetActive(false);
 			LevelStatus.player.transform.position = alternatePlayer.position.position;
-			float ay2 = alternatePlayer.position.rotation.eulerAngles.y;
-            Quaternion temp2 = LevelStatus.player.transform.rotation;
-            Vector3 eulerAngls2 = temp2.eulerAngles;
-            eulerAngls2.y = ay2;
-            temp2.eulerAngles = eulerAngls2;
-            LevelStatus.player.transform.rotation = temp2;
+			float spawnYaw = alternatePlayer.position.rotation.eulerAngles.y;
+            Quaternion playerRotation = LevelStatus.player.transform.rotation;
+            Vector3 playerAngles = playerRotation.eulerAngles;
+            playerAngles.y = spawnYaw;
+            playerRotation.eulerAngles = playerAngles;
+            LevelStatus.player.transform.rotation = playerRotation;
 			// The player stays hidden only when a camera intro plays at quest start with
 			// hidePlayer set.
 			if(questIntro.introType != IntroType.IntroCamera || !questIntro.introOnQuestStart || !questIntro.hidePlayer)
@@ -158,8 +158,8 @@ public class QuestStatus : MonoBehaviour
 			// The first check lands at a random point inside one interval, so several quest
 			// components started on the same frame do not all poll together; after that it repeats
 			// every updateInterval seconds.
-			float gibberish = UnityEngine.Random.Range(0, updateInterval);
-            InvokeRepeating("CheckState", gibberish, updateInterval);
+			float firstDelay = UnityEngine.Random.Range(0, updateInterval);
+            InvokeRepeating("CheckState", firstDelay, updateInterval);
         }
 		StartCoroutine(ShowQuestName());
 	}
@@ -190,40 +190,40 @@ public class QuestStatus : MonoBehaviour
 				enemiesKilled = false;
 			if(enemiesKilled)
 			{
-				string text = "Not all enemies were killed yet";
-				player.InfoText(text);
-				LevelStatus.buttonController.SendMessage("SetNewTaskDelayed", text);
+				string message = "Not all enemies were killed yet";
+				player.InfoText(message);
+				LevelStatus.buttonController.SendMessage("SetNewTaskDelayed", message);
 			}
 			else
 			{
 				if(needToFindAllItems)
 				{
-					bool itemsFound;
+					bool itemsMissing;
 					if(itemsNeeded > 0)
-						itemsFound = GameStatus.itemsFound < (wereItems + itemsNeeded);
+						itemsMissing = GameStatus.itemsFound < (wereItems + itemsNeeded);
 					else
-						itemsFound = !CheckItems();
+						itemsMissing = !CheckItems();
 					// True means items are still missing. The early return skips the door and
 					// object checks, so only one message is shown per entry.
-					if(itemsFound)
+					if(itemsMissing)
 					{
-						string text2 = "Not all items were found yet";
-						player.InfoText(text2);
-						LevelStatus.buttonController.SendMessage("SetNewTaskDelayed", text2);
+						string message = "Not all items were found yet";
+						player.InfoText(message);
+						LevelStatus.buttonController.SendMessage("SetNewTaskDelayed", message);
 						return;
 					}
 				}
 				if(needToOpenAllDoors && (!LevelStatus.player.firstKeyUsed || !LevelStatus.player.secondKeyUsed || !LevelStatus.player.thirdKeyUsed))
 				{
-					string text3 = "Not all doors were opened yet";
-					player.InfoText(text3);
-					LevelStatus.buttonController.SendMessage("SetNewTaskDelayed", text3);
+					string message = "Not all doors were opened yet";
+					player.InfoText(message);
+					LevelStatus.buttonController.SendMessage("SetNewTaskDelayed", message);
 				}
 				else if(needToDestroyObjects && !CheckObjects())
 				{
-					string text4 = "Not all required objects were destroyed yet";
-					player.InfoText(text4);
-					LevelStatus.buttonController.SendMessage("SetNewTaskDelayed", text4);
+					string message = "Not all required objects were destroyed yet";
+					player.InfoText(message);
+					LevelStatus.buttonController.SendMessage("SetNewTaskDelayed", message);
 				}
 				else
 				{
@@ -281,44 +281,40 @@ public class QuestStatus : MonoBehaviour
 
 	public bool CheckEnemies ()
 	{
-		bool flag;
+		bool spawningDone;
 		// Until every respawner has spawned, this call only updates allSpawned and returns the
 		// previous enemiesKilled value, which starts false. The kill goal can therefore pass only
 		// on a later call, after spawning has finished and every arr is empty.
 		if(!allSpawned)
 		{
-			flag = true;
-			EnemyRespawn[] enemyRespawns = this.enemyRespawns;
+			spawningDone = true;
 			
 			for (int i = 0; i < enemyRespawns.Length; i++)
 			{
 				if(enemyRespawns[i].wasOutside)
-					flag = false;
+					spawningDone = false;
 			}
-			EnemyMassRespawn[] enemyMassRespawns = this.enemyMassRespawns;
-			for (int j = 0; j < enemyMassRespawns.Length; j++)
+			for (int i = 0; i < enemyMassRespawns.Length; i++)
 			{
 				// A mass respawner counts as finished only once it has produced its full
 				// numberOfEnemies.
-				if(enemyMassRespawns[j].respawnedEnemies < enemyMassRespawns[j].numberOfEnemies)
-					flag = false;
+				if(enemyMassRespawns[i].respawnedEnemies < enemyMassRespawns[i].numberOfEnemies)
+					spawningDone = false;
 			}
-			allSpawned = flag;
+			allSpawned = spawningDone;
 		}
 		else
 		{
 			bool empty = true;
-			EnemyRespawn[] enemyRespawns2 = this.enemyRespawns;
 			
-			for (int k = 0; k < enemyRespawns2.Length; k++)
+			for (int i = 0; i < enemyRespawns.Length; i++)
 			{
-				if(enemyRespawns2[k].arr.Count > 0)
+				if(enemyRespawns[i].arr.Count > 0)
 					empty = false;
 			}
-			EnemyMassRespawn[] enemyMassRespawns2 = this.enemyMassRespawns;
-			for (int l = 0; l < enemyMassRespawns2.Length; l++)
+			for (int i = 0; i < enemyMassRespawns.Length; i++)
 			{
-				if(enemyMassRespawns2[l].arr.Count > 0)
+				if(enemyMassRespawns[i].arr.Count > 0)
 					empty = false;
 			}
 			enemiesKilled = empty;
@@ -329,7 +325,6 @@ public class QuestStatus : MonoBehaviour
 	public bool CheckItems ()
 	{
 		bool result;
-		Pickup[] itemsToFind = this.itemsToFind;
 		for (int i = 0; i < itemsToFind.Length; i++)
 		{
 			// A pickup counts as found once its reference is null, which happens after its object
@@ -347,7 +342,6 @@ public class QuestStatus : MonoBehaviour
 	public bool CheckObjects ()
 	{
 		bool result;
-		GameObject[] objectsToDestroy = this.objectsToDestroy;
 		for (int i = 0; i < objectsToDestroy.Length; i++)
 		{
 			if(objectsToDestroy[i]!=null)
