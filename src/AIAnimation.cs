@@ -82,7 +82,7 @@ public class AIAnimation : MonoBehaviour
 
     private float speedDampTime = 0.2f;
 
-    private float random;
+    private float idleIndex;
 
     private float crouchValue;
 
@@ -409,7 +409,7 @@ public class AIAnimation : MonoBehaviour
                 int index = UnityEngine.Random.Range(0, aiIdle.idleAnim.Length);
                 // Stored as a float because the Animator reads it through the damped "waiting"
                 // parameter below.
-                random = index;
+                idleIndex = index;
                 if (a != null && aiIdle.idleAnimSpine != null)
                 {
                     // With a spine set, the clips were added under "idleAnimation" + index, so the
@@ -565,7 +565,7 @@ public class AIAnimation : MonoBehaviour
                 // while aiming without shooting.
                 avatar.SetFloat("fire", (!aim) ? 0f : ((aiWeapons.universalWeapons[aiWeapons.weaponIndex] != null && aiWeapons.universalWeapons[aiWeapons.weaponIndex].shoot) ? 1f : 0.5f));
             }
-            avatar.SetFloat("waiting", random, speedDampTime, Time.deltaTime);
+            avatar.SetFloat("waiting", idleIndex, speedDampTime, Time.deltaTime);
             if (useCrouchLayer)
             {
                 // The crouch layer weight eases toward 1 or 0 instead of snapping.
@@ -590,11 +590,11 @@ public class AIAnimation : MonoBehaviour
             // Airborne turning is scaled by the air-to-ground acceleration ratio, e.g. max
             // rotation 360 with air 0.5 and ground 1 turns at 180 per second while falling.
             float rotationSpeed = ((!cm.grounded) ? (aiMovement.maxRotationSpeed * cm.movement.maxAirAcceleration / cm.movement.maxGroundAcceleration) : aiMovement.maxRotationSpeed);
-            Vector3 v = ConstantSlerp(t.forward, facingDirection, rotationSpeed * Time.deltaTime);
+            Vector3 newForward = ConstantSlerp(t.forward, facingDirection, rotationSpeed * Time.deltaTime);
             // Flattening onto the character's up plane keeps the body upright when the facing
             // target sits above or below it; LookRotation needs a non-zero vector here.
-            v = ProjectOntoPlane(v, t.up);
-            t.rotation = Quaternion.LookRotation(v, t.up);
+            newForward = ProjectOntoPlane(newForward, t.up);
+            t.rotation = Quaternion.LookRotation(newForward, t.up);
         }
     }
 
@@ -684,10 +684,10 @@ public class AIAnimation : MonoBehaviour
                 // MoveTowards or the cap keeps shrinking.
                 cm.movement.maxForwardSpeed *= dot;
             }
-            Vector3 vector = Vector3.forward;
-            if (vector.magnitude > 1f)
+            Vector3 moveDirection = Vector3.forward;
+            if (moveDirection.magnitude > 1f)
             {
-                vector = vector.normalized;
+                moveDirection = moveDirection.normalized;
             }
             if (cm.movement.maxForwardSpeed < aiMovement.minMovementSpeed)
             {
@@ -697,7 +697,7 @@ public class AIAnimation : MonoBehaviour
             {
                 // Movement is always along the character's own forward axis; the requested
                 // direction only steers through facingDirection.
-                cm.inputMoveDirection = t.TransformDirection(vector);
+                cm.inputMoveDirection = t.TransformDirection(moveDirection);
             }
         }
     }
@@ -706,12 +706,12 @@ public class AIAnimation : MonoBehaviour
     {
         if (!aiDamage.noRepeat && !cd.isDead)
         {
-            Vector3 vector = -Vector3.forward;
-            if (vector.magnitude > 1f)
+            Vector3 moveDirection = -Vector3.forward;
+            if (moveDirection.magnitude > 1f)
             {
-                vector = vector.normalized;
+                moveDirection = moveDirection.normalized;
             }
-            cm.inputMoveDirection = t.TransformDirection(vector);
+            cm.inputMoveDirection = t.TransformDirection(moveDirection);
         }
     }
 

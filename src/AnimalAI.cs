@@ -1105,14 +1105,14 @@ public class AnimalAI : MonoBehaviour
 			
 			// When there are no attack animations, the index is picked over the attack sounds
 			// instead.
-			var random = Random.Range (0, attackAnim.Length == 0 ? attackSound.Length : attackAnim.Length);
+			var attackIndex = Random.Range (0, attackAnim.Length == 0 ? attackSound.Length : attackAnim.Length);
 			
 			if (attackSound.Length != 0)
 			{
 				// The sound shares the animation's index only when both arrays have equal length.
 				// For example, with 3 clips and 3 sounds, clip 2 plays sound 2; with 3 clips and 2
 				// sounds, the sound is picked independently.
-				StartCoroutine (PlaySounds (attackSound [attackSound.Length != attackAnim.Length ? Random.Range (0, attackSound.Length) : random], vol));
+				StartCoroutine (PlaySounds (attackSound [attackSound.Length != attackAnim.Length ? Random.Range (0, attackSound.Length) : attackIndex], vol));
 			}
 			
 			if (jumpWhenAttack)
@@ -1129,9 +1129,9 @@ public class AnimalAI : MonoBehaviour
 			
 			if (attackAnim.Length != 0 && useAttackAnim)
 			{
-				randomAttack = random;
+				randomAttack = attackIndex;
 				
-				attackAnimation = (a != null ? (attackAnimSpine != null ? a [attackAnim [random].name + "UpperBody"].clip : a [attackAnim [random].name].clip) : attackAnim [random]);
+				attackAnimation = (a != null ? (attackAnimSpine != null ? a [attackAnim [attackIndex].name + "UpperBody"].clip : a [attackAnim [attackIndex].name].clip) : attackAnim [attackIndex]);
 				
 				if (a != null)
 				{
@@ -1477,11 +1477,11 @@ public class AnimalAI : MonoBehaviour
 				GetComponent<AudioSource>().clip = cm.movement.maxForwardSpeed > animalMovement.walkSpeed ? runSounds [Random.Range (0, runSounds.Length)] : walkSounds [Random.Range (0, walkSounds.Length)];
 				GetComponent<AudioSource>().volume = vol * 0.5f;
 				GetComponent<AudioSource>().Play ();
-				var random = Random.Range (0.0f, GetComponent<AudioSource>().clip.length * 0.5f);
-				GetComponent<AudioSource>().time = random;
+				var startTime = Random.Range (0.0f, GetComponent<AudioSource>().clip.length * 0.5f);
+				GetComponent<AudioSource>().time = startTime;
 				// Each step starts at a random point in the first half of its clip and waits out
 				// the rest, so the steps do not line up.
-				yield return new WaitForSeconds (GetComponent<AudioSource>().clip.length - random);
+				yield return new WaitForSeconds (GetComponent<AudioSource>().clip.length - startTime);
 			}
 			else
 			{

@@ -100,11 +100,9 @@ public class CharacterDamage : MonoBehaviour
 		if (controller != null)
 		{
 			int i = 0;
-			AudioSource[] array = aus;
-			int length = array.Length;
-			while (i < length)
+			while (i < aus.Length)
 			{
-				AudioSource audioSource = array[i];
+				AudioSource audioSource = aus[i];
 				audioSource.pitch = 1f;
 				i++;
 			}
@@ -283,11 +281,11 @@ public class CharacterDamage : MonoBehaviour
 			}
 			if (deadReplacement != null)
 			{
-				Transform transform = Spawner.Spawn(deadReplacement.gameObject, t.position, t.rotation).GetComponent<Transform>();
+				Transform replacement = Spawner.Spawn(deadReplacement.gameObject, t.position, t.rotation).GetComponent<Transform>();
 				// The replacement copies the current pose bone by bone, and then it receives the
 				// held weapon index.
-				CopyTransformsRecurse(t, transform);
-				transform.gameObject.BroadcastMessage("SelectWeapon", weaponIndex, SendMessageOptions.DontRequireReceiver);
+				CopyTransformsRecurse(t, replacement);
+				replacement.gameObject.BroadcastMessage("SelectWeapon", weaponIndex, SendMessageOptions.DontRequireReceiver);
 			}
 			if (!respawn)
 			{
@@ -305,10 +303,10 @@ public class CharacterDamage : MonoBehaviour
 					// The character is hidden and moved while the respawn wait runs.
 					HideCharacter(true);
 					t.position = Respawn.currentRespawn.transform.position;
-					float eulerAngle = Respawn.currentRespawn.transform.rotation.eulerAngles.y;
+					float respawnYaw = Respawn.currentRespawn.transform.rotation.eulerAngles.y;
 					Quaternion rotation = t.rotation;
 					Vector3 eulerAngles = rotation.eulerAngles;
-					eulerAngles.y = eulerAngle;
+					eulerAngles.y = respawnYaw;
 					rotation.eulerAngles = eulerAngles;
 					t.rotation = rotation;
 					yield return new WaitForSeconds(respawnTime);
@@ -352,81 +350,75 @@ public class CharacterDamage : MonoBehaviour
 	/// </summary>
 	public virtual IEnumerator CheckCollisions()
 	{
-		List<Transform> go = new List<Transform>();
-		List<Transform> co = new List<Transform>();
+		List<Transform> characters = new List<Transform>();
+		List<Transform> ignored = new List<Transform>();
 		if (LevelStatus.player != null)
 		{
-			go.Add(LevelStatus.player.playerTransform.root);
+			characters.Add(LevelStatus.player.playerTransform.root);
 		}
-		GameObject[] array = GameObject.FindGameObjectsWithTag("Friend");
+		GameObject[] friends = GameObject.FindGameObjectsWithTag("Friend");
 		int i = 0;
-		GameObject[] array2 = array;
-		int length = array2.Length;
-		while (i < length)
+		while (i < friends.Length)
 		{
-			go.Add(array2[i].transform.root);
+			characters.Add(friends[i].transform.root);
 			i++;
 		}
-		GameObject[] array3 = GameObject.FindGameObjectsWithTag("Enemy");
+		GameObject[] enemies = GameObject.FindGameObjectsWithTag("Enemy");
 		int j = 0;
-		GameObject[] array4 = array3;
-		int length2 = array4.Length;
-		while (j < length2)
+		while (j < enemies.Length)
 		{
-			go.Add(array4[j].transform.root);
+			characters.Add(enemies[j].transform.root);
 			j++;
 		}
-		if (go.Count == 0)
+		if (characters.Count == 0)
 		{
 			yield break;
 		}
 		int k = 0;
-		while (k < go.Count)
+		while (k < characters.Count)
 		{
-			if (go[k] != t && go[k].GetComponent<Collider>() != null)
+			if (characters[k] != t && characters[k].GetComponent<Collider>() != null)
 			{
 				// Height is ignored, so only horizontal distance counts.
-				Vector3 zero = go[k].position;
-				Vector3 position = t.position;
-				zero.y = position.y;
-				if (Vector3.Distance(t.position, zero) <= 1f)
+				Vector3 flatPosition = characters[k].position;
+				flatPosition.y = t.position.y;
+				if (Vector3.Distance(t.position, flatPosition) <= 1f)
 				{
-					Physics.IgnoreCollision(go[k].GetComponent<Collider>(), col);
-					co.Add(go[k]);
+					Physics.IgnoreCollision(characters[k].GetComponent<Collider>(), col);
+					ignored.Add(characters[k]);
 				}
 			}
 			k++;
 		}
-		if (co.Count == 0)
+		if (ignored.Count == 0)
 		{
 			yield break;
 		}
-		while (co.Count > 0)
+		while (ignored.Count > 0)
 		{
 			int l = 0;
-			while (l < co.Count)
+			while (l < ignored.Count)
 			{
-				if (co[l] != null)
+				if (ignored[l] != null)
 				{
-					Vector3 position3 = co[l].position;
-					Vector3 position2 = t.position;
-					position3.y = position2.y;
-					if (Vector3.Distance(t.position, position3) > 1f)
+					Vector3 flatPosition = ignored[l].position;
+					flatPosition.y = t.position.y;
+					if (Vector3.Distance(t.position, flatPosition) > 1f)
 					{
 						// Inactive objects are only dropped from the list, and their collision is
 						// not turned back on.
-						if (co[l].gameObject.activeSelf)
+						if (ignored[l].gameObject.activeSelf)
 						{
-							Physics.IgnoreCollision(co[l].GetComponent<Collider>(), col, false);
+							Physics.IgnoreCollision(ignored[l].GetComponent<Collider>(), col, false);
 						}
 						// A removed entry shifts the next entry into slot l, and the l++ below
 						// skips it until the next 0.3 s pass.
-						co.RemoveAt(l);
+						ignored.RemoveAt(l);
 					}
 				}
 				else
 				{
-					co.RemoveAt(l);
+					ignored.RemoveAt(l);
 				}
 				l++;
 			}
@@ -464,10 +456,10 @@ public class CharacterDamage : MonoBehaviour
 	/// </summary>
 	public virtual void CopyTransformsRecurse(Transform src, Transform dst)
 	{
-		Collider component = dst.GetComponent<Collider>();
-		if (component != null && src.gameObject.activeInHierarchy)
+		Collider dstCollider = dst.GetComponent<Collider>();
+		if (dstCollider != null && src.gameObject.activeInHierarchy)
 		{
-			Physics.IgnoreCollision(component, col);
+			Physics.IgnoreCollision(dstCollider, col);
 		}
 		dst.position = src.position;
 		dst.rotation = src.rotation;
@@ -486,10 +478,10 @@ public class CharacterDamage : MonoBehaviour
 		for (int i = 0; i < dst.childCount; i++)
 		{
 			Transform child = dst.GetChild(i);
-			Transform transform = src.Find(child.name);
-			if (transform != null)
+			Transform srcChild = src.Find(child.name);
+			if (srcChild != null)
 			{
-				CopyTransformsRecurse(transform, child);
+				CopyTransformsRecurse(srcChild, child);
 			}
 		}
 	}

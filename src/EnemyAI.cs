@@ -86,7 +86,7 @@ public class EnemyAI : MonoBehaviour
 		aiAnim = (AIAnimation) GetComponent(typeof(AIAnimation));
 		headLookControl = (HeadLookController) GetComponent(typeof(HeadLookController));
 		aiWeapons = (AIWeapons) GetComponent(typeof(AIWeapons));
-		aimWeapons = (AimWeapons[]) GetComponentsInChildren<AimWeapons>(true);
+		aimWeapons = GetComponentsInChildren<AimWeapons>(true);
 		aimOffscreen = (AimOffscreen) GetComponentInChildren(typeof(AimOffscreen));
 		agent = (NavMeshAgent) GetComponent(typeof(NavMeshAgent));
 		
@@ -434,31 +434,31 @@ public class EnemyAI : MonoBehaviour
 		
 		if (aiWeapons.universalWeapons[aiWeapons.weaponIndex] != null)
 		{
-			RaycastHit hit2 = new RaycastHit();
+			RaycastHit hit = new RaycastHit();
 			Transform shootFrom = aiWeapons.universalWeapons[aiWeapons.weaponIndex].transform;
 			Vector3 direction = target.position - shootFrom.position;
 			
 			// A linecast from the eyes and then a ray from the gun are both checked, and another
 			// enemy on either line stops the burst so allies are not shot.
-			if (Physics.Linecast(lookFrom.position, target.position, out hit2, lookFromLayerMask.value))
+			if (Physics.Linecast(lookFrom.position, target.position, out hit, lookFromLayerMask.value))
 			{
-				if (hit2.transform.CompareTag("Enemy"))
+				if (hit.transform.CompareTag("Enemy"))
 				{
 					return false;
 				}
-				else if (hit2.transform != target && randomValue < 0.5F)
+				else if (hit.transform != target && randomValue < 0.5F)
 				{
 					return true;
 				}
 			}
 			
-			if (Physics.Raycast(shootFrom.position, direction, out hit2, attackRange, lookFromLayerMask.value))
+			if (Physics.Raycast(shootFrom.position, direction, out hit, attackRange, lookFromLayerMask.value))
 			{
-				if (hit2.transform.CompareTag("Enemy"))
+				if (hit.transform.CompareTag("Enemy"))
 				{
 					return false;
 				}
-				else if (hit2.transform != target && randomValue < 0.5F)
+				else if (hit.transform != target && randomValue < 0.5F)
 				{
 					return true;
 				}
@@ -530,10 +530,10 @@ public class EnemyAI : MonoBehaviour
 		
 		if (aimWeapons.GetLength(0) != 0)
 		{
-			foreach (AimWeapons aW in aimWeapons)
+			foreach (AimWeapons weapon in aimWeapons)
 			{
-				aW.customTargetSettings.customTarget = target;
-				aW.on = true;
+				weapon.customTargetSettings.customTarget = target;
+				weapon.on = true;
 			}
 		}
 		
@@ -957,9 +957,9 @@ public class EnemyAI : MonoBehaviour
 		
 		GameObject[] targetObjectsTag = GameObject.FindGameObjectsWithTag("Friend");
 		
-		foreach (GameObject obj in targetObjectsTag)
+		foreach (GameObject friend in targetObjectsTag)
 		{
-			objectsWithTargetTag.Add(obj);
+			objectsWithTargetTag.Add(friend);
 		}
 		
 		GameObject result = null;

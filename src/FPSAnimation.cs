@@ -829,14 +829,14 @@ public class FPSAnimation : MonoBehaviour
             // Crouching shrinks the controller and lowers its centre. Standing restores the height
             // and centre saved in Start.
             controller.height = crouchedControllerHeight;
-            float cy = crouchedControllerCenterY; Vector3 temp = controller.center; temp.y = cy; controller.center = temp;
+            Vector3 center = controller.center; center.y = crouchedControllerCenterY; controller.center = center;
             playerObjectPos = crouchedPlayerObjectY;
             crouch = true;
         }
         else
         {
             controller.height = currControllerHeight;
-            float cy = currControllerCenterY; Vector3 temp = controller.center; temp.y = cy; controller.center = temp;
+            Vector3 center = controller.center; center.y = currControllerCenterY; controller.center = center;
             playerObjectPos = currPlayerObjectY;
             crouch = false;
         }

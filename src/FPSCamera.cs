@@ -253,18 +253,18 @@ public class FPSCamera : MonoBehaviour
 		{
 			Transform sightTarget = player.weapons[player.currentWeapon].weapon.sightTarget;
 			
-			Vector3 fine1 = t.InverseTransformPoint (downSightObject.position);
-			Vector3 fine2 = sightTarget.InverseTransformPoint (downSightObject.position);
+			Vector3 objectInCamera = t.InverseTransformPoint (downSightObject.position);
+			Vector3 objectInSight = sightTarget.InverseTransformPoint (downSightObject.position);
 			// Shifts the object by the difference between its offset from the camera and its
 			// offset from the sight target, bringing the sight onto the camera.
-			Vector3 plus = downSightObject.localPosition - fine1 + fine2;
+			Vector3 sightedPosition = downSightObject.localPosition - objectInCamera + objectInSight;
 			
 			// Zoom counts as reached within 1 degree of zoomFOV, and only then does a scoped
 			// weapon switch to its scope FOV. Once scopeFOV differs from zoomFOV by a degree or
 			// more, later frames take the else branch below.
 			if(Mathf.Abs(c.fieldOfView - zoomFOV) < 1)
 			{
-				downSightObject.localPosition = Vector3.SmoothDamp (downSightObject.localPosition, plus, ref downSightDump, downSightStiffness);
+				downSightObject.localPosition = Vector3.SmoothDamp (downSightObject.localPosition, sightedPosition, ref downSightDump, downSightStiffness);
 				
 				if(player.weapons[player.currentWeapon].weapon.scopeTexture != null)
 				{
@@ -276,15 +276,15 @@ public class FPSCamera : MonoBehaviour
 			{
 				if(player.weapons[player.currentWeapon].weapon.inScope)
 				{
-					downSightObject.localPosition = Vector3.SmoothDamp (downSightObject.localPosition, plus, ref downSightDump, downSightStiffness);
+					downSightObject.localPosition = Vector3.SmoothDamp (downSightObject.localPosition, sightedPosition, ref downSightDump, downSightStiffness);
 					
 					if(fpsAnim.shoot)
 					{
 						// While shooting through the scope, the camera takes the sight target's
 						// position and rotation, so the view follows the weapon's motion.
-						Vector3 fine = t.parent.InverseTransformPoint (sightTarget.position);
+						Vector3 sightInParent = t.parent.InverseTransformPoint (sightTarget.position);
 						
-						t.localPosition = t.localPosition - (fine + camToParentDiff);
+						t.localPosition = t.localPosition - (sightInParent + camToParentDiff);
 						t.rotation = sightTarget.rotation;
 					}
 					else
@@ -294,7 +294,7 @@ public class FPSCamera : MonoBehaviour
 				}
 				else
 				{
-					downSightObject.localPosition = Vector3.SmoothDamp (downSightObject.localPosition, plus, ref downSightDump, downSightSpeed);
+					downSightObject.localPosition = Vector3.SmoothDamp (downSightObject.localPosition, sightedPosition, ref downSightDump, downSightSpeed);
 					c.fieldOfView = Mathf.Lerp (c.fieldOfView, zoomFOV, Time.deltaTime * smoothSpeed);
 				}
 			}

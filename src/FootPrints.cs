@@ -121,8 +121,8 @@ public class FootPrints : MonoBehaviour
 	{
 		AudioClip audioClip = null;
 		RaycastHit hitInfo = default(RaycastHit);
-		int num = (Physics.Raycast(transform.position + new Vector3(0, 0.5f, 0), -Vector3.up, out hitInfo, float.PositiveInfinity, soundLayers) ? 1 : 0);
-		if (num != 0)
+		int groundHit = (Physics.Raycast(transform.position + new Vector3(0, 0.5f, 0), -Vector3.up, out hitInfo, float.PositiveInfinity, soundLayers) ? 1 : 0);
+		if (groundHit != 0)
 		{
 			// On a miss the tag from the last hit stays in use.
 			cTag = hitInfo.collider.tag;
@@ -195,40 +195,40 @@ public class FootPrints : MonoBehaviour
 		{
 			return;
 		}
-		Vector3 direction = default(Vector3);
-		direction = ((!(from == leftFoot)) ? (rightFoot.position + footprintROffset) : (leftFoot.position + footprintLOffset));
+		Vector3 rayOrigin = default(Vector3);
+		rayOrigin = ((!(from == leftFoot)) ? (rightFoot.position + footprintROffset) : (leftFoot.position + footprintLOffset));
 		RaycastHit hitInfo = default(RaycastHit);
-		if (Physics.Raycast(direction, -Vector3.up, out hitInfo, distance, footprintLayers.value))
+		if (Physics.Raycast(rayOrigin, -Vector3.up, out hitInfo, distance, footprintLayers.value))
 		{
 			Quaternion rotation = Quaternion.FromToRotation(Vector3.up, hitInfo.normal);
-			Vector3 vector = default(Vector3);
+			Vector3 footUp = default(Vector3);
 			if (from == leftFoot)
 			{
-				vector = leftFoot.TransformDirection(Vector3.up);
+				footUp = leftFoot.TransformDirection(Vector3.up);
 			}
 			else
 			{
-				vector = rightFoot.TransformDirection(Vector3.up);
+				footUp = rightFoot.TransformDirection(Vector3.up);
 			}
-			GameObject gameObject = null;
+			GameObject footprint = null;
 			if (blood)
 			{
-				gameObject = Spawner.Spawn((!(from == leftFoot)) ? bloodFootprintR : bloodFootprintL, hitInfo.point, rotation);
+				footprint = Spawner.Spawn((!(from == leftFoot)) ? bloodFootprintR : bloodFootprintL, hitInfo.point, rotation);
 			}
 			else if (water)
 			{
-				gameObject = Spawner.Spawn((!(from == leftFoot)) ? waterFootprintR : waterFootprintL, hitInfo.point, rotation);
+				footprint = Spawner.Spawn((!(from == leftFoot)) ? waterFootprintR : waterFootprintL, hitInfo.point, rotation);
 			}
 			// Angle is unsigned (0 to 180), so the sign of the dot with the print's right side
 			// picks the turn direction.
-			float num = Vector3.Angle(gameObject.transform.forward, vector);
-			if (!(Vector3.Dot(gameObject.transform.right.normalized, vector.normalized) >= 0f))
+			float angle = Vector3.Angle(footprint.transform.forward, footUp);
+			if (!(Vector3.Dot(footprint.transform.right.normalized, footUp.normalized) >= 0f))
 			{
-				gameObject.transform.Rotate(0, 180f - num, 0f);
+				footprint.transform.Rotate(0, 180f - angle, 0f);
 			}
 			else
 			{
-				gameObject.transform.Rotate(0, 180f + num, 0f);
+				footprint.transform.Rotate(0, 180f + angle, 0f);
 			}
 		}
 		// The count drops even when the ray finds no ground, so missed prints still use up the

@@ -121,7 +121,7 @@ public class FriendlyAI : MonoBehaviour
 		aiAnim = (AIAnimation) GetComponent(typeof(AIAnimation));
 		headLookControl = (HeadLookController) GetComponent(typeof(HeadLookController));
 		aiWeapons = (AIWeapons) GetComponent(typeof(AIWeapons));
-		aimWeapons = (AimWeapons[]) GetComponentsInChildren<AimWeapons>(true);
+		aimWeapons = GetComponentsInChildren<AimWeapons>(true);
 		aimOffscreen = (AimOffscreen) GetComponentInChildren(typeof(AimOffscreen));
 		agent = (NavMeshAgent) GetComponent(typeof(NavMeshAgent));
 		au = GetComponent<AudioSource>();
@@ -1196,31 +1196,31 @@ public class FriendlyAI : MonoBehaviour
 		
 		if (gun != null)
 		{
-			RaycastHit hit2 = new RaycastHit();
+			RaycastHit hit = new RaycastHit();
 			Transform shootFrom = gun.transform;
 			Vector3 direction = target.position - shootFrom.position;
 			
 			// A linecast from the eyes and then a ray from the gun are both checked; the player or
 			// another friend on either line stops the burst so allies are not shot.
-			if (Physics.Linecast(lookFrom.position, target.position, out hit2, lookFromLayerMask.value))
+			if (Physics.Linecast(lookFrom.position, target.position, out hit, lookFromLayerMask.value))
 			{
-				if (hit2.transform != lookFrom && IsAlly(hit2.transform) && hit2.transform.root != t.root)
+				if (hit.transform != lookFrom && IsAlly(hit.transform) && hit.transform.root != t.root)
 				{
 					return false;
 				}
-				else if (hit2.transform != target && randomValue < 0.5F)
+				else if (hit.transform != target && randomValue < 0.5F)
 				{
 					return true;
 				}
 			}
 			
-			if (Physics.Raycast(shootFrom.position, direction, out hit2, attackRange, lookFromLayerMask.value))
+			if (Physics.Raycast(shootFrom.position, direction, out hit, attackRange, lookFromLayerMask.value))
 			{
-				if (IsAlly(hit2.transform) && hit2.transform.root != t.root)
+				if (IsAlly(hit.transform) && hit.transform.root != t.root)
 				{
 					return false;
 				}
-				else if (hit2.transform != target && randomValue < 0.5F)
+				else if (hit.transform != target && randomValue < 0.5F)
 				{
 					return true;
 				}

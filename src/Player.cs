@@ -72,8 +72,8 @@ public class Player : MonoBehaviour {
 	[System.NonSerialized] public Vector3[] path;
 	
 	Transform t;
-	AudioSource[] aus;
-	Behaviour[] coms;
+	AudioSource[] audioSources;
+	Behaviour[] hiddenBehaviours;
 	float gotHitTimer = -1;
 	
 	public bool hasFirstKey;
@@ -133,18 +133,18 @@ public class Player : MonoBehaviour {
 
 		camTransform = (fpsCam != null) ? fpsCam.transform : tpsCam.transform;
 
-		aus = GetComponentsInChildren<AudioSource>(true);
+		audioSources = GetComponentsInChildren<AudioSource>(true);
 
 		Camera[] cameras = camTransform.GetComponentsInChildren<Camera>(true);
 
-		MonoBehaviour mono;
+		MonoBehaviour effect;
 		for(int c=0; c < cameras.Length; c++) {
 			// Camera effects are found by component type name and start disabled until pills are
 			// used.
-			mono = cameras[c].GetComponent(drugsCameraEffect) as MonoBehaviour;
-			if(mono != null) {
-				drugsEffects.Add(mono);
-				mono.enabled = false;
+			effect = cameras[c].GetComponent(drugsCameraEffect) as MonoBehaviour;
+			if(effect != null) {
+				drugsEffects.Add(effect);
+				effect.enabled = false;
 			}
 		}
 
@@ -577,9 +577,9 @@ public class Player : MonoBehaviour {
 			levelStateMachine.ChangeCamera(deadRef.GetComponentInChildren<TPSCamera>().transform);
 
 			if(playerHealth.armorObject != null) {
-				GameObject go = GameObject.Find(deadRef.name +"/"+ playerHealth.armorObject.name);
-				if(go != null) {
-					go.SetActive(playerHealth.hasArmor);
+				GameObject deadArmor = GameObject.Find(deadRef.name +"/"+ playerHealth.armorObject.name);
+				if(deadArmor != null) {
+					deadArmor.SetActive(playerHealth.hasArmor);
 				}
 			}
 
@@ -679,24 +679,21 @@ public class Player : MonoBehaviour {
 			// position.
 			if(((fpsAnim != null)? fpsAnim.shoot: tpsAnim.shoot)) {
 
-				Transform t = weapons[currentWeapon].weapon.sightTarget;
-				Vector3 fwd = t.TransformDirection(Vector3.forward);
+				Transform sightTarget = weapons[currentWeapon].weapon.sightTarget;
+				Vector3 fwd = sightTarget.TransformDirection(Vector3.forward);
 					
-				playerGUI.scopeGUI.transform.position = Camera.main.WorldToViewportPoint(t.position + fwd * 0.3f);
+				playerGUI.scopeGUI.transform.position = Camera.main.WorldToViewportPoint(sightTarget.position + fwd * 0.3f);
 
 				Vector3 scopePos = playerGUI.scopeGUI.transform.position;
-				float scopeX;
-				scopePos.x = scopeX = Mathf.Clamp(scopePos.x, 0.45f, 0.55f);
+				scopePos.x = Mathf.Clamp(scopePos.x, 0.45f, 0.55f);
 				playerGUI.scopeGUI.transform.position = scopePos;
 
 				Vector3 scopePos2 = playerGUI.scopeGUI.transform.position;
-				float scopeY;
-				scopePos2.y = scopeY = Mathf.Clamp(scopePos2.y, 0.45f, 0.55f);
+				scopePos2.y = Mathf.Clamp(scopePos2.y, 0.45f, 0.55f);
 				playerGUI.scopeGUI.transform.position = scopePos2;
 				
 				Vector3 scopePos3 = playerGUI.scopeGUI.transform.position;
-				float scopeZ;
-				scopePos3.z = scopeZ = playerGUI.scopePosition.z;
+				scopePos3.z = playerGUI.scopePosition.z;
 				playerGUI.scopeGUI.transform.position = scopePos3;
 
 			} else {
@@ -748,10 +745,9 @@ public class Player : MonoBehaviour {
 		
 		if(playerGUI.healthGUI != null) {
 			Rect rect = playerGUI.healthGUI.pixelInset;
-			float width;
 			// Bar width scales with the fraction; with a 200 pixel width and half health the bar
 			// is 100 pixels.
-			rect.xMax = width = rect.xMin + LevelStatus.pauseMenu.healthGUIWidth * playerHealth.healthFraction;
+			rect.xMax = rect.xMin + LevelStatus.pauseMenu.healthGUIWidth * playerHealth.healthFraction;
 			playerGUI.healthGUI.pixelInset = rect;
 		}
 		
@@ -765,8 +761,7 @@ public class Player : MonoBehaviour {
 					}
 					
 					Rect rect = playerGUI.oxigenGUI.pixelInset;
-					float width;
-					rect.xMax = width = rect.xMin + LevelStatus.pauseMenu.oxigenGUIWidth * oxigenFraction;
+					rect.xMax = rect.xMin + LevelStatus.pauseMenu.oxigenGUIWidth * oxigenFraction;
 					playerGUI.oxigenGUI.pixelInset = rect;
 				} else {
 					if(playerGUI.oxigenFadeGUI != null) {
@@ -792,8 +787,7 @@ public class Player : MonoBehaviour {
 			}
 			
 			Rect rect = playerGUI.foodGUI.pixelInset;
-			float width;
-			rect.xMax = width = rect.xMin + LevelStatus.pauseMenu.foodGUIWidth * playerHealth.foodFraction;
+			rect.xMax = rect.xMin + LevelStatus.pauseMenu.foodGUIWidth * playerHealth.foodFraction;
 			playerGUI.foodGUI.pixelInset = rect;
 		} else if(playerGUI.foodGUI != null) {
 			if(playerGUI.foodFadeGUI != null) {
@@ -806,9 +800,8 @@ public class Player : MonoBehaviour {
 		if(playerGUI.armorGUI != null && playerHealth.hasArmor && !LevelStatus.pauseMenu.hideGUI && !isDead) {
 			playerGUI.armorGUI.enabled = true;
 
-			float width;
 			Rect rect = playerGUI.armorGUI.pixelInset;
-			rect.xMax = width = rect.xMin + LevelStatus.pauseMenu.armorGUIWidth * playerHealth.armorFraction;
+			rect.xMax = rect.xMin + LevelStatus.pauseMenu.armorGUIWidth * playerHealth.armorFraction;
 			playerGUI.armorGUI.pixelInset = rect;
 		} else if(playerGUI.armorGUI != null) {
 			playerGUI.armorGUI.enabled = false;
@@ -1029,9 +1022,9 @@ public class Player : MonoBehaviour {
 	public virtual int GetInventoryCount(PickupType invType) {
 		int invCount = 0;
 
-		foreach (Inventory i in inventory) {
-			if(i.inventoryType == invType) {
-				invCount += i.amount;
+		foreach (Inventory inv in inventory) {
+			if(inv.inventoryType == invType) {
+				invCount += inv.amount;
 			}
 		}
 
@@ -1059,22 +1052,22 @@ public class Player : MonoBehaviour {
 	}
 	
 	public virtual int GetWeaponsCount() {
-		int w = 0;
+		int count = 0;
 
 		for(int i = 0; i < weapons.Length; i++) {
 			if(weapons[i].hasWeapon && weapons[i].droppableWeapon != null) {
-				w++;
+				count++;
 			}
 		}
 
 		// A weapon pair with both halves owned counts once, being one switchable weapon.
-		for(int ii = 0; ii < switchWeapons.Length; ii++) {
-			if(switchWeapons[ii].primaryWeapon != null && weapons[switchWeapons[ii].primaryIndex].hasWeapon && switchWeapons[ii].secondaryWeapon != null && weapons[switchWeapons[ii].secondaryIndex].hasWeapon) {
-				w--;
+		for(int i = 0; i < switchWeapons.Length; i++) {
+			if(switchWeapons[i].primaryWeapon != null && weapons[switchWeapons[i].primaryIndex].hasWeapon && switchWeapons[i].secondaryWeapon != null && weapons[switchWeapons[i].secondaryIndex].hasWeapon) {
+				count--;
 			}
 		}
 
-		return w;
+		return count;
 	}
 
 	//----------------------------------------
@@ -1191,12 +1184,12 @@ public class Player : MonoBehaviour {
 		if(hide == true) {
 			// The list is captured only when hiding, so unhiding re-enables exactly those
 			// components.
-			coms = GetComponents<Behaviour>();
+			hiddenBehaviours = GetComponents<Behaviour>();
 		}
 
-		foreach(Behaviour c in coms) {
-			if(c != (Behaviour)this) {
-				c.enabled = !hide;
+		foreach(Behaviour behaviour in hiddenBehaviours) {
+			if(behaviour != this) {
+				behaviour.enabled = !hide;
 			}
 		}
 	
@@ -1211,8 +1204,8 @@ public class Player : MonoBehaviour {
 		}
 
 		if(!hide) {
-			foreach(AudioSource a in aus) {
-				a.pitch = 1;
+			foreach(AudioSource source in audioSources) {
+				source.pitch = 1;
 			}
 		}
 	}
@@ -1248,11 +1241,11 @@ public class Player : MonoBehaviour {
 		dst.rotation = src.rotation;
 		
 		for(int i = 0; i < dst.childCount; i++) {
-			Transform c = dst.GetChild(i);
+			Transform dstChild = dst.GetChild(i);
 			// Bones are matched by child name; unmatched children keep their pose.
-			Transform s = src.Find(c.name);
-			if(s != null) {
-				CopyTransformsRecurse(s, c);
+			Transform srcChild = src.Find(dstChild.name);
+			if(srcChild != null) {
+				CopyTransformsRecurse(srcChild, dstChild);
 			}
 		}
 	}

@@ -166,8 +166,7 @@ public class PlayerWeapons : MonoBehaviour
     {
         SwitchWeapons[] weapons = GetComponentsInChildren<SwitchWeapons >();
         {
-            int count = weapons.Length;
-            for (int i = 0; i < count; ++i)
+            for (int i = 0; i < weapons.Length; ++i)
             {
                 if (weapons [i].primaryIndex == weapon || weapons [i].secondaryIndex == weapon)
                 {
@@ -204,14 +203,13 @@ public class PlayerWeapons : MonoBehaviour
     /// </summary>
     public virtual void ShowOptics ()
     {
-        Renderer[] components = gameObject.GetComponentsInChildren<Renderer >();
+        Renderer[] renderers = gameObject.GetComponentsInChildren<Renderer >();
         {
-            int count = components.Length;
-            for (int i = 0; i < count; ++i)
+            for (int i = 0; i < renderers.Length; ++i)
             {
-                if (components [i].name != "laserSight")
+                if (renderers [i].name != "laserSight")
                 {
-                    components [i].enabled = false;
+                    renderers [i].enabled = false;
                 }
             }
         }
@@ -219,14 +217,13 @@ public class PlayerWeapons : MonoBehaviour
     
     public virtual void HideOptics ()
     {
-        Renderer[] components = gameObject.GetComponentsInChildren<Renderer >();
+        Renderer[] renderers = gameObject.GetComponentsInChildren<Renderer >();
         {
-            int count = components.Length;
-            for (int i = 0; i < count; ++i)
+            for (int i = 0; i < renderers.Length; ++i)
             {
-                if (components [i].name != "laserSight")
+                if (renderers [i].name != "laserSight")
                 {
-                    components [i].enabled = true;
+                    renderers [i].enabled = true;
                 }
             }
         }

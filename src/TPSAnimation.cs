@@ -201,7 +201,7 @@ cm = player.cm;
 tpsCam = player.tpsCam;
 controller = player.controller;
 headLookControl = player.headLookControl;
-aimWeapons =  (AimWeapons[])GetComponentsInChildren<AimWeapons>(true) ;
+aimWeapons =  GetComponentsInChildren<AimWeapons>(true) ;
 la = GetComponent<LegAnimator> ( ) ;
 armIK = GetComponent<ArmIK> ( ) ;
 headLook = GetComponent<HeadLook> ( ) ;
@@ -340,17 +340,15 @@ public virtual void SetupAnimation ( AnimationClip animationClip, string newName
 public virtual void SetupAnimations ( AnimationClip[] damageAnimations, bool additive )
 {
 int i = 0;
-AnimationClip[] clips = damageAnimations;
-int clipCount = clips.Length;
-while ( i < clipCount )
+while ( i < damageAnimations.Length )
 {
-	a [ clips [ i ] . name ].wrapMode = WrapMode.ClampForever;
+	a [ damageAnimations [ i ] . name ].wrapMode = WrapMode.ClampForever;
 	if ( additive )
 	{
-	a [ clips [ i ] . name ].blendMode = AnimationBlendMode.Additive;
+	a [ damageAnimations [ i ] . name ].blendMode = AnimationBlendMode.Additive;
 	}
 	// Damage clips play on layer 100, above every other layer, and clamp at their last frame.
-	a [ clips [ i ] . name ].layer =  100 ;
+	a [ damageAnimations [ i ] . name ].layer =  100 ;
 	i++;
 }
 }
@@ -379,12 +377,12 @@ cm.canControl = player.playerHealth.hitPoints > 0 && cantControl == false && (Le
 // Busy blocks reload, aim-fire and idle while any of these actions run. The && binds tighter than
 // ||, so hidden GUI counts only while no scripted move is running.
 busy = cm.ladderClimbing == true || sliding == true || reloading == true || weaponChanged == true || deactivate == true || tpsDamage.noRepeat == true || LevelStatus.pauseMenu.hideGUI == true && moved == false || LevelStatus.pauseMenu.showDestination == true;
-Vector2 input = Vector2.zero;
-Vector2 input2 = Vector2.zero;
+Vector2 moveInput = Vector2.zero;
+Vector2 lookInput = Vector2.zero;
 	if ( LevelStatus.pauseMenu.hideGUI == false )
 	{
-	    desuredX += ( Input.touchCount != 0 ? tpsCam.cameraJoystick != null ? tpsCam.cameraJoystick.position.x : 0 : Input.GetAxis ( "Mouse X" ) + Input.GetAxis ( "Horizontal3" ) + Input.GetAxis ( "Horizontal4" ) + input2.x ) * tpsCam.fovMultiplier * GameStatus.mouseSensitivityX;
-	    inputY -= ( Input.touchCount != 0 ? tpsCam.cameraJoystick != null ? tpsCam.cameraJoystick.position.y : 0 : Input.GetAxis ( "Mouse Y" ) + Input.GetAxis ( "Vertical3" ) + Input.GetAxis ( "Vertical4" ) + input2.y ) * tpsCam.fovMultiplier * GameStatus.mouseSensitivityY;
+	    desuredX += ( Input.touchCount != 0 ? tpsCam.cameraJoystick != null ? tpsCam.cameraJoystick.position.x : 0 : Input.GetAxis ( "Mouse X" ) + Input.GetAxis ( "Horizontal3" ) + Input.GetAxis ( "Horizontal4" ) + lookInput.x ) * tpsCam.fovMultiplier * GameStatus.mouseSensitivityX;
+	    inputY -= ( Input.touchCount != 0 ? tpsCam.cameraJoystick != null ? tpsCam.cameraJoystick.position.y : 0 : Input.GetAxis ( "Mouse Y" ) + Input.GetAxis ( "Vertical3" ) + Input.GetAxis ( "Vertical4" ) + lookInput.y ) * tpsCam.fovMultiplier * GameStatus.mouseSensitivityY;
 	}
 	if ( GameStatus.fightCamera == true && PlayerSpeech.autoAim == true )
 	{
@@ -480,7 +478,7 @@ y = Mathf.Lerp ( y, 0, Time.deltaTime * tpsCam.maxInertialSpeed * 0.25f ) ;
 		{
 			if ( Input.touchCount == 0 )
 			{
-			moveDirection = cm.ladderClimbing == true ? new Vector3 ( 0, Input.GetAxis ( "Vertical" ) + Input.GetAxis ( "Vertical2" ) + input.y, 0 ) : new Vector3 ( Input.GetAxis ( "Horizontal" ) + Input.GetAxis ( "Horizontal2" ) + input.x, 0, Input.GetAxis ( "Vertical" ) + Input.GetAxis ( "Vertical2" ) + input.y ) ;
+			moveDirection = cm.ladderClimbing == true ? new Vector3 ( 0, Input.GetAxis ( "Vertical" ) + Input.GetAxis ( "Vertical2" ) + moveInput.y, 0 ) : new Vector3 ( Input.GetAxis ( "Horizontal" ) + Input.GetAxis ( "Horizontal2" ) + moveInput.x, 0, Input.GetAxis ( "Vertical" ) + Input.GetAxis ( "Vertical2" ) + moveInput.y ) ;
 			}
 			else
 			{
@@ -493,7 +491,7 @@ y = Mathf.Lerp ( y, 0, Time.deltaTime * tpsCam.maxInertialSpeed * 0.25f ) ;
 			{
 			// In camera-relative mode the input is built in the XY plane because it is rotated by
 			// camRotation below. The ladder axis is negated to match that rotation.
-			moveDirection = cm.ladderClimbing == true ? new Vector3 ( 0, 0, -(Input.GetAxis ( "Vertical" ) + Input.GetAxis ( "Vertical2" ) + input.y) ) : new Vector3 ( Input.GetAxis ( "Horizontal" ) + Input.GetAxis ( "Horizontal2" ) + input.x, Input.GetAxis ( "Vertical" ) + Input.GetAxis ( "Vertical2" ) + input.y, 0 ) ;
+			moveDirection = cm.ladderClimbing == true ? new Vector3 ( 0, 0, -(Input.GetAxis ( "Vertical" ) + Input.GetAxis ( "Vertical2" ) + moveInput.y) ) : new Vector3 ( Input.GetAxis ( "Horizontal" ) + Input.GetAxis ( "Horizontal2" ) + moveInput.x, Input.GetAxis ( "Vertical" ) + Input.GetAxis ( "Vertical2" ) + moveInput.y, 0 ) ;
 			}
 			else
 			{
@@ -834,7 +832,7 @@ float aimNormalWeight = aimWeight - fireWeight;
 	{
 	    groundedWeight = CrossFadeUp ( groundedWeight, 0.1f ) ;
 	}
-float v = 1;
+float locomotionWeight = 1;
 		for ( i = 0; i < player.weapons.Length; i++ )
 		{
 			if ( i == player.currentWeapon )
@@ -872,11 +870,11 @@ float v = 1;
 					{
 				    // Each active no-locomotion pose reduces the locomotion layer's weight. For
 				    // example, a combined stop weight of 0.6 leaves it at 0.4.
-				    v *= 1 - (a [ tpsAnims [ i ] . noLocomotionStand.name ].weight + a [ tpsAnims [ i ] . noLocomotionStandAim.name ].weight + a [ tpsAnims [ i ] . noLocomotionStandFire.name ].weight);
+				    locomotionWeight *= 1 - (a [ tpsAnims [ i ] . noLocomotionStand.name ].weight + a [ tpsAnims [ i ] . noLocomotionStandAim.name ].weight + a [ tpsAnims [ i ] . noLocomotionStandFire.name ].weight);
 					}
 					else
 					{
-				    v *= 1 - (a [ tpsAnims [ i ] . noLocomotionCrouch.name ].weight + a [ tpsAnims [ i ] . noLocomotionCrouchAim.name ].weight + a [ tpsAnims [ i ] . noLocomotionCrouchFire.name ].weight);
+				    locomotionWeight *= 1 - (a [ tpsAnims [ i ] . noLocomotionCrouch.name ].weight + a [ tpsAnims [ i ] . noLocomotionCrouchAim.name ].weight + a [ tpsAnims [ i ] . noLocomotionCrouchFire.name ].weight);
 					}
 				}
 			}
@@ -913,7 +911,7 @@ float v = 1;
 		}
 		if ( noLocomotionOnStops == true )
 		{
-		a [ "LocomotionSystem" ].weight = v;
+		a [ "LocomotionSystem" ].weight = locomotionWeight;
 		}
 		if ( player.weapons[player.currentWeapon].weapon != null || player.weapons[player.currentWeapon].hasWeapon == true )
 		{
@@ -1047,11 +1045,9 @@ float v = 1;
 					}
 					if ( aimWeapons.Length != 0 && aimWeight > 0 )
 					{
-						AimWeapons[] weaponsToAim = aimWeapons;
-						int weaponsToAimCount = weaponsToAim.Length;
-						for ( i = 0; i < weaponsToAimCount; i++ )
+						for ( i = 0; i < aimWeapons.Length; i++ )
 						{
-						weaponsToAim [ i ] . on = true;
+						aimWeapons [ i ] . on = true;
 						}
 					}
 				}
@@ -1081,11 +1077,9 @@ float v = 1;
 				}
 				if ( aimWeapons.Length != 0 )
 				{
-					AimWeapons[] weaponsToLower = aimWeapons;
-					int weaponsToLowerCount = weaponsToLower.Length;
-					for ( i = 0; i < weaponsToLowerCount; i++ )
+					for ( i = 0; i < aimWeapons.Length; i++ )
 					{
-					weaponsToLower [ i ] . on = false;
+					aimWeapons [ i ] . on = false;
 					}
 				}
 				if ( busy == false && groundedWeight > 0 && waiting == false && deactivate == false )
@@ -1479,7 +1473,7 @@ public virtual IEnumerator PlayDamageAnim ( DamageInfo damageInfo )
 		if ( player.playerHealth.hitPoints > 0 ? UnityScript.Lang.Extensions.get_length((tpsDamage.impactFront)) != 0 || UnityScript.Lang.Extensions.get_length((tpsDamage.impactHeavyFront)) != 0 : UnityScript.Lang.Extensions.get_length((tpsDamage.deathFront)) != 0 )
 		{
 		// Heavy clips are used for heavy hits, or for every hit when only heavy clips exist.
-		bool heavyDamage0 = damageInfo.heavyDamage && UnityScript.Lang.Extensions.get_length((tpsDamage.impactHeavyFront)) != 0 || UnityScript.Lang.Extensions.get_length((tpsDamage.impactFront)) == 0 && UnityScript.Lang.Extensions.get_length((tpsDamage.impactHeavyFront)) != 0;
+		bool heavyDamage = damageInfo.heavyDamage && UnityScript.Lang.Extensions.get_length((tpsDamage.impactHeavyFront)) != 0 || UnityScript.Lang.Extensions.get_length((tpsDamage.impactFront)) == 0 && UnityScript.Lang.Extensions.get_length((tpsDamage.impactHeavyFront)) != 0;
 	    tpsDamage.noRepeat = true;
 	    StopIdle (  ) ;
 		var direction = -damageInfo.direction;
@@ -1501,7 +1495,7 @@ public virtual IEnumerator PlayDamageAnim ( DamageInfo damageInfo )
 			{
 				if ( player.playerHealth.hitPoints > 0 )
 				{
-			    tpsDamage.damageAnimation = heavyDamage0 == false ? tpsDamage.impactFront [ UnityEngine.Random.Range ( 0, tpsDamage.impactFront.Length ) ] : tpsDamage.impactHeavyFront [ UnityEngine.Random.Range ( 0, tpsDamage.impactHeavyFront.Length ) ] ;
+			    tpsDamage.damageAnimation = heavyDamage == false ? tpsDamage.impactFront [ UnityEngine.Random.Range ( 0, tpsDamage.impactFront.Length ) ] : tpsDamage.impactHeavyFront [ UnityEngine.Random.Range ( 0, tpsDamage.impactHeavyFront.Length ) ] ;
 				}
 				else if ( UnityScript.Lang.Extensions.get_length((tpsDamage.deathFront)) != 0 )
 				{
@@ -1510,7 +1504,7 @@ public virtual IEnumerator PlayDamageAnim ( DamageInfo damageInfo )
 			}
 			else if ( player.playerHealth.hitPoints > 0 )
 			{
-			    tpsDamage.damageAnimation = heavyDamage0 == false ? tpsDamage.impactBack [ UnityEngine.Random.Range ( 0, tpsDamage.impactBack.Length ) ] : tpsDamage.impactHeavyBack [ UnityEngine.Random.Range ( 0, tpsDamage.impactHeavyBack.Length ) ] ;
+			    tpsDamage.damageAnimation = heavyDamage == false ? tpsDamage.impactBack [ UnityEngine.Random.Range ( 0, tpsDamage.impactBack.Length ) ] : tpsDamage.impactHeavyBack [ UnityEngine.Random.Range ( 0, tpsDamage.impactHeavyBack.Length ) ] ;
 			}
 			else if ( UnityScript.Lang.Extensions.get_length((tpsDamage.deathFront)) != 0 )
 			{
@@ -1521,7 +1515,7 @@ public virtual IEnumerator PlayDamageAnim ( DamageInfo damageInfo )
 		{
 			if ( player.playerHealth.hitPoints > 0 )
 			{
-			    tpsDamage.damageAnimation = heavyDamage0 == false ? tpsDamage.impactLeft [ UnityEngine.Random.Range ( 0, tpsDamage.impactLeft.Length ) ] : tpsDamage.impactHeavyLeft [ UnityEngine.Random.Range ( 0, tpsDamage.impactHeavyLeft.Length ) ] ;
+			    tpsDamage.damageAnimation = heavyDamage == false ? tpsDamage.impactLeft [ UnityEngine.Random.Range ( 0, tpsDamage.impactLeft.Length ) ] : tpsDamage.impactHeavyLeft [ UnityEngine.Random.Range ( 0, tpsDamage.impactHeavyLeft.Length ) ] ;
 			}
 			else if ( UnityScript.Lang.Extensions.get_length((tpsDamage.deathFront)) != 0 )
 			{
@@ -1530,7 +1524,7 @@ public virtual IEnumerator PlayDamageAnim ( DamageInfo damageInfo )
 		}
 		else if ( player.playerHealth.hitPoints > 0 )
 		{
-		    tpsDamage.damageAnimation = heavyDamage0 == false ? tpsDamage.impactRight [ UnityEngine.Random.Range ( 0, tpsDamage.impactRight.Length ) ] : tpsDamage.impactHeavyRight [ UnityEngine.Random.Range ( 0, tpsDamage.impactHeavyRight.Length ) ] ;
+		    tpsDamage.damageAnimation = heavyDamage == false ? tpsDamage.impactRight [ UnityEngine.Random.Range ( 0, tpsDamage.impactRight.Length ) ] : tpsDamage.impactHeavyRight [ UnityEngine.Random.Range ( 0, tpsDamage.impactHeavyRight.Length ) ] ;
 		}
 		else if ( UnityScript.Lang.Extensions.get_length((tpsDamage.deathFront)) != 0 )
 		{
