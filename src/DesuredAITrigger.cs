@@ -16,11 +16,11 @@ public class DesuredAITrigger : MonoBehaviour
         //need to fill the respawn class
         if (enemyRespawn == null && enemyMassRespawn == null && respawnPath != string.Empty)
         {
-            GameObject _go = GameObject.Find(respawnPath);
-            if (_go != null)
+            GameObject respawnObject = GameObject.Find(respawnPath);
+            if (respawnObject != null)
             {
-                enemyRespawn = _go.GetComponent<EnemyRespawn>();
-                enemyMassRespawn =_go.GetComponent<EnemyMassRespawn>();
+                enemyRespawn = respawnObject.GetComponent<EnemyRespawn>();
+                enemyMassRespawn =respawnObject.GetComponent<EnemyMassRespawn>();
             }
         }
     }

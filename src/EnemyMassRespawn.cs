@@ -91,7 +91,7 @@ public class EnemyMassRespawn : MonoBehaviour
 	private int			day							= 1;
 	private int			counter;
 	private int			enemyIndex;
-	private int			randomNumber;
+	private int			waypointsGroupIndex;
 
 	void OnEnable()
 	{
@@ -605,7 +605,7 @@ public class EnemyMassRespawn : MonoBehaviour
 						LevelStatus.friendAliveCount++;
 					}
 
-					randomNumber = Random.Range(0, randomEnemy[enemyIndex].waypointsGroupName.Length);
+					waypointsGroupIndex = Random.Range(0, randomEnemy[enemyIndex].waypointsGroupName.Length);
 
 					// Setting parameters
 					SetParams(currentEnemy);
@@ -767,7 +767,7 @@ public class EnemyMassRespawn : MonoBehaviour
 			}
 			// The waypoint group index was rolled in Respawn; when this is called from AddEnemy it
 			// reuses the last roll.
-			fai.waypointsGroupName = randomEnemy[enemyIndex].waypointsGroupName[randomNumber];
+			fai.waypointsGroupName = randomEnemy[enemyIndex].waypointsGroupName[waypointsGroupIndex];
 		}
 		else if (eai != null)
 		{
@@ -823,7 +823,7 @@ public class EnemyMassRespawn : MonoBehaviour
 			{
 				eai.pickNextWaypointDistance = pickNextWaypointDistance;
 			}
-			eai.waypointsGroupName = randomEnemy[enemyIndex].waypointsGroupName[randomNumber];
+			eai.waypointsGroupName = randomEnemy[enemyIndex].waypointsGroupName[waypointsGroupIndex];
 		}
 		else if (aai != null)
 		{
@@ -851,7 +851,7 @@ public class EnemyMassRespawn : MonoBehaviour
 			{
 				aai.pickNextWaypointDistance = pickNextWaypointDistance;
 			}
-			aai.waypointsGroupName = randomEnemy[enemyIndex].waypointsGroupName[randomNumber];
+			aai.waypointsGroupName = randomEnemy[enemyIndex].waypointsGroupName[waypointsGroupIndex];
 		}
 		else if (vai != null)
 		{
@@ -891,7 +891,7 @@ public class EnemyMassRespawn : MonoBehaviour
 			{
 				vai.pickNextWaypointDistance = pickNextWaypointDistance;
 			}
-			vai.waypointsGroupName = randomEnemy[enemyIndex].waypointsGroupName[randomNumber];
+			vai.waypointsGroupName = randomEnemy[enemyIndex].waypointsGroupName[waypointsGroupIndex];
 		}
 		else if (sg != null)
 		{

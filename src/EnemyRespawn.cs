@@ -87,7 +87,7 @@ public class EnemyRespawn : MonoBehaviour
 	/// </summary>
 	private int counter;													// number of enemies in the current respawn (grid or ordinary)
 	private int enemyIndex;													// number of RandomEnemy components in the random enemies array
-	private int randomNumber;												// number of random waypoints groups
+	private int waypointGroupIndex;											// number of random waypoints groups
 
 	public void OnEnable ()
 	{
@@ -111,8 +111,8 @@ public class EnemyRespawn : MonoBehaviour
 		//-----------------------------------------------------------------------------------------
 			if (prefabRecognition == PrefabRecognition.Auto)											// counting number of enemies / friends and not-CharacterDamage / DamageReceiver if we run out of them - null was assigned
 			{
-				var c0 = 0;
-				var c1 = 0;
+				var prefabCount = 0;
+				var damageScriptCount = 0;
 				
 				for (var i = 0; i < randomEnemy.Length; i++)
 				{
@@ -122,14 +122,14 @@ public class EnemyRespawn : MonoBehaviour
 						{
 							if (randomEnemy[i].enemyPrefab[k] != null)
 							{
-								c0++;
+								prefabCount++;
 
 								var enemyDamageTrans = randomEnemy[i].enemyPrefab[k].GetComponent<CharacterDamage>();
 								var enemyDamageRec = randomEnemy[i].enemyPrefab[k].GetComponent<DamageReceiver>();
 
 								if (enemyDamageTrans != null)
 								{
-									c1++;
+									damageScriptCount++;
 
 									if (enemyDamageTrans.isEnemy || enemyDamageTrans.isBoss)
 									{
@@ -142,7 +142,7 @@ public class EnemyRespawn : MonoBehaviour
 								}
 								else if (enemyDamageRec != null)
 								{
-									c1++;
+									damageScriptCount++;
 
 									if (enemyDamageRec.isEnemy || enemyDamageRec.isBoss)
 									{
@@ -170,11 +170,11 @@ public class EnemyRespawn : MonoBehaviour
 					}
 				}
 
-				// The group is valid only if all prefabs are one kind: |counter| equals c0 (for
-				// example 3 enemy prefabs give counter 3, c0 3). A mix such as 2 enemies and 1
-				// friend gives counter 1, c0 3, and is rejected. Counter 0 is accepted only when
+				// The group is valid only if all prefabs are one kind: |counter| equals prefabCount (for
+				// example 3 enemy prefabs give counter 3, prefabCount 3). A mix such as 2 enemies and 1
+				// friend gives counter 1, prefabCount 3, and is rejected. Counter 0 is accepted only when
 				// no prefab has a damage script.
-				if ((counter == 0 && c1 != 0) || (counter != 0 && Mathf.Abs(counter) != c0))
+				if ((counter == 0 && damageScriptCount != 0) || (counter != 0 && Mathf.Abs(counter) != prefabCount))
 				{
 					Debug.LogError("Use only one of three variants of prefabs - enemies, friends, or without CharacterDamage or DamageReciever scripts", transform);
 					enabled = false;
@@ -414,13 +414,13 @@ public class EnemyRespawn : MonoBehaviour
 			// With oneTimeRespawn off, the player must leave spawnRange to re-arm. With it on,
 			// re-arming happens only with oneTimeEveryDay, either when the time window has closed
 			// or, for other types, when the sky day changed.
-			var cond = (!oneTimeRespawn)
+			var canRearm = (!oneTimeRespawn)
 				? distance > spawnRange							// respawns if we leave and return to the area (if oneTimeRespawn is false). if we are always in the respawn area we will not be respawned
 				: (oneTimeEveryDay && ((respawnType == RespawnIf.SpecificTime) ? !timeToRespawn : day != LevelStatus.skySystem.day));	// respawns only if spawned time differs from the current day. if he in the spawn range
 				
 			// A failed probability roll also re-arms as soon as the player leaves the range, so
 			// the roll is repeated on the next entry.
-			if (cond || (probability == false && distance > spawnRange))
+			if (canRearm || (probability == false && distance > spawnRange))
 			{
 				// The current day is stored so the daily test above waits for the next day change.
 				day = LevelStatus.skySystem.day;
@@ -551,7 +551,7 @@ public class EnemyRespawn : MonoBehaviour
 			var respawnPointsArray = new List<GameObject>();									// points at which player can't see
 			
 			bool isInCamView;
-			float sqrDist;
+			float pointDistance;
 	
 			for (var i = 0; i < randomEnemy[enemyIndex].respawnPoint.Length; i++)				// first of all, prepare array of points for respawn
 			{
@@ -567,7 +567,7 @@ public class EnemyRespawn : MonoBehaviour
 
 				// Visible-side points are measured from the player root, points behind the camera
 				// from the camera.
-				sqrDist = Vector3.Distance(randomEnemy[enemyIndex].respawnPoint[i].transform.position, !isInCamView ? LevelStatus.player.playerTransform.root.position : LevelStatus.currCamera.position);
+				pointDistance = Vector3.Distance(randomEnemy[enemyIndex].respawnPoint[i].transform.position, !isInCamView ? LevelStatus.player.playerTransform.root.position : LevelStatus.currCamera.position);
 				
 				// Street traffic never spawns behind the camera.
 				if (streetTrafficMode && isInCamView)
@@ -577,7 +577,7 @@ public class EnemyRespawn : MonoBehaviour
 				
 				// A point must be farther than the minimum range for its side, and closer than
 				// disableRange to the camera, or the new units would be hidden on the next check.
-				if (sqrDist > (!isInCamView ? minSpawnRange : invisibleMinRange)				// make sure player cant see point where enemies are respawned so they come out of "nowhere". If in cam view and alow to see they, then apear at the min range
+				if (pointDistance > (!isInCamView ? minSpawnRange : invisibleMinRange)				// make sure player cant see point where enemies are respawned so they come out of "nowhere". If in cam view and alow to see they, then apear at the min range
 				&& (Vector3.Distance(randomEnemy[enemyIndex].respawnPoint[i].transform.position, LevelStatus.currCamera.position) < disableRange))	// and not spawn them if they are too far away from player (crossing respawn ranges bug)
 				{																							
 					respawnPointsArray.Add(randomEnemy[enemyIndex].respawnPoint[i]);	
@@ -595,14 +595,14 @@ public class EnemyRespawn : MonoBehaviour
 					isInCamView = Vector3.Angle(LevelStatus.currCamera.TransformDirection(Vector3.forward), randomEnemy[enemyIndex].invSpawnPoint[j].transform.position - LevelStatus.currCamera.position) > 90;
 				}
 
-				sqrDist = Vector3.Distance(randomEnemy[enemyIndex].invSpawnPoint[j].transform.position, LevelStatus.currCamera.position);
+				pointDistance = Vector3.Distance(randomEnemy[enemyIndex].invSpawnPoint[j].transform.position, LevelStatus.currCamera.position);
 
 				if (streetTrafficMode && isInCamView)
 				{
 					continue;
 				}
 
-				if (sqrDist > (!isInCamView ? enableMinRange : invisibleMinRange)				// make sure player cant see point where enemies are respawned so they come out of "nowhere". If in cam view and alow to see they, then apear at the min range
+				if (pointDistance > (!isInCamView ? enableMinRange : invisibleMinRange)				// make sure player cant see point where enemies are respawned so they come out of "nowhere". If in cam view and alow to see they, then apear at the min range
 				&& (Vector3.Distance(randomEnemy[enemyIndex].invSpawnPoint[j].transform.position, LevelStatus.currCamera.position) < disableRange))	// and not spawn them if they are too far away from player (crossing respawn ranges bug)
 				{																							
 					respawnPointsArray.Add(randomEnemy[enemyIndex].invSpawnPoint[j]);	
@@ -659,7 +659,7 @@ public class EnemyRespawn : MonoBehaviour
 
 					// Chosen before SetParams, which reads it to pick the waypoint group for this
 					// unit.
-					randomNumber = Random.Range(0, randomEnemy[enemyIndex].waypointsGroupName.Length);
+					waypointGroupIndex = Random.Range(0, randomEnemy[enemyIndex].waypointsGroupName.Length);
 					SetParams(ourEnemy);
 
 					if (randomEnemy[enemyIndex].respawnEffect != null || randomEnemy[enemyIndex].respawnSound != null)
@@ -707,14 +707,14 @@ public class EnemyRespawn : MonoBehaviour
 					{
 						// Grid cells are spacing apart along x and z from the point; for example
 						// with spacing 2 the cell m 1, n 2 is at (2, 0, 4).
-						var newPos1 = new Vector3(m, 0, n) * randomEnemy[enemyIndex].spacing;
-						var pos1 = newPos1 + originalPoint.transform.position;               
+						var newPos = new Vector3(m, 0, n) * randomEnemy[enemyIndex].spacing;
+						var pos = newPos + originalPoint.transform.position;               
 
 						// Unlike the circle, each cell takes a random prefab, so one prefab may
 						// repeat.
-						GameObject enemy1 = randomEnemy[enemyIndex].enemyPrefab[Random.Range(0, randomEnemy[enemyIndex].enemyPrefab.Length)];
+						GameObject enemy = randomEnemy[enemyIndex].enemyPrefab[Random.Range(0, randomEnemy[enemyIndex].enemyPrefab.Length)];
 						
-						if (IsBoss(enemy1))
+						if (IsBoss(enemy))
 						{
 							LevelStatus.bossAliveCount++;
 						}
@@ -724,8 +724,8 @@ public class EnemyRespawn : MonoBehaviour
 						}
 						
 						// Grid units face a random direction instead of the point's rotation.
-						GameObject ourEnemy1 = Spawner.Spawn(enemy1, pos1, Quaternion.AngleAxis(Random.Range(0, 360), Vector3.up));
-						arr.Add(ourEnemy1);
+						GameObject ourEnemy = Spawner.Spawn(enemy, pos, Quaternion.AngleAxis(Random.Range(0, 360), Vector3.up));
+						arr.Add(ourEnemy);
 
 						if (counter > 0)
 						{
@@ -736,18 +736,18 @@ public class EnemyRespawn : MonoBehaviour
 							LevelStatus.friendAliveCount++;
 						}
 
-						randomNumber = Random.Range(0, randomEnemy[enemyIndex].waypointsGroupName.Length);
-						SetParams(ourEnemy1);
+						waypointGroupIndex = Random.Range(0, randomEnemy[enemyIndex].waypointsGroupName.Length);
+						SetParams(ourEnemy);
 
 						if (randomEnemy[enemyIndex].respawnEffect != null || randomEnemy[enemyIndex].respawnSound != null)
 						{
-							if (!Physics.Linecast(pos1 + Vector3.up, LevelStatus.currCamera.position, ((LevelStatus.player != null) ? LevelStatus.player.camTransform.GetComponent<CameraAimTargets>().aimRaycastMask.value : -1)))
+							if (!Physics.Linecast(pos + Vector3.up, LevelStatus.currCamera.position, ((LevelStatus.player != null) ? LevelStatus.player.camTransform.GetComponent<CameraAimTargets>().aimRaycastMask.value : -1)))
 							{
 								if (randomEnemy[enemyIndex].invSpawnPoint.Length != 0)
 								{
-									for (var ri2 = 0; ri2 < randomEnemy[enemyIndex].invSpawnPoint.Length; ri2++)
+									for (var ri = 0; ri < randomEnemy[enemyIndex].invSpawnPoint.Length; ri++)
 									{
-										if (randomEnemy[enemyIndex].invSpawnPoint[ri2] == originalPoint)
+										if (randomEnemy[enemyIndex].invSpawnPoint[ri] == originalPoint)
 										{
 											RespawnEffectAlow = false;
 										}
@@ -758,12 +758,12 @@ public class EnemyRespawn : MonoBehaviour
 								{
 									if (randomEnemy[enemyIndex].respawnEffect != null)
 									{
-										Spawner.Spawn(randomEnemy[enemyIndex].respawnEffect, pos1, originalPoint.transform.rotation);
+										Spawner.Spawn(randomEnemy[enemyIndex].respawnEffect, pos, originalPoint.transform.rotation);
 									}
 		
 									if (randomEnemy[enemyIndex].respawnSound != null)
 									{
-										LevelStatus.PlayAudioClip(randomEnemy[enemyIndex].respawnSound, 1f, Random.Range(0.9f, 1.1f), pos1, randomEnemy[enemyIndex].respawnVolume);
+										LevelStatus.PlayAudioClip(randomEnemy[enemyIndex].respawnSound, 1f, Random.Range(0.9f, 1.1f), pos, randomEnemy[enemyIndex].respawnVolume);
 									}
 								}
 							}
@@ -810,279 +810,279 @@ public class EnemyRespawn : MonoBehaviour
 			enemy.BroadcastMessage("ForceEnemy", currEnemy, SendMessageOptions.DontRequireReceiver);
 		}
 //-------------------------------------------------------------------------------------------------------------------
-		var isFriend = enemy.GetComponent<FriendlyAI>();
-		var isEnemyAI = enemy.GetComponent<EnemyAI>();
-		var isAnimal = enemy.GetComponent<AnimalAI>();
-		var isVehicleAI = enemy.GetComponent<VehicleAI>();
-		var isSentryGun = enemy.GetComponent<SentryGun>();
+		var friendlyAI = enemy.GetComponent<FriendlyAI>();
+		var enemyAI = enemy.GetComponent<EnemyAI>();
+		var animalAI = enemy.GetComponent<AnimalAI>();
+		var vehicleAI = enemy.GetComponent<VehicleAI>();
+		var sentryGun = enemy.GetComponent<SentryGun>();
 
-		if (isFriend != null)
+		if (friendlyAI != null)
 		{
 	        if (disablePathfinding)
 	        {
-	            isFriend.usePathfinding = FriendlyPathType.None;
+	            friendlyAI.usePathfinding = FriendlyPathType.None;
 	        }
 	            
 	        if (setFlee)
 	        {
-	            isFriend.fleeProbability = fleeProbability;
+	            friendlyAI.fleeProbability = fleeProbability;
 	        }
 	            
 	        if (setAttackRange)
 	        {
-	            isFriend.attackRange = attackRange;
+	            friendlyAI.attackRange = attackRange;
 	        }
 
 	        if (setShootRange)
 	        {
-	            isFriend.shootRange = shootRange;
+	            friendlyAI.shootRange = shootRange;
 	        }
 	        
 	        if (setCloserRange)
 	        {
-	            isFriend.dontComeCloserRange = dontComeCloserRange;
+	            friendlyAI.dontComeCloserRange = dontComeCloserRange;
 	        }
 	        
 	        if (setBurstIntervalMin)
 	        {
-	            isFriend.burstIntervalMin = burstIntervalMin;
+	            friendlyAI.burstIntervalMin = burstIntervalMin;
 	        }
 
 	        if (setBurstIntervalMax)
 	        {
-	            isFriend.burstIntervalMax = burstIntervalMax;
+	            friendlyAI.burstIntervalMax = burstIntervalMax;
 	        }
 
 	        if (setBurstTimeMin)
 	        {
-	            isFriend.burstTimeMin = burstTimeMin;
+	            friendlyAI.burstTimeMin = burstTimeMin;
 	        }
 
 	        if (setBurstTimeMax)
 	        {
-	            isFriend.burstTimeMax = burstTimeMax;
+	            friendlyAI.burstTimeMax = burstTimeMax;
 	        }
 	        
 	        if (setMinDistToPlayer)
 	        {
-	            isFriend.minDistanceToPlayer = minDistanceToPlayer;
+	            friendlyAI.minDistanceToPlayer = minDistanceToPlayer;
 	        }
 
 	        if (setMaxDistToPlayer)
 	        {
-	            isFriend.maxDistanceToPlayer = maxDistanceToPlayer;
+	            friendlyAI.maxDistanceToPlayer = maxDistanceToPlayer;
 	        }
 
 	        if (setPlayerLostDist)
 	        {
-	            isFriend.playerLostDistance = playerLostDistance;
+	            friendlyAI.playerLostDistance = playerLostDistance;
 	        }
 	        
 	        if (setShoot)
 	        {
-	            isFriend.shootEnemies = shootEnemies;
+	            friendlyAI.shootEnemies = shootEnemies;
 	        }
 
 	        if (setMove)
 	        {
-	            isFriend.moveTowardsEnemies = moveTowardsEnemies;
+	            friendlyAI.moveTowardsEnemies = moveTowardsEnemies;
 	        }
 
 	        if (setSearch)
 	        {
-	            isFriend.searchForEnemies = searchForEnemies;
+	            friendlyAI.searchForEnemies = searchForEnemies;
 	        }
 	        
 	        if (setWaypointDistance)
 	        {
-	        	isFriend.pickNextWaypointDistance = pickNextWaypointDistance;
+	        	friendlyAI.pickNextWaypointDistance = pickNextWaypointDistance;
 	        }
 
-			// randomNumber must have been set by the caller before this; AddEnemy does not set it
+			// waypointGroupIndex must have been set by the caller before this; AddEnemy does not set it
 			// and uses the last value.
-			isFriend.waypointsGroupName = randomEnemy[enemyIndex].waypointsGroupName[randomNumber];
+			friendlyAI.waypointsGroupName = randomEnemy[enemyIndex].waypointsGroupName[waypointGroupIndex];
 		}
 //-------------------------------------------------------------------------------------------------------------------
-		else if (isEnemyAI != null)
+		else if (enemyAI != null)
 		{
 	        if (disablePathfinding)
 	        {
-	            isEnemyAI.usePathfinding = EnemyPathType.None;
+	            enemyAI.usePathfinding = EnemyPathType.None;
 	        }
 	            
 	        if (setFlee)
 	        {
-	            isEnemyAI.fleeProbability = fleeProbability;
+	            enemyAI.fleeProbability = fleeProbability;
 	        }
 
 	        if (setAttackRange)
 	        {
-	            isEnemyAI.attackRange = attackRange;
+	            enemyAI.attackRange = attackRange;
 	        }
 
 	        if (setShootRange)
 	        {
-	            isEnemyAI.shootRange = shootRange;
+	            enemyAI.shootRange = shootRange;
 	        }
 	        
 	        if (setCloserRange)
 	        {
-	            isEnemyAI.dontComeCloserRange = dontComeCloserRange;
+	            enemyAI.dontComeCloserRange = dontComeCloserRange;
 	        }
 	        
 	        if (setBurstIntervalMin)
 	        {
-	            isEnemyAI.burstIntervalMin = burstIntervalMin;
+	            enemyAI.burstIntervalMin = burstIntervalMin;
 	        }
 
 	        if (setBurstIntervalMax)
 	        {
-	            isEnemyAI.burstIntervalMax = burstIntervalMax;
+	            enemyAI.burstIntervalMax = burstIntervalMax;
 	        }
 
 	        if (setBurstTimeMin)
 	        {
-	            isEnemyAI.burstTimeMin = burstTimeMin;
+	            enemyAI.burstTimeMin = burstTimeMin;
 	        }
 
 	        if (setBurstTimeMax)
 	        {
-	            isEnemyAI.burstTimeMax = burstTimeMax;
+	            enemyAI.burstTimeMax = burstTimeMax;
 	        }
 	        
 	        if (setShoot)
 	        {
-	            isEnemyAI.shootEnemies = shootEnemies;
+	            enemyAI.shootEnemies = shootEnemies;
 	        }
 
 	        if (setMove)
 	        {
-	            isEnemyAI.moveTowardsEnemies = moveTowardsEnemies;
+	            enemyAI.moveTowardsEnemies = moveTowardsEnemies;
 	        }
 
 	        if (setSearch)
 	        {
-	            isEnemyAI.searchForEnemies = searchForEnemies;
+	            enemyAI.searchForEnemies = searchForEnemies;
 	        }
 	        
 	        if (setWaypointDistance)
 	        {
-	        	isEnemyAI.pickNextWaypointDistance = pickNextWaypointDistance;
+	        	enemyAI.pickNextWaypointDistance = pickNextWaypointDistance;
 	        }
 
-			isEnemyAI.waypointsGroupName = randomEnemy[enemyIndex].waypointsGroupName[randomNumber];
+			enemyAI.waypointsGroupName = randomEnemy[enemyIndex].waypointsGroupName[waypointGroupIndex];
 		}
 //-------------------------------------------------------------------------------------------------------------------
-		else if (isAnimal != null)
+		else if (animalAI != null)
 		{
 	        if (disablePathfinding)
 	        {
-	            isAnimal.usePathfinding = AnimalPathType.None;
+	            animalAI.usePathfinding = AnimalPathType.None;
 	        }
 	            
 	        if (setFlee)
 	        {
-	            isAnimal.fleeProbability = fleeProbability;
+	            animalAI.fleeProbability = fleeProbability;
 	        }
 	
 	        if (setSightRange)
 	        {
-	            isAnimal.sightRange = sightRange;
+	            animalAI.sightRange = sightRange;
 	        }
 
 	        if (setAttackRange)
 	        {
-	            isAnimal.attackRange = attackRange;
+	            animalAI.attackRange = attackRange;
 	        }
 
 	        if (setRetreat)
 	        {
-	            isAnimal.retreatProbability = retreatProbability;
+	            animalAI.retreatProbability = retreatProbability;
 	        }
 
 	        if (setWaypointDistance)
 	        {
-	        	isAnimal.pickNextWaypointDistance = pickNextWaypointDistance;
+	        	animalAI.pickNextWaypointDistance = pickNextWaypointDistance;
 	        }
 
-			isAnimal.waypointsGroupName = randomEnemy[enemyIndex].waypointsGroupName[randomNumber];
+			animalAI.waypointsGroupName = randomEnemy[enemyIndex].waypointsGroupName[waypointGroupIndex];
 		}
 //-------------------------------------------------------------------------------------------------------------------
-		else if (isVehicleAI != null)
+		else if (vehicleAI != null)
 		{
             if (disablePathfinding)
             {
-                isVehicleAI.usePathfinding = VehiclePathType.None;
+                vehicleAI.usePathfinding = VehiclePathType.None;
             }
                 
             if (setFlee)
             {
-                isVehicleAI.fleeProbability = fleeProbability;
+                vehicleAI.fleeProbability = fleeProbability;
             }
 
             if (setAttackRange)
             {
-                isVehicleAI.attackRange = attackRange;
+                vehicleAI.attackRange = attackRange;
             }
 
             if (setShootRange)
             {
-                isVehicleAI.shootRange = shootRange;
+                vehicleAI.shootRange = shootRange;
             }
 	        
 	        if (setCloserRange)
 	        {
-	            isVehicleAI.dontComeCloserRange = dontComeCloserRange;
+	            vehicleAI.dontComeCloserRange = dontComeCloserRange;
 	        }
                     
             if (setShoot)
             {
-                isVehicleAI.shootEnemies = shootEnemies;
+                vehicleAI.shootEnemies = shootEnemies;
             }
     
             if (setMove)
             {
-                isVehicleAI.moveTowardsEnemies = moveTowardsEnemies;
+                vehicleAI.moveTowardsEnemies = moveTowardsEnemies;
             }
     
             if (setSearch)
             {
-                isVehicleAI.searchForEnemies = searchForEnemies;
+                vehicleAI.searchForEnemies = searchForEnemies;
             }
 	        
 	        if (setWaypointDistance)
 	        {
-	        	isVehicleAI.pickNextWaypointDistance = pickNextWaypointDistance;
+	        	vehicleAI.pickNextWaypointDistance = pickNextWaypointDistance;
 	        }
 	
-			isVehicleAI.waypointsGroupName = randomEnemy[enemyIndex].waypointsGroupName[randomNumber];
+			vehicleAI.waypointsGroupName = randomEnemy[enemyIndex].waypointsGroupName[waypointGroupIndex];
 		}
 //-------------------------------------------------------------------------------------------------------------------
-		else if (isSentryGun != null)
+		else if (sentryGun != null)
 		{
 	        if (setAttackRange)
 	        {
-	            isSentryGun.attackRange = attackRange;
+	            sentryGun.attackRange = attackRange;
 	        }
 
 	        if (setBurstIntervalMin)
 	        {
-	            isSentryGun.burstIntervalMin = burstIntervalMin;
+	            sentryGun.burstIntervalMin = burstIntervalMin;
 	        }
 
 	        if (setBurstIntervalMax)
 	        {
-	            isSentryGun.burstIntervalMax = burstIntervalMax;
+	            sentryGun.burstIntervalMax = burstIntervalMax;
 	        }
 
 	        if (setBurstTimeMin)
 	        {
-	            isSentryGun.burstTimeMin = burstTimeMin;
+	            sentryGun.burstTimeMin = burstTimeMin;
 	        }
 
 	        if (setBurstTimeMax)
 	        {
-	            isSentryGun.burstTimeMax = burstTimeMax;
+	            sentryGun.burstTimeMax = burstTimeMax;
 	        }
 
 		}
@@ -1094,9 +1094,9 @@ public class EnemyRespawn : MonoBehaviour
 	/// </summary>
 	public bool IsRecruit (GameObject enemy)
 	{
-		var isRecruit = enemy.GetComponent<FriendlyAI>();
+		var friendlyAI = enemy.GetComponent<FriendlyAI>();
 		
-		return isRecruit != null && isRecruit.isRecruit == true;
+		return friendlyAI != null && friendlyAI.isRecruit == true;
 	}
 	
 	public bool IsBoss (GameObject enemy)
@@ -1261,15 +1261,15 @@ public class EnemyRespawn : MonoBehaviour
 				
 				if (randomEnemy[j].invSpawnPoint.Length != 0)
 				{
-					for (var ii = 0; ii < randomEnemy[j].invSpawnPoint.Length; ii++)
+					for (var i = 0; i < randomEnemy[j].invSpawnPoint.Length; i++)
 					{
-						if (randomEnemy[j].invSpawnPoint[ii] != null)
+						if (randomEnemy[j].invSpawnPoint[i] != null)
 						{
 							Gizmos.color = Color.green;
-							Gizmos.DrawRay (randomEnemy[j].invSpawnPoint[ii].transform.position, Vector3.up * 2f);
+							Gizmos.DrawRay (randomEnemy[j].invSpawnPoint[i].transform.position, Vector3.up * 2f);
 	
 							Gizmos.color = Color.blue;
-							Gizmos.DrawRay(randomEnemy[j].invSpawnPoint[ii].transform.position, randomEnemy[j].invSpawnPoint[ii].transform.forward);
+							Gizmos.DrawRay(randomEnemy[j].invSpawnPoint[i].transform.position, randomEnemy[j].invSpawnPoint[i].transform.forward);
 						}
 					}
 				}

@@ -175,44 +175,44 @@ public class HostagesHuntersZombies : MonoBehaviour {
 		while (true) {
 			int k;
 			int randomIndex;
-			bool doContinue;
+			bool alreadyUsed;
 			// Whether the randomly picked respawn is already in use
-			doContinue = false;
-			GameObject newObj = null;
+			alreadyUsed = false;
+			GameObject newRespawn = null;
 			if(hostages.Count < hostagesNumber) {
 				// The first hostage needs no uniqueness check.
 				if(hostages.Count == 0) {
 					// Add the new respawn if no hostages exist yet
 					randomIndex = Random.Range(0, respawnsToReuse.Length);
-					newObj = (GameObject)Spawner.Spawn(
+					newRespawn = Spawner.Spawn(
 						respawnsToReuse[randomIndex].gameObject,
 						respawnsToReuse[randomIndex].transform.position, 
 						respawnsToReuse[randomIndex].transform.rotation
 					);
-					newObj.name = respawnsToReuse[randomIndex].gameObject.name;
-					newObj.transform.parent = respawnsRoot.transform;
-					hostages.Add(newObj.GetComponent<EnemyMassRespawn>());
+					newRespawn.name = respawnsToReuse[randomIndex].gameObject.name;
+					newRespawn.transform.parent = respawnsRoot.transform;
+					hostages.Add(newRespawn.GetComponent<EnemyMassRespawn>());
 				} else {
 					// Find a unique respawn if any hostages exist already
-					doContinue = false;
+					alreadyUsed = false;
 					randomIndex = Random.Range(0, respawnsToReuse.Length);
 					for(k = 0; k < hostages.Count; k++) {
 						// Uniqueness is checked by name, so two source respawns with the same name
 						// count as one and can never both be picked.
 						if(hostages[k].gameObject.name == respawnsToReuse[randomIndex].gameObject.name) {
-							doContinue = true;
+							alreadyUsed = true;
 						}
 					}
-					if(!doContinue) {
+					if(!alreadyUsed) {
 						// Add the new respawn if its name doesn't already exist
-						newObj = (GameObject)Spawner.Spawn(
+						newRespawn = Spawner.Spawn(
 							respawnsToReuse[randomIndex].gameObject,
 							respawnsToReuse[randomIndex].transform.position, 
 							respawnsToReuse[randomIndex].transform.rotation
 						);
-						newObj.name = respawnsToReuse[randomIndex].gameObject.name;
-						newObj.transform.parent = respawnsRoot.transform;
-						hostages.Add(newObj.GetComponent<EnemyMassRespawn>());	
+						newRespawn.name = respawnsToReuse[randomIndex].gameObject.name;
+						newRespawn.transform.parent = respawnsRoot.transform;
+						hostages.Add(newRespawn.GetComponent<EnemyMassRespawn>());	
 					}
 				}
 				
@@ -220,46 +220,46 @@ public class HostagesHuntersZombies : MonoBehaviour {
 				// Hunters use the same principle, but with the added constraint that they must be unqiue from hostages
 				if(hunters.Count == 0) {
 					// The first hunter only needs to differ from the hostages.
-					doContinue = false;
+					alreadyUsed = false;
 					randomIndex = Random.Range(0, respawnsToReuse.Length);
 					for(k = 0; k < hostages.Count; k++) {
 						if(hostages[k].gameObject.name == respawnsToReuse[randomIndex].gameObject.name) {
-							doContinue = true;
+							alreadyUsed = true;
 						}
 					}
-					if(!doContinue) {
-						newObj = (GameObject)Spawner.Spawn(
+					if(!alreadyUsed) {
+						newRespawn = Spawner.Spawn(
 							respawnsToReuse[randomIndex].gameObject,
 							respawnsToReuse[randomIndex].transform.position, 
 							respawnsToReuse[randomIndex].transform.rotation
 						);
-						newObj.name = respawnsToReuse[randomIndex].gameObject.name;
-						newObj.transform.parent = respawnsRoot.transform;
-						hunters.Add(newObj.GetComponent<EnemyMassRespawn>());
+						newRespawn.name = respawnsToReuse[randomIndex].gameObject.name;
+						newRespawn.transform.parent = respawnsRoot.transform;
+						hunters.Add(newRespawn.GetComponent<EnemyMassRespawn>());
 					}
 				} else {
-					doContinue = false;
+					alreadyUsed = false;
 					randomIndex = Random.Range(0, respawnsToReuse.Length);
 					for(k = 0; k < hostages.Count; k++) {
 						if(hostages[k].gameObject.name == respawnsToReuse[randomIndex].gameObject.name) {
-							doContinue = true;
+							alreadyUsed = true;
 						}
 					}
-					if(!doContinue) {
+					if(!alreadyUsed) {
 						for(k = 0; k < hunters.Count; k++) {
 							if(hunters[k].gameObject.name == respawnsToReuse[randomIndex].gameObject.name) {
-								doContinue = true;
+								alreadyUsed = true;
 							}
 						}
-						if(!doContinue) {
-							newObj = (GameObject)Spawner.Spawn(
+						if(!alreadyUsed) {
+							newRespawn = Spawner.Spawn(
 								respawnsToReuse[randomIndex].gameObject,
 								respawnsToReuse[randomIndex].transform.position, 
 								respawnsToReuse[randomIndex].transform.rotation
 							);
-							newObj.name = respawnsToReuse[randomIndex].gameObject.name;
-							newObj.transform.parent = respawnsRoot.transform;
-							hunters.Add(newObj.GetComponent<EnemyMassRespawn>());
+							newRespawn.name = respawnsToReuse[randomIndex].gameObject.name;
+							newRespawn.transform.parent = respawnsRoot.transform;
+							hunters.Add(newRespawn.GetComponent<EnemyMassRespawn>());
 						}
 					}
 				}

@@ -35,7 +35,7 @@ public class Pickup : MonoBehaviour
 		mover = (DroppableMover)GetComponent(typeof(DroppableMover));
 		// Random.Range with int arguments excludes the upper bound, so the +1 makes amountMax
 		// reachable. With 10 and 30 the amount lies in 10..30.
-		amount = (int)UnityEngine.Random.Range((int)amountMin, amountMax + 1);
+		amount = UnityEngine.Random.Range(amountMin, amountMax + 1);
 		currScore = score;
 		used = false;
 
@@ -76,11 +76,11 @@ public class Pickup : MonoBehaviour
 				var firstKeyEnumerator = player.inventory.GetEnumerator();
 				while(firstKeyEnumerator.MoveNext())
 				{
-					var current = (Inventory)firstKeyEnumerator.Current;
-					if (current.inventoryType == PickupType.FirstKey)
+					var firstKeySlot = (Inventory)firstKeyEnumerator.Current;
+					if (firstKeySlot.inventoryType == PickupType.FirstKey)
 					{
-						player.InfoText("You've got " + current.inventoryName);
-						current.amount++;
+						player.InfoText("You've got " + firstKeySlot.inventoryName);
+						firstKeySlot.amount++;
 						// If the selected inventory slot is empty, selection moves to this
 						// pickup's index rather than to the slot found in the loop.
 						if (player.inventory[player.currentInventory].amount <= 0)
@@ -101,11 +101,11 @@ public class Pickup : MonoBehaviour
 				var secondKeyEnumerator = player.inventory.GetEnumerator();
 				while(secondKeyEnumerator.MoveNext())
 				{
-					var current1 = (Inventory)secondKeyEnumerator.Current;
-					if (current1.inventoryType == PickupType.SecondKey)
+					var secondKeySlot = (Inventory)secondKeyEnumerator.Current;
+					if (secondKeySlot.inventoryType == PickupType.SecondKey)
 					{
-						player.InfoText("You've got " + current1.inventoryName);
-						current1.amount++;
+						player.InfoText("You've got " + secondKeySlot.inventoryName);
+						secondKeySlot.amount++;
 						if (player.inventory[player.currentInventory].amount <= 0)
 						{
 							player.currentInventory = index;
@@ -124,11 +124,11 @@ public class Pickup : MonoBehaviour
 				var thirdKeyEnumerator = player.inventory.GetEnumerator();
 				while(thirdKeyEnumerator.MoveNext())
 				{
-					var current2 = (Inventory)thirdKeyEnumerator.Current;
-					if (current2.inventoryType == PickupType.ThirdKey)
+					var thirdKeySlot = (Inventory)thirdKeyEnumerator.Current;
+					if (thirdKeySlot.inventoryType == PickupType.ThirdKey)
 					{
-						player.InfoText("You've got " + current2.inventoryName);
-						current2.amount++;
+						player.InfoText("You've got " + thirdKeySlot.inventoryName);
+						thirdKeySlot.amount++;
 						if (player.inventory[player.currentInventory].amount <= 0)
 						{
 							player.currentInventory = index;

@@ -36,7 +36,7 @@ public class PickupRespawn : MonoBehaviour
 	private Transform t;
 
 	// This pickup copy
-	private GameObject arr;
+	private GameObject spawnedCopy;
 	private float pickedUpTime;
 	private bool wasOutside = true;
 
@@ -87,18 +87,18 @@ public class PickupRespawn : MonoBehaviour
 		}
 
 
-		if (arr != null)
+		if (spawnedCopy != null)
 		{
 			// The copy is shown or hidden by its distance to the camera, not to the player, and
 			// only while it still exists.
-			var dist2Now = Vector3.Distance(arr.transform.position, LevelStatus.currCamera.position);
-			if (dist2Now > spawnRange && arr.activeSelf)
+			var cameraDistance = Vector3.Distance(spawnedCopy.transform.position, LevelStatus.currCamera.position);
+			if (cameraDistance > spawnRange && spawnedCopy.activeSelf)
 			{
-				arr.SetActive(false);
+				spawnedCopy.SetActive(false);
 			}
-			else if (dist2Now < spawnRange && !arr.activeSelf)
+			else if (cameraDistance < spawnRange && !spawnedCopy.activeSelf)
 			{
-				arr.SetActive(true);
+				spawnedCopy.SetActive(true);
 			}
 
 		}
@@ -111,8 +111,7 @@ public class PickupRespawn : MonoBehaviour
 
 	public virtual void Respawn()
 	{
-		var go = Spawner.Spawn(enemyPrefab[UnityEngine.Random.Range(0, enemyPrefab.Length)], respawnPoint.transform.position, respawnPoint.transform.rotation);
-		arr = go;
+		spawnedCopy = Spawner.Spawn(enemyPrefab[UnityEngine.Random.Range(0, enemyPrefab.Length)], respawnPoint.transform.position, respawnPoint.transform.rotation);
 
 		// Spawn effect
 		if (respawnEffect != null)
@@ -138,9 +137,9 @@ public class PickupRespawn : MonoBehaviour
 		CancelInvoke();
 		
 		wasOutside = true;
-		if (arr != null)
+		if (spawnedCopy != null)
 		{
-			Spawner.Destroy(arr);
+			Spawner.Destroy(spawnedCopy);
 		}
 	}
 

@@ -86,17 +86,17 @@ public class Portal : MonoBehaviour
 		
 		if(objectsToActivate.Length > 0)
 		{
-			foreach(GameObject t in objectsToActivate)
+			foreach(GameObject objectToActivate in objectsToActivate)
 			{
-				t.SetActive(true);
+				objectToActivate.SetActive(true);
 			}
 		}
 	
 		if(objectsToDeactivate.Length > 0)
 		{
-			foreach(GameObject t in objectsToDeactivate)
+			foreach(GameObject objectToDeactivate in objectsToDeactivate)
 			{
-				t.SetActive(false);
+				objectToDeactivate.SetActive(false);
 			}
 		}
 	
@@ -104,23 +104,23 @@ public class Portal : MonoBehaviour
 		{
 			// GameObject.Find does not return inactive objects, so a path ("Parent/Path") is looked
 			// up under its active parent, where Transform.Find also sees inactive children.
-			foreach(string t in pathsToActivate)
+			foreach(string path in pathsToActivate)
 			{
-				int slash = t.LastIndexOf('/');
-				GameObject parent = slash < 0 ? null : GameObject.Find(t.Substring(0, slash));
-				Transform temp = parent != null ? parent.transform.Find(t.Substring(slash + 1)) : null;
-				if(temp != null)
-					temp.gameObject.SetActive(true);
+				int slash = path.LastIndexOf('/');
+				GameObject parent = slash < 0 ? null : GameObject.Find(path.Substring(0, slash));
+				Transform child = parent != null ? parent.transform.Find(path.Substring(slash + 1)) : null;
+				if(child != null)
+					child.gameObject.SetActive(true);
 			}
 		}
 	
 		if(pathsToDeactivate.Length > 0)
 		{
-			foreach(string t in pathsToDeactivate)
+			foreach(string path in pathsToDeactivate)
 			{
-				GameObject temp = GameObject.Find(t);
-				if(temp != null)
-					temp.SetActive(false);
+				GameObject found = GameObject.Find(path);
+				if(found != null)
+					found.SetActive(false);
 			}
 		}
 		

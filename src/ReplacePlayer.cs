@@ -35,11 +35,11 @@ public class ReplacePlayer : MonoBehaviour
             playerToReplace.gameObject.SetActive(true);
             playerToReplace.position = currentPlayer.position;
             // Only yaw is copied; the replacement keeps its own pitch and roll.
-            Quaternion _q = playerToReplace.rotation;
-            Vector3 _v = _q.eulerAngles;
-            _v.y = currentPlayer.rotation.eulerAngles.y;
-            _q.eulerAngles = _v;
-            playerToReplace.rotation = _q;
+            Quaternion replaceRotation = playerToReplace.rotation;
+            Vector3 replaceAngles = replaceRotation.eulerAngles;
+            replaceAngles.y = currentPlayer.rotation.eulerAngles.y;
+            replaceRotation.eulerAngles = replaceAngles;
+            playerToReplace.rotation = replaceRotation;
 
             //copy the view mode
             replacePlayer.tpsCam.startThirdPerson = currPlayer.tpsCam.startThirdPerson;

@@ -306,8 +306,8 @@ public class Trigger : MonoBehaviour {
             enemiesKilled = false;
             // The random first delay staggers CheckRespawn across triggers. After that it repeats
             // every second.
-            float t = UnityEngine.Random.Range(0, 1f);
-            InvokeRepeating("CheckRespawn", t, 1);
+            float firstDelay = UnityEngine.Random.Range(0, 1f);
+            InvokeRepeating("CheckRespawn", firstDelay, 1);
         }
 
         // The current day becomes the baseline on each enable, so a day change that happened while
@@ -333,19 +333,19 @@ public class Trigger : MonoBehaviour {
     
     public IEnumerator OnDamage()
     {        
-        GameObject[] arr;
+        GameObject[] damageObjects;
 
         while (true)
         {
-            arr = GameObject.FindGameObjectsWithTag("Damage");
+            damageObjects = GameObject.FindGameObjectsWithTag("Damage");
             // Only the peak count is remembered. The action fires as soon as the count drops below
             // that peak. Example: 3 Damage objects are seen, one is removed, 2 < 3, so it fires
             // once and sets used.
-            if (getDamageFrom < arr.Length)
+            if (getDamageFrom < damageObjects.Length)
             {
-                getDamageFrom = arr.Length;
+                getDamageFrom = damageObjects.Length;
             }
-            else if (getDamageFrom > arr.Length)
+            else if (getDamageFrom > damageObjects.Length)
             {
                 StartCoroutine(Action());
                 used = true;
@@ -920,20 +920,20 @@ public class Trigger : MonoBehaviour {
     /// </summary>
     public bool CanSeeTarget()
     {
-        bool b;
+        bool canSee;
         // Beyond actionKeyDistance the player is ignored; with 1.5, a player 2 m away cannot
         // trigger it.
         if (Vector3.Distance(t.position, target.position) > actionKeyDistance)
         {
-            b = false;
+            canSee = false;
         }
         else
         {
             RaycastHit hit = new RaycastHit();
             // The first collider hit along the line must be the player itself, so any collider in
             // between blocks the action key.
-            b = Physics.Linecast(t.position, target.position, out hit) && hit.transform == target;
+            canSee = Physics.Linecast(t.position, target.position, out hit) && hit.transform == target;
         }
-        return b;
+        return canSee;
     }
 }
