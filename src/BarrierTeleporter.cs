@@ -8,16 +8,16 @@ public class BarrierTeleporter : MonoBehaviour {
 	public float teleportDistance = 1.5f;
 	public float teleportHeight = 1.5f;
 	
-	CharacterController c;
+	CharacterController controller;
 	
 	public virtual void OnControllerColliderHit(ControllerColliderHit hit) {
 		// Only static barriers count; objects with a rigidbody are ignored.
 		if (hit.gameObject.CompareTag(barrierTag) && hit.rigidbody == null) {
-			c = GetComponent<CharacterController>();
-			c.detectCollisions = false;
+			controller = GetComponent<CharacterController>();
+			controller.detectCollisions = false;
 			// The controller is turned off so the position can be set directly; for example, the
 			// defaults move the player 1.5 up and 1.5 through the barrier.
-			c.enabled = false;
+			controller.enabled = false;
 			transform.position = transform.position + Vector3.up*teleportHeight - hit.normal*teleportDistance;
 			// Collisions come back after 0.2 s, once the player is past the barrier.
 			Invoke("EnableController", 0.2f);
@@ -25,8 +25,8 @@ public class BarrierTeleporter : MonoBehaviour {
 	}
 	
 	public virtual void EnableController() {
-		c.enabled = true;
-		c.detectCollisions = true;
+		controller.enabled = true;
+		controller.detectCollisions = true;
 	}
 	
 }

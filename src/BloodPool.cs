@@ -33,7 +33,7 @@ public class BloodPool : MonoBehaviour {
 				else if (projector != null && !moved) {
 					// The pool grows toward finalSize only until the body moves again; after that
 					// it stops growing.
-					float p = projector.orthographicSize = Mathf.SmoothDamp(projector.orthographicSize, finalSize, ref bVelocity, bleedingTime);
+					projector.orthographicSize = Mathf.SmoothDamp(projector.orthographicSize, finalSize, ref bVelocity, bleedingTime);
 				}
 			
 			}

@@ -37,14 +37,14 @@ public class CameraAimTargets : MonoBehaviour
 
     private Transform t;
 
-    private Transform tr;
+    private Transform root;
 
     private Transform distantTransform;
 
     public virtual void Start()
     {
         t = transform;
-        tr = t.root;
+        root = t.root;
         // Caches whichever of distanceFrom or angleFrom is farther from this transform, so ray
         // hits nearer than that point are ignored.
         distantTransform = (Vector3.Distance(t.position, distanceFrom.position)
@@ -133,7 +133,7 @@ public class CameraAimTargets : MonoBehaviour
         // Only outside third person does this notify the root's children with LateUpdate4.
         if (GameStatus.gameType != GameType.ThirdPerson)
         {
-            tr.BroadcastMessage(
+            root.BroadcastMessage(
                 "LateUpdate4",
                 SendMessageOptions.DontRequireReceiver
             );

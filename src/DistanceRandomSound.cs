@@ -15,7 +15,7 @@ public class DistanceRandomSound : MonoBehaviour
 	
 	private Transform t;
 	private AudioSource au;
-	private int randomNum;
+	private int clipIndex;
 
 	public void OnEnable ()
 	{
@@ -28,17 +28,17 @@ public class DistanceRandomSound : MonoBehaviour
 	{
 		au.pitch=Random.Range(pitchMin,pitchMax);
 		// Indexes both arrays with the same number, so the range is bounded by the shorter array.
-		randomNum=Random.Range(0,Mathf.Min(nearSounds.Length,farSounds.Length));
+		clipIndex=Random.Range(0,Mathf.Min(nearSounds.Length,farSounds.Length));
 		if(LevelStatus.currCamera!=null)
 		{
 			// Without a camera, the clip is left unchanged before Play.
 			if(Vector3.Distance(LevelStatus.currCamera.position,t.position) < distanceThreshold)
 			{
-				au.clip=nearSounds[randomNum];
+				au.clip=nearSounds[clipIndex];
 			}
 			else 
 			{
-				au.clip=farSounds[randomNum];
+				au.clip=farSounds[clipIndex];
 			}
 		}
 		au.Play();
@@ -54,11 +54,11 @@ public class DistanceRandomSound : MonoBehaviour
 		{
 			if(Vector3.Distance(LevelStatus.currCamera.position,t.position) < distanceThreshold)
 			{
-				au.clip=nearSounds[randomNum];
+				au.clip=nearSounds[clipIndex];
 			}
 			else
 			{
-				au.clip=farSounds[randomNum];
+				au.clip=farSounds[clipIndex];
 			}
 		}
 	}

@@ -6,7 +6,7 @@ public class FadeLight : MonoBehaviour {
 	public float delay = 0.3f;
 	public float fadeTime = 0.5f;
 	
-	Light l;
+	Light fadingLight;
 	
 	float fadeSpeed;
 	
@@ -16,23 +16,23 @@ public class FadeLight : MonoBehaviour {
 	
 	public virtual void OnEnable () {
 		
-		l = GetComponent<Light>();
+		fadingLight = GetComponent<Light>();
 		if (!GameStatus.enableLights) {
-			if (l != null) {
-				l.enabled = false;
+			if (fadingLight != null) {
+				fadingLight.enabled = false;
 			}
 			// With lights off globally, the light is hidden and no fade runs.
 			enabled = false;
 			return;
 		}
 		
-		if (l == null) {
+		if (fadingLight == null) {
 			Destroy(this);
 			return;
 		}
 		
-		l.enabled = true;
-		originalIntensity = l.intensity;
+		fadingLight.enabled = true;
+		originalIntensity = fadingLight.intensity;
 		delayLeft = delay;
 
 		fadeTime = Mathf.Abs(fadeTime);
@@ -50,7 +50,7 @@ public class FadeLight : MonoBehaviour {
 	public virtual void OnDisable () {
 		
 		// Intensity is restored so a pooled light starts bright again; OnEnable restarts the delay.
-		l.intensity = originalIntensity;
+		fadingLight.intensity = originalIntensity;
 	
 	}
 
@@ -59,10 +59,10 @@ public class FadeLight : MonoBehaviour {
 		if (delayLeft > 0) {
 			delayLeft -= Time.deltaTime;
 		}
-		else if (l.intensity > 0) {
-			l.intensity = l.intensity - fadeSpeed * Time.deltaTime;
-			if (l.intensity <= 0) {
-				l.enabled = false;
+		else if (fadingLight.intensity > 0) {
+			fadingLight.intensity = fadingLight.intensity - fadeSpeed * Time.deltaTime;
+			if (fadingLight.intensity <= 0) {
+				fadingLight.enabled = false;
 			}
 		}
 		

@@ -19,18 +19,18 @@ public class FirstPersonPushBodies : MonoBehaviour {
     }
 
     public virtual void OnControllerColliderHit(ControllerColliderHit hit) {
-        Rigidbody rIgidbody = hit.collider.attachedRigidbody;
+        Rigidbody body = hit.collider.attachedRigidbody;
         // Static colliders and kinematic bodies are never pushed.
-        if (!(rIgidbody == null || rIgidbody.isKinematic)) {
+        if (!(body == null || body.isKinematic)) {
             // Layer mask test; the & 31 keeps the shift within 0 to 31.
-            int _i = 1 << (rIgidbody.gameObject.layer & 31);
+            int layerBit = 1 << (body.gameObject.layer & 31);
             // Moving down steeper than -0.3 means standing or landing on the body, which does not
             // push it.
-            if ((_i & pushLayers.value) != 0 && hit.moveDirection.y >= -0.3f) {
-                Vector3 _v = new Vector3(hit.moveDirection.x, 0f, hit.moveDirection.z);
+            if ((layerBit & pushLayers.value) != 0 && hit.moveDirection.y >= -0.3f) {
+                Vector3 pushDirection = new Vector3(hit.moveDirection.x, 0f, hit.moveDirection.z);
                 // Horizontal push capped at maxForwardSpeed, e.g. speed 6, cap 4, pushPower 1
                 // gives 4.
-                rIgidbody.velocity = _v * pushPower * Mathf.Min(controller.velocity.magnitude, cm.movement.maxForwardSpeed);
+                body.velocity = pushDirection * pushPower * Mathf.Min(controller.velocity.magnitude, cm.movement.maxForwardSpeed);
             }
         }
     }

@@ -239,11 +239,11 @@ public class GoSleep : MonoBehaviour
         LevelStatus.player.InfoText(LevelStatus.skySystem.GetTime(-1f, false));
         yield return new WaitForSeconds(2f);
         // Turns the player to face the bed's yaw while keeping their pitch and roll.
-        float angles = transform.rotation.eulerAngles.y;
+        float bedYaw = transform.rotation.eulerAngles.y;
         Quaternion rotation = LevelStatus.player.transform.rotation;
-        Vector3 angl = rotation.eulerAngles;
-        angl.y = angles;
-        rotation.eulerAngles = angl;
+        Vector3 playerAngles = rotation.eulerAngles;
+        playerAngles.y = bedYaw;
+        rotation.eulerAngles = playerAngles;
         LevelStatus.player.transform.rotation = rotation;
         LevelStatus.player.tpsCam.ragdollCamera = false;
         LevelStatus.player.tpsCam.switchViews = true;

@@ -50,7 +50,7 @@ public class MobileSkySystem : MonoBehaviour {
 	public int day = 1;
 	[HideInInspector]
 	public bool switched;
-	private int cloud;
+	private int cloudsChangedDay;
 	private Renderer sr;
 	private Renderer cr;
 	private Light sunLight;
@@ -123,12 +123,12 @@ public class MobileSkySystem : MonoBehaviour {
 		Color skySkiesColor = initialSkyColor * currentAmbientLight.grayscale * clearSkyMult;
 		skySkiesColor.a = 1.0f;
 		sr.material.SetColor("_Color", skySkiesColor);
-		if (cloud < day) {
+		if (cloudsChangedDay < day) {
 			// The cloud texture changes at most once per day, and only while the clouds are nearly
 			// transparent.
 			if (finalCloudsTint.a <= changeCloudsMinAlpha) {
 				cr.material.SetTexture("_MainTex", clouds[Random.Range(0, clouds.Length)]);
-				cloud = day;
+				cloudsChangedDay = day;
 			}
 		}
 		sunLight.color = sunColor;
@@ -145,7 +145,7 @@ public class MobileSkySystem : MonoBehaviour {
 		if (newTime < time) {
 			day += 1;
 			cr.material.SetTexture("_MainTex", clouds[Random.Range(0, clouds.Length)]);
-			cloud = day;
+			cloudsChangedDay = day;
 		}
 		time = newTime;
 		if (nightLightsRoot != null) {

@@ -290,8 +290,8 @@ public class RecruitFriend : MonoBehaviour
 	public IEnumerator TeleportFriend(Vector3 pos, Transform newPos, FriendlyAI ai, int i, GameObject e, AudioClip s)
 	{
 		// Some quick referencens to components
-		CharacterController c = ai.GetComponent<CharacterController>();
-		NavMeshAgent n = ai.GetComponent<NavMeshAgent>();
+		CharacterController controller = ai.GetComponent<CharacterController>();
+		NavMeshAgent agent = ai.GetComponent<NavMeshAgent>();
 		Transform t = ai.transform;
 		
 		// Check when AI has reached the player
@@ -309,11 +309,11 @@ public class RecruitFriend : MonoBehaviour
 		if(ai != null)
 		{
 			// Disable collision detection for fast teleportation
-			c.detectCollisions = false;
+			controller.detectCollisions = false;
 			// The controller and the nav agent are turned off while the position is set directly,
 			// and turned back on after one physics step.
-			c.enabled = false;
-			n.enabled = false;
+			controller.enabled = false;
+			agent.enabled = false;
 			
 			// Set position 
 			t.position = newPos.TransformPoint(ai.offsetFromPlayer);
@@ -330,9 +330,9 @@ public class RecruitFriend : MonoBehaviour
 			yield return new WaitForFixedUpdate();	
 			
 			// Reenable components
-			c.enabled = true;	
-			n.enabled = true;
-			c.detectCollisions = true;
+			controller.enabled = true;	
+			agent.enabled = true;
+			controller.detectCollisions = true;
 		}
 	}
 }

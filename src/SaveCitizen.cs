@@ -12,7 +12,7 @@ public class SaveCitizen : MonoBehaviour {
 	public string newWaypointsName = "Shared";
 	public bool moveCitizenThroughBarrier = true;
 	public bool useHostageReward = true;
-	private CharacterController c;
+	private CharacterController controller;
 	private FriendlyAI friend;
 	/// <summary>
 	/// busy blocks a second rescue through this trigger while the controller is off.
@@ -37,11 +37,11 @@ public class SaveCitizen : MonoBehaviour {
 			
 			//Move it a little bit up to avoid any mesh collisions
 			busy = true;
-			c = friend.GetComponent<CharacterController>();
+			controller = friend.GetComponent<CharacterController>();
 			// The controller is switched off before the teleport so it neither collides nor blocks
 			// the position change.
-			c.detectCollisions = false;
-			c.enabled = false;
+			controller.detectCollisions = false;
+			controller.enabled = false;
 			// The lift is 2 units world-up plus 2 units along this trigger's up axis.
 			friend.transform.position = friend.transform.position + Vector3.up * 2 + transform.up * 2;
 			// The controller comes back after 0.2 seconds.
@@ -76,8 +76,8 @@ public class SaveCitizen : MonoBehaviour {
 	/// Enables the controller.
 	/// </summary>
 	public void EnableController(){
-		c.enabled = true;
-		c.detectCollisions = true;
+		controller.enabled = true;
+		controller.detectCollisions = true;
 		// busy is only cleared here. Without moveCitizenThroughBarrier it is never set.
 		busy = false;
 	}

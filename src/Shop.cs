@@ -162,7 +162,7 @@ public class Shop : MonoBehaviour {
 		bool empty=true;
 		int price;
 		float buttonWidth;
-		int weaponCount=0;
+		int carriedCount=0;
 		bool limit;
 		// Items are bought at full price and sold back at the commission rate. With the default
 		// 0.7, an item priced 100 sells for 70.
@@ -174,17 +174,17 @@ public class Shop : MonoBehaviour {
 				// On the weapon tab this counter holds owned weapons plus weapons already in the
 				// cart. On the "Other" tab it is reused to count carried plus carted food. The
 				// limit checks below compare it against the carry maximums.
-				weaponCount=LevelStatus.player.GetWeaponsCount();
+				carriedCount=LevelStatus.player.GetWeaponsCount();
 				for (i=0;i<buyer.Count;i++) {
-					if (buyer[i].goodsType==PickupType.Weapon) weaponCount+=buyer[i].amount;
+					if (buyer[i].goodsType==PickupType.Weapon) carriedCount+=buyer[i].amount;
 				}
 			} else if (typeToolbarInt==2) {
-				weaponCount=0;
+				carriedCount=0;
 				for (i=0;i<LevelStatus.player.inventory.Length;i++) {
-					if (LevelStatus.player.inventory[i].inventoryType==PickupType.Food) weaponCount+=LevelStatus.player.inventory[i].amount;
+					if (LevelStatus.player.inventory[i].inventoryType==PickupType.Food) carriedCount+=LevelStatus.player.inventory[i].amount;
 				}
 				for (i=0;i<buyer.Count;i++) {
-					if (buyer[i].goodsType==PickupType.Food) weaponCount+=buyer[i].amount;
+					if (buyer[i].goodsType==PickupType.Food) carriedCount+=buyer[i].amount;
 				}
 			}
 		}
@@ -218,7 +218,7 @@ public class Shop : MonoBehaviour {
 								if (currentPage==ShopPage.Buy && buyer[j].goodsType==PickupType.Food) {
 									// Food is capped by the total food count across all food
 									// entries, not per entry.
-									limit=(weaponCount>=LevelStatus.player.maxCarriedFood);
+									limit=(carriedCount>=LevelStatus.player.maxCarriedFood);
 								}
 								if (buyer[j].index==arr[i].index) {
 									if (currentPage==ShopPage.Buy) {
@@ -226,7 +226,7 @@ public class Shop : MonoBehaviour {
 											// Only one copy of a weapon fits in the cart, and none
 											// if the player already owns it or is at the weapon
 											// limit.
-											limit=(buyer[j].amount>=1 || LevelStatus.player.weapons[arr[i].index].hasWeapon || weaponCount>=LevelStatus.player.maxCarriedWeapons);
+											limit=(buyer[j].amount>=1 || LevelStatus.player.weapons[arr[i].index].hasWeapon || carriedCount>=LevelStatus.player.maxCarriedWeapons);
 										} else if (buyer[j].goodsType==PickupType.Ammo) {
 											// Carted clips plus clips already loaded may not reach
 											// the weapon's clip maximum.

@@ -53,22 +53,22 @@ public class SimpleCar : MonoBehaviour
 	
 	public virtual MyWheelData SetWheelParams(Transform wheel, float maxSteer, float torque)
 	{
-		GameObject result = default(GameObject);
-		WheelCollider resultC = default(WheelCollider);
+		GameObject wheelObject = default(GameObject);
+		WheelCollider wheelCollider = default(WheelCollider);
 		MyWheelData data = default(MyWheelData);
 		
-		result = new GameObject("WheelCollider");
-		result.transform.parent = t;
-		result.transform.position = wheel.position;
-		result.transform.rotation = wheel.rotation;
-		resultC = (WheelCollider)(((WheelCollider)(result.AddComponent(typeof(WheelCollider)))));
-		resultC.motorTorque = 0;
+		wheelObject = new GameObject("WheelCollider");
+		wheelObject.transform.parent = t;
+		wheelObject.transform.position = wheel.position;
+		wheelObject.transform.rotation = wheel.rotation;
+		wheelCollider = (WheelCollider)wheelObject.AddComponent(typeof(WheelCollider));
+		wheelCollider.motorTorque = 0;
 		
 		data = new MyWheelData();
 		data.trans = wheel;
-		data.go = result;
-		data.col = resultC;
-		data.startPos = result.transform.localPosition;
+		data.go = wheelObject;
+		data.col = wheelCollider;
+		data.startPos = wheelObject.transform.localPosition;
 		data.maxSteer = maxSteer;
 		data.torque = torque;
 		
@@ -78,19 +78,19 @@ public class SimpleCar : MonoBehaviour
 	public virtual void Start()
 	{
 		Collider[] cols = default(Collider[]);
-		WheelCollider tempC = default(WheelCollider);
+		WheelCollider wheelCollider = default(WheelCollider);
 		
-		t = ((Transform)(GetComponent<Transform>()));
-		rb = ((Rigidbody)(GetComponent<Rigidbody>()));
-		ai = ((VehicleAI)(GetComponent<VehicleAI>()));
-		au = ((AudioSource)(GetComponent<AudioSource>()));
+		t = GetComponent<Transform>();
+		rb = GetComponent<Rigidbody>();
+		ai = GetComponent<VehicleAI>();
+		au = GetComponent<AudioSource>();
 		
 		// this object is used to determine the height at which
 		// collisions happens and move away from them
 		
-		GameObject oh = new GameObject("ObstacleHeight");
+		GameObject obstacleHeightObject = new GameObject("ObstacleHeight");
 		
-		obstacleHeight = oh.transform;
+		obstacleHeight = obstacleHeightObject.transform;
 		obstacleHeight.parent = t;
 		obstacleHeight.rotation = t.rotation;
 		obstacleHeight.position = t.position;
@@ -109,20 +109,20 @@ public class SimpleCar : MonoBehaviour
 		wheels[3] = SetWheelParams(wheelBR, 0, torque);
 		foreach (MyWheelData wheelData in wheels)
 		{
-			tempC = wheelData.col;
-			tempC.suspensionDistance = suspensionDistance;
-			JointSpring suspension = tempC.suspensionSpring;
+			wheelCollider = wheelData.col;
+			wheelCollider.suspensionDistance = suspensionDistance;
+			JointSpring suspension = wheelCollider.suspensionSpring;
 			suspension.spring = springs;
 			suspension.damper = dampers;
-			tempC.suspensionSpring = suspension;
-			WheelFrictionCurve friction = tempC.forwardFriction;
+			wheelCollider.suspensionSpring = suspension;
+			WheelFrictionCurve friction = wheelCollider.forwardFriction;
 			friction.stiffness = forwardFriction;
-			tempC.forwardFriction = friction;
-			friction = tempC.sidewaysFriction;
+			wheelCollider.forwardFriction = friction;
+			friction = wheelCollider.sidewaysFriction;
 			friction.stiffness = sidewaysFriction;
-			tempC.sidewaysFriction = friction;
-			tempC.radius = wheelRadius;
-			tempC.mass = wheelWeight;
+			wheelCollider.sidewaysFriction = friction;
+			wheelCollider.radius = wheelRadius;
+			wheelCollider.mass = wheelWeight;
 		}
 		
 		rb.centerOfMass = rb.centerOfMass + shiftCenter;
@@ -131,7 +131,7 @@ public class SimpleCar : MonoBehaviour
 		// Child colliders are kept from colliding with the body's own collider.
 		if (GetComponent<Collider>() != null && GetComponent<Collider>().enabled)
 		{
-			cols = (Collider[])GetComponentsInChildren<Collider>();
+			cols = GetComponentsInChildren<Collider>();
 			foreach (Collider col in cols)
 			{
 				if (col != GetComponent<Collider>() && col.enabled)
@@ -154,8 +154,8 @@ public class SimpleCar : MonoBehaviour
 		forward = t.forward;
 		forward.y = 0;
 		
-		Vector3 vectorD = t.InverseTransformDirection(dir);
-		bool inFrontD = vectorD.z > 0;
+		Vector3 localDir = t.InverseTransformDirection(dir);
+		bool targetInFront = localDir.z > 0;
 		
 		// While stopped after a hit, the avoidance window keeps being pushed forward, so the car
 		// holds its avoidance heading until it drives again.
@@ -168,13 +168,13 @@ public class SimpleCar : MonoBehaviour
 		// and the collision state clears.
 		if (!(perpTime >= Time.time))
 		{
-			inFront = inFrontD;
+			inFront = targetInFront;
 			collided = false;
 		}
 		
 		if (!collided)
 		{
-			angle = Vector3.Angle((!inFrontD ? -forward : forward), dir);
+			angle = Vector3.Angle((!targetInFront ? -forward : forward), dir);
 			
 			// A target more than 89 degrees off the chosen axis starts a short window in which
 			// inFront is not updated, so the car does not flip between forward and reverse near 90
@@ -187,17 +187,17 @@ public class SimpleCar : MonoBehaviour
 			toRight = t.InverseTransformDirection(dir).x > 0;
 		}
 		
-		float ang = (toRight ? angle : (-angle));
+		float signedAngle = (toRight ? angle : (-angle));
 		
 		// When reversing, steering is mirrored so the car still turns toward the target.
 		if (!inFront)
 		{
-			ang = ang * -1;
+			signedAngle = signedAngle * -1;
 		}
 		
 		// Negative torque drives backward when the target lies behind; zero demand gives zero
 		// torque and triggers braking.
-		float torque = (acc != 0 ? (!inFront ? (-acc) : acc) : 0);
+		float driveTorque = (acc != 0 ? (!inFront ? (-acc) : acc) : 0);
 		
 		bool shouldBrake = acc == 0;
 		
@@ -206,7 +206,7 @@ public class SimpleCar : MonoBehaviour
 		
 		if (!busy)
 		{
-			mTorque = torque;
+			mTorque = driveTorque;
 		}
 		
 		if (shouldBrake)
@@ -257,9 +257,9 @@ public class SimpleCar : MonoBehaviour
 			{
 				// Steering only updates while torque is applied, so an idle car keeps its last
 				// steer angle.
-				if (!busy && torque != 0)
+				if (!busy && driveTorque != 0)
 				{
-					float steerAng = Mathf.Clamp(ang, -wheelData.maxSteer, wheelData.maxSteer);
+					float steerAng = Mathf.Clamp(signedAngle, -wheelData.maxSteer, wheelData.maxSteer);
 					
 					wheelData.col.steerAngle = Mathf.SmoothDampAngle(col.steerAngle, steerAng, ref stVelocity, steerSmooth);
 				}
@@ -281,14 +281,14 @@ public class SimpleCar : MonoBehaviour
 		{
 			// Pitch is 1 at idle and rises with rpm; for example idleRPM 10, rpm 60, pitchMult 0.1
 			// gives 1.5, clamped to 1 to 5.
-			float p = Mathf.Clamp(1 + ((motorRPM - idleRPM) / idleRPM) * pitchMult, 1, 5);
+			float pitch = Mathf.Clamp(1 + ((motorRPM - idleRPM) / idleRPM) * pitchMult, 1, 5);
 			
-			au.pitch = p;
+			au.pitch = pitch;
 			
 			if (
 				!busy
 				&&
-				(motorRPM > idleRPM + 1 || torque != 0)
+				(motorRPM > idleRPM + 1 || driveTorque != 0)
 			)
 			{
 				if (!au.isPlaying)

@@ -13,7 +13,7 @@ public class SlowMo : MonoBehaviour
     public float smoothTime = 0.8f;
     public string excludeTag = "InCamera";
     private bool adjusted = false;
-    private float tVelocity;
+    private float timeScaleVelocity;
 
     public virtual void Update()
     {
@@ -24,12 +24,12 @@ public class SlowMo : MonoBehaviour
         {
             // SmoothDamp uses deltaTime, which itself shrinks with timeScale, so the approach
             // slows as the game slows.
-            float timeScale = Mathf.SmoothDamp(Time.timeScale, timeMultiplier, ref tVelocity, smoothTime);
+            float timeScale = Mathf.SmoothDamp(Time.timeScale, timeMultiplier, ref timeScaleVelocity, smoothTime);
             Time.timeScale = timeScale;
             // Scans the whole scene every frame while adjusting.
-            AudioSource[] audioses = FindObjectsOfType(typeof(AudioSource)) as AudioSource[]; // Adjust audio source pitch according to time scale 
+            AudioSource[] audioSources = FindObjectsOfType(typeof(AudioSource)) as AudioSource[]; // Adjust audio source pitch according to time scale 
 
-            foreach (AudioSource audioSource in audioses)            {                if (!audioSource.CompareTag(excludeTag))                {                    audioSource.pitch = Time.timeScale;                }            }
+            foreach (AudioSource audioSource in audioSources)            {                if (!audioSource.CompareTag(excludeTag))                {                    audioSource.pitch = Time.timeScale;                }            }
 
 
             // Snaps to exactly 1 once within 5 percent, since SmoothDamp only approaches the
@@ -38,7 +38,7 @@ public class SlowMo : MonoBehaviour
             {
                 Time.timeScale = 1;
 
-                foreach (AudioSource audioSource in audioses)
+                foreach (AudioSource audioSource in audioSources)
                 {
                     // This reset also reaches sources with excludeTag, unlike the loop above.
                     audioSource.pitch = 1f;

@@ -564,7 +564,7 @@ public class UniversalGun : MonoBehaviour
         // emitters off. Repeated calls with the same value do nothing.
         if (on != effectActive)
         {
-            for (int i = 0, l = childEmitters.Length; i < l; ++i)
+            for (int i = 0; i < childEmitters.Length; ++i)
             {
                 childEmitters[i].emit = on;
             }

@@ -544,14 +544,14 @@ public class VehicleAI : MonoBehaviour {
 	public virtual void SendEnemy(){
 		
 		//send all agents in range =>controlled players
-		Collider [] objects = Physics.OverlapSphere(t.position, attackRange, lookFromLayerMask);
+		Collider [] colliders = Physics.OverlapSphere(t.position, attackRange, lookFromLayerMask);
 
-		for(int i = 0,len = objects.Length;i < len;i ++){
+		for(int i = 0;i < colliders.Length;i ++){
 
 			// Only units of the same side are alerted, and this unit's own lookFrom is skipped.
 			// The message goes to the root, where SetEnemy is expected.
-			if(objects[i].CompareTag(!friendly ? "Enemy" : "Friend") && objects[i].transform != lookFrom){
-				objects[i].transform.root.SendMessage("SetEnemy", target, SendMessageOptions.DontRequireReceiver);
+			if(colliders[i].CompareTag(!friendly ? "Enemy" : "Friend") && colliders[i].transform != lookFrom){
+				colliders[i].transform.root.SendMessage("SetEnemy", target, SendMessageOptions.DontRequireReceiver);
 			}
 		}
 	}
@@ -804,20 +804,20 @@ public class VehicleAI : MonoBehaviour {
 		for(int i = 0;i < (!danger && dangerEnemy == null ? currentWaypoint.connected.Count : LevelStatus.waypoints.Count);i ++){
 			
 			//selct waypoind depending on use
-			AutoWayPoint  obj = !danger && dangerEnemy == null ? currentWaypoint.connected[i] : LevelStatus.waypoints[i];
+			AutoWayPoint  candidate = !danger && dangerEnemy == null ? currentWaypoint.connected[i] : LevelStatus.waypoints[i];
 			
-			if(obj == null) continue;
+			if(candidate == null) continue;
 			
 			//get coords
-			Vector3 objectPosition = obj.transform.position;
+			Vector3 candidatePosition = candidate.transform.position;
 			
 			//enemy waypoint isnt the one we are at
-			if(obj == currentWaypoint) {
+			if(candidate == currentWaypoint) {
 				continue;
 			}
 
 			//keep away from the water surface
-			if(danger && objectPosition.y <= LevelStatus.underwaterScript.waterLevel){
+			if(danger && candidatePosition.y <= LevelStatus.underwaterScript.waterLevel){
 				continue;
 			}
 
@@ -825,18 +825,18 @@ public class VehicleAI : MonoBehaviour {
 			if(danger && dangerEnemy == null){
 
 				//check the distance
-				float dist = Vector3.Distance(objectPosition, t.position);
+				float dist = Vector3.Distance(candidatePosition, t.position);
 
 				if(dist < minOppositeDist){
 					minOppositeDist = dist;
-					nextWaypoint = obj;
+					nextWaypoint = candidate;
 				}
 				
 				//if enemy is present, choose flee direction opposing to the enemy
 			}else{
 
 				//get viewing direction difference between given looking direction (forward) and target direction (node) in normalized space (0 .. 1)
-				Vector3 dir = Vector3.Normalize(objectPosition - t.position);
+				Vector3 dir = Vector3.Normalize(candidatePosition - t.position);
 				
 				//choose node with nearest viewing direction to the target
 				float dot = Vector3.Dot(dir, dangerLook);
@@ -844,7 +844,7 @@ public class VehicleAI : MonoBehaviour {
 				//if the waypoint is found, set it as next waypoint
 				if(dot > maxLookDot){
 					maxLookDot = dot;
-					nextWaypoint = obj;
+					nextWaypoint = candidate;
 				}
 			}
 		}
@@ -876,8 +876,8 @@ public class VehicleAI : MonoBehaviour {
 
 			GameObject [] enemyObjects = GameObject.FindGameObjectsWithTag("Enemy");
 
-			for(int ii = 0;ii < enemyObjects.Length;ii ++){
-				objectsInRange.Add(enemyObjects[ii]);
+			for(int i = 0;i < enemyObjects.Length;i ++){
+				objectsInRange.Add(enemyObjects[i]);
 			}
 		}
 

@@ -25,7 +25,7 @@ public class WaterLevel : MonoBehaviour {
     bool triggered;
     bool reached;
     float currWaterLevel;
-    float bVelocity;
+    float waterVelocity;
 
     public virtual void Start()
     {
@@ -47,14 +47,14 @@ public class WaterLevel : MonoBehaviour {
             // Target is maxWaterLevel while rising and currWaterLevel once reached. Smooth time is
             // downTime when receding, speedTime at or above speedWaterLevel, upTime below it, e.g.
             // 320 below 6 and 30 above.
-            float _b = Mathf.SmoothDamp(waterSurfToMove.position.y, reached ? currWaterLevel : maxWaterLevel, ref bVelocity, reached ? downTime : (waterSurfToMove.position.y >= speedWaterLevel ? speedTime : upTime));
-            waterSurfToMove.position = new Vector3(waterSurfToMove.position.x, _b, waterSurfToMove.position.z);
+            float waterHeight = Mathf.SmoothDamp(waterSurfToMove.position.y, reached ? currWaterLevel : maxWaterLevel, ref waterVelocity, reached ? downTime : (waterSurfToMove.position.y >= speedWaterLevel ? speedTime : upTime));
+            waterSurfToMove.position = new Vector3(waterSurfToMove.position.x, waterHeight, waterSurfToMove.position.z);
             underwaterSurf.position = waterSurfToMove.position;
-            LevelStatus.underwaterScript.waterLevel = _b;
+            LevelStatus.underwaterScript.waterLevel = waterHeight;
             if (!reached && LevelStatus.gameStatus.levels[GameStatus.currLevelIndex].quests[GameStatus.currQuestIndex].questState == QuestState.Done)
             {
                 // Zero the velocity so the descent does not carry over the upward speed.
-                bVelocity = 0;
+                waterVelocity = 0;
                 reached = true;
             }
             else if (reached && !(Mathf.Abs(waterSurfToMove.position.y - currWaterLevel) >= 0.01f))
@@ -72,14 +72,14 @@ public class WaterLevel : MonoBehaviour {
     {
         waterSurfNormal.gameObject.SetActive(!prepare);
         waterSurfToMove.gameObject.SetActive(prepare);
-        float _b = !prepare ? waterSurfNormal.position.y : startWaterLevel;
-        Vector3 _v = waterSurfToMove.position;
-        _v.y = _b;
-        waterSurfToMove.position = _v;
-        _b = waterSurfToMove.position.y;
-        _v = underwaterSurf.position;
-        _v.y = _b;
-        underwaterSurf.position = _v;
+        float surfaceY = !prepare ? waterSurfNormal.position.y : startWaterLevel;
+        Vector3 surfacePosition = waterSurfToMove.position;
+        surfacePosition.y = surfaceY;
+        waterSurfToMove.position = surfacePosition;
+        surfaceY = waterSurfToMove.position.y;
+        surfacePosition = underwaterSurf.position;
+        surfacePosition.y = surfaceY;
+        underwaterSurf.position = surfacePosition;
     }
 
     public virtual System.Collections.IEnumerator Check()
