@@ -253,7 +253,7 @@ public class ButtonController : MonoBehaviour
 				// Priority: shooting shows the active picture; otherwise the aimed picture is
 				// shown only if one is assigned, the player is aiming and TPSAnimation is not
 				// busy; else the idle picture.
-				fireButton.gui.texture = (((!((!(LevelStatus.player.fpsAnim != null)) ? LevelStatus.player.tpsAnim.shoot : LevelStatus.player.fpsAnim.shoot)) ? (((!(fireButtonAimed != null) || !((!(LevelStatus.player.fpsAnim != null)) ? LevelStatus.player.tpsAnim.aim : LevelStatus.player.fpsAnim.aim)) || TPSAnimation.busy) ? fireGUI : fireButtonAimed) : fireTex) as Texture);
+				fireButton.gui.texture = ((!((!(LevelStatus.player.fpsAnim != null)) ? LevelStatus.player.tpsAnim.shoot : LevelStatus.player.fpsAnim.shoot)) ? (((!(fireButtonAimed != null) || !((!(LevelStatus.player.fpsAnim != null)) ? LevelStatus.player.tpsAnim.aim : LevelStatus.player.fpsAnim.aim)) || TPSAnimation.busy) ? fireGUI : fireButtonAimed) : fireTex);
 			}
 		}
 		if ((flashLightButton != null))
@@ -359,7 +359,7 @@ public class ButtonController : MonoBehaviour
 				}
 				if ((levelTaskButton.gui != null))
 				{
-					levelTaskButton.gui.texture = (((!notread) ? levelTaskGUI : levelTaskTex) as Texture);
+					levelTaskButton.gui.texture = ((!notread) ? levelTaskGUI : levelTaskTex);
 				}
 			}
 		}

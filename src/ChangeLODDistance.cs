@@ -22,11 +22,11 @@ public class ChangeLODDistance : MonoBehaviour
 
     public virtual void ChangeLOD()
     {
-        for (int i = 0, _cnt = lods.Length; i < _cnt; i++)
+        for (int i = 0; i < lods.Length; i++)
         {
             lods[i].activeDistance = newDistance;
         }
-        for (int i = 0, _cnt = trees.Length; i < _cnt; i++)
+        for (int i = 0; i < trees.Length; i++)
         {
             trees[i].activeDistance = newDistance;
         }

@@ -24,8 +24,8 @@ public class FramesPerSecond : MonoBehaviour
     /// </summary>
     public virtual void Update ()
     {
-        string str ;
-        string str2 ;
+        string prefix ;
+        string average ;
         if (Input.GetKeyDown("0"))
         {
             show = !show;
@@ -39,9 +39,9 @@ public class FramesPerSecond : MonoBehaviour
             ++frames;
             if (!(timeleft > 0))
             {
-                str = string.Empty ;
-                str2 = ((accum / frames)).ToString("f2") ;
-                gui.text = ((string )(RuntimeServices.op_Addition(str, str2)));
+                prefix = string.Empty ;
+                average = ((accum / frames)).ToString("f2") ;
+                gui.text = RuntimeServices.op_Addition(prefix, average);
                 timeleft = updateInterval;
                 accum = 0;
                 frames = 0;

@@ -9,7 +9,7 @@ public class FullscreenGUITexture : MonoBehaviour
     public bool inscribed = true ;
     public Camera onlySpecificCamera ;
     private GUITexture gui ;
-    private float tK ;
+    private float textureAspect ;
     public virtual void Start ()
     {
         // Centres the image on the viewport and zeroes its scale, so the size comes from the pixel
@@ -26,7 +26,7 @@ public class FullscreenGUITexture : MonoBehaviour
         }
         // Native aspect ratio, taken from the texture size. A zero-height inset would make it
         // infinite.
-        tK = gui.pixelInset.width / gui.pixelInset.height;
+        textureAspect = gui.pixelInset.width / gui.pixelInset.height;
         SetTexture();
     }
     
@@ -45,22 +45,22 @@ public class FullscreenGUITexture : MonoBehaviour
     
     public virtual void SetTexture ()
     {
-        float w1 = ((float )(Screen.width));
-        float h2 = ((float )(Screen.height));
-        float tK1 = w1 / h2;
+        float screenWidth = ((float )(Screen.width));
+        float screenHeight = ((float )(Screen.height));
+        float screenAspect = screenWidth / screenHeight;
         float wScaled ;
         float hScaled ;
         // Inscribed fits the whole image inside the screen; otherwise it covers the screen.
         // Example: a 4:3 image on a 16:9 screen inscribed gives a width of height × 1.333.
-        if (!inscribed ? tK1 < tK : tK1 > tK)
+        if (!inscribed ? screenAspect < textureAspect : screenAspect > textureAspect)
         {
-            wScaled = Screen.height * tK;
+            wScaled = Screen.height * textureAspect;
             hScaled = ((float )(Screen.height));
         }
         else
         {
             wScaled = ((float )(Screen.width));
-            hScaled = Screen.width / tK;
+            hScaled = Screen.width / textureAspect;
         }
         gui.pixelInset = new Rect(- wScaled * 0.5f, - hScaled * 0.5f, wScaled, hScaled);
     }

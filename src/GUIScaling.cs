@@ -43,48 +43,44 @@ public class GUIScaling : MonoBehaviour
     
     public virtual void ScaleGUI (float mult )
     {
-        GUIText[] guiTexts = texts;
         {
-            int textCount = guiTexts.Length;
-            for (int i = 0; i < textCount; ++i)
+            for (int i = 0; i < texts.Length; ++i)
             {
-                Vector2 offsetX = guiTexts [i].pixelOffset;
+                Vector2 offsetX = texts [i].pixelOffset;
                 offsetX.x *= mult;
-                guiTexts [i].pixelOffset = offsetX;
-                Vector2 offsetY = guiTexts [i].pixelOffset;
+                texts [i].pixelOffset = offsetX;
+                Vector2 offsetY = texts [i].pixelOffset;
                 offsetY.y *= mult;
-                guiTexts [i].pixelOffset = offsetY;
+                texts [i].pixelOffset = offsetY;
                 // A font size of 0 means the default, so the menu default size is scaled instead.
                 // Example: 20 × 1.5 = 30.
-                float floatFont = (guiTexts [i].fontSize <= 0 ? gameStatus.mainMenu.defaultFontSize : guiTexts [i].fontSize) * mult;
-                guiTexts [i].fontSize = Mathf.RoundToInt(floatFont);
+                float floatFont = (texts [i].fontSize <= 0 ? gameStatus.mainMenu.defaultFontSize : texts [i].fontSize) * mult;
+                texts [i].fontSize = Mathf.RoundToInt(floatFont);
             }
         }
-        GUITexture[] guiTextures = textures;
         {
-            int textureCount = guiTextures.Length;
-            for (int i = 0; i < textureCount; ++i)
+            for (int i = 0; i < textures.Length; ++i)
             {
                 // Position and size are multiplied by mult, all but a stick's folded screen spot, which follows the
                 // height (below). Calling this twice scales twice.
-                Rect insetX = guiTextures [i].pixelInset;
+                Rect insetX = textures [i].pixelInset;
                 insetX.x *= mult;
-                guiTextures [i].pixelInset = insetX;
-                Rect insetY = guiTextures [i].pixelInset;
+                textures [i].pixelInset = insetX;
+                Rect insetY = textures [i].pixelInset;
                 insetY.y *= mult;
                 // A stick folds its screen spot into its inset at Start (its transform is then at 0): that part
                 // follows the height from the last size (savedRes), not mult (the width's), as a fresh level has it.
-                if (guiTextures [i].transform.position.y == 0)
+                if (textures [i].transform.position.y == 0)
                 {
                     insetY.y += positions [i].y * (Screen.height - GameStatus.savedRes.height * mult);
                 }
-                guiTextures [i].pixelInset = insetY;
-                Rect insetWidth = guiTextures [i].pixelInset;
+                textures [i].pixelInset = insetY;
+                Rect insetWidth = textures [i].pixelInset;
                 insetWidth.width *= mult;
-                guiTextures [i].pixelInset = insetWidth;
-                Rect insetHeight = guiTextures [i].pixelInset;
+                textures [i].pixelInset = insetWidth;
+                Rect insetHeight = textures [i].pixelInset;
                 insetHeight.height *= mult;
-                guiTextures [i].pixelInset = insetHeight;
+                textures [i].pixelInset = insetHeight;
             }
         }
     }
@@ -94,12 +90,10 @@ public class GUIScaling : MonoBehaviour
     /// </summary>
     public virtual void ScaleSticks ()
     {
-        Joystick[] sticks = joysticks;
         {
-            int count = sticks.Length;
-            for (int i = 0; i < count; ++i)
+            for (int i = 0; i < joysticks.Length; ++i)
             {
-                sticks [i].Start();
+                joysticks [i].Start();
             }
         }
     }

@@ -18,20 +18,18 @@ public class GUITextureSelector : MonoBehaviour
     
     public virtual void SelectTexture ()
     {
-        float w1 = ((float )(Screen.width));
-        float h2 = ((float )(Screen.height));
-        float tK1 = w1 / h2;
-        ImageSelect[] images = imageSelect;
+        float screenWidth = Screen.width;
+        float screenHeight = Screen.height;
+        float screenAspect = screenWidth / screenHeight;
         {
-            int count = images.Length;
-            for (int i = 0; i < count; ++i)
+            for (int i = 0; i < imageSelect.Length; ++i)
             {
                 // Entries are checked in order, and the last one whose ratio the screen meets
                 // wins, so list them in ascending ratio. If none match, the texture stays
                 // unchanged.
-                if (!(tK1 < images [i].aspectRatio))
+                if (!(screenAspect < imageSelect [i].aspectRatio))
                 {
-                    gui.texture = images [i].image;
+                    gui.texture = imageSelect [i].image;
                 }
             }
         }

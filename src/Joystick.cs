@@ -252,19 +252,19 @@ public class Joystick : MonoBehaviour
 							{
 								if(j.lastFingerId != touch.fingerId)
 								{
-									bool b = false;
+									bool otherCoversTouch = false;
 									
 									if(j.joystickType == JoystickType.TouchPad)
 									{
-										b = !j.touchPadEntireScreen && j.touchZone.Contains(touch.position);
+										otherCoversTouch = !j.touchPadEntireScreen && j.touchZone.Contains(touch.position);
 									}
 									
 									else
 									{
-										b = j.gui.HitTest(touch.position);
+										otherCoversTouch = j.gui.HitTest(touch.position);
 									}
 									
-									if(!b)
+									if(!otherCoversTouch)
 									{
 										continue;
 									}

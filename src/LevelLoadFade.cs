@@ -59,11 +59,11 @@ public class LevelLoadFade : MonoBehaviour
 		inset.height = fadeTexture.height;
 		guiTexture.pixelInset = inset;
 		float ratio = guiTexture.pixelInset.width / guiTexture.pixelInset.height;
-		float wratio = (float)Screen.width / Screen.height;
+		float screenRatio = (float)Screen.width / Screen.height;
 		// Scales the texture to cover the screen while keeping its aspect; e.g. a 2:1 texture on a
 		// 16:9 screen is 1.78 < 2, so it is screen height tall and height*2 wide, centred by the
 		// negative half offsets.
-		guiTexture.pixelInset = (wratio >= ratio) ? new Rect(-Screen.width * 0.5f, -Screen.height * 0.5f, Screen.width, Screen.width / ratio) : new Rect(-Screen.height * ratio * 0.5f, -Screen.height * 0.5f, Screen.height * ratio, Screen.height);
+		guiTexture.pixelInset = (screenRatio >= ratio) ? new Rect(-Screen.width * 0.5f, -Screen.height * 0.5f, Screen.width, Screen.width / ratio) : new Rect(-Screen.height * ratio * 0.5f, -Screen.height * 0.5f, Screen.height * ratio, Screen.height);
 		loadFadeLevel = level;
 		loadFadeLength = fadeLength;
 		// This texture belongs to the caller, so it must not be destroyed after the fade.
@@ -181,22 +181,22 @@ public class LevelLoadFade : MonoBehaviour
 			int questIndex = (GameStatus.currQuestIndex == -1 && gameStatus.levels[level].runFirstQuestOnStart) ? 0 : GameStatus.currQuestIndex;
 			if (!gameStatus.arcadeMode)
 			{
-				bool adv;
+				bool hasSavedAddLevel;
 				if (gameStatus.resumeGame && gameStatus.resume)
 				{
-					adv = PlayerPrefs.HasKey("resumeAddLevel");
+					hasSavedAddLevel = PlayerPrefs.HasKey("resumeAddLevel");
 				}
 				else
 				{
 					// Quest 0 never uses a saved sub-level; the others use one only if a
 					// "level-questAddLevel" key exists.
-					adv = !(questIndex == 0);
-					if (adv)
+					hasSavedAddLevel = !(questIndex == 0);
+					if (hasSavedAddLevel)
 					{
-						adv = PlayerPrefs.HasKey(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(level, "-"), questIndex), "AddLevel"));
+						hasSavedAddLevel = PlayerPrefs.HasKey(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(level, "-"), questIndex), "AddLevel"));
 					}
 				}
-				if (adv)
+				if (hasSavedAddLevel)
 				{
 					// A quest's own sub-level takes priority over the saved one; on resume the
 					// saved one is used unless the resumed quest has its own and resumeQuestState
@@ -247,15 +247,15 @@ public class LevelLoadFade : MonoBehaviour
 			//Fade the texture in or out.
 			Color color = GetComponent<GUITexture>().color;
             // Fading out runs alpha from 1 to 0; e.g. length 2 and time 0.5 gives 0.75.
-            float num = (!fade) ? Mathf.InverseLerp(loadFadeLength, 0, time) : Mathf.InverseLerp(0, loadFadeLength, time);
-            color.a = num;
+            float alpha = (!fade) ? Mathf.InverseLerp(loadFadeLength, 0, time) : Mathf.InverseLerp(0, loadFadeLength, time);
+            color.a = alpha;
             GetComponent<GUITexture>().color = color;
 			yield return null;
 		}
-		int color4 = (!fade) ? 0 : 1;
-        Color color5 = GetComponent<GUITexture>().color;
-        color5.a = color4;
-		GetComponent<GUITexture>().color = color5;
+		int endAlpha = (!fade) ? 0 : 1;
+        Color endColor = GetComponent<GUITexture>().color;
+        endColor.a = endAlpha;
+		GetComponent<GUITexture>().color = endColor;
 	}
 
 	public virtual void OnGUI()

@@ -212,9 +212,9 @@ public class PauseMenuController : MonoBehaviour
 					// The flat background replaces the pause camera effect when that effect is
 					// missing or effects are off.
 					if(LevelStatus.pauseEffect==null || !GameStatus.enableEffects){
-						GUIStyle s=new GUIStyle();
-						s.normal.background=gameStatus.mainMenu.alternateBackground;
-						GUI.Label (new Rect(0,0,Screen.width/GameStatus.guiMult,Screen.height/GameStatus.guiMult),string.Empty,s);
+						GUIStyle backgroundStyle=new GUIStyle();
+						backgroundStyle.normal.background=gameStatus.mainMenu.alternateBackground;
+						GUI.Label (new Rect(0,0,Screen.width/GameStatus.guiMult,Screen.height/GameStatus.guiMult),string.Empty,backgroundStyle);
 					}
 				}
 				if(GameStatus.isTablet){GUI.Label(new Rect(0,Screen.height/GameStatus.guiMult*0.01f,Screen.width/GameStatus.guiMult,Screen.height/GameStatus.guiMult*0.15f),!gameOver ? "Paused" : "Game Over",gameStatus.mainMenu.titlesGuiStyle);}
@@ -259,20 +259,20 @@ public class PauseMenuController : MonoBehaviour
 		
 		if(Input.touchCount==1)
 		{
-			var t = Input.touches[0];
+			var touch = Input.touches[0];
  
-  			if(t.phase == TouchPhase.Began){
+  			if(touch.phase == TouchPhase.Began){
      			prevpos = Input.mousePosition;
      			scrollVelocity = 0.0f;
      			framesTouched = 0;
-  			}else if(t.phase == TouchPhase.Canceled){
+  			}else if(touch.phase == TouchPhase.Canceled){
      			framesTouched = 0;
-  			}else if(t.phase == TouchPhase.Moved){
+  			}else if(touch.phase == TouchPhase.Moved){
      			delta = Input.mousePosition - prevpos;
      			prevpos = Input.mousePosition;
      			scrollPosition.y = scrollPosition.y + delta.y;
      			framesTouched++;
-  			}else if(t.phase == TouchPhase.Ended){
+  			}else if(touch.phase == TouchPhase.Ended){
      			// Release speed is the last frame's drag delta times 20. For example, a final
      			// 3-pixel move gives 60 units per second of inertia, which fades to zero through
      			// Lerp.
