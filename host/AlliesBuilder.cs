@@ -133,17 +133,17 @@ public static class AlliesBuilder
 		hitBox.isTrigger = true;
 		Designer.Child(body, "Mesh", Vector3.zero).AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse")) { name = armed ? "FriendUniform" : "CivilianClothes" };
 
-		Animation a = body.AddComponent<Animation>();
+		Animation animation = body.AddComponent<Animation>();
 		body.AddComponent<LegController>().motionGroups = new string[] { "locomotion" };
 		body.AddComponent<LegAnimator>();
 		AIAnimation anim = body.AddComponent<AIAnimation>();
 		anim.spine = spine;
 		anim.hasWeapon = armed;
 		anim.aiAnims = new AIAnims[] { new AIAnims { aimingAnim = new AnimationClip("rifleAim", 1f), shootAnim = new AnimationClip("rifleShoot", 0.2f), reloadAnim = new AnimationClip("rifleReload", 2f), locomotionAnim = "locomotion" } };
-		anim.aiDamage.deathFront = new AnimationClip[] { Clip(a, "dieForward", 1.5f) };
-		anim.aiDamage.deathBack = new AnimationClip[] { Clip(a, "dieBackward", 1.5f) };
-		anim.aiDamage.deathLeft = new AnimationClip[] { Clip(a, "dieLeft", 1.5f) };
-		anim.aiDamage.deathRight = new AnimationClip[] { Clip(a, "dieRight", 1.5f) };
+		anim.aiDamage.deathFront = new AnimationClip[] { Clip(animation, "dieForward", 1.5f) };
+		anim.aiDamage.deathBack = new AnimationClip[] { Clip(animation, "dieBackward", 1.5f) };
+		anim.aiDamage.deathLeft = new AnimationClip[] { Clip(animation, "dieLeft", 1.5f) };
+		anim.aiDamage.deathRight = new AnimationClip[] { Clip(animation, "dieRight", 1.5f) };
 		body.AddComponent<AIWeapons>().weapons = new GameObject[0];
 
 		CharacterDamage damage = body.AddComponent<CharacterDamage>();

@@ -105,7 +105,7 @@ public static class EnemyBuilder
 		UniversalGun gun = WeaponsBuilder.Gun(hand, "AK47", bullet, hull, BurstMode.Auto, 30, 20);
 		gun.baseInaccuracy = 1;
 
-		Animation a = body.AddComponent<Animation>();
+		Animation animation = body.AddComponent<Animation>();
 		LegController legs = body.AddComponent<LegController>();
 		legs.motionGroups = new string[] { "locomotion" };
 		body.AddComponent<LegAnimator>();
@@ -113,10 +113,10 @@ public static class EnemyBuilder
 		AIAnimation anim = body.AddComponent<AIAnimation>();
 		anim.spine = spine;
 		anim.aiAnims = new AIAnims[] { new AIAnims { aimingAnim = new AnimationClip("rifleAim", 1f), shootAnim = new AnimationClip("rifleShoot", 0.2f), reloadAnim = new AnimationClip("rifleReload", 2f), locomotionAnim = "locomotion" } };
-		anim.aiDamage.deathFront = new AnimationClip[] { Clip(a, "dieForward", 1.5f) };
-		anim.aiDamage.deathBack = new AnimationClip[] { Clip(a, "dieBackward", 1.5f) };
-		anim.aiDamage.deathLeft = new AnimationClip[] { Clip(a, "dieLeft", 1.5f) };
-		anim.aiDamage.deathRight = new AnimationClip[] { Clip(a, "dieRight", 1.5f) };
+		anim.aiDamage.deathFront = new AnimationClip[] { Clip(animation, "dieForward", 1.5f) };
+		anim.aiDamage.deathBack = new AnimationClip[] { Clip(animation, "dieBackward", 1.5f) };
+		anim.aiDamage.deathLeft = new AnimationClip[] { Clip(animation, "dieLeft", 1.5f) };
+		anim.aiDamage.deathRight = new AnimationClip[] { Clip(animation, "dieRight", 1.5f) };
 
 		AIWeapons weapons = body.AddComponent<AIWeapons>();
 		weapons.weapons = new GameObject[] { gun.gameObject };

@@ -115,15 +115,15 @@ public static class PlayerBuilder
 		WeaponsBuilder.ForPlayer(player, tps, holder, WeaponsBuilder.Bullet(), WeaponsBuilder.Hull());
 		body.GetComponent<CharacterMotor>().jumping.extraHeight = 0.5f;
 
-		Animation a = body.GetComponent<Animation>();
-		tps.tpsDamage.impactFront = new AnimationClip[] { Clip(a, "hitFront", 0.4f) };
-		tps.tpsDamage.impactBack = new AnimationClip[] { Clip(a, "hitBack", 0.4f) };
-		tps.tpsDamage.impactLeft = new AnimationClip[] { Clip(a, "hitLeft", 0.4f) };
-		tps.tpsDamage.impactRight = new AnimationClip[] { Clip(a, "hitRight", 0.4f) };
-		tps.tpsDamage.deathFront = new AnimationClip[] { Clip(a, "dieFront", 1.2f) };
-		tps.tpsDamage.deathBack = new AnimationClip[] { Clip(a, "dieBack", 1.2f) };
-		tps.tpsDamage.deathLeft = new AnimationClip[] { Clip(a, "dieLeft", 1.2f) };
-		tps.tpsDamage.deathRight = new AnimationClip[] { Clip(a, "dieRight", 1.2f) };
+		Animation animation = body.GetComponent<Animation>();
+		tps.tpsDamage.impactFront = new AnimationClip[] { Clip(animation, "hitFront", 0.4f) };
+		tps.tpsDamage.impactBack = new AnimationClip[] { Clip(animation, "hitBack", 0.4f) };
+		tps.tpsDamage.impactLeft = new AnimationClip[] { Clip(animation, "hitLeft", 0.4f) };
+		tps.tpsDamage.impactRight = new AnimationClip[] { Clip(animation, "hitRight", 0.4f) };
+		tps.tpsDamage.deathFront = new AnimationClip[] { Clip(animation, "dieFront", 1.2f) };
+		tps.tpsDamage.deathBack = new AnimationClip[] { Clip(animation, "dieBack", 1.2f) };
+		tps.tpsDamage.deathLeft = new AnimationClip[] { Clip(animation, "dieLeft", 1.2f) };
+		tps.tpsDamage.deathRight = new AnimationClip[] { Clip(animation, "dieRight", 1.2f) };
 
 		PlayerHealth health = player.playerHealth;
 		health.hasArmor = true;

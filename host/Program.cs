@@ -15,7 +15,7 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		Engine.Reset();
-		string[] files = Array.FindAll(args, a => a != "arcade");
+		string[] files = Array.FindAll(args, arg => arg != "arcade");
 		PlayerPrefs.Load(files.Length > 0 ? files[0] : "player.prefs.txt");
 		Scenes.Register(files.Length < args.Length);
 		Engine.LoadScene(Scenes.first, false);

@@ -436,65 +436,65 @@ public class DoorsAndTriggersTests
 
 	static Animation Animated(string name, bool playing)
 	{
-		Animation a = new GameObject(name).AddComponent<Animation>();
-		a.AddClip(new AnimationClip(name + "Spin", 1f), name + "Spin");
-		a.clip = a.GetClip(name + "Spin");
-		a.clip.wrapMode = WrapMode.Loop;
-		a.playAutomatically = playing;
-		return a;
+		Animation animation = new GameObject(name).AddComponent<Animation>();
+		animation.AddClip(new AnimationClip(name + "Spin", 1f), name + "Spin");
+		animation.clip = animation.GetClip(name + "Spin");
+		animation.clip.wrapMode = WrapMode.Loop;
+		animation.playAutomatically = playing;
+		return animation;
 	}
 
 	[Fact]
 	public void TriggerActionsWorkSoundsAnimationsObjectsDoorsAndCameras()
 	{
-		AudioSource[] au = new AudioSource[5];
+		AudioSource[] radios = new AudioSource[5];
 		Animation[] fans = new Animation[3];
 		GameObject[] lamps = new GameObject[3];
 		GameObject crate = null, flyby = null;
 		Doors hangar = null, gate = null;
-		System.Collections.Generic.Dictionary<ActionType, Trigger> o = new System.Collections.Generic.Dictionary<ActionType, Trigger>();
+		System.Collections.Generic.Dictionary<ActionType, Trigger> orders = new System.Collections.Generic.Dictionary<ActionType, Trigger>();
 		Player player = Level(() =>
 		{
 			ActionType[] sounds = { ActionType.PlayAudio, ActionType.StopAudio, ActionType.AudioPlayStopTrigger, ActionType.AudioPlayPauseTrigger, ActionType.AudioChangeVolTrigger };
-			for (int i = 0; i < 5; i++) o[sounds[i]] = Order(sounds[i], (au[i] = Speaker("Radio" + i, i % 2 == 1 || i == 4)).gameObject, 0.3f);
+			for (int i = 0; i < 5; i++) orders[sounds[i]] = Order(sounds[i], (radios[i] = Speaker("Radio" + i, i % 2 == 1 || i == 4)).gameObject, 0.3f);
 			ActionType[] spins = { ActionType.PlayAnimation, ActionType.StopAnimation, ActionType.AnimationPlayStopTrigger };
-			for (int i = 0; i < 3; i++) o[spins[i]] = Order(spins[i], (fans[i] = Animated("Fan" + i, i == 1)).gameObject);
+			for (int i = 0; i < 3; i++) orders[spins[i]] = Order(spins[i], (fans[i] = Animated("Fan" + i, i == 1)).gameObject);
 			ActionType[] switches = { ActionType.SetActive, ActionType.SetInactive, ActionType.ActiveInactiveTrigger };
-			for (int i = 0; i < 3; i++) (lamps[i] = (o[switches[i]] = Order(switches[i], new GameObject("Lamp" + i))).actionObject).SetActive(i > 0);
-			o[ActionType.BroadcastMsgDetonate] = Order(ActionType.BroadcastMsgDetonate, (hangar = DoorsBuilder.Door("HangarDoor", new Vector3(30, 0, 30), false)).gameObject);
-			o[ActionType.DestroyObject] = Order(ActionType.DestroyObject, crate = new GameObject("Crate"));
-			o[ActionType.InfoText] = Order(ActionType.InfoText, null, 0, "Radio check");
-			o[ActionType.BroadcastMessage] = Order(ActionType.BroadcastMessage, GameObject.Find("LadderTop"), 0, "ToggleTop");
+			for (int i = 0; i < 3; i++) (lamps[i] = (orders[switches[i]] = Order(switches[i], new GameObject("Lamp" + i))).actionObject).SetActive(i > 0);
+			orders[ActionType.BroadcastMsgDetonate] = Order(ActionType.BroadcastMsgDetonate, (hangar = DoorsBuilder.Door("HangarDoor", new Vector3(30, 0, 30), false)).gameObject);
+			orders[ActionType.DestroyObject] = Order(ActionType.DestroyObject, crate = new GameObject("Crate"));
+			orders[ActionType.InfoText] = Order(ActionType.InfoText, null, 0, "Radio check");
+			orders[ActionType.BroadcastMessage] = Order(ActionType.BroadcastMessage, GameObject.Find("LadderTop"), 0, "ToggleTop");
 			gate = DoorsBuilder.Door("YardGate", new Vector3(40, 0, 30), false);
 			foreach (ActionType a in new[] { ActionType.OpenDoors, ActionType.CloseDoors, ActionType.DoorsUseTrigger })
-				(o[a] = Order(a, gate.gameObject)).animCameraHidesPlayer = true;
+				(orders[a] = Order(a, gate.gameObject)).animCameraHidesPlayer = true;
 			flyby = Animated("FlybyCamera", false).gameObject;
 			flyby.AddComponent<Camera>();
-			o[ActionType.AnimatedCamera] = Order(ActionType.AnimatedCamera, flyby);
-			o[ActionType.GameOver] = Order(ActionType.GameOver, null, 0, "Mission failed");
+			orders[ActionType.AnimatedCamera] = Order(ActionType.AnimatedCamera, flyby);
+			orders[ActionType.GameOver] = Order(ActionType.GameOver, null, 0, "Mission failed");
 		});
 		Ladder ladder = GameObject.Find("LadderTop").GetComponent<Ladder>();
 		Carry(
-			(o[ActionType.PlayAudio], () => au[0].isPlaying, 1),
-			(o[ActionType.StopAudio], () => !au[1].isPlaying, 1),
-			(o[ActionType.AudioPlayStopTrigger], () => au[2].isPlaying, 1),
-			(o[ActionType.AudioPlayPauseTrigger], () => !au[3].isPlaying, 1),
-			(o[ActionType.AudioChangeVolTrigger], () => au[4].volume == 0.3f, 1),
-			(o[ActionType.PlayAnimation], () => fans[0].isPlaying, 1),
-			(o[ActionType.StopAnimation], () => !fans[1].isPlaying, 1),
-			(o[ActionType.AnimationPlayStopTrigger], () => fans[2].isPlaying, 1),
-			(o[ActionType.SetActive], () => lamps[0].activeSelf, 1),
-			(o[ActionType.SetInactive], () => !lamps[1].activeSelf, 1),
-			(o[ActionType.ActiveInactiveTrigger], () => !lamps[2].activeSelf, 1),
-			(o[ActionType.BroadcastMsgDetonate], () => hangar.doorL.localEulerAngles.z == 120, 60),
-			(o[ActionType.DestroyObject], () => crate == null, 1),
-			(o[ActionType.InfoText], () => player.playerGUI.infoTextGUI.text == "Radio check", 1),
-			(o[ActionType.BroadcastMessage], () => ladder.ladderTop.activeSelf, 1),
-			(o[ActionType.OpenDoors], () => gate.doorL.localEulerAngles.z == 120, 60),
-			(o[ActionType.CloseDoors], () => gate.doorL.localEulerAngles.z == 0, 60),
-			(o[ActionType.DoorsUseTrigger], () => gate.useTrigger, 1),
-			(o[ActionType.AnimatedCamera], () => LevelStatus.currCamera == flyby.transform && LevelStatus.pauseMenu.hideGUI, 2),
-			(o[ActionType.GameOver], () => LevelStatus.pauseMenu.gameOver && Time.timeScale == 0, 160));
+			(orders[ActionType.PlayAudio], () => radios[0].isPlaying, 1),
+			(orders[ActionType.StopAudio], () => !radios[1].isPlaying, 1),
+			(orders[ActionType.AudioPlayStopTrigger], () => radios[2].isPlaying, 1),
+			(orders[ActionType.AudioPlayPauseTrigger], () => !radios[3].isPlaying, 1),
+			(orders[ActionType.AudioChangeVolTrigger], () => radios[4].volume == 0.3f, 1),
+			(orders[ActionType.PlayAnimation], () => fans[0].isPlaying, 1),
+			(orders[ActionType.StopAnimation], () => !fans[1].isPlaying, 1),
+			(orders[ActionType.AnimationPlayStopTrigger], () => fans[2].isPlaying, 1),
+			(orders[ActionType.SetActive], () => lamps[0].activeSelf, 1),
+			(orders[ActionType.SetInactive], () => !lamps[1].activeSelf, 1),
+			(orders[ActionType.ActiveInactiveTrigger], () => !lamps[2].activeSelf, 1),
+			(orders[ActionType.BroadcastMsgDetonate], () => hangar.doorL.localEulerAngles.z == 120, 60),
+			(orders[ActionType.DestroyObject], () => crate == null, 1),
+			(orders[ActionType.InfoText], () => player.playerGUI.infoTextGUI.text == "Radio check", 1),
+			(orders[ActionType.BroadcastMessage], () => ladder.ladderTop.activeSelf, 1),
+			(orders[ActionType.OpenDoors], () => gate.doorL.localEulerAngles.z == 120, 60),
+			(orders[ActionType.CloseDoors], () => gate.doorL.localEulerAngles.z == 0, 60),
+			(orders[ActionType.DoorsUseTrigger], () => gate.useTrigger, 1),
+			(orders[ActionType.AnimatedCamera], () => LevelStatus.currCamera == flyby.transform && LevelStatus.pauseMenu.hideGUI, 2),
+			(orders[ActionType.GameOver], () => LevelStatus.pauseMenu.gameOver && Time.timeScale == 0, 160));
 		Assert.True(LevelStatus.currCamera == player.camTransform);
 		Assert.Equal("Mission failed", player.playerGUI.infoTextGUI.text);
 		Assert.Empty(Engine.exceptions);
@@ -505,7 +505,7 @@ public class DoorsAndTriggersTests
 	{
 		GameObject barrier = null, beacon = null, rocks = null, introCamera = null;
 		EnemyRespawn wave = null;
-		System.Collections.Generic.Dictionary<ActionType, Trigger> o = new System.Collections.Generic.Dictionary<ActionType, Trigger>();
+		System.Collections.Generic.Dictionary<ActionType, Trigger> orders = new System.Collections.Generic.Dictionary<ActionType, Trigger>();
 		Player player = Level(() =>
 		{
 			LevelStatus status = Object.FindObjectOfType<LevelStatus>();
@@ -517,21 +517,21 @@ public class DoorsAndTriggersTests
 			AlliesBuilder.Recruiting(p);
 			GameObject soldier = SpawnersBuilder.Prefab(AlliesBuilder.Soldier("Reinforcement", Vector3.zero, 0, p.weapons[0].weapon.bullet[0], p.weapons[0].weapon.emptyHull, EnemyBuilder.DeadBody()).gameObject);
 			wave = SpawnersBuilder.Waves("Wave", new Vector3(0, 0, 5), new GameObject[] { soldier }, new Vector3(0, 0, -9));
-			o[ActionType.OpenLevelStatusGate] = Order(ActionType.OpenLevelStatusGate, null);
-			o[ActionType.PlayIntroCamera] = Order(ActionType.PlayIntroCamera, null);
-			o[ActionType.PlayIntroMovie] = Order(ActionType.PlayIntroMovie, null);
-			o[ActionType.SetNewRadarTarget] = Order(ActionType.SetNewRadarTarget, beacon = new GameObject("Beacon"));
+			orders[ActionType.OpenLevelStatusGate] = Order(ActionType.OpenLevelStatusGate, null);
+			orders[ActionType.PlayIntroCamera] = Order(ActionType.PlayIntroCamera, null);
+			orders[ActionType.PlayIntroMovie] = Order(ActionType.PlayIntroMovie, null);
+			orders[ActionType.SetNewRadarTarget] = Order(ActionType.SetNewRadarTarget, beacon = new GameObject("Beacon"));
 			foreach (ActionType a in new[] { ActionType.QuestCompletedMusic, ActionType.ActivateQuest, ActionType.CompleteQuest, ActionType.PlayerHungerOn, ActionType.PlayerHungerOff,
 				ActionType.SetRecruitNumber, ActionType.SetMaxLevelFriends, ActionType.SetMaxLevelEnemies, ActionType.SetDefaultTask, ActionType.InHouseOn, ActionType.InHouseOff, ActionType.SetAIZone, ActionType.SetTime })
-				o[a] = Order(a, null, a == ActionType.SetTime ? 0.6f : a < ActionType.SetRecruitNumber ? 0 : 5);
-			o[ActionType.AddLevelScore] = Order(ActionType.AddLevelScore, null, 50, "");
-			o[ActionType.NewLevelTask] = Order(ActionType.NewLevelTask, null, 0, "Find the radio");
+				orders[a] = Order(a, null, a == ActionType.SetTime ? 0.6f : a < ActionType.SetRecruitNumber ? 0 : 5);
+			orders[ActionType.AddLevelScore] = Order(ActionType.AddLevelScore, null, 50, "");
+			orders[ActionType.NewLevelTask] = Order(ActionType.NewLevelTask, null, 0, "Find the radio");
 			rocks = new GameObject("CaveRocks");
-			o[ActionType.CavesOn] = Order(ActionType.CavesOn, rocks);
-			o[ActionType.CavesOff] = Order(ActionType.CavesOff, rocks);
-			o[ActionType.SetPlayerAsEnemyForRespawn] = Order(ActionType.SetPlayerAsEnemyForRespawn, wave.gameObject);
-			o[ActionType.RestartRespawn] = Order(ActionType.RestartRespawn, wave.gameObject);
-			o[ActionType.LevelCompleted] = Order(ActionType.LevelCompleted, null);
+			orders[ActionType.CavesOn] = Order(ActionType.CavesOn, rocks);
+			orders[ActionType.CavesOff] = Order(ActionType.CavesOff, rocks);
+			orders[ActionType.SetPlayerAsEnemyForRespawn] = Order(ActionType.SetPlayerAsEnemyForRespawn, wave.gameObject);
+			orders[ActionType.RestartRespawn] = Order(ActionType.RestartRespawn, wave.gameObject);
+			orders[ActionType.LevelCompleted] = Order(ActionType.LevelCompleted, null);
 		});
 		Engine.RegisterScene("Score", () => new GameObject("ScoreScreen"));
 		Engine.RunFrames(250);
@@ -540,31 +540,31 @@ public class DoorsAndTriggersTests
 		Quests quest = gameStatus.levels[0].quests[0];
 		int score = GameStatus.levelScore;
 		// A desktop player shows no full-screen movie: the intro movie ends at once.
-		o[ActionType.PlayIntroMovie].SendMessage("Detonate");
+		orders[ActionType.PlayIntroMovie].SendMessage("Detonate");
 		Carry(
-			(o[ActionType.AddLevelScore], () => GameStatus.levelScore == score + 50, 1),
-			(o[ActionType.OpenLevelStatusGate], () => !barrier.activeSelf, 1),
-			(o[ActionType.PlayIntroCamera], () => LevelStatus.currCamera == introCamera.transform && LevelStatus.pauseMenu.hideGUI, 2),
-			(o[ActionType.SetNewRadarTarget], () => LevelStatus.currCamera == player.camTransform && Object.FindObjectOfType<Radar>().target == beacon.transform, 60),
-			(o[ActionType.QuestCompletedMusic], () => AudioSource.allClipsPlayed.Contains(gameStatus.questCompletedSound), 60),
-			(o[ActionType.ActivateQuest], () => quest.questState == QuestState.Activated, 2),
-			(o[ActionType.CompleteQuest], () => quest.questState == QuestState.Done, 2),
-			(o[ActionType.PlayerHungerOn], () => player.playerHealth.hungerDamage, 1),
-			(o[ActionType.PlayerHungerOff], () => !player.playerHealth.hungerDamage, 1),
-			(o[ActionType.SetRecruitNumber], () => player.recruitFriend.recruits == 5, 1),
-			(o[ActionType.SetMaxLevelFriends], () => LevelStatus.maxFriends == 5, 1),
-			(o[ActionType.SetMaxLevelEnemies], () => LevelStatus.maxEnemies == 5, 1),
-			(o[ActionType.NewLevelTask], () => GameStatus.currLevelTask == "Find the radio", 2),
-			(o[ActionType.SetDefaultTask], () => GameStatus.currLevelTask == gameStatus.levels[0].levelTask, 2),
-			(o[ActionType.CavesOn], () => LevelStatus.skySystem.caves && !rocks.activeSelf, 1),
-			(o[ActionType.CavesOff], () => !LevelStatus.skySystem.caves && rocks.activeSelf, 1),
-			(o[ActionType.InHouseOn], () => LevelStatus.skySystem.soundsScript.inHouse, 1),
-			(o[ActionType.InHouseOff], () => !LevelStatus.skySystem.soundsScript.inHouse, 1),
-			(o[ActionType.SetAIZone], () => LevelStatus.aiZone == 5, 1),
-			(o[ActionType.SetTime], () => Mathf.Abs(LevelStatus.skySystem.time - 0.6f) < 0.01f, 1),
-			(o[ActionType.SetPlayerAsEnemyForRespawn], () => wave.currEnemy == player.playerTransform, 1),
-			(o[ActionType.RestartRespawn], () => first == null && wave.arr.Count == 1, 200),
-			(o[ActionType.LevelCompleted], () => Application.loadedLevelName == "Score", 200));
+			(orders[ActionType.AddLevelScore], () => GameStatus.levelScore == score + 50, 1),
+			(orders[ActionType.OpenLevelStatusGate], () => !barrier.activeSelf, 1),
+			(orders[ActionType.PlayIntroCamera], () => LevelStatus.currCamera == introCamera.transform && LevelStatus.pauseMenu.hideGUI, 2),
+			(orders[ActionType.SetNewRadarTarget], () => LevelStatus.currCamera == player.camTransform && Object.FindObjectOfType<Radar>().target == beacon.transform, 60),
+			(orders[ActionType.QuestCompletedMusic], () => AudioSource.allClipsPlayed.Contains(gameStatus.questCompletedSound), 60),
+			(orders[ActionType.ActivateQuest], () => quest.questState == QuestState.Activated, 2),
+			(orders[ActionType.CompleteQuest], () => quest.questState == QuestState.Done, 2),
+			(orders[ActionType.PlayerHungerOn], () => player.playerHealth.hungerDamage, 1),
+			(orders[ActionType.PlayerHungerOff], () => !player.playerHealth.hungerDamage, 1),
+			(orders[ActionType.SetRecruitNumber], () => player.recruitFriend.recruits == 5, 1),
+			(orders[ActionType.SetMaxLevelFriends], () => LevelStatus.maxFriends == 5, 1),
+			(orders[ActionType.SetMaxLevelEnemies], () => LevelStatus.maxEnemies == 5, 1),
+			(orders[ActionType.NewLevelTask], () => GameStatus.currLevelTask == "Find the radio", 2),
+			(orders[ActionType.SetDefaultTask], () => GameStatus.currLevelTask == gameStatus.levels[0].levelTask, 2),
+			(orders[ActionType.CavesOn], () => LevelStatus.skySystem.caves && !rocks.activeSelf, 1),
+			(orders[ActionType.CavesOff], () => !LevelStatus.skySystem.caves && rocks.activeSelf, 1),
+			(orders[ActionType.InHouseOn], () => LevelStatus.skySystem.soundsScript.inHouse, 1),
+			(orders[ActionType.InHouseOff], () => !LevelStatus.skySystem.soundsScript.inHouse, 1),
+			(orders[ActionType.SetAIZone], () => LevelStatus.aiZone == 5, 1),
+			(orders[ActionType.SetTime], () => Mathf.Abs(LevelStatus.skySystem.time - 0.6f) < 0.01f, 1),
+			(orders[ActionType.SetPlayerAsEnemyForRespawn], () => wave.currEnemy == player.playerTransform, 1),
+			(orders[ActionType.RestartRespawn], () => first == null && wave.arr.Count == 1, 200),
+			(orders[ActionType.LevelCompleted], () => Application.loadedLevelName == "Score", 200));
 		Engine.RunFrames(100);
 		Assert.False(GameStatus.fade);
 		Assert.Empty(Engine.exceptions);

@@ -22,10 +22,10 @@ public class ExplosivesTests
 		GameObject go = new GameObject(name);
 		go.transform.position = position;
 		go.AddComponent<BoxCollider>();
-		DamageReceiver d = go.AddComponent<DamageReceiver>();
-		d.maximumHitPoints = d.hitPoints = hitPoints;
-		d.brokenPoints = 0;
-		return d;
+		DamageReceiver receiver = go.AddComponent<DamageReceiver>();
+		receiver.maximumHitPoints = receiver.hitPoints = hitPoints;
+		receiver.brokenPoints = 0;
+		return receiver;
 	}
 
 	[Fact]

@@ -316,8 +316,8 @@ namespace UnityEngine
 		}
 		static object CloneAsset(Object original)
 		{
-			MethodInfo mc = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
-			Object copy = (Object)mc.Invoke(original, null);
+			MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+			Object copy = (Object)memberwiseClone.Invoke(original, null);
 			typeof(Object).GetField("id", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(copy, Object.NewId());
 			return copy;
 		}
@@ -362,9 +362,9 @@ namespace UnityEngine
 				return copy;
 			}
 			if (depth > 7) return null;
-			object obj = t.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(t) : RuntimeHelpers.GetUninitializedObject(t);
-			foreach (FieldInfo f in SerializedFields(t)) f.SetValue(obj, CopyValue(f.GetValue(v), map, depth + 1));
-			return obj;
+			object clone = t.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(t) : RuntimeHelpers.GetUninitializedObject(t);
+			foreach (FieldInfo f in SerializedFields(t)) f.SetValue(clone, CopyValue(f.GetValue(v), map, depth + 1));
+			return clone;
 		}
 
 		// ---- messages ----

@@ -56,9 +56,9 @@ namespace UnityEngine
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			List<Object> found = Engine.FindAll(type);
-			Object[] array = (Object[])Array.CreateInstance(type, found.Count);
-			found.CopyTo(array);
-			return array;
+			Object[] result = (Object[])Array.CreateInstance(type, found.Count);
+			found.CopyTo(result);
+			return result;
 		}
 		public static T[] FindObjectsOfType<T>() where T : Object { return Engine.FindAll(typeof(T)).ConvertAll(o => (T)o).ToArray(); }
 	}

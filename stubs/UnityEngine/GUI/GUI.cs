@@ -80,11 +80,11 @@ namespace UnityEngine
 		{
 			lines.Add(kind + ": " + text + (interactive && !enabled ? " (disabled)" : ""));
 		}
-		static bool TakeClick(string a, string b)
+		static bool TakeClick(string text, string imageName)
 		{
 			if (!enabled) return false;
 			for (int i = 0; i < clicks.Count; i++)
-				if ((!string.IsNullOrEmpty(a) && clicks[i] == a) || (!string.IsNullOrEmpty(b) && clicks[i] == b))
+				if ((!string.IsNullOrEmpty(text) && clicks[i] == text) || (!string.IsNullOrEmpty(imageName) && clicks[i] == imageName))
 				{
 					clicks.RemoveAt(i);
 					return true;

@@ -144,10 +144,10 @@ namespace UnityEngine
 
         public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
         {
-            Vector3 a = target - current;
-            float magnitude = a.magnitude;
+            Vector3 toTarget = target - current;
+            float magnitude = toTarget.magnitude;
             if (magnitude <= maxDistanceDelta || magnitude == 0f) return target;
-            return current + a / magnitude * maxDistanceDelta;
+            return current + toTarget / magnitude * maxDistanceDelta;
         }
 
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
