@@ -261,9 +261,10 @@ public class LevelStatus : MonoBehaviour
 			// The goal stays hidden until UnlockLevelExit shows it.
 			levelGoal.gameObject.SetActive(false);
 		}
-		// With no goal set the exit counts as unlocked from the start, so Update never runs
-		// UnlockLevelExit and the gate checks never fire.
-		if (!needToKillAllEnemies && !needToFindAllItems && !needToOpenAllDoors && !needToCompleteQuests && !needToDestroyObjects)
+		// With no goal flag set the exit counts as unlocked from the start, so Update never runs
+		// UnlockLevelExit and the gate checks never fire: a score goal is left to LevelScore. With no
+		// score goal either, a level goal or exit gateway is unlocked by Update on the first frame.
+		if (!needToKillAllEnemies && !needToFindAllItems && !needToOpenAllDoors && !needToCompleteQuests && !needToDestroyObjects && (scoreNeeded > 0 || (levelGoal == null && exitGateway == null)))
 		{
 			unlocked = true;
 		}
@@ -648,7 +649,9 @@ public class LevelStatus : MonoBehaviour
 			{
 				player.InfoText(RuntimeServices.op_Addition("Money + ", score.ToString()));
 			}
-			if (!unlocked && scoreNeeded > 0 && GameStatus.levelScore >= scoreNeeded)
+			// It unlocks once: on a score-only level, which starts unlocked, as the score first
+			// reaches scoreNeeded.
+			if ((!unlocked || (GameStatus.levelScore - score < scoreNeeded && !needToKillAllEnemies && !needToFindAllItems && !needToOpenAllDoors && !needToCompleteQuests && !needToDestroyObjects)) && scoreNeeded > 0 && GameStatus.levelScore >= scoreNeeded)
 			{
 				StartCoroutine(UnlockLevelExit());
 				unlocked = true;

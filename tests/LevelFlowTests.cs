@@ -192,6 +192,41 @@ public class LevelFlowTests
 	}
 
 	[Fact]
+	public void WithNoGoalSetTheExitUnlocksAtOnceOrWhenTheScoreGoalIsMet()
+	{
+		NewGameWithGoals(0);
+		Assert.True(Island.Until(() => Island.Played("ExitUnlocked")));
+		Assert.True(LevelStatus.player.levelStateMachine.levelGoal.activeSelf);
+
+		NewGameWithGoals(40);
+		Engine.RunFrames(100);
+		Assert.False(Island.Played("ExitUnlocked"));
+		Island.WalkTo(0, -4);
+		Island.WalkTo(13, -4);
+		Assert.True(Island.Until(() => Island.Shows("GUIText: Exit Unlocked")));
+		Assert.True(LevelStatus.player.levelStateMachine.levelGoal.activeSelf);
+		Island.WalkTo(-4, -4);
+		Engine.RunFrames(5);
+		Assert.Single(AudioSource.allClipsPlayed.FindAll(c => c.name == "ExitUnlocked"));
+		Assert.Empty(Engine.exceptions);
+	}
+
+	// A new arcade game whose first level sets no goal flag, only the given score goal (0 for none).
+	static void NewGameWithGoals(int scoreNeeded)
+	{
+		Island.NewRun();
+		Engine.RegisterScene("Island_1", () =>
+		{
+			LevelScene.Build("Island_1");
+			LevelStatus status = GameObject.Find("LevelStatus").GetComponent<LevelStatus>();
+			status.needToCompleteQuests = false;
+			status.scoreNeeded = scoreNeeded;
+		});
+		Island.Click("New Game");
+		Assert.True(Island.Until(() => Application.loadedLevelName == "Island_1" && !GameStatus.fade));
+	}
+
+	[Fact]
 	public void TheBridgeQuestShowsItsCameraThePilotTakesOverAndTheFinaleEndsTheStoryIntoEndlessWar()
 	{
 		Island.NewGame(true);
