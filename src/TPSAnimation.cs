@@ -1451,9 +1451,8 @@ int i = 0;
 	}
 	else
 	{
-	// This subtracts the crouched change clip's length even when the player stood for the change.
-	// It relies on the forced crouch above having happened.
-	yield return new WaitForSeconds ( deactivateTime - a [ "cchangeWeapon" + player.currentWeapon ].length ) ;
+	// This subtracts the length of the change clip just waited for, crouched or standing.
+	yield return new WaitForSeconds ( deactivateTime - a [ ( crouch == false ? "changeWeapon" : "cchangeWeapon" ) + player.currentWeapon ].length ) ;
 	}
 a.Stop ( "deactivateUpperBody" ) ;
 this.BroadcastMessage ( "SelectCurrentWeapon", player.currentWeapon, SendMessageOptions.DontRequireReceiver ) ;

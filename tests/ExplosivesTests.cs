@@ -126,4 +126,26 @@ public class ExplosivesTests
 		Assert.Equal(new Vector3(-120, 0, 10), GameObject.Find("Explosion(Clone)").transform.position);
 		Assert.Empty(Engine.exceptions);
 	}
+
+	[Fact]
+	public void AGunWithNoCrouchedMovesArmsTheChargeStandingAndFreesThePlayerAfter()
+	{
+		Player player = DoorsAndTriggersTests.Level(() =>
+		{
+			ExplosivesBuilder.Build();
+			foreach (TPSAnims anims in Object.FindObjectOfType<TPSAnimation>().tpsAnims)
+			{
+				anims.crouchGroup = "";
+				anims.crouchChangeWeapon = null;
+			}
+		});
+		TPSAnimation tps = player.GetComponentInChildren<TPSAnimation>();
+		player.transform.position = new Vector3(-95, 0, 7);
+		Engine.RunFrames(2);
+		Input.Press("Action");
+		Engine.RunFrames(130);
+		Assert.Contains(GUI.screen, line => line.StartsWith("GUIText: Time to detonate: 9."));
+		Assert.False(tps.crouch || tps.deactivate);
+		Assert.Empty(Engine.exceptions);
+	}
 }
